@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Common
+{
+	public class DataMonoBehaviour : MonoBehaviour
+	{
+		public object Data;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Common
+{
+public class Event {
+	public object target;
+	public string type;
+	public object data;
+}
+}

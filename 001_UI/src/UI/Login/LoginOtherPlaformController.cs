@@ -1,0 +1,10 @@
+using UnityEngine;
+
+using Common;
+
+namespace UI.Login
+{
+    public class LoginOtherPlaformController : MonoBehaviour
+    {
+    }
+}

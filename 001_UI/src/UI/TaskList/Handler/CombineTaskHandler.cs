@@ -1,0 +1,19 @@
+using TaskLib.Tasks;
+using Common;
+
+namespace UI.TaskList.Handler
+{
+
+    /// <summary>
+    /// Uses SimpleTask behaviour unchanged.
+    /// </summary>
+    public class CombineTaskHandler : SimpleTask
+    {
+
+        public CombineTaskHandler()
+        {
+        }
+
+
+    }
+}

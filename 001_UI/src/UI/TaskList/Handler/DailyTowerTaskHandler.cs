@@ -1,0 +1,18 @@
+using Common;
+using TaskLib.Tasks;
+
+namespace UI.TaskList.Handler
+{
+    /// <summary>
+    /// Uses SimpleTask behaviour unchanged.
+    /// </summary>
+    public class DailyTowerTaskHandler : SimpleTask
+    {
+
+        public DailyTowerTaskHandler()
+        {
+
+        }
+
+    }
+}

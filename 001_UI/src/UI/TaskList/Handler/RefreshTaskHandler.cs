@@ -1,0 +1,16 @@
+using Common;
+using TaskLib.Tasks;
+
+namespace UI.TaskList.Handler
+{
+    /// <summary>
+    /// Uses SimpleTask behaviour unchanged.
+    /// </summary>
+    public class RefreshTaskHandler : SimpleTask
+    {
+        public RefreshTaskHandler()
+        {
+
+        }
+    }
+}

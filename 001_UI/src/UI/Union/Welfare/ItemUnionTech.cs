@@ -1,0 +1,170 @@
+using UnityEngine;
+using System.Collections;
+using DataObj;
+using Common;
+using System.Collections.Generic;
+
+namespace UI.Union.Welfare {
+
+    /// <summary>
+    /// 公会福利条目项 - 公会科技
+    /// </summary>
+    public class ItemUnionTech : MonoBehaviour {
+
+        public UILabel LabelName;
+        public UILabel LabelDesc;
+        public UILabel LabelExpInfo;
+        public UISlider SliderExp;
+        public UIButton donateButton;
+
+
+        #region 成员变量
+
+        bool _isMaxlevel = false;
+        UnionObj _unionInfo;
+
+        #endregion
+
+        #region 生命周期函数
+
+        // Use this for initialization
+        void Start()
+        {
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+        }
+
+        void OnEnable()
+        {
+            this.RefreshVal();
+        }
+        #endregion
+
+        #region 私有方法
+
+        void RefreshVal() {
+            this.LabelName.text = string.Format("Lv{0} 公会科技", UnionInfo.UnionTechLevel);
+            this.RefreshSliderVal(this.UnionInfo.UnionTechLevel, this.UnionInfo.UnionTechExp);
+        }
+
+        void RefreshSliderVal(int level, int exp)
+        {
+            // Assumes keys run from 1 upward, so Count equal to the level means no next level and
+            // donation is disabled.
+            IDictionary lvlConfig = ConfigUtil.GetConfig<IDictionary>("main/unionTechLvlMap");
+            if (lvlConfig.Count <= level)
+            {
+                this.SliderExp.gameObject.SetActive(false);
+                this._isMaxlevel = true;
+                this.LabelDesc.text = "已满级";
+                this.donateButton.isEnabled = false;
+            }
+            else
+            {
+                int curLvlExp = lvlConfig.GetValue<int>(level.ToString());
+                int nextLvlExp = lvlConfig.GetValue<int>((level + 1) + "");
+                // Progress within the current level, e.g. exp 150 between 100 and 300 gives 0.25.
+                float percent = (float)(exp- curLvlExp) / (float)(nextLvlExp - curLvlExp);
+                this.SliderExp.sliderValue = percent;
+                this.LabelExpInfo.text = string.Format("{0}/{1}", exp, nextLvlExp);
+            }
+        }
+        #endregion
+
+        #region 属性
+
+        public UnionObj UnionInfo { get { return GlobalData.Player.Union; } }
+
+        #endregion
+
+        #region 事件处理
+        public void GoToUnionTech() {
+            // Preselects tab index 1 before opening the research hall.
+            UI.ResearchHall.ResearchHallController.SetPreSelIdxIdx(1);
+            Navigation.Instance.DisplayResearchHall();
+            DataTracking.SendBtnClickEvent("进入公会科技", TrackingModule.公会);
+        }
+        
+        /// <summary>
+        /// Checks the remaining daily quota before loading the popup, so no window opens when
+        /// nothing can be given.
+        /// </summary>
+        void OnBtnClick() {
+            IDictionary donation = GlobalData.Player.Union.DonationQuota;
+            int gold = donation.GetValue<int>("gold");
+            int coin = donation.GetValue<int>("coin");
+            if (gold <= 0 && coin <= 0) {
+                MessageBox.PopupMessage("今天捐献额度已满");
+                return;
+            }
+            
+            string msg = GlobalUtils.GetDonateCheckMsg(donation);
+            if (!string.IsNullOrEmpty(msg)) {
+                MessageBox.PopupMessage(msg);
+                return;
+            }
+
+            GlobalUtils.LoadGameObject("Prefab/Union/PopupDonate", delegate(Object o) {
+                this.popupWindow(o);
+            }, true);
+            DataTracking.SendBtnClickEvent("捐献公会科技点击", TrackingModule.公会);
+        }
+
+        private void popupWindow(Object o) {
+            GameObject go = Instantiate(o) as GameObject;
+            GlobalUtils.AddGameObjectChild(go, GlobalUtils.GetStretchGameObject(), Constants.POPUP_WINDOW_CENTER);
+            GlobalUtils.DisplayGameObject(go); 
+            WindowDonate component = go.GetComponent<WindowDonate>();
+            component.Type = WindowDonate.DonateType.Both;
+            // Gold moves in steps of 10000 and diamonds in steps of 10, with the upper bound
+            // capped by today's remaining quota.
+            component.GoldMinStep = 10000;
+            component.CoinMinStep = 10;
+            component.GoldDefaultValue = 10000;
+            component.CoinDefaultValue = 10;
+            IDictionary donation = GlobalData.Player.Union.DonationQuota;
+            component.GoldMaxValue = donation.GetValue<int>("gold");
+            component.CoinMaxValue = donation.GetValue<int>("coin");
+            
+            component.onDonateBtnClick = delegate(int gold, int coin) {
+                // Player balances are checked on confirm, since the quota may exceed what the
+                // player holds.
+                if (gold > GlobalData.Player.Gold) {
+                    MessageBox.PopupMessage("金币不足");
+                    return;
+                }
+
+                if (coin > GlobalData.Player.CoinAll) {
+                    MessageBox.PopupMessage("钻石不足");
+                    return;
+                }
+                
+                if (gold <= 0 && coin <= 0) {
+                    MessageBox.PopupMessage("捐献金额无效, 请查看捐献说明");
+                    return;
+                }
+
+                Waiting.Display();
+                RemoteClient.Instance.UpgradeUnionWelfare("tech", UnionInfo.UnionId, gold, coin, 
+				delegate(RemoteService.RemoteServiceResponseResult result) {
+                    Waiting.RemoveAll();
+                    if (result.IsSuccess) {
+                        component.OnCloseBtnClick();
+                        // Guild data is reloaded from the response before redrawing; a
+                        // non-dictionary result closes the window without refreshing.
+                        if (result.Data is IDictionary) {
+                            IDictionary dataDict = result.Data as IDictionary;
+                            GlobalData.Player.Union.InitData(dataDict);
+						
+                            this.RefreshVal();
+                        }
+                    }
+                });
+            };
+        }
+        #endregion
+    }
+}
