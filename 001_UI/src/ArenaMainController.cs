@@ -4,12 +4,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Common.Linq;
 using UI.Activity;
-using ResourceManager;
 using UnityEngine;
 using Common;
 using PopupWindows;
 using RemoteService;
-using ResourceLoader = global::ResourceLoader;
 
 /// <summary>
 /// 竞技场

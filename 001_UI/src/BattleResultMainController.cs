@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using DataType;
 using System.Collections;
 using System.Collections.Generic;
 using Battle;

@@ -182,7 +182,7 @@ public class BattleUIController : MonoBehaviour {
 			String words = dialog.GetValue<String>("dialog"); 
 			
 			// Any role other than "Player" speaks on the right.
-			var speaker = role.Equals("Player") ? Dialogue.DialogueSpeaker.LeftSpeaker : Dialogue.DialogueSpeaker.RightSpeaker;
+			var speaker = role.Equals("Player") ? Dialogue.DialogueSpeaker.Player : Dialogue.DialogueSpeaker.Npc;
 			
 			Int32 heroId;
 			String heroName;

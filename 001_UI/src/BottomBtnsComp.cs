@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI.Backpack;
 /// <summary>
 /// Scrollable bottom button bar. An arrow slides it between a left and a right rest position.
 /// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using SyncData;
 
 public class CategoryUnionInfo : MonoBehaviour 
 {

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using SyncData;
 using DataObj;
-using Kernel.Data;
 using fastJSON;
 
 /// <summary>

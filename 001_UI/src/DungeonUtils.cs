@@ -108,7 +108,7 @@ public class DungeonUtils
         // SingleOrDefault throws if two configured windows are open at once, so the windows must
         // not overlap. At the exact end second the remaining time is 0, which counts as closed.
         TimedInterval interval = 
-            type == TimedDungeonCtrl.TimedDungeonType.GoldenPhantom ?
+            type == TimedDungeonCtrl.TimedDungeonType.GoldParadise ?
             _gpOpeningTimes.SingleOrDefault(p => p.SecondsRemainFromNow > 0) :
             _sspOpeningTimes.SingleOrDefault(p => p.SecondsRemainFromNow > 0);
 
@@ -117,7 +117,7 @@ public class DungeonUtils
 
     public TimedInterval GetNextOpenTime(TimedDungeonCtrl.TimedDungeonType type)
     {
-        var intervals = type == TimedDungeonCtrl.TimedDungeonType.GoldenPhantom ?
+        var intervals = type == TimedDungeonCtrl.TimedDungeonType.GoldParadise ?
             _gpOpeningTimes : _sspOpeningTimes;
         // Assumes the intervals are listed in time order within the week. When no window starts
         // later this week, it wraps to the first one, and First throws on an empty list.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Common;
 using Common.Linq;
-using GData;
 
 
 /// <summary>

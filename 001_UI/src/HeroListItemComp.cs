@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using GData;
 using System;
 
 
@@ -133,7 +132,7 @@ public class HeroListItemComp : MonoBehaviour {
 				return;
 			// Unknown item ids are logged and skipped, so the reward dialog may show fewer items
 			// than the server sent.
-			var rewardDict = result.Data.GetValue<IDictionary>("rewardItems");
+			var rewardDict = ((IDictionary)result.Data).GetValue<IDictionary>("rewardItems");
 			if (rewardDict != null && rewardDict.Count > 0) {
 				List <PopupWindows.RewardItemObj> itemList = new List<PopupWindows.RewardItemObj>();
 				foreach (DictionaryEntry kv in rewardDict) {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using GData;
 
 
 /// <summary>
@@ -65,7 +64,7 @@ public class HeroListPage : MonoBehaviour {
 							RemoteClient.Instance.DecomposeHeroByOneKey((RemoteService.RemoteServiceResponseResult result) => {
 								Waiting.RemoveAll();
 								if (result.IsSuccess) {
-									var rewardDict = result.Data.GetValue<IDictionary>("rewardItems");
+									var rewardDict = ((IDictionary)result.Data).GetValue<IDictionary>("rewardItems");
 									// The list and the count refresh only when rewards came back.
 									// A success with no rewards leaves the old rows showing.
 									if (rewardDict != null && rewardDict.Count > 0) {

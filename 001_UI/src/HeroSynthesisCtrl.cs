@@ -87,7 +87,7 @@ public class HeroSynthesisCtrl : MonoBehaviour
             // Config is keyed by the hero id as a string, and "material" lists the material hero
             // ids. A missing key throws.
             var ret =
-                SynthesisData[Convert.ToString(SelectedHero.HeroId)].GetValue<IEnumerable<object>>("material")
+                ((IDictionary)SynthesisData[Convert.ToString(SelectedHero.HeroId)]).GetValue<IEnumerable<object>>("material")
                     .Select(p => Convert.ToInt32(p))
                     .ToList();
 
@@ -165,7 +165,7 @@ public class HeroSynthesisCtrl : MonoBehaviour
 
     private int GetTargetId(int heroId)
     {
-        return SynthesisData[Convert.ToString(heroId)].GetValue<int>("target");
+        return ((IDictionary)SynthesisData[Convert.ToString(heroId)]).GetValue<int>("target");
     }
 
     private void SetProperties()

@@ -4,7 +4,6 @@ using Common;
 using DataObj;
 
 using fastJSON;
-using ExitGames.Client.Photon;
 using RemoteService;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using Common;
 using DataObj;
 using fastJSON;
-using ExitGames.Client.Photon;
 using RemoteService;
 
 /// <summary>

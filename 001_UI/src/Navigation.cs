@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using GUIModel;
 using DataObj;
 using UI.Friends;
 using UI.Chat;

@@ -5,9 +5,7 @@ using System;
 using Common;
 using DataObj;
 using RemoteService;
-using Utils;
 
-using ResourceManage.Service;
 
 public class PanelExchangeInn : MonoBehaviour {
 	

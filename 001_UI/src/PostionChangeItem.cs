@@ -1,4 +1,5 @@
 using UnityEngine;
+using Common;
 
 /// <summary>
 /// Drag-to-reorder slot: while not pressed it eases toward TargetPos; while pressed, touching

@@ -10,4 +10,9 @@ public abstract class ProgressController : MonoBehaviour
         this.ProgressMsg = msg;
         this.UpdateProgress(val);
     }
+
+    public void UpdateProgress(string msg)
+    {
+        this.ProgressMsg = msg;
+    }
 }

@@ -1,4 +1,3 @@
-using EggCommon.NGUITool;
 using UnityEngine;
 using Common;
 

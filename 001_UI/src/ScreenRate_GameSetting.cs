@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI.WechatMarketing;
 
 /// <summary>
 /// Lays out the settings grid for each aspect ratio. The row height grows as fewer option items are

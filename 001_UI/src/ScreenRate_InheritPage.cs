@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using GData;
 
 /// <summary>
 /// Layout for the inheritance screen at each screen ratio. Every ratio except 4:3 sets the offset

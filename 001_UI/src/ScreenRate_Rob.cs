@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using Pathfinding;
 /// <summary>
 /// Places the raid screen's parts for each supported aspect ratio. The numbers are in NGUI local
 /// units, with the width fixed at 768.

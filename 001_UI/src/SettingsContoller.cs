@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using ICSharpCode.SharpZipLib.Zip;
-using Util;
 using Common;
 using Common.Linq;
 

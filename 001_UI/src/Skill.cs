@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using DataObj;
-using DataObj.Skill;
 
 using Battle;
 

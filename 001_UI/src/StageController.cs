@@ -66,7 +66,7 @@ public class StageController : MonoBehaviour
     void RefreshStageStatus()
     {
         // A locked stage keeps its closed sprite and no stars.
-        if (CorrStage.Status == Stage.StageStatus.Locked)
+        if (CorrStage.Status == Stage.StageStatus.NotActivated)
         {
             return;
         }

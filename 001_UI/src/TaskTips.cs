@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using GUIModel;
 
 /// <summary>
 /// Shows the task tip sprite. RefreshTips always makes it visible.

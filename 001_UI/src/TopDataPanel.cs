@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GUIModel;
 using Common;
 using RemoteService;
 using System;

@@ -41,7 +41,7 @@ public class TouchEffect : MonoBehaviour
             {
                 GLUtils.PopupQuit((button) =>
                 {
-                    if (button == Common.MessageBox.ButtonType.Cancel)
+                    if (button == MessageBox.ButtonType.Cancel)
                     {
                         PopupSystemConfirm.Dispose();
                     }

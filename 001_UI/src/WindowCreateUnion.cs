@@ -3,7 +3,6 @@ using System.Collections;
 using Common;
 using System.Collections.Generic;
 
-using ExitGames.Client.Photon;
 using RemoteService;
 using fastJSON;
 

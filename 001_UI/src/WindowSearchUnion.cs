@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Common;
 
-using ExitGames.Client.Photon;
 using RemoteService;
 using fastJSON;
 

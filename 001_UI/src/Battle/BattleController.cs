@@ -293,7 +293,7 @@ namespace Battle
 
             // Flags from the previous round are cleared on every card, so only this round's dots
             // and critical marks show.
-            foreach (var p in _lPairList)
+            foreach (Pair<BattlerController, BattlerController> p in _lPairList)
             {
                 if (p.Left != null)
                 {
@@ -382,7 +382,7 @@ namespace Battle
             // 友方
             if (s.TargetType == Skill.SkillTargetType.Allied)
             {
-                if (s.Type == Skill.SkillType.Group)
+                if (s.Type != Skill.SkillType.Single)
                 {
                     foreach (var atker in attackers)
                     {
@@ -401,7 +401,7 @@ namespace Battle
             // 敌方
             else
             {
-                if (s.Type == Skill.SkillType.Group)
+                if (s.Type != Skill.SkillType.Single)
                 {
                     foreach (var enm in enemies)
                     {
@@ -434,7 +434,7 @@ namespace Battle
 
                 var p = (Pair<BattlerController, BattlerController>) iEnum.Current;
 
-                if (!p.IsValid || !p.IsLive())
+                if (!p.IsValid || !(p.Left.CorrBattler.IsLive && p.Right.CorrBattler.IsLive))
                     continue;
                 return p;
             }
@@ -556,7 +556,7 @@ namespace Battle
                 {
                     // Ok fades out and exits. Any other button replays the battle instead.
                     BtlUi.ShowBattleResult(BtlResult, button => {
-                    if (button == MessageBox.ButtonType.Ok)
+                    if (button == MessageBox.ButtonType.Confirm)
                     {
                         FadeOutExit(isSkipped);
                     }

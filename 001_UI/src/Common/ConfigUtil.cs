@@ -77,7 +77,7 @@ namespace Common
 
         public static void InitConfig()
         {
-            IDictionary<string, object> userConfig = LocalStorage.Instance.GetConfigFromLocal("resourceConfig");
+            IDictionary<string, object> userConfig = (IDictionary<string, object>)LocalStorage.Instance.GetConfigFromLocal("resourceConfig");
             if (userConfig == null || userConfig.Count == 0)
             {
                 return;

@@ -78,7 +78,7 @@ public class DataTracking : MonoBehaviour
 		}
 	}
 	
-	public static void SendBtnClickEvent(string btnName, TrackingModule moduleName)
+	public static void SendBtnClickEvent(string btnName, TrackingModule moduleName = TrackingModule.跟踪)
 	{
 		SendEvent(btnName, TrackingParam.button, "Button_Click", moduleName);
 	}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using fastJSON;
 using RemoteService;
-using RemoteService.Configuration;
 using System;
 using System.Collections.Generic;
 using DataObj;

@@ -42,7 +42,7 @@ namespace PopupWindows
 		/// Any id containing "|" is treated as a hero and its "hero|" prefix is stripped; the
 		/// remainder must parse as an int for the hero icon lookup, or Convert.ToInt32 throws.
 		/// </summary>
-		public static RewardItemObj CreateFromItem(string itemId, int quantity)
+		public static RewardItemObj CreateFromItem(string itemId, int quantity = 1)
 		{
 			string name;
 			int quality;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DataObj;
 using System;
 using System.Linq;
-using EggCommon;
 
 
 namespace UI

@@ -96,7 +96,7 @@ namespace BaiduPushNotification
 			CallApi("initSdk", appKey);
 		}
 		
-		public void SetTags(IEnumerable<string> tags, Action<BaseResult> callback)
+		public void SetTags(IEnumerable<string> tags, Action<BaseResult> callback = null)
 		{
 			// With null tags nothing is sent and the callback is never invoked.
 			if(tags == null)

@@ -15,7 +15,7 @@ namespace Common
 			return ConvertValueWithDefault(val, defaultValue);
 		}
 		
-		public static T ConvertValueWithDefault<T>(object val, T defaultValue)
+		public static T ConvertValueWithDefault<T>(this object val, T defaultValue)
 		{
 			if(val == null) 
 				return defaultValue;

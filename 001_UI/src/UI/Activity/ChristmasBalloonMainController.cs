@@ -4,12 +4,9 @@ using Common;
 using DataObj;
 using PopupWindows;
 using RemoteService;
-using ResourceLoad;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ResourceManager;
-using ResourceLoader = global::ResourceLoader;
 
 namespace UI.Activity
 {

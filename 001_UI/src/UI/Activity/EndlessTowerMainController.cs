@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using fastJSON;
 using Common;
 using Common.Linq;
-using p = Common.ProtocolConstants.MessageHeaderFields;
 using g = Common.GlobalData;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using BattleBackLua;
 using Common;
 using DataObj;
 using UI;

@@ -6,13 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Common.Linq;
-using com.shephertz.app42.gaming.multiplayer.client;
-using com.shephertz.app42.gaming.multiplayer.client.command;
-using com.shephertz.app42.gaming.multiplayer.client.events;
-using com.shephertz.app42.gaming.multiplayer.client.listener;
-using com.shephertz.app42.gaming.multiplayer.client.message;
-using Pathfinding;
-using Common.ResMgr;
 
 namespace UI.Activity
 {

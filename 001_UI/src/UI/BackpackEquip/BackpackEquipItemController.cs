@@ -1,7 +1,6 @@
 using UnityEngine;
 using Common;
 using DataObj;
-using Common.TimerUtil;
 
 namespace UI.BackpackEquip
 {

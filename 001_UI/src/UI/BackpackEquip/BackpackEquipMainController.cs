@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DataObj;
 using Common;
-using Common.TimerUtil;
 using Common.Linq;
-using DataObj.Comparer;
 
 namespace UI.BackpackEquip
 {

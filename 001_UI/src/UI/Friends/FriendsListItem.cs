@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using DataObj;
 using Battle;
 using Common;
-using SkillEditor;
 using System;
-using UI.RankRace;
 
 namespace UI.Friends{
 	/// <summary>

@@ -4,9 +4,6 @@ using UnityEngine;
 using Common;
 using UI;
 using DataObj;
-using Const;
-using Newbie;
-using Scene;
 
 /// <summary>
 /// One row of the events list, which loads its thumbnail from the notice's URL and sends its notice

@@ -193,7 +193,7 @@ namespace UI.HeroDetail
         /// Builds a level 1 hero with default skills from only an id, for heroes the player may not
         /// own.
         /// </summary>
-        public static void DisplayHeroDetail(int heroId, OnBackBtnClickCallBack onClose)
+        public static void DisplayHeroDetail(int heroId, OnBackBtnClickCallBack onClose = null)
         {
             HeroObj hObj = new HeroObj();
             hObj.HeroId = heroId;

@@ -7,7 +7,6 @@ using DataObj;
 using RemoteService;
 
 using System.Linq;
-using Common.Resource;
 using UI.HeroDetail;
 
 namespace UI.Inn{

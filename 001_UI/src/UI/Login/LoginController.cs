@@ -156,7 +156,7 @@ namespace UI.Login
                   if (result.Data == null)
                   {
                       // 尚未创建角色
-                      GlobalData.Status |= GlobalData.GameStatus.PreCreateRole;
+                      GlobalData.Status |= GlobalData.GameStatus.InCreateRole;
 
                       // 卸载登陆界面Prefab
 

@@ -1,5 +1,4 @@
 using Common;
-using DataMgr;
 using UnityEngine;
 using WebView;
 

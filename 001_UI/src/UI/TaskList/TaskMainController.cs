@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using Common;
 using Common.Linq;
 using PopupWindows;
-using Engine.Utility;
 using TaskLib;
 using TaskLib.Tasks;
 using UI.TaskList;
-using UI.TaskList.CellViews;
 using UnityEngine;
 
 using Linq = Common.Linq;

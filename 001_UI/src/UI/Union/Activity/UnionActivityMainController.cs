@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using UI.ExchangeShop;
 using UnityEngine;
 
 namespace UI.Union.Activity

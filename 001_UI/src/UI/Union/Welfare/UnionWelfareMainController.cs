@@ -1,6 +1,5 @@
 using Common;
 using DataObj;
-using Dialog.Welfare;
 using UnityEngine;
 using UI.Union.Welfare.Shop;
 using UI.Union.Welfare;

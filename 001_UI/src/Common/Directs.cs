@@ -1,0 +1,13 @@
+namespace Common
+{
+    /// <summary>
+    /// 引导箭头方向
+    /// </summary>
+    public enum Directs
+    {
+        TOP,
+        DOWN,
+        LEFT,
+        RIGHT
+    }
+}

@@ -1,0 +1,11 @@
+namespace Payment
+{
+    /// <summary>
+    /// 支付渠道
+    /// </summary>
+    public enum PaymentType
+    {
+        IAppPay,
+        Uc
+    }
+}

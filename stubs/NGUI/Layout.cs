@@ -1,0 +1,250 @@
+// Stand-in of NGUI's layout and helpers (UIGrid, UITable, UIDraggablePanel, SpringPanel, UIDragObject, NGUIMath, NGUITools) for running the game's scripts outside Unity (not NGUI's code).
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+    public enum Arrangement { Horizontal, Vertical }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public int maxPerLine;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public bool sorted;
+    public bool hideInactive = true;
+    public bool repositionNow;
+
+    void Start() { Reposition(); }
+
+    void Update()
+    {
+        if (!repositionNow) return;
+        repositionNow = false;
+        Reposition();
+    }
+
+    // Children go cell by cell along the arrangement, wrapping after maxPerLine (0: one line).
+    public void Reposition()
+    {
+        int x = 0, y = 0;
+        foreach (Transform t in NGUITools.Children(transform, hideInactive, sorted))
+        {
+            float z = t.localPosition.z;
+            t.localPosition = arrangement == Arrangement.Horizontal
+                ? new Vector3(cellWidth * x, -cellHeight * y, z)
+                : new Vector3(cellWidth * y, -cellHeight * x, z);
+            if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+        }
+    }
+}
+
+public class UITable : MonoBehaviour
+{
+    public int columns;
+    public Vector2 padding = Vector2.zero;
+    public bool sorted;
+    public bool hideInactive = true;
+    public bool repositionNow;
+
+    public List<Transform> children { get { return NGUITools.Children(transform, hideInactive, sorted); } }
+
+    void Start() { Reposition(); }
+
+    void LateUpdate()
+    {
+        if (!repositionNow) return;
+        repositionNow = false;
+        Reposition();
+    }
+
+    // Each child takes the size of its widgets plus padding; rows wrap after columns (0: one row).
+    public void Reposition()
+    {
+        float x = 0f, y = 0f, rowHeight = 0f;
+        int col = 0;
+        foreach (Transform t in children)
+        {
+            Vector3 min, max, s = t.localScale;
+            NGUIMath.Relative(t, t, out min, out max);
+            min = new Vector3(min.x * s.x, min.y * s.y, 0f);
+            max = new Vector3(max.x * s.x, max.y * s.y, 0f);
+            t.localPosition = new Vector3(x + padding.x - min.x, -y - padding.y - max.y, t.localPosition.z);
+            x += max.x - min.x + padding.x * 2f;
+            rowHeight = Mathf.Max(rowHeight, max.y - min.y + padding.y * 2f);
+            if (columns > 0 && ++col >= columns)
+            {
+                col = 0;
+                x = 0f;
+                y += rowHeight;
+                rowHeight = 0f;
+            }
+        }
+    }
+}
+
+public class UIDraggablePanel : MonoBehaviour
+{
+    public delegate void OnDragFinished();
+
+    public OnDragFinished onDragFinished;
+    // Not in stock NGUI: the game's copy kept the farthest the panel may scroll on each axis.
+    public Vector2 maxClippingOffset;
+
+    public void ResetPosition()
+    {
+        UIPanel panel = NGUITools.Get<UIPanel>(gameObject);
+        if (panel != null) panel.ScrollToTopLeft();
+    }
+}
+
+// Eases a panel to a target position over game time, scrolling its clip area along.
+public class SpringPanel : MonoBehaviour
+{
+    public delegate void OnFinished();
+
+    public Vector3 target;
+    public float strength = 10f;
+    public OnFinished onFinished;
+
+    public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
+    {
+        SpringPanel sp = NGUITools.Get<SpringPanel>(go);
+        if (sp == null) sp = go.AddComponent<SpringPanel>();
+        sp.target = pos;
+        sp.strength = strength;
+        sp.onFinished = null;
+        sp.mLast = -1f;
+        sp.enabled = true;
+        return sp;
+    }
+
+    float mLast = -1f;
+
+    void Update()
+    {
+        Vector3 before = transform.localPosition;
+        Vector3 after = before + (target - before) * (1f - (float)System.Math.Exp(-strength * NGUITools.RealDelta(ref mLast)));
+        Vector3 left = target - after;
+        bool done = left.x * left.x + left.y * left.y + left.z * left.z < 0.0001f;
+        if (done) after = target;
+        UIPanel panel = NGUITools.Get<UIPanel>(gameObject);
+        if (panel != null) panel.MoveBy(after - before);
+        else transform.localPosition = after;
+        if (!done) return;
+        enabled = false;
+        if (onFinished != null) onFinished();
+    }
+}
+
+public class UIDragObject : MonoBehaviour
+{
+    public Transform target;
+    public Vector3 scale = Vector3.one;
+}
+
+public static class NGUIMath
+{
+    // Bounds, in root's space, of the widgets under child. A widget's size is its scale (pivot in the middle).
+    public static Bounds CalculateRelativeWidgetBounds(Transform root, Transform child)
+    {
+        Vector3 min, max;
+        Relative(root, child, out min, out max);
+        return new Bounds((min + max) * 0.5f, max - min);
+    }
+
+    internal static bool Relative(Transform root, Transform child, out Vector3 min, out Vector3 max)
+    {
+        min = max = Vector3.zero;
+        bool any = false;
+        foreach (UIWidget w in child.gameObject.GetComponentsInChildren<UIWidget>())
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                Vector3 p = i == 0 ? new Vector3(-0.5f, -0.5f, 0f) : new Vector3(0.5f, 0.5f, 0f);
+                for (Transform t = w.transform; t != null && t != root; t = t.parent)
+                {
+                    Vector3 s = t.localScale;
+                    p = new Vector3(p.x * s.x, p.y * s.y, p.z * s.z) + t.localPosition;
+                }
+                if (!any) { min = max = p; any = true; continue; }
+                min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
+                max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
+            }
+        }
+        return any;
+    }
+}
+
+public static class NGUITools
+{
+    public static void SetActive(GameObject go, bool state)
+    {
+        if (go != null) go.SetActive(state);
+    }
+
+    // Both ends included.
+    public static int RandomRange(int min, int max)
+    {
+        return min == max ? min : UnityEngine.Random.Range(min, max + 1);
+    }
+
+    // Removes colour codes: [RRGGBB] and [-].
+    public static string StripSymbols(string text)
+    {
+        return text == null ? null : Regex.Replace(text, @"\[(?:[0-9A-Fa-f]{6}|-)\]", "");
+    }
+
+    // Detached at once, so a grid or table repositioned this frame no longer counts it.
+    public static void Destroy(UnityEngine.Object obj)
+    {
+        if (obj == null) return;
+        GameObject go = obj as GameObject;
+        if (go != null) go.transform.parent = null;
+        UnityEngine.Object.Destroy(obj);
+    }
+
+    public static void DestroyImmediate(UnityEngine.Object obj)
+    {
+        if (obj != null) UnityEngine.Object.DestroyImmediate(obj);
+    }
+
+    public static T[] FindActive<T>() where T : Component
+    {
+        var list = new List<T>();
+        foreach (GameObject root in Engine.Roots.ToArray()) list.AddRange(root.GetComponentsInChildren<T>());
+        return list.ToArray();
+    }
+
+    public static void MakePixelPerfect(Transform t)
+    {
+        foreach (UIWidget w in t.gameObject.GetComponentsInChildren<UIWidget>()) w.MakePixelPerfect();
+    }
+
+    // Unscaled time since the caller's last frame (NGUI's animations ignore Time.timeScale).
+    internal static float RealDelta(ref float last)
+    {
+        float now = Time.realtimeSinceStartup;
+        float d = last < 0f ? 0f : Mathf.Min(now - last, 0.25f);
+        last = now;
+        return d;
+    }
+
+    // The component on go itself, or null (never adds one).
+    internal static T Get<T>(GameObject go) where T : Component
+    {
+        return go.GetExisting(typeof(T)) as T;
+    }
+
+    internal static List<Transform> Children(Transform t, bool activeOnly, bool sorted)
+    {
+        var list = new List<Transform>();
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Transform c = t.GetChild(i);
+            if (!activeOnly || c.gameObject.activeSelf) list.Add(c);
+        }
+        if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+        return list;
+    }
+}

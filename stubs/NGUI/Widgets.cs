@@ -1,0 +1,224 @@
+// Stand-in of NGUI's widgets (UIWidget, UILabel, UISprite, UITexture, UIPanel, UIInput, UISlider, UICheckbox, UIPopupList, UISpriteAnimation, Localization) for running the game's scripts outside Unity (not NGUI's code).
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+    public Color color = Color.white;
+    public int depth;
+
+    public float alpha { get { return color.a; } set { color.a = value; } }
+
+    // A blank atlas has no pixel sizes, so there is nothing to snap.
+    public virtual void MakePixelPerfect() { }
+}
+
+public class UILabel : UIWidget
+{
+    public string text = "";
+    public int maxLineCount;
+    public int lineWidth;
+}
+
+public class UISprite : UIWidget
+{
+    public string spriteName;
+}
+
+public class UITexture : UIWidget
+{
+    public Texture mainTexture;
+    public Shader shader;
+}
+
+public class UIDrawCall
+{
+    public enum Clipping { None, AlphaClip, SoftClip }
+}
+
+public class UIPanel : MonoBehaviour
+{
+    public Vector4 clipRange;
+    public Vector2 clipSoftness;
+    public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
+    public float alpha = 1f;
+
+    public void Refresh() { }
+
+    bool HasClip { get { return clipRange.z > 0f && clipRange.w > 0f; } }
+
+    // Moves the panel and shifts its clip area back, so the view scrolls and the content stays put.
+    internal void MoveBy(Vector3 delta)
+    {
+        transform.localPosition = transform.localPosition + delta;
+        clipRange.x -= delta.x;
+        clipRange.y -= delta.y;
+    }
+
+    // Scrolls so the content's top-left corner sits at the clip area's top-left corner.
+    internal void ScrollToTopLeft()
+    {
+        Vector3 min, max;
+        if (!HasClip || !NGUIMath.Relative(transform, transform, out min, out max)) return;
+        MoveBy(new Vector3(clipRange.x - clipRange.z * 0.5f - min.x, clipRange.y + clipRange.w * 0.5f - max.y, 0f));
+    }
+
+    public bool ConstrainTargetToBounds(Transform target, bool immediate)
+    {
+        Vector3 min, max;
+        if (target == null || !HasClip || !NGUIMath.Relative(transform, target, out min, out max)) return false;
+        float dx = Fit(min.x, max.x, clipRange.x - clipRange.z * 0.5f, clipRange.x + clipRange.z * 0.5f);
+        float dy = Fit(min.y, max.y, clipRange.y - clipRange.w * 0.5f, clipRange.y + clipRange.w * 0.5f);
+        if (dx == 0f && dy == 0f) return false;
+        target.localPosition = target.localPosition + new Vector3(dx, dy, 0f);
+        return true;
+    }
+
+    // Content larger than the area leaves no gap at either edge; smaller content stays inside.
+    static float Fit(float min, float max, float lo, float hi)
+    {
+        if (max - min > hi - lo) return min > lo ? lo - min : (max < hi ? hi - max : 0f);
+        return min < lo ? lo - min : (max > hi ? hi - max : 0f);
+    }
+}
+
+public class UIInput : MonoBehaviour
+{
+    public delegate char Validator(string currentText, char nextChar);
+
+    public string text = "";
+    public string defaultText = "";
+    public Validator validator;
+}
+
+public class UISlider : MonoBehaviour
+{
+    public delegate void OnValueChange(float val);
+
+    public OnValueChange onValueChange;
+    [SerializeField] float mValue = 1f;
+
+    public float sliderValue
+    {
+        get { return mValue; }
+        set
+        {
+            float v = value < 0f ? 0f : (value > 1f ? 1f : value);
+            if (v == mValue) return;
+            mValue = v;
+            if (onValueChange != null) onValueChange(v);
+        }
+    }
+}
+
+public class UICheckbox : MonoBehaviour
+{
+    public delegate void OnStateChange(bool state);
+
+    public OnStateChange onStateChange;
+    public string functionName = "OnActivate";
+    public GameObject eventReceiver;
+    [SerializeField] bool mChecked;
+
+    public bool isChecked
+    {
+        get { return mChecked; }
+        set
+        {
+            if (value == mChecked) return;
+            mChecked = value;
+            if (onStateChange != null) onStateChange(value);
+            if (string.IsNullOrEmpty(functionName)) return;
+            // Without a receiver the row that owns the checkbox (on it or above it) hears the change.
+            if (eventReceiver != null) eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
+            else gameObject.SendMessageUpwards(functionName, value, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    void OnClick()
+    {
+        if (enabled) isChecked = !isChecked;
+    }
+}
+
+public class UIPopupList : MonoBehaviour
+{
+    public delegate void OnSelectionChange(string item);
+
+    public List<string> items = new List<string>();
+    public OnSelectionChange onSelectionChange;
+    public string functionName = "OnSelectionChange";
+    public GameObject eventReceiver;
+    [SerializeField] string mSelection;
+
+    public string selection
+    {
+        get { return mSelection; }
+        set
+        {
+            if (value == mSelection) return;
+            mSelection = value;
+            if (onSelectionChange != null) onSelectionChange(value);
+            if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+                eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}
+
+// Sprites come from a blank atlas, so an animation counts as Frames frames at framesPerSecond.
+// The game only asks one-shot effects whether they still play, so loop is off unless set.
+public class UISpriteAnimation : MonoBehaviour
+{
+    const int Frames = 8;
+    public int framesPerSecond = 30;
+    public bool loop;
+    [SerializeField] string mPrefix = "";
+    float mTime;
+    bool mActive = true;
+
+    public bool isPlaying { get { return mActive; } }
+
+    public string namePrefix
+    {
+        get { return mPrefix; }
+        set { if (mPrefix != value) { mPrefix = value; Reset(); } }
+    }
+
+    public void Reset()
+    {
+        mActive = true;
+        mTime = 0f;
+    }
+
+    void Update()
+    {
+        if (!mActive || loop || framesPerSecond <= 0) return;
+        mTime += Time.deltaTime;
+        if (mTime * framesPerSecond >= Frames) mActive = false;
+    }
+}
+
+public class Localization : MonoBehaviour
+{
+    static Localization mInst;
+    public TextAsset[] languages;
+    string mLanguage;
+
+    public static Localization instance { get { return mInst; } }
+
+    public string currentLanguage
+    {
+        get { return mLanguage == null && languages != null && languages.Length > 0 ? languages[0].name : mLanguage; }
+        set { mLanguage = value; }
+    }
+
+    void Awake()
+    {
+        if (mInst == null) mInst = this;
+    }
+
+    void OnDestroy()
+    {
+        if (mInst == this) mInst = null;
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in of the WebView plug-in's WebViewObject for running the game's scripts outside Unity (not the plug-in's code); keeps its state and reports a loaded page on the next frame.
+using System;
+using UnityEngine;
+
+namespace WebView
+{
+    public class WebViewObject : MonoBehaviour
+    {
+        public class WebViewLinkEventArgs : EventArgs
+        {
+            public string Url;
+        }
+
+        public event EventHandler<WebViewLinkEventArgs> OnLoadPageFinishedEvent;
+
+        public bool Visibility { get; set; }
+        public string Url { get; private set; }
+        public Color BackgroundColor { get; private set; }
+        public int[] Margins { get; private set; }
+        string _loading;
+
+        public void Init(Action onReady) { if (onReady != null) onReady(); }
+        public void SetBackgroundColor(Color color) { BackgroundColor = color; }
+        public void SetMargins(int left, int top, int right, int bottom) { Margins = new[] { left, top, right, bottom }; }
+        public void LoadURL(string url) { _loading = url; }
+
+        void Update()
+        {
+            if (_loading == null) return;
+            Url = _loading;
+            _loading = null;
+            if (OnLoadPageFinishedEvent != null) OnLoadPageFinishedEvent(this, new WebViewLinkEventArgs { Url = Url });
+        }
+    }
+}
