@@ -13,7 +13,7 @@ static class Program
         var server = new GameServer.Server();
         Host.ServerUrl = server.Start();
         Host.DataPath = Path.Combine(Path.GetTempPath(), "game-play-data");
-        new GameObject("GameLoader").AddComponent<GLController>();
+        Application.LoadLevel("GameLoader"); // the first scene: its root holds GLController
         Host.RunFrames(300);
         Console.WriteLine("ready: tree | click <path> [method] | type <path> <text> | frames <n> | quit");
         string line;

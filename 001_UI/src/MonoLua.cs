@@ -46,6 +46,13 @@ public static class MonoLua
             GameLog.LogError(string.Format("Lua: {0}.{1} not found", table, method));
             return;
         }
-        fn.Call(args);
+        try
+        {
+            fn.Call(args);
+        }
+        catch (System.Exception e)
+        {
+            GameLog.LogError(string.Format("Lua: {0}.{1}: {2}", table, method, e.Message));
+        }
     }
 }

@@ -24,7 +24,7 @@ namespace UnityEngine
         {
             _className = className;
             if (_classes == null || !_classes.ContainsKey(className))
-                _classes = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types)
+                _classes = Engine.Assemblies().SelectMany(Types)
                     .Select(t => (t, a: t.GetCustomAttribute<JavaClassAttribute>())).Where(x => x.a != null)
                     .GroupBy(x => x.a.Name).ToDictionary(g => g.Key, g => g.First().t);
             if (!_classes.TryGetValue(className, out _type)) Debug.LogError("AndroidJavaClass: no stand-in for " + className);

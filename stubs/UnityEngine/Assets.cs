@@ -139,7 +139,8 @@ namespace UnityEngine
     }
 
     // Prefab/scene description, one item a line ('#' starts a comment):
-    //   <Type>  |  <Type>.<field> = Prefab/Path (asset ref) or "literal"  |  child <Path/Name>: <Type>, <Type>
+    //   <Type>  |  [<Child/Path>:]<Type>.<field> = Prefab/Path (asset ref) or "literal"  |  child <Path/Name>: <Type>, <Type>
+    //   (an inspector field takes the child named after it, if the description makes one)
     internal static class Prefabs
     {
         static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
@@ -182,16 +183,19 @@ namespace UnityEngine
                 }
                 else if (eq > 0)
                 {
-                    var lhs = line.Substring(0, eq).Trim();
+                    var lhs = line.Substring(0, eq).Trim(); // [Child/Path:]Type.field
                     int dot = lhs.LastIndexOf('.');
                     if (dot > 0) sets.Add((lhs.Substring(0, dot), lhs.Substring(dot + 1), line.Substring(eq + 1).Trim()));
                 }
                 else Add(root, line);
             }
-            foreach (var (tn, field, value) in sets)
+            foreach (var (path, field, value) in sets)
             {
+                int colon = path.IndexOf(':');
+                var tn = path.Substring(colon + 1);
+                var owner = colon < 0 ? root : root.transform.Find(path.Substring(0, colon))?.gameObject;
                 var t = FindType(tn);
-                var c = t == null ? null : root.GetExisting(t) ?? Add(root, tn);
+                var c = t == null || owner == null ? null : owner.GetExisting(t) ?? Add(owner, tn);
                 if (c != null) Assign(c, field, value, resolve);
             }
             foreach (var g in root.Walk(false).ToList())
@@ -209,7 +213,7 @@ namespace UnityEngine
         internal static Type FindType(string name)
         {
             if (Types.TryGetValue(name, out var t) && t != null) return t;
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (var a in Engine.Assemblies())
                 if ((t = a.GetType(name) ?? a.GetType("UnityEngine." + name)) != null) break;
             return Types[name] = t;
         }
@@ -295,10 +299,11 @@ namespace UnityEngine
                     while (up != null && up.gameObject.GetExisting(ft) == null) up = up._parent;
                     if (up != null) { f.SetValue(c, up.gameObject.GetExisting(ft)); continue; }
                 }
-                if (depth >= 4) continue;
-                var child = new GameObject(f.Name, false) { _blank = true };
-                go.transform.Adopt(child.transform);
-                f.SetValue(c, isGo ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft));
+                var named = go.transform.Find(f.Name)?.gameObject; // a child the description names after the field
+                if (depth >= 4 && named == null) continue;
+                var child = named ?? new GameObject(f.Name, false) { _blank = true };
+                if (named == null) go.transform.Adopt(child.transform);
+                f.SetValue(c, isGo ? child : ft == typeof(Transform) ? child.transform : (object)(child.GetExisting(ft) ?? child.AddComponent(ft)));
             }
         }
     }

@@ -59,6 +59,19 @@ namespace UnityEngine
         internal static readonly List<(string go, string method, string message)> Sends = new List<(string, string, string)>();
         internal static string PendingLevel;
         internal static int FrameCount;
+        static bool _loaded;
+
+        // The loaded assemblies, after loading once every one beside the program (as Unity's player holds all the game's scripts).
+        internal static System.Reflection.Assembly[] Assemblies()
+        {
+            if (!_loaded)
+            {
+                _loaded = true;
+                foreach (var f in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                    try { System.Reflection.Assembly.LoadFrom(f); } catch (Exception) { }
+            }
+            return AppDomain.CurrentDomain.GetAssemblies();
+        }
         internal static float GameTime, RealTime;
         static bool _inFrame;
 

@@ -9,7 +9,7 @@ namespace UI.Login
 {
     public class RegisterController : MonoBehaviour
     {
-        private static Regex _regex = new Regex("^[a-zA-Z0-9\\_]+$");
+        private static Regex _regex = new Regex("^[a-zA-Z0-9_]+$");
         public UIInput InputAccount;
         public UIInput InputPassword;
         public UIInput InputPasswordConfirm;
