@@ -1,0 +1,71 @@
+// The game as the start runs it, shared by every test: the server stand-in, the engine stand-in pointed at it,
+// the first scene loaded and the player's way in to the main page. Helpers stand for the host (frames, taps).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+
+    public class GameFixture : IDisposable
+    {
+        public readonly GameServer.Server Server = new GameServer.Server();
+
+        public GameFixture()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
+            Host.ResourcesPath = Path.Combine(dir.FullName, "001_UI", "Resources");
+            Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Host.ServerUrl = Server.Start();
+            Application.LoadLevel("GameLoader");
+            Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UI.Login.ServerInfoController)).Length > 0, 2000);
+            Call(Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick");
+            Until(() => MainPageController.Instance != null, 2000);
+        }
+
+        /// <summary>Runs frames until the condition holds (at most max frames); true if it held.</summary>
+        public bool Until(Func<bool> condition, int max = 400)
+        {
+            for (int i = 0; i < max && !condition(); i++) Host.Frame();
+            return condition();
+        }
+
+        public void Frames(int n = 40) => Host.RunFrames(n);
+
+        /// <summary>A tap on the object, as UICamera delivers it, then frames.</summary>
+        public void Tap(GameObject go, int frames = 40) { UICamera.Click(go); Frames(frames); }
+
+        /// <summary>Calls a handler by name, as the prefab's UIButtonMessage would, then frames.</summary>
+        public void Call(GameObject go, string method, int frames = 40)
+        {
+            go.SendMessage(method, go, SendMessageOptions.DontRequireReceiver);
+            Frames(frames);
+        }
+
+        /// <summary>An object by its path from a root, e.g. "Navigation/ContentPanel".</summary>
+        public GameObject Find(string path)
+        {
+            var parts = path.Split('/', 2);
+            var root = Host.Roots.FirstOrDefault(r => r != null && r.name == parts[0]);
+            return root == null || parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
+        }
+
+        /// <summary>The requests the server got from mark on (mark = Server.Requests.Count before the action).</summary>
+        public List<GameServer.Request> Sent(int mark, string service = null) =>
+            Server.Requests.Skip(mark).Where(r => service == null || r.Service + "." + r.Method == service).ToList();
+
+        /// <summary>Every active label text under the object.</summary>
+        public string Texts(GameObject go) =>
+            string.Join("|", go.GetComponentsInChildren<UILabel>().Select(l => l.text));
+
+        public void Dispose() => Server.Stop();
+    }
+}
