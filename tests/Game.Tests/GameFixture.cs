@@ -20,9 +20,7 @@ namespace Game.Tests
 
         public GameFixture()
         {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
-            Host.ResourcesPath = Path.Combine(dir.FullName, "001_UI", "Resources");
+            Host.ResourcesPath = Path.GetFullPath(Path.Combine(SourceDir(), "../../001_UI/Resources"));
             Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Host.ServerUrl = Server.Start();
             Application.LoadLevel("GameLoader");
@@ -30,6 +28,8 @@ namespace Game.Tests
             Call(Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick");
             Until(() => MainPageController.Instance != null, 2000);
         }
+
+        static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
         /// <summary>Runs frames until the condition holds (at most max frames); true if it held.</summary>
         public bool Until(Func<bool> condition, int max = 400)

@@ -91,9 +91,9 @@ namespace UI.Login
                             rs =>
                             {
                                 Waiting.RemoveAll();
-                                if (rs.IsSuccess && OnLoginComplete != null && result.Data is IDictionary)
+                                if (rs.IsSuccess && OnLoginComplete != null && rs.Data is IDictionary)
                                 {
-                                    OnLoginComplete(result.Data as IDictionary);
+                                    OnLoginComplete(rs.Data as IDictionary);
                                 }
                             });
                     }
