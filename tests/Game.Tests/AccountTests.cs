@@ -81,5 +81,28 @@ namespace Game.Tests
             Assert.NotNull(login.ControllerServerInfo.ServerData["serverList"]);
             BackIn(login);
         }
+
+        // J6: a server with no role yet plays the prologue, then the role is named and created and the game entered.
+        [Fact]
+        public void ANewPlayerCreatesTheRole()
+        {
+            var login = ToLogin();
+            g.Server.SetReply("PlayerService.loginToServer", "null");
+            int mark = g.Server.Requests.Count;
+            try { g.Call(login.ControllerServerInfo.gameObject, "OnEnterGameBtnClick", 0); }
+            finally { g.Server.SetReply("PlayerService.loginToServer", null); }
+            Assert.True(g.Until(() => Object.FindObjectsOfType(typeof(PreCreateRole)).Length > 0, 400));
+            Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InCreateRole));
+            var create = (RoleCreationController)null;
+            Assert.True(g.Until(() => (create = (RoleCreationController)Object.FindObjectsOfType(typeof(RoleCreationController)).FirstOrDefault()) != null, 3000));
+            g.Call(create.gameObject, "OnNextBtnClick");
+            create.InputArmyName.text = "测试军团";
+            g.Call(create.gameObject, "OnGameStartClick", 0);
+            var sent = g.Sent(mark, "PlayerService.createRole").Single();
+            Assert.Equal("测试军团", (string)sent.Params["playerName"]);
+            Assert.Equal(125, (int)sent.Params["heroId"]);       // the middle of main/roleHeroIds is picked first
+            Assert.True(g.Until(() => MainPageController.Instance != null, 1200));
+            Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InCreateRole));
+        }
     }
 }
