@@ -51,7 +51,7 @@ static class Program
     static void Print(Transform t, string indent)
     {
         if (!t.gameObject.activeSelf) return;
-        var label = t.GetComponent<UILabel>();
+        var label = t.gameObject.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.transform == t); // finds, never adds
         Console.WriteLine(indent + t.name + (label != null ? " \"" + label.text + "\"" : ""));
         foreach (Transform c in t) Print(c, indent + "  ");
     }
