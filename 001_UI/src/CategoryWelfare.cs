@@ -14,6 +14,7 @@ public class CategoryWelfare : MonoBehaviour {
 	
 	public void Display ()
 	{
-		
+		// 每次切到福利标签, 重新获取公会信息并刷新各福利条目
+		UI.Union.Welfare.UnionWelfareMainController.Instance.Init();
 	}
 }

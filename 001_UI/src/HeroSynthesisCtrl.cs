@@ -258,6 +258,7 @@ public class HeroSynthesisCtrl : MonoBehaviour
         keys.AddRange(SynthesisComps.Select(comp => comp.CompHeroKey));
 
         Waiting.Display(-1);
+        RemoteClient.Instance.ReincarnateHero(keys, 0, result => { Waiting.RemoveAll(); if (result.IsSuccess) SelectedHero = null; });
     }
 
     public bool TargetSelectorEnabled

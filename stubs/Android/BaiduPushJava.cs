@@ -35,7 +35,8 @@ namespace AndroidJava
             Answer("OnDeleteTagsFinished", "errorCode", "0", "requestId", NextId());
         }
         public static void listTags() { Answer("OnListTagsFinished", "errorCode", "0", "requestId", NextId(), "tags", string.Join(",", Tags)); }
-        public static void openRichMediaList() { }
+        public static bool RichMediaListOpened;
+        public static void openRichMediaList() { RichMediaListOpened = true; }
 
         // for a test: the server pushes a message (title null) or a notification
         public static void Push(string message, string customContent = "", string title = null)

@@ -22,7 +22,7 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-    public string spriteName;
+    public string spriteName = "";
 }
 
 public class UITexture : UIWidget

@@ -139,8 +139,8 @@ namespace UnityEngine
     }
 
     // Prefab/scene description, one item a line ('#' starts a comment):
-    //   <Type>  |  [<Child/Path>:]<Type>.<field> = Prefab/Path (asset ref) or "literal"  |  child <Path/Name>: <Type>, <Type>
-    //   (an inspector field takes the child named after it, if the description makes one)
+    //   <Type>  |  inactive [<Child/Path>]  |  [<Child/Path>:]<Type>.<field> = Prefab/Path (asset ref) or "literal"  |  child <Path/Name>: <Type>, <Type>
+    //   (an inspector field takes the child named after it, if the description makes one; a value may name a child path, e.g. for arrays, or "." the root)
     internal static class Prefabs
     {
         static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
@@ -187,6 +187,8 @@ namespace UnityEngine
                     int dot = lhs.LastIndexOf('.');
                     if (dot > 0) sets.Add((lhs.Substring(0, dot), lhs.Substring(dot + 1), line.Substring(eq + 1).Trim()));
                 }
+                else if (line == "inactive" || line.StartsWith("inactive ")) // saved inactive (activated by its user)
+                    (line.Length > 9 ? root.transform.Find(line.Substring(9).Trim()).gameObject : root)._activeSelf = false;
                 else Add(root, line);
             }
             foreach (var (path, field, value) in sets)
@@ -196,7 +198,7 @@ namespace UnityEngine
                 var owner = colon < 0 ? root : root.transform.Find(path.Substring(0, colon))?.gameObject;
                 var t = FindType(tn);
                 var c = t == null || owner == null ? null : owner.GetExisting(t) ?? Add(owner, tn);
-                if (c != null) Assign(c, field, value, resolve);
+                if (c != null) Assign(c, field, value, p => p == "." ? root : (Object)root.transform.Find(p)?.gameObject ?? resolve(p)); // "." the root, a child path of this prefab, else an asset
             }
             foreach (var g in root.Walk(false).ToList())
                 foreach (var c in g._components.ToArray()) Fill(c);
@@ -292,7 +294,7 @@ namespace UnityEngine
             {
                 var ft = f.FieldType;
                 bool isGo = ft == typeof(GameObject), isComp = typeof(Component).IsAssignableFrom(ft) && (ft == typeof(Transform) || GameObject.CanAdd(ft));
-                if (!(isGo || isComp) || f.IsDefined(typeof(HideInInspector)) || (Object)f.GetValue(c) != null) continue;
+                if (!(isGo || isComp) || f.IsDefined(typeof(HideInInspector)) || f.Name.EndsWith("k__BackingField") || (Object)f.GetValue(c) != null) continue;
                 if (isComp && go._blank)
                 {
                     var up = go.transform._parent;

@@ -225,6 +225,7 @@ namespace UnityEngine
                 }
                 foreach (var c in Coroutines.ToArray())
                     if (!c.Done && FrameCount > c.YieldFrame && Ready(c)) Step(c);
+                Triggers();
                 Each("LateUpdate");
                 for (int guard = 0; guard < 100; guard++)
                 {
@@ -240,6 +241,27 @@ namespace UnityEngine
                 Host.KeysDown.Clear();
             }
             finally { _inFrame = false; }
+        }
+
+        // Trigger contacts: a collider whose object has a script with OnTriggerEnter gets it (with the other collider)
+        // when the bounds of an enabled collider on an object with a Rigidbody start to overlap its own.
+        static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
+        static readonly Dictionary<Type, bool> HasTrigger = new Dictionary<Type, bool>();
+        static void Triggers()
+        {
+            var rec = Behaviours.Where(b => !b._destroyed && b.gameObject.Live && (HasTrigger.TryGetValue(b.GetType(), out var h) ? h
+                    : HasTrigger[b.GetType()] = b.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null))
+                .Select(b => b.gameObject.GetExisting(typeof(Collider)) as Collider).Where(c => c != null && c.enabled).Distinct().ToList();
+            var now = new HashSet<(Collider, Collider)>();
+            if (rec.Count > 0)
+                foreach (var b in Roots.ToArray().SelectMany(r => r.Walk(true)).Where(g => g.GetExisting(typeof(Rigidbody)) != null).SelectMany(g => g._components.OfType<Collider>()).Where(c => c.enabled).ToList())
+                    foreach (var a in rec)
+                    {
+                        Bounds x = a.bounds, y = b.bounds;
+                        if (a.gameObject == b.gameObject || Math.Abs(x.center.x - y.center.x) > x.extents.x + y.extents.x || Math.Abs(x.center.y - y.center.y) > x.extents.y + y.extents.y || Math.Abs(x.center.z - y.center.z) > x.extents.z + y.extents.z) continue;
+                        if (now.Add((a, b)) && !_touching.Contains((a, b)) && a.gameObject.Live) a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+                    }
+            _touching = now;
         }
 
         static void Each(string message)
@@ -267,10 +289,15 @@ namespace UnityEngine
                 if (!r._keep && (r.hideFlags & HideFlags.DontSave) == 0) DestroyNow(r);
             var file = Path.Combine(Host.ResourcesPath ?? "", "Scenes", name + ".scene");
             if (!File.Exists(file)) { Debug.LogError("Scene not found: " + file); return; }
-            var root = Prefabs.Build(File.ReadAllText(file), name, p => Resources.Load(p));
-            root._asset = false;
-            Roots.Add(root);
-            Refresh(root);
+            // the scene's root, named after it; a line "--- <Name>" starts another root object of the scene
+            foreach (var part in ("--- " + name + "\n" + File.ReadAllText(file)).Split("--- ", StringSplitOptions.RemoveEmptyEntries))
+            {
+                int nl = part.IndexOf('\n');
+                var root = Prefabs.Build(nl < 0 ? "" : part.Substring(nl + 1), (nl < 0 ? part : part.Substring(0, nl)).Trim(), p => Resources.Load(p));
+                root._asset = false;
+                Roots.Add(root);
+                Refresh(root);
+            }
         }
 
         internal static void Reset()

@@ -11,7 +11,7 @@ namespace Game.Tests
     public class AccountTests
     {
         readonly GameFixture g;
-        public AccountTests(GameFixture g) { this.g = g; }
+        public AccountTests(GameFixture g) { this.g = g; g.Home(); }
 
         LoginController Login() =>
             (LoginController)Object.FindObjectsOfType(typeof(LoginController)).FirstOrDefault();
@@ -23,6 +23,7 @@ namespace Game.Tests
             Navigation.currentPageName = string.Empty;
             Application.LoadLevel("Login");
             Assert.True(g.Until(() => Login() != null && Login().ControllerServerInfo.ServerData != null, 600));
+            g.CloseNotice();
             return Login();
         }
 

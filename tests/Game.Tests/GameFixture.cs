@@ -25,6 +25,7 @@ namespace Game.Tests
             Host.ServerUrl = Server.Start();
             Application.LoadLevel("GameLoader");
             Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UI.Login.ServerInfoController)).Length > 0, 2000);
+            CloseNotice();
             Call(Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick");
             Until(() => MainPageController.Instance != null, 2000);
         }
@@ -36,6 +37,33 @@ namespace Game.Tests
         {
             for (int i = 0; i < max && !condition(); i++) Host.Frame();
             return condition();
+        }
+
+        /// <summary>Back to the main page with nothing over it, whatever an earlier test left: each test class starts here.</summary>
+        public void Home()
+        {
+            Time.timeScale = 1;
+            PopupSystemConfirm.Dispose();
+            PopupInfo.RemoveAll();
+            foreach (var r in Host.Roots.ToArray())
+            {
+                if (r == null) continue;
+                if (r.GetComponent<Battle.BattleController>() != null) UnityEngine.Object.DestroyImmediate(r);
+                else foreach (var w in r.GetComponentsInChildren<PopupWindow>(true)) UnityEngine.Object.Destroy(w.gameObject);
+            }
+            Frames(4);
+            var nav = Find("Navigation");
+            if (nav != null && !nav.activeSelf) nav.SetActive(true);
+            if (Navigation.Instance == null) return;
+            Navigation.Instance.DisplayMainPage();
+            Until(() => MainPageController.Instance != null, 200);
+        }
+
+        /// <summary>The player closes the system notice the log-in shows.</summary>
+        public void CloseNotice()
+        {
+            foreach (UI.SystemNotice.SystemNoticeMainController n in UnityEngine.Object.FindObjectsOfType(typeof(UI.SystemNotice.SystemNoticeMainController)))
+                Call(n.gameObject, "OnCloseBtnClick", 4);
         }
 
         public void Frames(int n = 40) => Host.RunFrames(n);

@@ -9,7 +9,7 @@ namespace Game.Tests
     public class LoadingTests
     {
         readonly GameFixture g;
-        public LoadingTests(GameFixture g) { this.g = g; }
+        public LoadingTests(GameFixture g) { this.g = g; g.Home(); }
 
         // The start cached the common prefabs GLController names, from the bundles BundleManager fetched.
         [Fact]

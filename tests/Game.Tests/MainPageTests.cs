@@ -9,7 +9,7 @@ namespace Game.Tests
     public class MainPageTests
     {
         readonly GameFixture g;
-        public MainPageTests(GameFixture g) { this.g = g; }
+        public MainPageTests(GameFixture g) { this.g = g; g.Home(); }
 
         // J7: the main page swaps pages under the content panel and comes back; the HUD shows the player.
         [Fact]

@@ -10,7 +10,7 @@ namespace Game.Tests
     public class PopupTests
     {
         readonly GameFixture g;
-        public PopupTests(GameFixture g) { this.g = g; }
+        public PopupTests(GameFixture g) { this.g = g; g.Home(); }
 
         static T[] All<T>() where T : Object => Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 

@@ -11,7 +11,7 @@ namespace Game.Tests
     public class StartTests
     {
         readonly GameFixture g;
-        public StartTests(GameFixture g) { this.g = g; }
+        public StartTests(GameFixture g) { this.g = g; g.Home(); }
 
         // J1: the launch fetched the configs and the bundles and kept them on the device.
         [Fact]
@@ -30,6 +30,7 @@ namespace Game.Tests
             g.Server.Available = false;
             g.Server.ServerMsg = "停服维护";
             Navigation.currentPageName = string.Empty;             // as after a restart
+            foreach (TouchEffect t in Object.FindObjectsOfType(typeof(TouchEffect))) Object.Destroy(t.gameObject);
             Application.LoadLevel("GameLoader");
             Assert.True(g.Until(() => PopupSystemConfirm.Instance != null, 400));
             Assert.Equal("停服维护", PopupSystemConfirm.Instance.MsgLabel.text);
@@ -37,6 +38,7 @@ namespace Game.Tests
             g.Call(PopupSystemConfirm.Instance.gameObject, "ConfirmButtonClicked", 0);
             Assert.True(g.Until(() => Object.FindObjectsOfType(typeof(ServerInfoController)).Length > 0, 2000));
             Assert.True(PopupSystemConfirm.Instance == null);
+            g.CloseNotice();
             g.Call(g.Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick", 0);
             Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
         }

@@ -554,9 +554,9 @@ namespace Battle
             {
                 StartCoroutine(BtlUi.PlayResult(isWin, () =>
                 {
-                    // Ok fades out and exits. Any other button replays the battle instead.
+                    // Close (Cancel) fades out and exits. Any other button replays the battle instead.
                     BtlUi.ShowBattleResult(BtlResult, button => {
-                    if (button == MessageBox.ButtonType.Confirm)
+                    if (button == MessageBox.ButtonType.Cancel)
                     {
                         FadeOutExit(isSkipped);
                     }

@@ -18,6 +18,7 @@ namespace UI.Activity
         public GameObject ArenaPrefab;
         public GameObject TowerPrefab;
         public GameObject SpecialPrefab;
+        public GameObject GoldGardenPrefab, RoulettePrefab, SpringPrefab, ChristmasBalloonPrefab, DailyFountainPrefab;
 
         /** 界面加载完成前要求打开特殊副本时, 由新界面在 Start 中打开 */
         private static bool _pendingSpecial;
@@ -81,6 +82,12 @@ namespace UI.Activity
             RemoveCurrent();
             SwitchToActivityList(true);
         }
+
+        void OnGoldGardenBtnClick() { Open(GoldGardenPrefab, "gui_activity_into_goldgarden"); }
+        void OnRouletteBtnClick() { Open(RoulettePrefab, "gui_activity_into_roulette"); }
+        void OnSpringBtnClick() { Open(SpringPrefab, "gui_activity_into_spring"); }
+        void OnChristmasBalloonBtnClick() { Open(ChristmasBalloonPrefab, "gui_activity_into_christmas"); }
+        void OnDailyFountainBtnClick() { Open(DailyFountainPrefab, "gui_activity_into_fountain"); }
 
         public void BackToMain()
         {

@@ -51,9 +51,24 @@ namespace UI.Union.Welfare {
 
         public void Init() {
             var unionId = GlobalData.Player.UnionId;
+            Waiting.Display(-1);
+            RemoteClient.Instance.GetUnionInfo(unionId, result => {
+                Waiting.RemoveAll();
+                if (result.IsSuccess) {
+                    RefreshWelfare(GlobalData.Player.Union);
+                }
+            });
         }
 
         void RefreshWelfare(UnionObj unionObj) {
+            if (unionObj == null) {
+                return;
+            }
+            // 回到福利列表, 各条目按新的公会数据重画 (RefreshVal 读 GlobalData.Player.Union)
+            SwitchToActivityList(true);
+            ItemUnionShop.SendMessage("RefreshVal");
+            ItemUnionTech.SendMessage("RefreshVal");
+            ItemUnionRune.SendMessage("RefreshVal");
         }
 
         void OnBackBtnClicked() {

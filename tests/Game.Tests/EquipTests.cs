@@ -1,0 +1,368 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Common;
+using DataObj;
+using UI.BackpackEquip;
+using UI.BackpackItems;
+using UI.EquipOperation;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("game")]
+    public class EquipTests : IDisposable
+    {
+        readonly GameFixture g;
+        readonly (int level, long gold, int quota) _kept;
+        readonly KeyValuePair<string, EquipObj>[] _gear;
+        readonly KeyValuePair<string, BackpackItemObj>[] _items;
+
+        // Every test starts from the gear, items and quota of the player part, and leaves the player as it found it.
+        public EquipTests(GameFixture g)
+        {
+            this.g = g;
+            g.Home();
+            var p = GlobalData.Player;
+            (_kept, _gear, _items) = ((p.Level, p.Gold, p.FreeRefineQuota), p.BackpackEquip.ToArray(), p.BackpackItem.ToArray());
+            p.InitData((IDictionary)fastJSON.JSON.Instance.Parse(File.ReadAllText(Path.Combine(g.Server.DataPath, "player.equip.json"))));
+            // A popup left open elsewhere would hold the popup queue: closed as its button would.
+            for (int i = 0; i < 3; i++, g.Frames(5))
+                foreach (PopupWindow w in UnityEngine.Object.FindObjectsOfType(typeof(PopupWindow))) w.Close(MessageBox.ButtonType.Cancel);
+        }
+
+        public void Dispose()
+        {
+            var p = GlobalData.Player;
+            (p.Level, p.Gold, p.FreeRefineQuota) = _kept;
+            p.BackpackEquip.Clear();
+            p.BackpackItem.Clear();
+            foreach (var kv in _gear) p.BackpackEquip.Add(kv);
+            foreach (var kv in _items) p.BackpackItem.Add(kv);
+        }
+
+        static string Msg => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
+
+        void Confirm() => g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked");
+
+        // The reward popup's texts; it is closed, as its button does.
+        string Reward()
+        {
+            var d = ((Component)UnityEngine.Object.FindObjectsOfType(typeof(PopupWindows.PopupRewardDialogController)).Single()).gameObject;
+            var texts = g.Texts(d);
+            g.Call(d, "ConfirmButtonClicked");
+            return texts;
+        }
+
+        // Opens the page through the navigation (from the main page, so it is built afresh).
+        T Open<T>(Action display) where T : Component
+        {
+            Navigation.Instance.DisplayMainPage();
+            g.Frames(5);
+            display();
+            g.Until(() => UnityEngine.Object.FindObjectsOfType(typeof(T)).Length > 0);
+            g.Frames(5);
+            return (T)UnityEngine.Object.FindObjectsOfType(typeof(T))[0];
+        }
+
+        BackpackEquipMainController Gear() => Open<BackpackEquipMainController>(Navigation.Instance.DisplayBackpackEquip);
+
+        static BackpackEquipItemController[] Rows(Component page) =>
+            page.gameObject.GetComponentsInChildren<BackpackEquipItemController>().Where(r => r.transform.parent.name == "GoEquipItemContainer").ToArray();
+
+        // Opens an operation panel from the gear's row in the bag (its tab picked first), at the given player level.
+        T Op<T>(string key, string handler, int level) where T : MonoBehaviour
+        {
+            var page = Gear();
+            var tab = new[] { "OnWeaponBtnClick", "OnArmorBtnClick", "OnHeadArmorBtnClick", "OnDecorationBtnClick", "OnTreasureBtnClick" };
+            g.Call(page.gameObject, tab["abhdt".IndexOf(GlobalData.Player.BackpackEquip[key].Category)], 5);
+            GlobalData.Player.Level = level;
+            g.Call(Row(page, key).gameObject, handler);
+            return page.gameObject.GetComponentInChildren<T>();
+        }
+
+        static MonoBehaviour Panel(Component page) =>
+            page.gameObject.GetComponentsInChildren<MonoBehaviour>().SingleOrDefault(c => c is EquipEnhanceMainController or EquipRefineMainController or EquipMountMainController);
+
+        static BackpackEquipItemController Row(Component page, string key) => Rows(page).Single(r => r.Equip.EquipKey == key);
+
+        // J25: the weapon tab lists weapons; the armour tab armour; decomposing one sends it and drops its row.
+        [Fact]
+        public void GearBagFiltersAndDecomposesOne()
+        {
+            var page = Gear();
+            Assert.All(Rows(page), r => Assert.Equal("a", r.Equip.Category));
+            Assert.Contains("铜剑", g.Texts(Row(page, "pe1").gameObject));
+            g.Call(page.gameObject, "OnArmorBtnClick");
+            Assert.All(Rows(page), r => Assert.Equal("b", r.Equip.Category));
+            Assert.Contains(Rows(page), r => r.Equip.EquipKey == "pe2");
+
+            g.Call(page.gameObject, "OnWeaponBtnClick");
+            int total = GlobalData.Player.BackpackEquip.Count, mark = g.Server.Requests.Count;
+            g.Call(Row(page, "pe1").gameObject, "OnDecompseBtnClick");
+            Confirm();
+            Assert.Equal("pe1", (string)g.Sent(mark, "BackpackService.decomposeEquip").Single().Params["equipKey"]);
+            Assert.NotEmpty(Reward());
+            Assert.DoesNotContain(Rows(page), r => r.Equip.EquipKey == "pe1");
+            Assert.StartsWith((total - 1 + GlobalData.Player.HeroInfo.HeroDic.Sum(h => h.Value.EquipDict.Count)) + "/", page.LabelEquipNum.text);
+        }
+
+        // J25 rules: decompose-all takes only unworn gear under 3 stars; gear with gems is refused; a 1-star piece cannot be refined.
+        [Fact]
+        public void GearBagDecomposesLowQualityAndRefusesSomeActions()
+        {
+            var page = Gear();
+            int mark = g.Server.Requests.Count;
+            g.Call(page.gameObject, "OnTreasureBtnClick");
+            g.Call(Row(page, "pe4").gameObject, "OnDecompseBtnClick", 5);
+            Assert.Contains("请先卸下宝石", Msg);
+            g.Call(page.gameObject, "OnHeadArmorBtnClick");
+            g.Call(Row(page, "pe3").gameObject, "OnRefineBtnClick", 5);
+            Assert.Equal("1星(绿色)装备不能精炼", Msg);
+            Assert.Empty(g.Sent(mark));
+
+            g.Call(page.gameObject, "DecomposeAllBtnClick");
+            Assert.Contains("总数:" + GlobalData.Player.BackpackEquip.Count(e => e.Value.Quality < 3) + ".", MessageBox.PopupConfirmWindow.MsgLabel.text);
+            Confirm();
+            Assert.Single(g.Sent(mark, "BackpackService.decomposeEquipByOneKey"));
+            Assert.NotEmpty(Reward());
+            Assert.All(GlobalData.Player.BackpackEquip.Values, e => Assert.True(e.Quality >= 3));
+            Assert.Contains("pe4", GlobalData.Player.BackpackEquip.Keys);
+            Assert.DoesNotContain(Rows(page), r => r.Equip.EquipKey == "pe3");
+            g.Call(page.gameObject, "DecomposeAllBtnClick", 5);
+            Assert.Equal("您没有2星(蓝色)及1星(绿色)的装备", Msg);
+        }
+
+        // J25 level gates: enhance opens at 8, refine at 9, gems at 12; below, a message and no panel.
+        [Fact]
+        public void GearActionsOpenAtTheirLevel()
+        {
+            foreach (var (handler, level, refused, panel) in new[] { ("OnEnhanceBtnClick", 8, "装备强化", typeof(EquipEnhanceMainController)),
+                ("OnRefineBtnClick", 9, "装备精炼", typeof(EquipRefineMainController)), ("OnAttachBtnClick", 12, "宝石镶嵌", typeof(EquipMountMainController)) })
+            {
+                var page = Gear();
+                GlobalData.Player.Level = level - 1;
+                g.Call(Row(page, "pe1").gameObject, handler, 5);
+                Assert.Equal(refused + "功能" + level + "级开放", Msg);
+                Assert.Null(Panel(page));
+                GlobalData.Player.Level = level;
+                g.Call(Row(page, "pe1").gameObject, handler);
+                Assert.IsType(panel, Panel(page));
+            }
+        }
+
+        // J26: upgrade spends star souls (cost from the config) for the next grade; append +1, then append to the player level with gold.
+        [Fact]
+        public void EnhanceUpgradesAndAppends()
+        {
+            GlobalData.Player.Gold = 5000;
+            var p = Op<EquipEnhanceMainController>("pe1", "OnEnhanceBtnClick", 10);
+            Assert.Equal(("15", "20", "200"), (p.LabelConsumeXingHun.text, p.LabelCurrXingHun.text, p.LabelAppendConsumGold.text));
+            int mark = g.Server.Requests.Count;
+            g.Call(p.gameObject, "OnUpgradeBtnClick", 10);
+            Assert.Equal("pe1", (string)g.Sent(mark, "BackpackService.upgradeEquip").Single().Params["equipKey"]);
+            Assert.Equal("升级成功", Msg);
+            Assert.Contains("Lv10 精铜剑", p.LabelNameUpgradeFrom.text);
+            Assert.Equal(5, GlobalData.Player.BackpackItem["31005"].Num);
+
+            g.Call(p.gameObject, "OnAppendBtnClick", 10);
+            Assert.Equal(1, (int)g.Sent(mark, "BackpackService.appendEquip").Single().Params["appendLvl"]);
+            Assert.Equal("追加成功", Msg);
+            Assert.EndsWith("精铜剑+1", p.LabelNameAppendFrom.text);
+            g.Call(p.gameObject, "OnAppendAllBtnClick");
+            Assert.Equal("【精铜剑】追加到10, 消耗金币2700", MessageBox.PopupConfirmWindow.MsgLabel.text);
+            Confirm();
+            Assert.Equal(10, (int)g.Sent(mark, "BackpackService.appendEquip").Last().Params["appendLvl"]);
+            Assert.Equal(10, GlobalData.Player.BackpackEquip["pe1"].AppendLevel);
+        }
+
+        // J26 rules: orange gear reads its own cost table; short star souls or gold send nothing; grade and append are capped by the player level.
+        [Fact]
+        public void EnhanceKeepsToCostsAndLevelCaps()
+        {
+            Assert.Equal("60", Op<EquipEnhanceMainController>("pe4", "OnEnhanceBtnClick", 10).LabelConsumeXingHun.text);
+
+            GlobalData.Player.BackpackItem["31005"].Num = 10;
+            GlobalData.Player.Gold = 100;
+            var p = Op<EquipEnhanceMainController>("pe1", "OnEnhanceBtnClick", 8);
+            Assert.Equal(("[FFF722]10", "[FFF722]200"), (p.LabelCurrXingHun.text, p.LabelAppendConsumGold.text));
+            Assert.False(p.ButtonUpgrade.isEnabled);
+            Assert.Equal("装备等级不能高于君主等级", p.LabelUpgradeReq.text);
+            int mark = g.Server.Requests.Count;
+            g.Call(p.gameObject, "OnUpgradeBtnClick", 5);
+            Assert.Equal("您的星魂不足", Msg);
+            g.Call(p.gameObject, "OnAppendBtnClick", 5);
+            Assert.Equal("您的金币不足", Msg);
+
+            GlobalData.Player.BackpackEquip["pe1"].AppendLevel = 8;
+            p.UpdateUi();
+            Assert.False(p.ButtonAppend.isEnabled);
+            g.Call(p.gameObject, "OnAppendAllBtnClick", 5);
+            Assert.Empty(g.Sent(mark));
+        }
+
+        static EquipRefineAttrItemController Attr(EquipRefineMainController p, int i) => p.GoAttributes[i].GetComponent<EquipRefineAttrItemController>();
+
+        // J27: a free refine keeps the locked attribute, re-rolls the other and spends one of the free quota.
+        [Fact]
+        public void RefineRerollsUnlockedAttributes()
+        {
+            var p = Op<EquipRefineMainController>("pe2", "OnRefineBtnClick", 9);
+            Assert.Equal("还可以免费精炼2次", p.LabelQuota.text);
+            Assert.Equal(("Stamina", "[3e96c4]+15[-] [ffffcc](5 ~ 30)[-]"), (Attr(p, 0).Attr.PropType.ToString(), Attr(p, 0).Attr.LabelValue.text));
+            g.Tap(Attr(p, 1).Checkbox.gameObject);
+            int mark = g.Server.Requests.Count;
+            g.Call(p.gameObject, "OnRefineBtnClick");
+            var sent = g.Sent(mark, "BackpackService.refineEquip").Single().Params;
+            Assert.Equal(("pe2", "strength"), ((string)sent["equipKey"], (string)sent["lockAttrs"][0]));
+            Assert.Equal(("Agile", "[b037e9]+25[-] [ffffcc](5 ~ 30)[-]"), (Attr(p, 0).Attr.PropType.ToString(), Attr(p, 0).Attr.LabelValue.text));
+            Assert.Equal(AttributeType.Strength, Attr(p, 1).Attr.PropType);
+            Assert.Equal((0, 25), (GlobalData.Player.BackpackEquip["pe2"].Stamina, GlobalData.Player.BackpackEquip["pe2"].Agile));
+            Assert.Equal(("还可以免费精炼1次", 1), (p.LabelQuota.text, GlobalData.Player.FreeRefineQuota));
+        }
+
+        // J27 rules: gear without extra attributes cannot be refined; without free quota the gold cost follows the number of locks; the last unlocked attribute cannot be locked.
+        [Fact]
+        public void RefineCostFollowsLocks()
+        {
+            var none = Op<EquipRefineMainController>("pe4", "OnRefineBtnClick", 9);
+            Assert.Equal((true, false), (none.GoLabelWarmingMsg.activeSelf, none.ButtonRefine.isEnabled));
+            GlobalData.Player.FreeRefineQuota = 0;
+            var p = Op<EquipRefineMainController>("pe2", "OnRefineBtnClick", 9);
+            Assert.True(p.GoConsume.activeSelf);
+            Assert.Equal("10", p.LabelConsumeCoin.text);
+            g.Tap(Attr(p, 0).Checkbox.gameObject);
+            Assert.Equal("20", p.LabelConsumeCoin.text);
+            g.Tap(Attr(p, 1).Checkbox.gameObject);
+            Assert.False(Attr(p, 1).Checkbox.isChecked);
+            int mark = g.Server.Requests.Count;
+            g.Call(p.gameObject, "OnRefineBtnClick");
+            Assert.Equal("stamina", (string)g.Sent(mark, "BackpackService.refineEquip").Single().Params["lockAttrs"].AsArray().Single());
+        }
+
+        static EquipMountSelectRuneItemController[] Gems(EquipMountMainController p) =>
+            p.GoRuneList.GetComponentsInChildren<EquipMountSelectRuneItemController>().Where(r => r.transform.parent.name == "GoRuneItems").ToArray();
+
+        static EquipMountSelectRuneItemController Gem(EquipMountMainController p, int id, bool current = false) => Gems(p).Single(r => r.Item.ItemId == id && r.IsCurrent == current);
+
+        // J28: pick slot 1 and attach a gem; the slot then offers the current gem for removal and the others to replace it; detach empties it.
+        [Fact]
+        public void MountAttachesReplacesAndDetachesGems()
+        {
+            var p = Op<EquipMountMainController>("pe1", "OnAttachBtnClick", 12);
+            Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
+            int mark = g.Server.Requests.Count;
+            g.Call(p.Runes[0].gameObject, "OnSelectRuneBtnClick");
+            Assert.True(p.GoRuneList.activeSelf);
+            Assert.Equal(Gems(p).Select(r => r.Item.ItemId).OrderByDescending(i => i), Gems(p).Select(r => r.Item.ItemId));
+            Assert.DoesNotContain(Gems(p), r => r.Item.Category is "def" or "hp");
+            Assert.All(Gems(p), r => Assert.Equal("插 入", r.ButtonUse.ButtonText));
+            g.Call(Gem(p, 41001).gameObject, "OnBtnClick");
+            var sent = g.Sent(mark, "BackpackService.attachRune").Single().Params;
+            Assert.Equal((41001, 1, "pe1", false), ((int)sent["runeItemKey"], (int)sent["runeIndex"], (string)sent["equipKey"], sent.ContainsKey("heroKey")));
+            Assert.False(p.GoRuneList.activeSelf);
+            Assert.Equal("攻击宝石1级", p.Runes[0].LabelRuneName.text);
+            Assert.Equal(2, GlobalData.Player.BackpackItem["41001"].Num);
+
+            g.Call(p.Runes[0].gameObject, "OnSelectRuneBtnClick");
+            Assert.Equal(("卸 下", "更 换"), (Gems(p)[0].ButtonUse.ButtonText, Gem(p, 41201).ButtonUse.ButtonText));
+            g.Call(Gem(p, 41201).gameObject, "OnBtnClick");
+            Assert.Equal(41201, (int)g.Sent(mark, "BackpackService.attachRune").Last().Params["runeItemKey"]);
+
+            g.Call(p.Runes[0].gameObject, "OnSelectRuneBtnClick");
+            g.Call(Gem(p, 41001, true).gameObject, "OnBtnClick");
+            Assert.Equal(1, (int)g.Sent(mark, "BackpackService.detachRune").Single().Params["runeIndex"]);
+            Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
+            Assert.Empty(GlobalData.Player.BackpackEquip["pe1"].Runes);
+        }
+
+        // J28 rules: a treasure takes no attack or defence gems; detach-all empties its slots and is disabled once they are empty.
+        [Fact]
+        public void MountFiltersGemsAndDetachesAll()
+        {
+            var p = Op<EquipMountMainController>("pe4", "OnAttachBtnClick", 12);
+            Assert.Equal("攻击宝石1级", p.Runes[0].LabelRuneName.text);
+            Assert.True(p.BtnOnekeyUnload.isEnabled);
+            g.Call(p.Runes[1].gameObject, "OnSelectRuneBtnClick");
+            Assert.Contains(Gems(p), r => r.LabelName.text == "力量宝石1级");
+            Assert.DoesNotContain(Gems(p), r => r.Item.Category is "atk" or "def");
+            g.Call(p.gameObject, "OnSelectRuneBackBtnClick");
+            int mark = g.Server.Requests.Count;
+            g.Call(p.gameObject, "OnOneKeyUnloadClick");
+            Assert.Equal("pe4", (string)g.Sent(mark, "BackpackService.detachRuneOneKey").Single().Params["equipKey"]);
+            Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
+            Assert.Equal((false, "Bg_Btn_2_0"), (p.BtnOnekeyUnload.isEnabled, p.BtnOnekeyUnload.ButtonBg));
+        }
+
+        BackpackItemsMainController Items(string tab)
+        {
+            var page = Open<BackpackItemsMainController>(Navigation.Instance.DisplayBackpackItem);
+            g.Call(page.gameObject, tab);
+            return page;
+        }
+
+        static BackpackItemController Item(BackpackItemsMainController page, int id) =>
+            page.GridContainer.gameObject.GetComponentsInChildren<BackpackItemController>().SingleOrDefault(r => r.Item.ItemId == id);
+
+        // J29: open a chest (reward popup), drop a gem after confirming, combine two gems into the next level.
+        [Fact]
+        public void ItemBagUsesDropsAndCombines()
+        {
+            var page = Items("OnChestBtnClick");
+            int mark = g.Server.Requests.Count;
+            g.Call(Item(page, 39001).gameObject, "OnUseBtnClick");
+            Assert.Equal(39001, (int)g.Sent(mark, "BackpackService.useItem").Single().Params["itemKey"]);
+            Assert.Contains("星魂", Reward());
+            Assert.Equal("x1", Item(page, 39001).LabelNum.text);
+
+            g.Call(page.gameObject, "OnRuneBtnClick");
+            g.Call(Item(page, 41101).gameObject, "OnDropBtnClick");
+            Assert.Equal("确定丢弃防御宝石1级?", MessageBox.PopupConfirmWindow.MsgLabel.text);
+            Confirm();
+            Assert.Equal(41101, (int)g.Sent(mark, "BackpackService.tossItem").Single().Params["itemKey"]);
+            Assert.Null(Item(page, 41101));
+            Assert.False(GlobalData.Player.BackpackItem.ContainsKey("41101"));
+
+            g.Call(Item(page, 41001).gameObject, "OnCombineBtnClick", 10);
+            Assert.Equal(41001, (int)g.Sent(mark, "BackpackService.combineRune").Single().Params["runeId"]);
+            Assert.Equal("宝石合成成功\n【攻击宝石2级】增加为: 1个", Msg);
+            Assert.Equal("x1", Item(page, 41002).LabelNum.text);
+        }
+
+        // J29 rules: gems combine from two up to level 10; a failed combine tells what is left.
+        [Fact]
+        public void ItemBagKeepsToGemLimits()
+        {
+            var page = Items("OnRuneBtnClick");
+            Assert.Equal((true, "可用于合成2级攻击宝石"), (Item(page, 41001).ButtonCombine.isEnabled, Item(page, 41001).LabelDesc.text));
+            Assert.Equal((false, "最高等级宝石"), (Item(page, 41010).ButtonCombine.isEnabled, Item(page, 41010).LabelDesc.text));
+            Assert.False(Item(page, 41201).ButtonCombine.isEnabled);
+            g.Server.SetReply("BackpackService.combineRune", "{\"result\": false, \"backpack\": {\"41001\": {\"id\": 41001, \"num\": 2}}}");
+            try { g.Call(Item(page, 41001).gameObject, "OnCombineBtnClick", 10); }
+            finally { g.Server.SetReply("BackpackService.combineRune", File.ReadAllText(Path.Combine(g.Server.DataPath, "replies/BackpackService.combineRune.json"))); }
+            Assert.Equal("宝石合成失败\n[f1d727]1级[-]【攻击宝石1级】还剩下: 2个", Msg);
+        }
+
+        // J29: a player in a union sees its gem-combine bonus on the gem tab, fetched with Union.getUnion.
+        [Fact]
+        public void ItemBagShowsTheUnionCombineBonus()
+        {
+            var (id, union) = (GlobalData.Player.UnionId, GlobalData.Player.Union);
+            (GlobalData.Player.UnionId, GlobalData.Player.Union) = (9, null);
+            try
+            {
+                int mark = g.Server.Requests.Count;
+                var info = Items("OnRuneBtnClick").UnionRuneInfo;
+                Assert.Equal(9, (int)g.Sent(mark, "Union.getUnion").Single().Params["unionId"]);
+                int lv = GlobalData.Player.Union.UnionRuneLevel;
+                Assert.True(info.gameObject.activeSelf);
+                Assert.Equal("公会宝石合成: Lv" + lv, info.LabelLevel.text);
+                Assert.StartsWith("提高" + (2 * lv + 2) + "级以下宝石成功率: ", info.LabelSuccessRate.text);
+            }
+            finally { (GlobalData.Player.UnionId, GlobalData.Player.Union) = (id, union); }
+        }
+    }
+}

@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Common;
+using UI.Activity;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("game")]
+    public class EventsTests : IDisposable
+    {
+        readonly GameFixture g;
+        readonly List<string> _replies = new List<string>();
+        public EventsTests(GameFixture g) { this.g = g; g.Home(); }
+
+        // A reply for this test only: the reply file answers again afterwards.
+        void Reply(string service, string data, int error = 0)
+        {
+            _replies.Add(service);
+            g.Server.SetReply(service, data, null, error);
+        }
+
+        public void Dispose()
+        {
+            foreach (var s in _replies) g.Server.SetReply(s, File.ReadAllText(Path.Combine(g.Server.DataPath, "replies", s + ".json")));
+            Host.Acceleration = Vector3.zero;
+        }
+
+        // The activity hub, then the event's entry as its button would open it.
+        T Open<T>(string handler, int frames = 40) where T : Component
+        {
+            Navigation.Instance.DisplayActivity();
+            g.Until(() => ActivityMainController.Instance != null);
+            g.Call(ActivityMainController.Instance.gameObject, handler, frames);
+            return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Single();
+        }
+
+        static string Message() => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
+
+        void Shake(int frames)
+        {
+            Host.Acceleration = new Vector3(2f, 0, 0);
+            g.Frames(frames);
+            Host.Acceleration = Vector3.zero;
+        }
+
+        // Closes the reward / confirm popup that is showing, as its button does.
+        void Close<T>(string handler, int frames = 10) where T : Component
+        {
+            var p = UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Single();
+            g.Call(p.gameObject, handler, frames);
+        }
+
+        // J39: throw the dice, re-roll for free, claim the prize.
+        [Fact]
+        public void GoldParadiseThrowReRollClaim()
+        {
+            var m = g.Server.Requests.Count;
+            var gg = Open<GoldGardenMainController>("OnGoldGardenBtnClick");
+            Assert.Equal("3/3次", gg.RemainThrowLabel.text);
+            Assert.Equal("x1", gg.GiftCompArr[0].LabelNum.text);
+            Assert.Equal("x5万", gg.GiftCompArr[7].LabelNum.text);
+
+            g.Call(gg.gameObject, "ThrowDice", 100);
+            Assert.Equal("2/3次", gg.RemainThrowLabel.text);
+            Assert.True(gg.ClaimButton.gameObject.activeSelf);
+            Assert.True(gg.GiftCompArr[1].BgSelected.activeSelf);
+
+            g.Call(gg.gameObject, "ChangeFate", 100);
+            Assert.Equal("0/1次", gg.FreeQuotaLabel.text);
+            Assert.True(gg.GiftCompArr[2].BgSelected.activeSelf);
+
+            g.Call(gg.gameObject, "Claim");
+            Assert.Contains("经验书|x3", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Assert.False(gg.ClaimButton.gameObject.activeSelf);
+            Assert.Equal(new[] { "loadGoldParadise", "throwDiceForGoldParadise", "changeDiceForGoldParadise", "fetchRewardForGoldParadise" },
+                g.Sent(m).Where(r => r.Service == "Activity").Select(r => r.Method));
+        }
+
+        // J40: the wheel shows its slots, spins to the server's prize and claims it.
+        [Fact]
+        public void WheelOfFateSpinClaim()
+        {
+            var m = g.Server.Requests.Count;
+            var w = Open<RouletteMainController>("OnRouletteBtnClick");
+            Assert.Single(g.Sent(m, "Activity.turnWheelOfFate"));
+            Assert.Equal("铁剑X2", w.ImgArr[3].transform.parent.GetComponentInChildren<UILabel>().text);
+            Assert.True(w.StartButton.gameObject.activeSelf);
+
+            g.Call(w.gameObject, "StartGO", 120);
+            Assert.True(w.BgSelectedArr[3].activeSelf);
+            Assert.Contains("铁剑|x2", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Assert.True(w.EndLabel.gameObject.activeSelf);
+            Assert.Single(g.Sent(m, "Activity.fetchWheelOfFateRwd"));
+        }
+
+        // J41: shaking the phone while the firecracker shows sends a shake and pops the rewards.
+        [Fact]
+        public void SpringFirecrackersShake()
+        {
+            var m = g.Server.Requests.Count;
+            var s = Open<SpringMainController>("OnSpringBtnClick");
+            Assert.True(g.Until(() => s.ShakeLabel.text == "摇一摇: 3", 200));
+            Assert.True(s.Ball.activeSelf);
+            Shake(6);
+            g.Frames(40);
+            Assert.Single(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
+            Assert.Contains("春节快乐|恭喜恭喜，获得如下奖励！", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Assert.Equal("今天还可再摇2次哦~", Message());
+        }
+
+        // J42: shaking pops the Christmas balloon: the burst, then the rewards and the shakes left.
+        [Fact]
+        public void ChristmasBalloonShake()
+        {
+            var m = g.Server.Requests.Count;
+            var c = Open<ChristmasBalloonMainController>("OnChristmasBalloonBtnClick");
+            Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
+            Shake(6);
+            g.Frames(40);
+            Assert.Single(g.Sent(m, "Activity.shakeChristmasBalloon"));
+            Assert.Equal("摇一摇: 2", c.ShakeLabel.text);
+            Assert.Contains("圣诞快乐|恭喜恭喜，获得如下奖励！", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Assert.Equal("今天还可再摇2次哦~", Message());
+        }
+
+        // J43: the fountain claims life; the button goes off once the server grants it.
+        [Fact]
+        public void DailyFountainClaimLife()
+        {
+            var m = g.Server.Requests.Count;
+            var f = Open<DailyFountain>("OnDailyFountainBtnClick");
+            Assert.Equal("恢复30体力", f.Fountain1Afp.text);
+            Assert.True(f.Fountain1Btn.isEnabled);
+            g.Call(f.gameObject, "OnRenew1Clicked", 10);
+            Assert.Equal("life", (string)g.Sent(m, "Activity.getDailySpringAwd").Single().Params["type"]);
+            Assert.False(f.Fountain1Btn.isEnabled);
+            Assert.True(f.Fountain2Btn.isEnabled);
+            Assert.Equal("获得30体力", Message());
+        }
+
+        // J39 rule: the day's throws used up: the throw is refused and nothing is sent.
+        [Fact]
+        public void GoldParadiseNoThrowsLeft()
+        {
+            Reply("Activity.loadGoldParadise", "{\"quota\": 0, \"freeChangeQuota\": 1}");
+            var m = g.Server.Requests.Count;
+            var gg = Open<GoldGardenMainController>("OnGoldGardenBtnClick");
+            Assert.Equal("0/3次", gg.RemainThrowLabel.text);
+            Assert.False(gg.ThrowDicesButton.isEnabled);
+            g.Call(gg.gameObject, "ThrowDice", 5);
+            Assert.Equal("今天投掷次数已使用完毕", Message());
+            Assert.Empty(g.Sent(m, "Activity.throwDiceForGoldParadise"));
+        }
+
+        // J39 rules: with no free re-roll left, a re-roll (a shake of the phone) asks to pay the price:
+        // cancelled, nothing is sent; confirmed, it is; without the diamonds it is refused.
+        [Fact]
+        public void GoldParadiseReRollCostsDiamondsAfterTheFreeOnes()
+        {
+            Reply("Activity.loadGoldParadise", "{\"quota\": 3, \"freeChangeQuota\": 0}");
+            Reply("Activity.throwDiceForGoldParadise", "{\"rewardId\": 0, \"quota\": 2, \"freeChangeQuota\": 0}");
+            var m = g.Server.Requests.Count;
+            var gg = Open<GoldGardenMainController>("OnGoldGardenBtnClick");
+            Assert.True(gg.PayGo.activeSelf);
+            Assert.Equal("20", gg.PayLabel.text);
+            g.Call(gg.gameObject, "ThrowDice", 100);
+
+            Shake(1);
+            Assert.Equal("确认花费20个钻石改运吗?", MessageBox.PopupConfirmWindow.MsgLabel.text);
+            Close<PopupConfirm>("CancelButtonClicked");
+            Assert.Empty(g.Sent(m, "Activity.changeDiceForGoldParadise"));
+            Shake(1);
+            Close<PopupConfirm>("ConfirmButtonClicked");
+            Assert.Single(g.Sent(m, "Activity.changeDiceForGoldParadise"));
+
+            int coin = GlobalData.Player.Coin, bound = GlobalData.Player.BoundCoin;
+            GlobalData.Player.Coin = 19 - bound;
+            try { Shake(1); } finally { GlobalData.Player.Coin = coin; }
+            Assert.Equal("钻石不足，请充值", Message());
+            Assert.Single(g.Sent(m, "Activity.changeDiceForGoldParadise"));
+        }
+
+        // J39 rule: the prize list is the highest tier at or below the player's level.
+        [Fact]
+        public void GoldParadisePrizeTierFollowsLevel()
+        {
+            int level = GlobalData.Player.Level;
+            GlobalData.Player.Level = 30;
+            try { Assert.Equal("x9", Open<GoldGardenMainController>("OnGoldGardenBtnClick").GiftCompArr[0].LabelNum.text); }
+            finally { GlobalData.Player.Level = level; }
+        }
+
+        // J40 rules: no prize left: the wheel shows its end; slots already won are marked and off.
+        [Fact]
+        public void WheelOfFateEndedWithWonSlotsOff()
+        {
+            Reply("Activity.turnWheelOfFate", "{\"remainingRewards\": [1, 2]}");
+            var w = Open<RouletteMainController>("OnRouletteBtnClick");
+            Assert.False(w.StartButton.gameObject.activeSelf);
+            Assert.True(w.EndLabel.gameObject.activeSelf);
+            Assert.True(w.ButtonsArr[1].isEnabled);
+            Assert.False(w.ButtonsArr[2].isEnabled);
+            Assert.True(w.BgClaimedArr[2].activeSelf);
+        }
+
+        // J40 rule: a refused claim gives the spin back, with the server's message.
+        [Fact]
+        public void WheelOfFateRefusedClaimSpinsAgain()
+        {
+            Reply("Activity.fetchWheelOfFateRwd", "{}", -2);
+            var w = Open<RouletteMainController>("OnRouletteBtnClick");
+            g.Call(w.gameObject, "StartGO", 0);
+            Assert.False(w.StartButton.gameObject.activeSelf);
+            Assert.True(g.Until(() => w.StartButton.gameObject.activeSelf, 200));
+            Assert.Equal("服务执行错误，请稍后重试", Message());
+        }
+
+        // J41 rules: a shake counts on the fifth strong frame; the last shake of the day ends it,
+        // and the firecracker is gone for further shakes.
+        [Fact]
+        public void SpringFirecrackersStopAtTheDailyQuota()
+        {
+            Reply("Activity.getSpngFstvlFrCrkInfo", "{\"shakeTimes\": 2}");
+            Reply("Activity.shakeSpngFstvalFrCrk", "{\"shakeTimes\": 3, \"rewardItems\": {\"2001\": 1}}");
+            var m = g.Server.Requests.Count;
+            var s = Open<SpringMainController>("OnSpringBtnClick");
+            Assert.True(g.Until(() => s.ShakeLabel.text == "摇一摇: 1", 200));
+            Shake(4);
+            Assert.Empty(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
+            Shake(1);
+            g.Frames(40);
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Assert.Equal("今天已摇完~明天继续参加哦~", Message());
+            Shake(10);
+            Assert.False(s.Ball.activeSelf);
+            Assert.Single(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
+        }
+
+        // J42 rule: a refused shake shows the server's message and grants nothing.
+        [Fact]
+        public void ChristmasBalloonRefusedShake()
+        {
+            Reply("Activity.shakeChristmasBalloon", "{}", -2);
+            var c = Open<ChristmasBalloonMainController>("OnChristmasBalloonBtnClick");
+            Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
+            Shake(5);
+            g.Frames(2);
+            Assert.Contains("服务执行错误，请稍后重试", g.Texts(UnityEngine.Object.FindObjectsOfType(typeof(PopupClosableInfo)).Cast<PopupClosableInfo>().Single().gameObject));
+            Assert.Equal("摇一摇: 3", c.ShakeLabel.text);
+            Close<PopupClosableInfo>("CloseButtonClicked");
+        }
+
+        // J43 rules: a spring already claimed today stays off; a refused claim leaves its button on.
+        [Fact]
+        public void DailyFountainClaimedOrRefused()
+        {
+            Reply("Activity.loadDailySpring", "{\"life\": false, \"energy\": true}");
+            Reply("Activity.getDailySpringAwd", "{}", -2);
+            var f = Open<DailyFountain>("OnDailyFountainBtnClick");
+            Assert.False(f.Fountain1Btn.isEnabled);
+            g.Call(f.gameObject, "OnRenew2Clicked", 10);
+            Assert.Equal("energy", (string)g.Server.Requests.Last().Params["type"]);
+            Assert.True(f.Fountain2Btn.isEnabled);
+            Assert.Equal("服务执行错误，请稍后重试", Message());
+        }
+    }
+}
