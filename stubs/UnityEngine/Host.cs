@@ -16,6 +16,8 @@ namespace UnityEngine
         public static string ServerUrl;
         public static Vector3 Acceleration;
         public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(); // seen by Input.GetKeyDown during the next frame
+        public static readonly HashSet<int> MouseDown = new HashSet<int>(), MouseUp = new HashSet<int>(); // mouse buttons pressed / released during the next frame
+        public static Vector3 MousePosition;
         public static bool QuitCalled { get; internal set; }
 
         public static string DataPath
@@ -238,7 +240,7 @@ namespace UnityEngine
                 Behaviours.RemoveAll(b => b._destroyed);
                 Coroutines.RemoveAll(c => c.Done);
                 Invokes.RemoveAll(i => i.Cancelled);
-                Host.KeysDown.Clear();
+                Host.KeysDown.Clear(); Host.MouseDown.Clear(); Host.MouseUp.Clear();
             }
             finally { _inFrame = false; }
         }
@@ -310,7 +312,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             Random.Rng = new System.Random(0);
             Resources.Clear();
-            Host.KeysDown.Clear();
+            Host.KeysDown.Clear(); Host.MouseDown.Clear(); Host.MouseUp.Clear();
             Host.Acceleration = Vector3.zero;
             Host.QuitCalled = false;
         }

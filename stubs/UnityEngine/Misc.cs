@@ -21,16 +21,16 @@ namespace UnityEngine
         public Vector2 position { get; set; }
     }
 
-    // No touches: the host clicks through NGUI's UICamera instead.
+    // No touches: the host clicks through NGUI's UICamera, or presses the mouse through Host.
     public static class Input
     {
         public static Vector3 acceleration => Host.Acceleration;
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition => Host.MousePosition;
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => default;
         public static bool GetKeyDown(KeyCode key) => Host.KeysDown.Contains(key);
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButtonDown(int button) => Host.MouseDown.Contains(button);
+        public static bool GetMouseButtonUp(int button) => Host.MouseUp.Contains(button);
     }
 
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, Landscape = 3 }

@@ -131,6 +131,21 @@ namespace Game.Tests
             Assert.Equal("今天还可再摇2次哦~", Message());
         }
 
+        // J42: a drag cuts: a knife ray shows turned along the drag (the cut asks the server nothing).
+        [Fact]
+        public void ChristmasBalloonCut()
+        {
+            var c = Open<ChristmasBalloonMainController>("OnChristmasBalloonBtnClick");
+            Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
+            var m = g.Server.Requests.Count;
+            Host.MousePosition = new Vector3(484, 512, 0); Host.MouseDown.Add(0); g.Frames(2);
+            Host.MousePosition = new Vector3(584, 612, 0); Host.MouseUp.Add(0); g.Frames(2);
+            var ray = c.KnifeRay.transform.parent.Cast<Transform>().Single(t => t.name == "KnifeRay(Clone)").gameObject;
+            Assert.True(ray.activeSelf);
+            Assert.Equal(45f, ray.transform.localEulerAngles.z, 0.1f);
+            Assert.Empty(g.Sent(m));
+        }
+
         // J43: the fountain claims life; the button goes off once the server grants it.
         [Fact]
         public void DailyFountainClaimLife()

@@ -91,6 +91,11 @@ namespace Game.Tests
             g.Call(rows[0].gameObject, "OnApplyBtnClick");
             Assert.Equal(1, (int)g.Sent(mark, "Union.applyJoin").Single().Params["unionId"]);
             Assert.Equal("等待批准", rows[0].ApplyBtn.ButtonText);
+            var apply = page.GetComponentInChildren<PanelUnionApply>();
+            g.Call(apply.gameObject, "DisplayUnionAppliedRecord");
+            var records = apply.ItemContainer.GetComponentsInChildren<ItemApplyUnion>();
+            Assert.Equal("Lv1 风云", records.Single().LabelUnionName.text);
+            Assert.True(records[0].LabelAlreadyApply.gameObject.activeSelf && !records[0].ApplyBtn.gameObject.activeSelf);
         }
 
         // J44: the page refuses below level 16.

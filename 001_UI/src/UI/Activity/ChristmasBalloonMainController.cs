@@ -23,6 +23,7 @@ public class ChristmasBalloonMainController : MonoBehaviour
     public TweenPosition TP;
 
     private GameObject _knifeRayGo;
+    private Vector3 _firstPoint;
 
     private int _shakeCount;
     private int _hasShakedCount;
@@ -54,6 +55,7 @@ public class ChristmasBalloonMainController : MonoBehaviour
         if (!GlobalData.InStatus(GlobalData.GameStatus.InGuide))
         {
             CheckShake();
+            CheckCut();
         }
     }
 
@@ -261,7 +263,7 @@ public class ChristmasBalloonMainController : MonoBehaviour
 
     void CheckCut()
     {
-        Vector3 firstpoint = new Vector3();
+        Vector3 firstpoint = _firstPoint;
         Vector3 secondpoint = new Vector3();
         Vector3 middlePoint = new Vector3();
 
@@ -307,6 +309,7 @@ public class ChristmasBalloonMainController : MonoBehaviour
             _knifeRayGo.SetActive(true);
             GlobalUtils.AddGameObjectChild(_knifeRayGo, KnifeRay.transform.parent.gameObject);
         }
+        _firstPoint = firstpoint;
     }
 
 }
