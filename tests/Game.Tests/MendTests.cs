@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using Battle;
+using Common;
+using DataObj;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The first commit's lines mended where a name had drifted, each seen in what its job shows.
+    [Collection("game")]
+    public class MendTests
+    {
+        readonly GameFixture g;
+        public MendTests(GameFixture g) { this.g = g; g.Home(); }
+
+        static T One<T>() where T : Component => Object.FindObjectsOfType(typeof(T)).OfType<T>().FirstOrDefault();
+
+        // A tower fight with cards of 100 HP and this log (win: the result the server sends); returns the HP bars (player, enemy) at the end.
+        (int, int) Fight(int players, int enemies, string log, bool win, System.Action eachFrame = null)
+        {
+            string Cards(int n, int hero) => string.Join(",", Enumerable.Repeat($"{{\"heroId\": {hero}, \"level\": 1, \"hp\": 100}}", n));
+            Navigation.Instance.DisplayActivity();
+            Assert.True(g.Until(() => UI.Activity.ActivityMainController.Instance != null));
+            g.Call(UI.Activity.ActivityMainController.Instance.gameObject, "OnTowerBtnClick");
+            g.Server.SetReply("PVEService.towerBattle", $"{{\"result\": {(win ? "true" : "false")}, \"battleData\": {{\"battler2Name\": \"敌\", " +
+                $"\"battler1\": [{Cards(players, 124)}], \"battler2\": [{Cards(enemies, 900)}]}}, \"battleLog\": {log}}}");
+            try { g.Call(One<UI.Activity.EndlessTowerMainController>().gameObject, "OnAtkBtnClick", 10); }
+            finally { g.Server.SetReply("PVEService.towerBattle", null); }
+            Assert.True(g.Until(() => { eachFrame?.Invoke(); return One<BattleResultMainController>() != null; }, 3000));
+            var ui = BattleController.Instance.BtlUi;
+            var hp = (ui.ThPlayer.CurrHp, ui.ThEnemy.CurrHp);
+            g.Call(One<BattleResultMainController>().gameObject, "OnCloseClicked", 80);
+            return hp;
+        }
+
+        static string Blow(int side, int skill = -1, string damage = "-100", bool cri = false) =>
+            $"{{\"playerId\": \"battler{side}\", \"skillId\": {skill}, \"damage\": [{damage}], \"cri\": {(cri ? "true" : "false")}}}";
+
+        // c8: group skills hit every live enemy, not only the pair's own: 903 (one effect for all) marks each of them
+        // with its critical hit; 902 (one effect on each) then finishes all three.
+        [Fact]
+        public void GroupSkillsHitEveryLiveEnemy()
+        {
+            int crits = 0;
+            var hp = Fight(1, 3, $"[[[{Blow(1, 903, "-60, -60, -60", true)}, {Blow(1, 902, "-40, -40, -40")}]]]", true,
+                () => crits = System.Math.Max(crits, Object.FindObjectsOfType(typeof(DamageController)).Count(d => ((DamageController)d).IsCritical)));
+            Assert.Equal((100, 0, 3), (hp.Item1, hp.Item2, crits));
+        }
+
+        // c9, d1: each inner round walks the pairs afresh and takes the first whose two cards live: after P1 kills E1, P2
+        // kills E2; after E1 kills P1, E2 kills P2. (A blow to a dead card would leave a live pair and a showdown the
+        // server's winner takes.)
+        [Fact]
+        public void ARoundSkipsPairsWithADeadCard()
+        {
+            Assert.Equal(0, Fight(2, 2, $"[[[{Blow(1)}], [{Blow(1)}]]]", false).Item2);
+            Assert.Equal(0, Fight(2, 2, $"[[[{Blow(2)}], [{Blow(2)}]]]", true).Item1);
+        }
+
+        StageSelector OpenChapter(int progress)
+        {
+            var sb = GlobalData.Player.StoryBattleObj;
+            sb.Progress = sb.DialogProgress = progress;
+            sb.StoryDtlObj.Clear();
+            for (int i = 1; i <= progress; i++) sb.StoryDtlObj[i] = new StoryBattleDtlObj { Id = i, Grade = 3, Quota = 10 };
+            g.Home();
+            Navigation.Instance.DisplayBattle();
+            Assert.True(g.Until(() => Navigation.currentPageName == Navigation.PrefabCampaign && CampaignController.Instance.StorySltr.gameObject.activeSelf));
+            g.Call(CampaignController.Instance.StorySltr.StoryCtrls[0].gameObject, "OnEnterStoryClicked");
+            return CampaignController.Instance.StageSltr;
+        }
+
+        // c13: a stage not reached yet keeps its closed look; c3: the boss stage's reward items count one each.
+        [Fact]
+        public void ALockedStageStaysClosedAndBossRewardsCountOne()
+        {
+            var stages = OpenChapter(0).StageMap.GetComponentsInChildren<StageController>();
+            Assert.Equal((true, "stage_open_0"), (stages[0].Unlock.activeSelf, stages[0].Bg.spriteName));
+            Assert.DoesNotContain("stage_open", stages[1].Bg.spriteName ?? "");
+
+            g.Call(OpenChapter(1).StageMap.GetComponentsInChildren<StageController>()[1].gameObject, "OnEnterStageClicked", 10);
+            var boss = One<PopupBossStageInfo>();
+            Assert.Equal("x1", boss.RewardGrid.GetComponentInChildren<PopupWindows.RewardItemCell>().QuantityLabel.text);
+            g.Call(boss.gameObject, "CloseButtonClicked");
+        }
+
+        // c4: the loader's one-argument progress messages show on its loading label.
+        [Fact]
+        public void TheLoaderShowsItsStepsOnTheLabel()
+        {
+            Navigation.currentPageName = string.Empty;
+            foreach (TouchEffect t in Object.FindObjectsOfType(typeof(TouchEffect))) Object.Destroy(t.gameObject);
+            Application.LoadLevel("GameLoader");
+            var shown = new List<string>();
+            Assert.True(g.Until(() =>
+            {
+                var gl = One<GLController>();
+                if (gl != null && (shown.Count == 0 || shown[^1] != gl.LoadingMsg.text)) shown.Add(gl.LoadingMsg.text);
+                return Object.FindObjectsOfType(typeof(UI.Login.ServerInfoController)).Length > 0;
+            }, 2000));
+            g.CloseNotice();
+            g.Call(g.Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick", 0);
+            Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
+            Assert.EndsWith("正在加载基础资源..|正在加载常用资源..|正在进入游戏..", string.Join("|", shown));
+        }
+    }
+}
