@@ -15,6 +15,7 @@ namespace WebView
 
         public bool Visibility { get; set; }
         public string Url { get; private set; }
+        public string Page { get; private set; }   // what the URL answered
         public Color BackgroundColor { get; private set; }
         public int[] Margins { get; private set; }
         string _loading;
@@ -29,6 +30,7 @@ namespace WebView
             if (_loading == null) return;
             Url = _loading;
             _loading = null;
+            Page = new UnityEngine.WWW(Url).text;   // the page, over HTTP
             if (OnLoadPageFinishedEvent != null) OnLoadPageFinishedEvent(this, new WebViewLinkEventArgs { Url = Url });
         }
     }

@@ -323,7 +323,7 @@ namespace Game.Tests
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
-        // J57: the event notice popup fetches the notices, lists one row each and opens a notice's picture.
+        // J57: the event notice popup fetches the notices, lists one row each and opens a notice with its picture.
         [Fact]
         public void EventNoticesAreListedAndOpened()
         {
@@ -339,6 +339,7 @@ namespace Game.Tests
             rows[1].GoToDetail();
             g.Frames();
             Assert.True(ev.DetailPage.activeSelf && ev.ReturnBtn.activeSelf);
+            Assert.NotNull(ev.DetailTexture.mainTexture);          // the notice's picture, fetched from its URL
             Assert.False(ev.HelpTable.activeSelf);
             g.Call(ev.gameObject, "OnCloseBtnClick");
             Assert.True(ev == null);
@@ -353,6 +354,7 @@ namespace Game.Tests
             g.Frames();
             var web = All<WebViewObject>().Single();
             Assert.Equal(GlobalData.ServerUrl + "/index.php/PublicInfo/index", web.Url);
+            Assert.Contains("系统公告", web.Page);
             Assert.True(web.Visibility);
             Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InSystemNotice));
             var notice = All<SystemNoticeMainController>().Single();
