@@ -37,5 +37,21 @@ namespace Game.Tests
             g.Tap(popup.gameObject);
             Assert.Empty(Object.FindObjectsOfType(typeof(PopupLevelUp)));
         }
+
+        // J7: below the cap, energy comes back one point per cooldown, and the top bar shows it.
+        [Fact]
+        public void EnergyRefillsOverTime()
+        {
+            var p = GlobalData.Player;
+            int afp = p.Afp, last = p.LastAfpRefreshTime;
+            p.Afp = 100;
+            p.LastAfpRefreshTime = RemoteService.RemoteServiceManager.Instance.GetCurrServerTimestamp() - Constants.ENERGY_CD_TIME;
+            g.Frames(20);
+            Assert.Equal(101, p.Afp);
+            Assert.Contains("101/120", g.Texts(g.Find("Navigation/TopDataPanel")));
+            p.Afp = afp;
+            p.LastAfpRefreshTime = last;
+            g.Find("Navigation/TopDataPanel").GetComponent<TopDataPanel>().InitVal();
+        }
     }
 }
