@@ -23,11 +23,25 @@ namespace Game.Tests
             Host.ResourcesPath = Path.GetFullPath(Path.Combine(SourceDir(), "../../001_UI/Resources"));
             Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Host.ServerUrl = Server.Start();
-            Application.LoadLevel("GameLoader");
+            Launch();
+        }
+
+        /// <summary>The first scene loaded (as at a restart), the log-in, the notice closed, the first server entered.</summary>
+        public void Launch()
+        {
+            Restart();
             Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UI.Login.ServerInfoController)).Length > 0, 2000);
             CloseNotice();
             Call(Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick");
             Until(() => MainPageController.Instance != null, 2000);
+        }
+
+        /// <summary>The first scene loaded again, as after a restart (which also clears what the statics remember).</summary>
+        public void Restart()
+        {
+            foreach (TouchEffect t in UnityEngine.Object.FindObjectsOfType(typeof(TouchEffect))) UnityEngine.Object.Destroy(t.gameObject);
+            Navigation.currentPageName = string.Empty;
+            Application.LoadLevel("GameLoader");
         }
 
         static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
@@ -54,7 +68,7 @@ namespace Game.Tests
             Frames(4);
             var nav = Find("Navigation");
             if (nav != null && !nav.activeSelf) nav.SetActive(true);
-            if (Navigation.Instance == null) return;
+            if (Navigation.Instance == null) { Launch(); return; }
             Navigation.Instance.DisplayMainPage();
             Until(() => MainPageController.Instance != null, 200);
         }

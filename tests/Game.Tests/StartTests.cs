@@ -29,9 +29,7 @@ namespace Game.Tests
         {
             g.Server.Available = false;
             g.Server.ServerMsg = "停服维护";
-            Navigation.currentPageName = string.Empty;             // as after a restart
-            foreach (TouchEffect t in Object.FindObjectsOfType(typeof(TouchEffect))) Object.Destroy(t.gameObject);
-            Application.LoadLevel("GameLoader");
+            g.Restart();
             Assert.True(g.Until(() => PopupSystemConfirm.Instance != null, 400));
             Assert.Equal("停服维护", PopupSystemConfirm.Instance.MsgLabel.text);
             g.Server.Available = true;
@@ -41,6 +39,27 @@ namespace Game.Tests
             g.CloseNotice();
             g.Call(g.Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick", 0);
             Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
+        }
+
+        // J1: a newer version on the game center asks to update, downloads the package and installs it.
+        [Fact]
+        public void ANewerVersionIsDownloadedAndInstalled()
+        {
+            g.Server.AppVer = "9.0.0";
+            g.Server.AppDlUrl = g.Server.BaseUrl + "/download/game.apk";
+            AndroidJava.AndroidUtils.InstalledApk = null;
+            try
+            {
+                g.Restart();
+                Assert.True(g.Until(() => PopupSystemConfirm.Instance != null, 400));
+                Assert.Equal("游戏版本过低, 请立即更新.", PopupSystemConfirm.Instance.MsgLabel.text);
+                g.Call(PopupSystemConfirm.Instance.gameObject, "ConfirmButtonClicked", 0);
+                Assert.True(g.Until(() => AndroidJava.AndroidUtils.InstalledApk != null, 200));
+                Assert.Equal("apk", File.ReadAllText(AndroidJava.AndroidUtils.InstalledApk));
+                Assert.Empty(Object.FindObjectsOfType(typeof(LoginController)));
+            }
+            finally { g.Server.AppVer = null; }
+            g.Launch();
         }
 
         // J2: the UC log-in sends the platform's session to the game server and shows its server list.
