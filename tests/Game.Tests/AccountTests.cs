@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using Battle;
 using Common;
 using UI.Login;
 using UnityEngine;
@@ -83,20 +84,32 @@ namespace Game.Tests
             BackIn(login);
         }
 
-        // J6: a server with no role yet plays the prologue, then the role is named and created and the game entered.
-        [Fact]
-        public void ANewPlayerCreatesTheRole()
+        // A server with no role yet: entering it starts the prologue.
+        PreCreateRole Prologue()
         {
             var login = ToLogin();
             g.Server.SetReply("PlayerService.loginToServer", "null");
-            int mark = g.Server.Requests.Count;
             try { g.Call(login.ControllerServerInfo.gameObject, "OnEnterGameBtnClick", 0); }
             finally { g.Server.SetReply("PlayerService.loginToServer", null); }
-            Assert.True(g.Until(() => Object.FindObjectsOfType(typeof(PreCreateRole)).Length > 0, 400));
+            var pre = (PreCreateRole)null;
+            Assert.True(g.Until(() => (pre = (PreCreateRole)Object.FindObjectsOfType(typeof(PreCreateRole)).FirstOrDefault()) != null, 400));
             Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InCreateRole));
+            return pre;
+        }
+
+        static BattleController EpisodeBattle() =>
+            BattleController.Instance != null && BattleController.Instance.BtlSettings.Type == PlayType.Episode ? BattleController.Instance : null;
+
+        // Role creation shows (within max frames); the role is named and created and the game entered.
+        void CreateRole(int max)
+        {
             var create = (RoleCreationController)null;
-            Assert.True(g.Until(() => (create = (RoleCreationController)Object.FindObjectsOfType(typeof(RoleCreationController)).FirstOrDefault()) != null, 3000));
+            Assert.True(g.Until(() => (create = (RoleCreationController)Object.FindObjectsOfType(typeof(RoleCreationController)).FirstOrDefault()) != null, max));
+            int mark = g.Server.Requests.Count;
             g.Call(create.gameObject, "OnNextBtnClick");
+            create.InputArmyName.text = "坏蛋军团";                  // a banned word (main/filterWords) is refused
+            g.Call(create.gameObject, "OnGameStartClick", 0);
+            Assert.Empty(g.Sent(mark, "PlayerService.createRole"));
             create.InputArmyName.text = "测试军团";
             g.Call(create.gameObject, "OnGameStartClick", 0);
             var sent = g.Sent(mark, "PlayerService.createRole").Single();
@@ -104,6 +117,34 @@ namespace Game.Tests
             Assert.Equal(125, (int)sent.Params["heroId"]);       // the middle of main/roleHeroIds is picked first
             Assert.True(g.Until(() => MainPageController.Instance != null, 1200));
             Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InCreateRole));
+        }
+
+        // J6: a server with no role yet plays the prologue (episodes from main/prologue, the scripted battle with its
+        // dialogue on each speaker's side, the last episode), then the role is named and created and the game entered.
+        [Fact]
+        public void ANewPlayerCreatesTheRole()
+        {
+            var pre = Prologue();
+            Assert.True(g.Until(() => pre.Episodes[0].GetComponentInChildren<UILabel>()?.text == "天下大乱", 200));
+            Assert.True(g.Until(() => EpisodeBattle() != null, 400));
+            var dlg = EpisodeBattle().BtlUi.DialogueCtrl;                 // storyDialog 1001 ("Player"), then 1003 (the bandit)
+            Assert.True(g.Until(() => dlg.Player.activeSelf && dlg.PlayerContent.text == "贼人休走!", 800));
+            Assert.True(g.Until(() => dlg.Npc.activeSelf && dlg.NpcContent.text == "好汉饶命!" && dlg.NpcName.text == "山贼", 1600));
+            Assert.True(g.Until(() => pre.gameObject.activeSelf && pre.Episodes[1].GetComponentInChildren<UILabel>()?.text == "英雄出世", 400));
+            CreateRole(400);
+        }
+
+        // J6: the prologue's skip (confirmed) fades the episode out and goes to role creation at once. (Taken in the last
+        // episode: a skip before the battle leaves the battle loader waiting for the episodes, which a later prologue in
+        // this shared process would then play twice.)
+        [Fact]
+        public void ASkippedPrologueGoesToRoleCreation()
+        {
+            var pre = Prologue();
+            Assert.True(g.Until(() => pre.gameObject.activeInHierarchy && pre.Episodes[1].activeSelf, 2000));
+            g.Call(pre.gameObject, "OnSkipClicked", 8);
+            g.Call(((PopupConfirm)Object.FindObjectsOfType(typeof(PopupConfirm)).Single()).gameObject, "ConfirmButtonClicked", 0);
+            CreateRole(60);                                   // the episode would have run on for 8 s
         }
     }
 }

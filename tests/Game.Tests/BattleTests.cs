@@ -67,7 +67,7 @@ namespace Game.Tests
         // Confirms the stage popup and waits for the replay to reach its result screen.
         BattleResultMainController Fight(PopupNormalStageInfo popup)
         {
-            g.Tap(popup.transform.Find("ConfirmBtn").gameObject);
+            g.Tap(popup.transform.Find("ConfirmButton").gameObject);
             Assert.True(g.Until(() => BattleController.Instance != null && BattleController.Instance.gameObject.activeInHierarchy));
             Assert.True(g.Until(() => One<BattleResultMainController>() != null, 3000));
             g.Frames(10);

@@ -76,6 +76,7 @@ namespace Game.Tests
         /// <summary>The player closes the system notice the log-in shows.</summary>
         public void CloseNotice()
         {
+            Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UI.SystemNotice.SystemNoticeMainController)).Length > 0, 60);
             foreach (UI.SystemNotice.SystemNoticeMainController n in UnityEngine.Object.FindObjectsOfType(typeof(UI.SystemNotice.SystemNoticeMainController)))
                 Call(n.gameObject, "OnCloseBtnClick", 4);
         }

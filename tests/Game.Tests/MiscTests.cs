@@ -364,22 +364,56 @@ namespace Game.Tests
             Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InSystemNotice));
         }
 
-        // J59: the first lesson (as the main page starts it for a new player) shows its lines one tap at a time, in guide mode.
+        // The guide's arrow shows the hint over the lesson's target, lifted above the mask; the player taps it.
+        void TapGuided(GameObject target, string hint, int frames = 40)
+        {
+            Assert.True(g.Until(() => UserGuide.Instance.ArrowGuide.activeInHierarchy && UserGuide.Instance.ArrowInfoLabel.text == hint));
+            Assert.Equal(Constants.POPUP_USER_GUIDE_VECTOR3.z - 25f, target.transform.localPosition.z);
+            g.Tap(target, frames);
+        }
+
+        // J59: a new player (no experience) back on the main page gets lesson ZHANYI: its lines one tap at a time in guide mode,
+        // then the campaign button, chapter 1, stage 1-1 (after its story dialogue) and the stage popup's confirm, each where the guide points;
+        // the lesson ends there and the battle is fought.
         [Fact]
         public void TutorialLessonTalksTapByTap()
         {
-            CloseAll();
-            Navigation.Instance.LessonMgr.StartLesson(UserGuide.GuideType.ZHANYI, 0);
-            g.Frames(20);
-            Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InGuide));
-            Assert.StartsWith("欢迎您来到混沌大陆", UserGuide.Instance.DialogInfoLabel.text);
-            UserGuide.Instance.ShowNextGuideStep();
-            g.Frames(2);
-            Assert.StartsWith("就由我来当您的助手", UserGuide.Instance.DialogInfoLabel.text);
-            Navigation.Instance.LessonMgr.CloseLesson(UserGuide.GuideType.ZHANYI);
-            g.Frames(2);
-            Assert.Null(UserGuide.Instance);
-            Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InGuide));
+            var p = GlobalData.Player;
+            var sb = p.StoryBattleObj;
+            var saved = (p.Exp, sb.Progress, sb.DialogProgress, sb.StoryDtlObj);
+            try
+            {
+                (p.Exp, sb.Progress, sb.DialogProgress, sb.StoryDtlObj) = (0, 0, 0, new System.Collections.Generic.Dictionary<int, DataObj.StoryBattleDtlObj>());
+                OpenPage<TaskMainController>(Navigation.Instance.DisplayTasks);
+                g.Tap(Navigation.Instance.ButtonsArr[0].gameObject);
+                Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InGuide));
+                Assert.StartsWith("欢迎您来到混沌大陆", UserGuide.Instance.DialogInfoLabel.text);
+                var mask = UserGuide.Instance.transform.Find("MaskBtn").gameObject;
+                g.Tap(mask, 2);
+                Assert.StartsWith("就由我来当您的助手", UserGuide.Instance.DialogInfoLabel.text);
+                g.Tap(mask, 2);
+                TapGuided(Navigation.Instance.ButtonsArr[3].gameObject, "点击【战役】");
+                Assert.Equal(Navigation.PrefabCampaign, Navigation.currentPageName);
+                TapGuided(CampaignController.Instance.StorySltr.StoryCtrls[0].gameObject, "点击\n【阳光海岸】");
+                Assert.True(CampaignController.Instance.StageSltr.gameObject.activeSelf);
+                TapGuided(CampaignController.Instance.StageSltr.StageMap.GetComponentInChildren<StageController>().gameObject, "点击\n【1-1初入混沌】", 10);
+                Assert.False(UserGuide.Instance.gameObject.activeSelf);
+                var dlg = CampaignController.Instance.DialogueCtrl;
+                for (int i = 0; i < 9 && dlg.gameObject.activeSelf; i++) g.Call(dlg.gameObject, "OnContinueClicked");
+                int mark = g.Server.Requests.Count;
+                TapGuided(MessageBox.PopupNormalCampaignWindow.transform.Find("ConfirmButton").gameObject, "点击【挑战】");
+                Assert.False(UserGuide.Instance.gameObject.activeSelf);
+                Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InGuide));
+                Assert.Equal(1, (int)g.Sent(mark, "PVEService.storyBattle").Single().Params["id"]);
+                Assert.True(g.Until(() => All<BattleResultMainController>().Length > 0, 3000));
+                g.Call(All<BattleResultMainController>()[0].gameObject, "OnCloseClicked", 80);
+                g.Call(All<PopupWindows.PopupRewardDialogController>()[0].gameObject, "ConfirmButtonClicked");
+            }
+            finally
+            {
+                (p.Exp, sb.Progress, sb.DialogProgress, sb.StoryDtlObj) = saved;
+                if (UserGuide.Instance != null) Navigation.Instance.LessonMgr.CloseLesson(UserGuide.GuideType.ZHANYI);
+            }
         }
 
         // J60: leaving the game schedules the reminders (daily timed ones, random ones, energy full when not full, never at night); coming back clears them.

@@ -405,6 +405,7 @@ namespace Game.Tests
                 int mark = g.Server.Requests.Count;
                 var welfare = Welfare(page);
                 Assert.NotEmpty(g.Sent(mark, "Union.getUnion"));
+                int back = g.Server.Requests.Count; Welfare(page); Assert.Single(g.Sent(back, "Union.getUnion"));   // each time the tab shows, not only at its Awake
                 Assert.Equal("Lv2 公会商店", welfare.ItemUnionShop.LabelUnionShopName.text);
                 Assert.Equal("600/2000", welfare.ItemUnionShop.LabelExpInfo.text);
                 Assert.Equal("Lv1 公会科技", welfare.ItemUnionTech.LabelName.text);
