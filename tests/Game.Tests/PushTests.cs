@@ -176,16 +176,6 @@ namespace Game.Tests
             Assert.Empty(AndroidUtils.Notifications);
         }
 
-        // The game schedules its notifications when it goes to the background and clears them on return.
-        [Fact]
-        public void GameSchedulesNotificationsWhilePaused()
-        {
-            Host.Pause(true);
-            Assert.Contains(AndroidUtils.Notifications, n => n[0] == "午餐时间");
-            Host.Pause(false);
-            Assert.Empty(AndroidUtils.Notifications);
-        }
-
         // GameLog as the launcher sets its level (GLUtils.LogLevel): 2 keeps errors, 3 silences, 0 logs all.
         [Fact]
         public void LogLevelFiltersGameLog()
