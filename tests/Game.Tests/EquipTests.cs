@@ -29,9 +29,6 @@ namespace Game.Tests
             var p = GlobalData.Player;
             (_kept, _gear, _items) = ((p.Level, p.Gold, p.FreeRefineQuota), p.BackpackEquip.ToArray(), p.BackpackItem.ToArray());
             p.InitData((IDictionary)fastJSON.JSON.Instance.Parse(File.ReadAllText(Path.Combine(g.Server.DataPath, "player.equip.json"))));
-            // A popup left open elsewhere would hold the popup queue: closed as its button would.
-            for (int i = 0; i < 3; i++, g.Frames(5))
-                foreach (PopupWindow w in UnityEngine.Object.FindObjectsOfType(typeof(PopupWindow))) w.Close(MessageBox.ButtonType.Cancel);
         }
 
         public void Dispose()
