@@ -15,16 +15,6 @@ public class PopupClosableInfo : PopupWindow
         gameObject.SetActive(false);
     }
 
-    public override void Display()
-    {
-        PopOut(Constants.CONFIRM_WINDOW_CENTER);
-    }
-
-    public override void Close(MessageBox.ButtonType type)
-    {
-        ShrinkAndClose(type);
-    }
-
     private void CloseButtonClicked()
     {
         Close(MessageBox.ButtonType.Cancel);

@@ -16,16 +16,6 @@ public class PopupConfirm : PopupWindow
         gameObject.SetActive(false);
     }
 
-    public override void Display()
-    {
-        PopOut(Constants.CONFIRM_WINDOW_CENTER);
-    }
-
-    public override void Close(MessageBox.ButtonType type)
-    {
-        ShrinkAndClose(type);
-    }
-
     private void ConfirmButtonClicked()
     {
         Close(MessageBox.ButtonType.Confirm);

@@ -21,11 +21,6 @@ public class PopupLevelUp : PopupWindow
         PopOut(transform.localPosition);
     }
 
-    public override void Close(MessageBox.ButtonType type)
-    {
-        ShrinkAndClose(type);
-    }
-
     private void OnClick()
     {
         Close(MessageBox.ButtonType.Cancel);

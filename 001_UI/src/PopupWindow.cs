@@ -11,9 +11,13 @@ public abstract class PopupWindow : MonoBehaviour
 
     private bool _closing;
 
-    public abstract void Display();
-
-    public abstract void Close(MessageBox.ButtonType type);
+    /// <summary>
+    /// 默认: 在确认框的位置弹出.
+    /// </summary>
+    public virtual void Display()
+    {
+        PopOut(Constants.CONFIRM_WINDOW_CENTER);
+    }
 
     protected virtual void OnDestroy()
     {
@@ -42,9 +46,9 @@ public abstract class PopupWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// 0.1 秒缩小到 0 后销毁窗口, 再把按钮类型回调给 Callback; 关闭中再次点击不起作用.
+    /// 默认: 0.1 秒缩小到 0 后销毁窗口, 再把按钮类型回调给 Callback; 关闭中再次点击不起作用.
     /// </summary>
-    protected void ShrinkAndClose(MessageBox.ButtonType type)
+    public virtual void Close(MessageBox.ButtonType type)
     {
         if (_closing)
             return;

@@ -31,11 +31,6 @@ namespace PopupWindows
 			PopOut(Constants.REWARD_WINDOW_CENTER);
 		}
 
-		public override void Close(MessageBox.ButtonType type)
-		{
-			ShrinkAndClose(type);
-		}
-
 		private void ConfirmButtonClicked()
 		{
 			Close(MessageBox.ButtonType.Confirm);

@@ -62,11 +62,6 @@ namespace UI.BattleReport
             PopOut(Constants.CONFIRM_WINDOW_CENTER);
         }
 
-        public override void Close(MessageBox.ButtonType type)
-        {
-            ShrinkAndClose(type);
-        }
-
         private void Choose(BattleReportPopupBtnType result)
         {
             _result = result;
