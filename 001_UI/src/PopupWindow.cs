@@ -36,13 +36,7 @@ public abstract class PopupWindow : MonoBehaviour
         GlobalUtils.AddGameObjectChild(gameObject, GlobalUtils.GetStretchGameObject(), false);
         transform.localPosition = position;
         transform.localScale = MessageBox.InitialScale;
-        gameObject.SetActive(true);
-        TweenScale ts = gameObject.AddComponent<TweenScale>();
-        ts.from = transform.localScale;
-        ts.to = Vector3.one;
-        ts.duration = 0.3f;
-        ts.method = UITweener.Method.BounceOut;
-        ts.onFinished = tw => { Destroy(ts); };
+        gameObject.DisplayGameObject();
     }
 
     /// <summary>
