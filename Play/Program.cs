@@ -1,6 +1,6 @@
 // The start: does Unity's part. It starts the server stand-in, points the engine stand-in at it,
 // creates the first scene's root (GLController) and runs frames; typed lines stand in for the
-// phone's screen and touch: tree | click <path> [method] | type <path> <text> | frames <n> | quit
+// phone's screen and touch: tree | click <path> | type <path> <text> | frames <n> | quit
 using System;
 using System.IO;
 using System.Linq;
@@ -15,37 +15,25 @@ static class Program
         Host.DataPath = Path.Combine(Path.GetTempPath(), "game-play-data");
         Application.LoadLevel("GameLoader"); // the first scene: its root holds GLController
         Host.RunFrames(300);
-        Console.WriteLine("ready: tree | click <path> [method] | type <path> <text> | frames <n> | quit");
+        Console.WriteLine("ready: tree | click <path> | type <path> <text> | frames <n> | quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
             var w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0) continue;
-            var go = w.Length > 1 ? Find(w[1]) : null;
+            var go = w.Length > 1 ? Host.Find(w[1]) : null;
             switch (w[0])
             {
                 case "quit": server.Stop(); return;
                 case "tree": foreach (var r in Host.Roots) Print(r.transform, ""); break;
                 case "frames": Host.RunFrames(int.Parse(w[1])); break;
                 case "click" when go == null: case "type" when go == null: Console.WriteLine("no such object"); break;
-                case "click":
-                    if (w.Length > 2) go.SendMessage(w[2], go, SendMessageOptions.DontRequireReceiver); else UICamera.Click(go);
-                    Host.RunFrames(60); break;
+                case "click": UICamera.Click(go); Host.RunFrames(20); break; // 1.25 s of game time: a 2-second message still shows
                 case "type": go.GetComponent<UIInput>().text = w.Length > 2 ? w[2] : ""; break;
                 default: Console.WriteLine("unknown command"); break;
             }
         }
         server.Stop();
-    }
-
-    // An object by its path from a root ("Navigation/ContentPanel/...").
-    static GameObject Find(string path)
-    {
-        var parts = path.Split('/', 2);
-        var root = Host.Roots.FirstOrDefault(r => r != null && r.name == parts[0]);
-        if (root == null || parts.Length == 1) return root;
-        var t = root.transform.Find(parts[1]);
-        return t == null ? null : t.gameObject;
     }
 
     static void Print(Transform t, string indent)

@@ -47,6 +47,21 @@ namespace UnityEngine
         public static void Pause(bool paused) => Engine.Broadcast("OnApplicationPause", paused);
         public static void Reset() => Engine.Reset();
         public static IReadOnlyList<GameObject> Roots => Engine.Roots;
+
+        // An object by its path from a root ("Navigation/ContentPanel/..."); "Name#k" is the k-th (from 1) of the children of that name.
+        public static GameObject Find(string path)
+        {
+            GameObject go = null;
+            foreach (var seg in path.Split('/'))
+            {
+                int hash = seg.LastIndexOf('#'), k = 1;
+                var name = hash > 0 && int.TryParse(seg.Substring(hash + 1), out k) ? seg.Substring(0, hash) : seg;
+                if (name == seg) k = 1;
+                go = (go == null ? Roots.Where(r => r != null) : go.transform._children.Select(c => c.gameObject)).Where(g => g.name == name).Skip(k - 1).FirstOrDefault();
+                if (go == null) return null;
+            }
+            return go;
+        }
     }
 
     internal static class Engine

@@ -32,7 +32,7 @@ namespace Game.Tests
             Restart();
             Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UI.Login.ServerInfoController)).Length > 0, 2000);
             CloseNotice();
-            Call(Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick");
+            Tap("Login/ControllerServerInfo/ButtonEnterGame");
             Until(() => MainPageController.Instance != null, 2000);
         }
 
@@ -86,6 +86,9 @@ namespace Game.Tests
         /// <summary>A tap on the object, as UICamera delivers it, then frames.</summary>
         public void Tap(GameObject go, int frames = 40) { UICamera.Click(go); Frames(frames); }
 
+        /// <summary>A tap on the object at the path (as Play's click takes it), then frames.</summary>
+        public void Tap(string path, int frames = 40) => Tap(Find(path) ?? throw new ArgumentException("no object at " + path), frames);
+
         /// <summary>Calls a handler by name, as the prefab's UIButtonMessage would, then frames.</summary>
         public void Call(GameObject go, string method, int frames = 40)
         {
@@ -94,12 +97,7 @@ namespace Game.Tests
         }
 
         /// <summary>An object by its path from a root, e.g. "Navigation/ContentPanel".</summary>
-        public GameObject Find(string path)
-        {
-            var parts = path.Split('/', 2);
-            var root = Host.Roots.FirstOrDefault(r => r != null && r.name == parts[0]);
-            return root == null || parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
-        }
+        public GameObject Find(string path) => Host.Find(path);
 
         /// <summary>The requests the server got from mark on (mark = Server.Requests.Count before the action).</summary>
         public List<GameServer.Request> Sent(int mark, string service = null) =>
