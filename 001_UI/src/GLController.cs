@@ -74,7 +74,7 @@ public class GLController : ProgressController
                     {
                         Application.Quit();
                     }
-                }, response.ServerErrorMsg, "退出", "重试");
+                }, response.ServerErrorMsg, "重试", "退出");
                 DataTracking.SendTrackingEvent("服务器异常", TrackingParam.加载);
                 return;
             }
@@ -470,7 +470,7 @@ public class GLController : ProgressController
             {
                 GLUtils.PopupQuit(delegate(MessageBox.ButtonType button)
                 {
-                    if (button == MessageBox.ButtonType.Confirm)
+                    if (button == MessageBox.ButtonType.Cancel)
                     {
                         PopupSystemConfirm.Dispose();
                     }

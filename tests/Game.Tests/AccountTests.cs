@@ -17,79 +17,110 @@ namespace Game.Tests
         LoginController Login() =>
             (LoginController)Object.FindObjectsOfType(typeof(LoginController)).FirstOrDefault();
 
-        // Back to the Login scene, as after the restart that switching account makes (a restart clears
-        // the page Navigation remembers), then the UC log-in shows the server list.
-        LoginController ToLogin()
+        // The game restarted (as switching account does); the UC log-in then shows the server list, or, where the
+        // game server refuses it, the platform retry panel.
+        LoginController ToLogin(bool refused = false)
         {
-            Navigation.currentPageName = string.Empty;
-            Application.LoadLevel("Login");
-            Assert.True(g.Until(() => Login() != null && Login().ControllerServerInfo.ServerData != null, 600));
-            g.CloseNotice();
+            if (refused) g.Server.SetReply("PlayerService.loginUC_", "null", null, 1);
+            try
+            {
+                g.Restart();
+                Assert.True(g.Until(() => Login() != null && (refused ? Login().ControllerOtherPlaform.gameObject.activeSelf : Login().ControllerServerInfo.ServerData != null), 2000));
+            }
+            finally { g.Server.SetReply("PlayerService.loginUC_", null); }
             return Login();
         }
 
-        void BackIn(LoginController login)
+        void Type(string path, string text) => g.Find("Login/" + path).GetComponent<UIInput>().text = text;
+
+        void BackIn()
         {
-            g.Call(login.ControllerServerInfo.gameObject, "OnEnterGameBtnClick", 0);
+            g.CloseNotice();
+            g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0);
             Assert.True(g.Until(() => MainPageController.Instance != null, 1200));
         }
 
-        // J3: account log-in and the one-tap guest log-in, each ending at the server list.
+        // J2: a refused UC log-in shows the platform retry panel, whose retry logs in again. J3: its change-account
+        // goes to the account panel, where an account log-in (an empty account refused first) ends at the server list.
         [Fact]
-        public void AccountAndGuestLogInShowTheServerList()
+        public void RetryAndAccountLogInShowTheServerList()
         {
-            var login = ToLogin();
-            g.Call(login.gameObject, "OnChangeAccountBtnClick");
-            var panel = login.ControllerLoginPanel;
-            Assert.True(panel.gameObject.activeSelf);
-            panel.InputAccount.text = "";
+            var login = ToLogin(refused: true);
             int mark = g.Server.Requests.Count;
-            g.Call(panel.gameObject, "OnAccountLoginBtnClick");
+            g.Tap("Login/ControllerOtherPlaform/BtnPlatformLogin");
+            Assert.Single(g.Sent(mark, "PlayerService.loginUC_"));
+            Assert.True(login.ControllerServerInfo.gameObject.activeSelf);
+
+            login = ToLogin(refused: true);
+            g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
+            Assert.True(login.ControllerLoginPanel.gameObject.activeSelf);
+            Type("ControllerLoginPanel/GoLoginNormal/InputAccount", "");
+            mark = g.Server.Requests.Count;
+            g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnAccountLogin");
             Assert.Empty(g.Sent(mark));                       // an empty account is refused before any request
-            panel.InputAccount.text = "player01";
-            panel.InputPassword.text = "secret";
-            g.Call(panel.gameObject, "OnAccountLoginBtnClick");
+            Type("ControllerLoginPanel/GoLoginNormal/InputAccount", "player01");
+            Type("ControllerLoginPanel/GoLoginNormal/InputPassword", "secret");
+            g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnAccountLogin");
             var sent = g.Sent(mark, "PlayerService.loginUC_").Single();
             Assert.Equal("player01", (string)sent.Params["loginName"]);
             Assert.True(login.ControllerServerInfo.gameObject.activeSelf);
-            var data = (IDictionary)LocalStorage.Instance.GetConfigFromLocal("loginData");
-            Assert.Equal("player01", data["accountName"]);
+            Assert.Equal("player01", ((IDictionary)LocalStorage.Instance.GetConfigFromLocal("loginData"))["accountName"]);
+            BackIn();
+        }
 
-            g.Call(login.gameObject, "OnChangeAccountBtnClick");
-            g.Call(panel.gameObject, "OnAutoRegisterBtnClick");
+        // J3: the guest log-in asks first to auto-register, then logs in with the kept guest account.
+        [Fact]
+        public void GuestLogInAutoRegistersOnce()
+        {
+            var login = ToLogin(refused: true);
+            g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
+            ((IDictionary)LocalStorage.Instance.GetConfigFromLocal("loginData"))?.Remove("localName");
+            g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnLocalLogin");
+            Assert.True(login.ControllerLoginPanel.GoWarning.activeSelf);
+            int mark = g.Server.Requests.Count;
+            g.Tap("Login/ControllerLoginPanel/GoWarning/BtnAutoRegister");
             Assert.Single(g.Sent(mark, "PlayerService.autoRegister_"));
             Assert.Equal("guest1001", ((IDictionary)LocalStorage.Instance.GetConfigFromLocal("loginData"))["localName"]);
             Assert.True(login.ControllerServerInfo.gameObject.activeSelf);
-            BackIn(login);
+
+            login = ToLogin(refused: true);
+            g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
+            mark = g.Server.Requests.Count;
+            g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnLocalLogin");
+            Assert.Equal("guest1001", (string)g.Sent(mark, "PlayerService.loginUC_").Single().Params["loginName"]);
+            Assert.Empty(g.Sent(mark, "PlayerService.autoRegister_"));
+            BackIn();
         }
 
         // J4: register checks the account, then logs in with it; the server list comes from the log-in's reply.
         [Fact]
         public void RegisterChecksTheAccountThenLogsIn()
         {
-            var login = ToLogin();
-            g.Call(login.gameObject, "OnRegisterBtnClick");
-            var reg = login.ControllerRegister;
+            var login = ToLogin(refused: true);
+            g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
+            g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnRegister");
+            Assert.True(login.ControllerRegister.gameObject.activeSelf);
             int mark = g.Server.Requests.Count;
             foreach (var (account, pw, again) in new[] { ("abc", "pw", "pw"), ("abcdef", "pw", "px"), ("ab-cdef", "pw", "pw") })
             {
-                reg.InputAccount.text = account; reg.InputPassword.text = pw; reg.InputPasswordConfirm.text = again;
-                g.Call(reg.gameObject, "OnRegisterBtnClick");
+                Type("ControllerRegister/InputAccount", account); Type("ControllerRegister/InputPassword", pw); Type("ControllerRegister/InputPasswordConfirm", again);
+                g.Tap("Login/ControllerRegister/BtnRegister");
             }
             Assert.Empty(g.Sent(mark));                       // too short, passwords differ, bad character
-            reg.InputAccount.text = "newuser"; reg.InputPassword.text = "pw_1"; reg.InputPasswordConfirm.text = "pw_1";
-            g.Call(reg.gameObject, "OnRegisterBtnClick");
+            Type("ControllerRegister/InputAccount", "newuser"); Type("ControllerRegister/InputPassword", "pw_1"); Type("ControllerRegister/InputPasswordConfirm", "pw_1");
+            g.Tap("Login/ControllerRegister/BtnRegister");
             Assert.Equal(new[] { "PlayerService.register_", "PlayerService.loginUC_" }, g.Sent(mark).Select(r => r.Service + "." + r.Method));
             Assert.NotNull(login.ControllerServerInfo.ServerData["serverList"]);
-            BackIn(login);
+            BackIn();
         }
 
         // A server with no role yet: entering it starts the prologue.
         PreCreateRole Prologue()
         {
-            var login = ToLogin();
+            ToLogin();
+            g.CloseNotice();
             g.Server.SetReply("PlayerService.loginToServer", "null");
-            try { g.Call(login.ControllerServerInfo.gameObject, "OnEnterGameBtnClick", 0); }
+            try { g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0); }
             finally { g.Server.SetReply("PlayerService.loginToServer", null); }
             var pre = (PreCreateRole)null;
             Assert.True(g.Until(() => (pre = (PreCreateRole)Object.FindObjectsOfType(typeof(PreCreateRole)).FirstOrDefault()) != null, 400));
@@ -105,13 +136,20 @@ namespace Game.Tests
         {
             var create = (RoleCreationController)null;
             Assert.True(g.Until(() => (create = (RoleCreationController)Object.FindObjectsOfType(typeof(RoleCreationController)).FirstOrDefault()) != null, max));
+            var desc = create.RolesController.RoleDesc;        // the picked hero's name and description write themselves out
+            Assert.True(g.Until(() => desc.RoleDesc.text == "远程, 法术伤害高" && desc.RoleName.text == "法师", 200));
             int mark = g.Server.Requests.Count;
-            g.Call(create.gameObject, "OnNextBtnClick");
+            GameObject Btn(string path) => create.transform.Find(path).gameObject;
+            g.Tap(Btn("GoSelectRole/BtnNext"));
+            Assert.True(create.GoArmyInput.activeSelf);
+            create.InputArmyName.text = "";
+            g.Tap(Btn("GoArmyInput/BtnRandom"));
+            Assert.Matches("^[赵钱]·[云风]$", create.InputArmyName.text);
             create.InputArmyName.text = "坏蛋军团";                  // a banned word (main/filterWords) is refused
-            g.Call(create.gameObject, "OnGameStartClick", 0);
+            g.Tap(Btn("GoArmyInput/BtnStart"), 0);
             Assert.Empty(g.Sent(mark, "PlayerService.createRole"));
             create.InputArmyName.text = "测试军团";
-            g.Call(create.gameObject, "OnGameStartClick", 0);
+            g.Tap(Btn("GoArmyInput/BtnStart"), 0);
             var sent = g.Sent(mark, "PlayerService.createRole").Single();
             Assert.Equal("测试军团", (string)sent.Params["playerName"]);
             Assert.Equal(125, (int)sent.Params["heroId"]);       // the middle of main/roleHeroIds is picked first
@@ -142,8 +180,8 @@ namespace Game.Tests
         {
             var pre = Prologue();
             Assert.True(g.Until(() => pre.gameObject.activeInHierarchy && pre.Episodes[1].activeSelf, 2000));
-            g.Call(pre.gameObject, "OnSkipClicked", 8);
-            g.Call(((PopupConfirm)Object.FindObjectsOfType(typeof(PopupConfirm)).Single()).gameObject, "ConfirmButtonClicked", 0);
+            g.Tap(pre.Skip, 8);
+            g.Tap(((PopupConfirm)Object.FindObjectsOfType(typeof(PopupConfirm)).Single()).transform.Find("ConfirmBtn").gameObject, 0);
             CreateRole(60);                                   // the episode would have run on for 8 s
         }
     }

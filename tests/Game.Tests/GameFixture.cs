@@ -42,6 +42,7 @@ namespace Game.Tests
             foreach (TouchEffect t in UnityEngine.Object.FindObjectsOfType(typeof(TouchEffect))) UnityEngine.Object.Destroy(t.gameObject);
             Navigation.currentPageName = string.Empty;
             Application.LoadLevel("GameLoader");
+            Host.Frame();
         }
 
         static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);

@@ -23,6 +23,8 @@ namespace Game.Tests
             Assert.Equal(ClientVersion.AppVer, ClientVersion.UserAppVer);
         }
 
+        GameObject Popup(string button) => PopupSystemConfirm.Instance.transform.Find(button).gameObject;
+
         // J1: a server under maintenance shows its message in the system confirm; retry reaches the log-in.
         [Fact]
         public void AServerDownAsksToRetry()
@@ -33,12 +35,30 @@ namespace Game.Tests
             Assert.True(g.Until(() => PopupSystemConfirm.Instance != null, 400));
             Assert.Equal("停服维护", PopupSystemConfirm.Instance.MsgLabel.text);
             g.Server.Available = true;
-            g.Call(PopupSystemConfirm.Instance.gameObject, "ConfirmButtonClicked", 0);
+            Assert.Equal("重试", PopupSystemConfirm.Instance.ConfirmBtnLabel.text);
+            g.Tap(Popup("ConfirmBtn"), 0);
             Assert.True(g.Until(() => Object.FindObjectsOfType(typeof(ServerInfoController)).Length > 0, 2000));
             Assert.True(PopupSystemConfirm.Instance == null);
-            g.CloseNotice();
-            g.Call(g.Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick", 0);
-            Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
+        }
+
+        // J61: on the loading screen the back key asks to quit; cancel goes on loading, back again closes the question.
+        [Fact]
+        public void TheBackKeyOnTheLoadingScreenAsksToQuit()
+        {
+            g.Restart();
+            g.Frames(2);
+            Host.KeysDown.Add(KeyCode.Escape);
+            g.Frames(1);
+            Assert.Equal("确定要退出游戏吗?", PopupSystemConfirm.Instance.MsgLabel.text);
+            g.Tap(Popup("CancelBtn"), 1);
+            Assert.True(PopupSystemConfirm.Instance == null);
+            Host.KeysDown.Add(KeyCode.Escape);
+            g.Frames(1);
+            Host.KeysDown.Add(KeyCode.Escape);
+            g.Frames(1);
+            Assert.True(PopupSystemConfirm.Instance == null);
+            Assert.False(Host.QuitCalled);
+            Assert.True(g.Until(() => Object.FindObjectsOfType(typeof(ServerInfoController)).Length > 0, 2000));
         }
 
         // J1: a newer version on the game center asks to update, downloads the package and installs it.
@@ -53,7 +73,7 @@ namespace Game.Tests
                 g.Restart();
                 Assert.True(g.Until(() => PopupSystemConfirm.Instance != null, 400));
                 Assert.Equal("游戏版本过低, 请立即更新.", PopupSystemConfirm.Instance.MsgLabel.text);
-                g.Call(PopupSystemConfirm.Instance.gameObject, "ConfirmButtonClicked", 0);
+                g.Tap(Popup("ConfirmBtn"), 0);
                 Assert.True(g.Until(() => AndroidJava.AndroidUtils.InstalledApk != null, 200));
                 Assert.Equal("apk", File.ReadAllText(AndroidJava.AndroidUtils.InstalledApk));
                 Assert.Empty(Object.FindObjectsOfType(typeof(LoginController)));
@@ -71,15 +91,27 @@ namespace Game.Tests
             Assert.Equal("uc-test-sid", (string)login.Params["sid"]);
         }
 
-        // J5: entering the picked server loads the player and the tasks in one batch, then the main page.
+        // J5: the last server is preselected; the list shows every server (recommended first, busy marked), and
+        // entering the picked one loads the player and the tasks in one batch, then the main page.
         [Fact]
         public void EnteringAServerLoadsThePlayer()
         {
-            var sent = g.Server.Requests.Select(r => r.Service + "." + r.Method).ToList();
+            g.Restart();
+            Assert.True(g.Until(() => g.Find("Login/ControllerServerInfo/GoCurrServer")?.activeInHierarchy == true, 2000));
+            g.CloseNotice();
+            Assert.Equal("一服(荐)", g.Texts(g.Find("Login/ControllerServerInfo/GoCurrServer")));
+            g.Tap("Login/ControllerServerInfo/GoCurrServer/BtnAllServers");
+            var list = g.Find("Login/ControllerServerInfo/GoAllServer/GridServerItems");
+            Assert.Equal("一服(荐)|二服(忙)", g.Texts(list));
+            int mark = g.Server.Requests.Count;
+            g.Tap(list.transform.GetChild(1).gameObject);
+            g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0);
+            Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
+            var sent = g.Sent(mark).Select(r => r.Service + "." + r.Method).ToList();
             int i = sent.IndexOf("PlayerService.loginToServer");
             Assert.Equal("TaskService.loadTasks", sent[i + 1]);
-            Assert.Equal(1, (int)g.Server.Requests[i].Params["serverId"]);
-            Assert.Equal("一服", GlobalData.CurrServerName);
+            Assert.Equal(2, (int)g.Sent(mark)[i].Params["serverId"]);
+            Assert.Equal("二服", GlobalData.CurrServerName);
             Assert.Contains("玩家一", g.Texts(g.Find("Navigation/TopDataPanel")));
             Assert.True(MainPageController.Instance != null);
         }
