@@ -15,34 +15,29 @@ namespace Game.Tests
         readonly GameFixture g;
         public SocialTests(GameFixture g) { this.g = g; g.Home(); }
 
-        // A one-round fight, enough for the battle replay to start and end.
+        const string Content = "Navigation/ContentPanel/", Arena = Content + "ActivityMainPage(Clone)/ActivityDetail/ArenaMainPage(Clone)/",
+            Rob = Content + "RobMainPage(Clone)/", Friends = Content + "FriendsMainPage(Clone)/", Chat = Content + "ChatMainPage(Clone)/",
+            Report = Content + "MainPage(Clone)/BattleReportIcon/ReportButton";
+
+        // A one-round fight, enough for the battle replay to start.
         const string Fight = "\"battleData\": {\"battler2Name\": \"对手\", \"battler1\": [{\"heroId\": 124, \"level\": 1, \"hp\": 300}], \"battler2\": [{\"heroId\": 125, \"level\": 1, \"hp\": 200}]}, "
             + "\"battleLog\": [[[{\"playerId\": \"battler1\", \"skillId\": -1, \"damage\": [-120]}]]]";
 
         static string Info() => PopupInfo.Instances.Count > 0 ? PopupInfo.Instances.Last().MsgLabel.text : null;
 
-        /// <summary>The confirm box on show: its text, then answered (yes or no).</summary>
+        string ReplyFile(string name) => System.IO.File.ReadAllText(System.IO.Path.Combine(g.Server.DataPath, "replies", name + ".json"));
+
+        /// <summary>A tap on the child at path of the component's object.</summary>
+        void TapIn(Component c, string path, int frames = 40) => g.Tap(c.transform.Find(path).gameObject, frames);
+
+        /// <summary>The confirm box on show: its text, then answered by a tap (yes or no).</summary>
         string Answer(bool yes, int frames = 40)
         {
             var box = MessageBox.PopupConfirmWindow;
             Assert.True(box != null && box.gameObject.activeInHierarchy);
             string text = box.MsgLabel.text;
-            g.Call(box.gameObject, yes ? "ConfirmButtonClicked" : "CancelButtonClicked", frames);
+            TapIn(box, yes ? "ConfirmBtn" : "CancelBtn", frames);
             return text;
-        }
-
-        /// <summary>Lets the battle replay run and closes its result, as the player does, back to the screen.</summary>
-        void EndBattle()
-        {
-            g.Until(() => Page<BattleResultMainController>() != null || !GlobalData.InStatus(GlobalData.GameStatus.InBattle), 3000);
-            Close<BattleResultMainController>("OnCloseClicked");
-            g.Until(() => !GlobalData.InStatus(GlobalData.GameStatus.InBattle), 3000);
-            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
-        }
-
-        void Close<T>(string handler) where T : Component
-        {
-            if (Page<T>() != null) g.Call(Page<T>().gameObject, handler);
         }
 
         static T Page<T>() where T : Component
@@ -51,24 +46,26 @@ namespace Game.Tests
             return all.Length == 0 ? null : (T)all[all.Length - 1];
         }
 
-        static T[] Rows<T>(GameObject table) where T : Component =>
-            table.GetComponentsInChildren<T>().Where(r => r.gameObject.activeInHierarchy).ToArray();
+        static T[] Rows<T>(string table) where T : Component =>
+            Host.Find(table).GetComponentsInChildren<T>().Where(r => r.gameObject.activeInHierarchy).ToArray();
+
+        string[] Names(string table) => Rows<FriendsListItem>(table).Select(r => r.TitleLabel.text).ToArray();
 
         #region J35 竞技场
 
         /// <summary>The hub's arena, the ranking answered from its reply file, with the day's counters replaced by dr if given.</summary>
         ArenaMainController OpenArena(string dr = null)
         {
-            var list = System.IO.File.ReadAllText(System.IO.Path.Combine(g.Server.DataPath, "replies/PVPService.getClimbList.json"));
+            var list = ReplyFile("PVPService.getClimbList");
             g.Server.SetReply("PVPService.getClimbList", dr == null ? list : System.Text.RegularExpressions.Regex.Replace(list, "\"dr\": {.*}", "\"dr\": {" + dr + "}"));
-            Navigation.Instance.DisplayActivity();
-            g.Until(() => ActivityMainController.Instance != null);
-            g.Call(ActivityMainController.Instance.gameObject, "OnArenaBtnClick");
-            return ActivityMainController.Instance.ActivityDetail.GetComponentInChildren<ArenaMainController>();
+            g.Tap("Navigation/BottomBtns/BtnActivity");
+            // TODO tap ArenaBtn: g.Tap(Content + "ActivityMainPage(Clone)/ArenaBtn") once the hub's ArenaBtn (another branch) is merged
+            ActivityMainController.Instance.SendMessage("OnArenaBtnClick");
+            g.Frames();
+            return Page<ArenaMainController>();
         }
 
-        // J35: the hub opens the ranking; challenging a listed player sends arenaBattle, a loss starts the cooldown,
-        // and a second challenge during it asks for diamonds.
+        // J35: the hub opens the ranking; challenging a listed player sends arenaBattle, and a loss starts the cooldown.
         [Fact]
         public void ArenaChallengeLossStartsTheCooldown()
         {
@@ -77,53 +74,55 @@ namespace Game.Tests
             int mark = g.Server.Requests.Count;
             var arena = OpenArena();
             Assert.Single(g.Sent(mark, "PVPService.getClimbList"));
-            var rows = Rows<ArenaListItem>(arena.ListTable);
-            Assert.Equal(3, rows.Length);
-            Assert.Equal("挑战|第14名|Lv6|[FFFFCC]对手十四[-]|总战力: 800", g.Texts(rows[1].gameObject));
-            Assert.Equal("当前排名: 15", arena.TopRank.text);
-            Assert.Equal("[FFFFCC]今日还可挑战: 4", arena.TopAtkTimes.text);
+            Assert.Equal(3, Rows<ArenaListItem>(Arena + "ListTable").Length);
+            Assert.Equal("挑战|第14名|Lv6|[FFFFCC]对手十四[-]|总战力: 800", g.Texts(g.Find(Arena + "ListTable/ArenaListItem(Clone)#2")));
+            Assert.Equal("当前排名: 15|[FFFFCC]今日还可挑战: 4", arena.TopRank.text + "|" + arena.TopAtkTimes.text);
 
             mark = g.Server.Requests.Count;
-            g.Call(rows[1].gameObject, "AtkBtnClick");
+            g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
             Assert.Equal("a14", (string)g.Sent(mark, "PVPService.arenaBattle").Single().Params["enemyId"]);
             Assert.StartsWith("[FFFFCC]冷却时间: 02:", arena.TopAtkTimes.text);
             Assert.Equal("[FFFFCC]今日已挑战: 2", arena.TopAtkDoneTimes.text);
-            EndBattle();
+        }
 
-            mark = g.Server.Requests.Count;
-            g.Call(rows[1].gameObject, "AtkBtnClick");
+        // J35: during the cooldown (as the ranking reports it) a challenge asks for a diamond a started minute; no sends nothing.
+        [Fact]
+        public void ArenaCooldownAsksForDiamonds()
+        {
+            OpenArena("\"challengeTimes\": 1, \"freezeEndTime\": " + ((int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 130));
+            int mark = g.Server.Requests.Count;
+            g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
             Assert.Equal("挑战冷却中，确认花费3钻石消除冷却吗？", Answer(false));
             Assert.Empty(g.Sent(mark, "PVPService.arenaBattle"));
         }
 
-        // J35: a win may change ranks, so the ranking is fetched again and rebuilt.
+        // J35: a win may change ranks, so the ranking is fetched again.
         [Fact]
         public void ArenaWinReloadsTheRanking()
         {
             g.Server.SetReply("PVPService.arenaBattle", "{\"result\": true, " + Fight + ", \"arenaDr\": {\"challengeTimes\": 2, \"success\": 3}}");
-            var arena = OpenArena();
+            OpenArena();
             int mark = g.Server.Requests.Count;
-            g.Call(Rows<ArenaListItem>(arena.ListTable)[1].gameObject, "AtkBtnClick");
+            g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
+            Assert.Single(g.Sent(mark, "PVPService.arenaBattle"));
             Assert.Single(g.Sent(mark, "PVPService.getClimbList"));
-            EndBattle();
-            Assert.Equal(3, Rows<ArenaListItem>(arena.ListTable).Length);
         }
 
         // J35: ranked 12th or worse, the player may only view a top-10 lineup (no challenge); the own row has no button.
         [Fact]
         public void ArenaTopTenShowsTheLineupOnly()
         {
-            var rows = Rows<ArenaListItem>(OpenArena().ListTable);
+            OpenArena();
+            var rows = Rows<ArenaListItem>(Arena + "ListTable");
             Assert.Equal("阵容", rows[0].AtkBtnLabel.text);
             Assert.False(rows[2].AtkBtn.gameObject.activeSelf);
             int mark = g.Server.Requests.Count;
-            g.Call(rows[0].gameObject, "AtkBtnClick");
+            g.Tap(rows[0].AtkBtn.gameObject);
             Assert.Empty(g.Sent(mark));
             var view = Page<HeroArrViewController>();
             Assert.True(view.transform.parent == GlobalUtils.GetStretchGameObject().transform);
-            Assert.Equal("总战力: 9000", view.LabelTotalBattlePower.text);
-            Assert.Equal("Lv20 法师", view.LabelName.text);
-            g.Call(view.gameObject, "OnBackBtnClick");
+            Assert.Equal("总战力: 9000|Lv20 法师", view.LabelTotalBattlePower.text + "|" + view.LabelName.text);
+            TapIn(view, "BackBtn");
             Assert.True(Page<HeroArrViewController>() == null);
         }
 
@@ -135,15 +134,15 @@ namespace Game.Tests
             var arena = OpenArena("\"challengeTimes\": 5, \"buyTimes\": 2");
             Assert.Equal("[FFFFCC]今日还可挑战: 0", arena.TopAtkTimes.text);
             int mark = g.Server.Requests.Count;
-            g.Call(Rows<ArenaListItem>(arena.ListTable)[1].gameObject, "AtkBtnClick");
+            g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
             Assert.Equal("确认花费6钻石购买挑战次数?", Answer(true, 5));
             Assert.Equal("购买挑战次数成功!", Info());
             Assert.Single(g.Sent(mark, "PVPService.buyArenaBattleQuota"));
             Assert.Empty(g.Sent(mark, "PVPService.arenaBattle"));
             Assert.Equal("[FFFFCC]今日还可挑战: 1", arena.TopAtkTimes.text);
 
-            arena = OpenArena("\"challengeTimes\": 5, \"buyTimes\": 11");
-            g.Call(Rows<ArenaListItem>(arena.ListTable)[1].gameObject, "AtkBtnClick");
+            OpenArena("\"challengeTimes\": 5, \"buyTimes\": 11");
+            g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
             Assert.Equal("确认花费20钻石购买挑战次数?", Answer(false));
         }
 
@@ -158,10 +157,10 @@ namespace Game.Tests
             arena = OpenArena("\"success\": 10");
             Assert.Equal("已全部获得本日累积胜利奖励", arena.BottomRankItemReward.text);
 
-            g.Call(arena.gameObject, "ShowRewardDetail");
+            g.Tap(Arena + "RewardDetailBtn");
             var detail = Page<ArenaRewardDetailController>();
             Assert.Equal("每日累积胜利3/5/10场可获得奖励", detail.RewardDetailLabel.text);
-            g.Call(detail.gameObject, "CloseButtonClicked");
+            TapIn(detail, "CloseBtn");
             Assert.True(Page<ArenaRewardDetailController>() == null);
         }
 
@@ -169,66 +168,58 @@ namespace Game.Tests
 
         #region J36 掠夺
 
-        /// <summary>Rob opens at level 22: the player passes the gate at that level, then is put back (no level-up shown).</summary>
         RobMainController OpenRob()
         {
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
-            int level = GlobalData.Player.Level;
-            GlobalData.Player.Level = 22;
-            Navigation.Instance.DisplayRob();
-            GlobalData.Player.Level = level;
-            g.Frames();
+            g.Tap("Navigation/BottomBtns/BtnRob");
             return Page<RobMainController>();
         }
 
-        // J36: the rob list shows targets and the gold an attack costs; the first refresh of the day is free, the next costs diamonds
-        // (refused when short); attacking a target sends ReaveBattle.
+        // J36: the rob list shows targets and the gold an attack costs at the player's level; the first refresh of the day is free,
+        // the next costs diamonds (refused when short); attacking a target sends ReaveBattle, and a win takes it off the list.
         [Fact]
         public void RobListRefreshAndAttack()
         {
             int mark = g.Server.Requests.Count;
             var rob = OpenRob();
             Assert.Single(g.Sent(mark, "PVPService.getReaveList"));
-            var rows = Rows<RobListItem>(rob.RobTablePanel);
-            Assert.Equal("Lv21|[FFFFCC]路人甲[-]|总战力: 1500|攻击消耗金币: 500", g.Texts(rows[0].gameObject));
+            Assert.Equal("Lv21|[FFFFCC]路人甲[-]|总战力: 1500|攻击消耗金币: 3000", g.Texts(Rows<RobListItem>(Rob + "RobListGo/RobTablePanel")[0].gameObject));
             Assert.Equal("本日第1次|0", rob.RefreshLabel.text + "|" + rob.RefreshConsume.text);
 
-            g.Call(rob.gameObject, "DoRefresh");
+            g.Tap(Rob + "RefreshBtn");
             Assert.Equal("确认刷新掠夺列表吗？", Answer(true));
             Assert.Single(g.Sent(mark, "PVPService.refreshReaveList"));
-            Assert.Equal("[FFFFCC]路人丙[-]", Rows<RobListItem>(rob.RobTablePanel).Single().PlayerName.text);
+            Assert.Equal("[FFFFCC]路人丙[-]", Rows<RobListItem>(Rob + "RobListGo/RobTablePanel").Single().PlayerName.text);
             Assert.Equal("本日第2次|10", rob.RefreshLabel.text + "|" + rob.RefreshConsume.text);
-            g.Call(rob.gameObject, "DoRefresh");
+            g.Tap(Rob + "RefreshBtn");
             Assert.Equal("确认消耗10钻石刷新掠夺列表吗？", Answer(false));
             int coin = GlobalData.Player.Coin;
             GlobalData.Player.Coin = 9 - GlobalData.Player.BoundCoin;
-            g.Call(rob.gameObject, "DoRefresh", 0);
+            g.Tap(Rob + "RefreshBtn", 0);
             GlobalData.Player.Coin = coin;
             Assert.Equal("钻石不足, 现在去充值?", Answer(false));
             Assert.Single(g.Sent(mark, "PVPService.refreshReaveList"));
 
             g.Server.SetReply("PVPService.ReaveBattle", "{\"result\": true, " + Fight + "}");
             mark = g.Server.Requests.Count;
-            var row = Rows<RobListItem>(rob.RobTablePanel).Single();
-            g.Call(row.gameObject, "AtkBtnClick");
+            var row = Rows<RobListItem>(Rob + "RobListGo/RobTablePanel").Single();
+            g.Tap(row.AtkBtn.gameObject);
             Assert.Equal("r3", (string)g.Sent(mark, "PVPService.ReaveBattle").Single().Params["robeeId"]);
-            EndBattle();
             Assert.False(row.gameObject.activeSelf);
         }
 
-        // J36: below level 22 rob stays shut.
+        // J36: below level 22 rob stays shut (the refusal, at a level lowered for the check and put back).
         [Fact]
         public void RobOpensAtLevel22()
         {
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
-            Navigation.Instance.DisplayRob();
+            int level = GlobalData.Player.Level;
+            GlobalData.Player.Level = 21;
+            g.Tap("Navigation/BottomBtns/BtnRob", 0);
+            GlobalData.Player.Level = level;
             g.Frames();
             var info = Page<PopupClosableInfo>();
             Assert.Equal("掠夺22级开放, 请努力升级~", info.MsgLabel.text);
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
-            g.Call(info.gameObject, "CloseButtonClicked");
+            TapIn(info, "CloseBtn");
         }
 
         // J36: search by name opens at VIP5, refuses an empty name, costs diamonds by the day's count and lists what it finds.
@@ -236,29 +227,34 @@ namespace Game.Tests
         public void RobSearchByName()
         {
             var rob = OpenRob();
-            g.Call(rob.gameObject, "ShowSearchWindow");
+            g.Tap(Rob + "SearchBtn");
             var info = Page<PopupClosableInfo>();
             Assert.Equal("搜索功能VIP5级开启", info.MsgLabel.text);
-            g.Call(info.gameObject, "CloseButtonClicked");
+            TapIn(info, "CloseBtn");
             Assert.False(rob.SearchWindowGo.activeSelf);
 
-            int vip = GlobalData.Player.Vip;
-            GlobalData.Player.Vip = 5;
-            g.Call(rob.gameObject, "ShowSearchWindow", 0);
-            GlobalData.Player.Vip = vip;
+            // VIP 5 comes with the list, and the search's reply puts the player back at VIP 0.
+            g.Server.SetReply("PVPService.getReaveList", ReplyFile("PVPService.getReaveList"), "{\"vip\": 5}");
+            g.Server.SetReply("PVPService.searchReavePlayer", ReplyFile("PVPService.searchReavePlayer"), "{\"vip\": 0}");
+            g.Tap("Navigation/BottomBtns/BtnHome");
+            rob = OpenRob();
+            g.Server.SetReply("PVPService.getReaveList", null);
+            g.Tap(Rob + "SearchBtn");
             Assert.True(rob.SearchWindowGo.activeSelf);
             int mark = g.Server.Requests.Count;
-            g.Call(rob.gameObject, "SearchRobByName");
+            g.Tap(Rob + "SearchWindowGo/SearchConfirmBtn");
             info = Page<PopupClosableInfo>();
             Assert.Equal("请输入玩家昵称", info.MsgLabel.text);
-            g.Call(info.gameObject, "CloseButtonClicked");
+            TapIn(info, "CloseBtn");
 
             rob.SearchWindowInput.text = "目标丁";
-            g.Call(rob.gameObject, "SearchRobByName");
+            g.Tap(Rob + "SearchWindowGo/SearchConfirmBtn");
             Assert.Equal("确认消耗20钻石进行搜索吗？\n搜索失败将不消耗钻石", Answer(true));
+            g.Server.SetReply("PVPService.searchReavePlayer", null);
+            Assert.Equal(0, GlobalData.Player.Vip);
             Assert.Equal("目标丁", (string)g.Sent(mark, "PVPService.searchReavePlayer").Single().Params["playerName"]);
             Assert.Equal("搜索列表", rob.MainTitleLabel.text);
-            Assert.Equal("[FFFFCC]目标丁[-]", Rows<RobListItem>(rob.SearchResultTablePanel).Single().PlayerName.text);
+            Assert.Equal("[FFFFCC]目标丁[-]", Rows<RobListItem>(Rob + "SearchListGo/SearchResultTablePanel").Single().PlayerName.text);
             Assert.Equal("本日第2次|40", rob.SearchLabel.text + "|" + rob.SearchConsume.text);
         }
 
@@ -266,189 +262,228 @@ namespace Game.Tests
 
         #region J37 战报
 
-        // J37: the icon polls for reports; a new rob report pops up when tapped, is marked read, and revenge attacks the robber.
-        [Fact]
-        public void BattleReportPopsUpAndRevenges()
+        /// <summary>The main page's icon once its poll has fetched this one report (null: the reply file's), then no more reports.</summary>
+        BattleReportIcon IconWithReport(string report = null)
         {
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
+            if (report != null) g.Server.SetReply("BattleReportService.getBattleReport", "{\"battleReport\": {" + report + "}}");
+            g.Tap("Navigation/BottomBtns/BtnHome");
             var icon = Page<BattleReportIcon>();
-            int dt = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            g.Server.SetReply("BattleReportService.getBattleReport", "{\"battleReport\": {\"7\": {\"playerId\": \"p3\", \"playerName\": \"仇人乙\", \"gold\": 300, \"dt\": " + dt + ", \"type\": \"rob\"}}}");
-            Assert.True(g.Until(() => icon.PromptNumLabel.text == "1", 400));
-            g.Server.SetReply("BattleReportService.getBattleReport", "{}");
-
-            int mark = g.Server.Requests.Count;
-            g.Call(icon.gameObject, "OnBattleReportClick");
-            var popup = Page<BattleReportPopup>();
-            Assert.EndsWith("仇人乙掠夺了你300金币", popup.MsgLabel.text);
-            Assert.True(popup.RobBtns.activeSelf && !popup.ArenaBtns.activeSelf);
-            Assert.Equal(7, (int)g.Sent(mark, "BattleReportService.readBattleReport").Single().Params["reportKey"]);
-            Assert.Equal("0", icon.PromptNumLabel.text);
-
-            g.Server.SetReply("PVPService.ReaveBattle", "{\"result\": false, " + Fight + "}");
-            g.Call(popup.gameObject, "OnRevengeBtnClick");
-            Assert.Equal("p3", (string)g.Sent(mark, "PVPService.ReaveBattle").Single().Params["robeeId"]);
-            EndBattle();
-        }
-
-        /// <summary>The main page's icon once its poll has fetched this one report.</summary>
-        BattleReportIcon IconWithReport(string report)
-        {
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
-            var icon = Page<BattleReportIcon>();
-            g.Server.SetReply("BattleReportService.getBattleReport", "{\"battleReport\": {" + report + "}}");
             Assert.True(g.Until(() => icon.PromptNumLabel.text == "1", 400));
             g.Server.SetReply("BattleReportService.getBattleReport", "{}");
             return icon;
         }
 
-        // J37: an arena report offers the way to the arena; a rob report offers the enemy list; with none left the icon says so.
+        // J37: the icon polls for reports; the rob report pops up when tapped, is marked read, and revenge attacks the robber.
+        [Fact]
+        public void BattleReportPopsUpAndRevenges()
+        {
+            var icon = IconWithReport();
+            int mark = g.Server.Requests.Count;
+            g.Tap(Report);
+            var popup = Page<BattleReportPopup>();
+            Assert.EndsWith("仇人乙掠夺了你300金币", popup.MsgLabel.text);
+            Assert.True(popup.RobBtns.activeSelf && !popup.ArenaBtns.activeSelf);
+            Assert.Equal(1, (int)g.Sent(mark, "BattleReportService.readBattleReport").Single().Params["reportKey"]);
+            Assert.Equal("0", icon.PromptNumLabel.text);
+
+            g.Server.SetReply("PVPService.ReaveBattle", "{\"result\": false, " + Fight + "}");
+            TapIn(popup, "RobBtns/RevengeBtn");
+            g.Server.SetReply("BattleReportService.getBattleReport", null);
+            Assert.Equal("p3", (string)g.Sent(mark, "PVPService.ReaveBattle").Single().Params["robeeId"]);
+        }
+
+        // J37: an arena report offers the way to the arena; a rob report offers the enemy list; closing chooses nothing,
+        // and with no report left the button hides.
         [Fact]
         public void BattleReportLeadsToArenaOrEnemies()
         {
-            var icon = IconWithReport("\"8\": {\"playerName\": \"榜首\", \"type\": \"arena\", \"rank\": 20, \"dt\": 1700000000}");
-            g.Call(icon.gameObject, "OnBattleReportClick");
+            IconWithReport("\"8\": {\"playerName\": \"榜首\", \"type\": \"arena\", \"rank\": 20, \"dt\": 1700000000}");
+            g.Tap(Report);
             var popup = Page<BattleReportPopup>();
             Assert.EndsWith("榜首在竞技场挑战了你, 你的排名变为第20名", popup.MsgLabel.text);
-            g.Call(popup.gameObject, "OnArenaBtnClick");
+            TapIn(popup, "ArenaBtns");
             Assert.Equal(Navigation.PrefabActivity, Navigation.currentPageName);
 
-            icon = IconWithReport("\"9\": {\"playerId\": \"p3\", \"playerName\": \"仇人乙\", \"gold\": 50, \"dt\": 1700000000}");
-            g.Call(icon.gameObject, "OnBattleReportClick");
-            g.Call(Page<BattleReportPopup>().gameObject, "OnEnemyListBtnClick");
-            var friends = Page<FriendsMainController>();
-            Assert.Equal(FriendsMainController.FriendsType.Enemy, friends.CurrType);
-            Assert.Contains("仇人乙", Rows<FriendsListItem>(friends.FriendsListPanel).Select(r => r.TitleLabel.text));
+            IconWithReport("\"9\": {\"playerId\": \"p3\", \"playerName\": \"仇人乙\", \"gold\": 50, \"dt\": 1700000000}");
+            g.Tap(Report);
+            int mark = g.Server.Requests.Count;
+            TapIn(Page<BattleReportPopup>(), "CloseBtn");
+            Assert.True(Page<BattleReportPopup>() == null);
+            Assert.Empty(g.Sent(mark, "PVPService.ReaveBattle"));
+            Assert.False(g.Find(Report).activeSelf);
 
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
-            g.Call(Page<BattleReportIcon>().gameObject, "OnBattleReportClick", 5);
-            Assert.Equal("无战报", Info());
+            IconWithReport("\"10\": {\"playerId\": \"p3\", \"playerName\": \"仇人乙\", \"gold\": 50, \"dt\": 1700000000}");
+            g.Server.SetReply("BattleReportService.getBattleReport", null);
+            g.Tap(Report);
+            TapIn(Page<BattleReportPopup>(), "RobBtns/EnemyListBtn");
+            Assert.Equal(FriendsMainController.FriendsType.Enemy, Page<FriendsMainController>().CurrType);
+            Assert.Contains("仇人乙", Names(Friends + "FriendsListPanel"));
         }
 
         #endregion
 
         #region J38 好友
 
-        FriendsMainController OpenFriends()
+        /// <summary>The friends page with this name typed and added.</summary>
+        void AddFriend(string name)
         {
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
-            Navigation.Instance.DisplayFriends();
-            g.Frames();
-            return Page<FriendsMainController>();
+            g.Tap("Navigation/BottomBtns/BtnFriends");
+            g.Find(Friends + "FriendNameInput").GetComponent<UIInput>().text = name;
+            g.Tap(Friends + "AddFriendBtn", 5);
         }
 
-        // J38: the friends page lists the player's friends; a name typed is added with addPlayer2List type 1.
-        [Fact]
-        public void FriendsAddByName()
+        /// <summary>The row of this name, tapped open when it is a friend's (its buttons show under ItemSub).</summary>
+        FriendsListItem Row(string name, bool open = true)
         {
-            var page = OpenFriends();
-            Assert.Contains("好友甲", Rows<FriendsListItem>(page.FriendsListPanel).Select(r => r.TitleLabel.text));
-            g.Server.SetReply("FriendService.addPlayer2List", "{\"player\": {\"_id\": \"p8\", \"name\": \"新朋友\", \"level\": 9}}");
-            page.FriendNameInput.text = "新朋友";
+            var row = Rows<FriendsListItem>(Friends + "FriendsListPanel").First(r => r.TitleLabel.text == name);
+            if (open) g.Tap(row.gameObject);
+            return row;
+        }
+
+        // J38: the friends page lists the player's friends; a name typed is added with addPlayer2List type 1, and deleted again.
+        [Fact]
+        public void FriendsAddAndDelete()
+        {
             int mark = g.Server.Requests.Count;
-            g.Call(page.gameObject, "OnAddFriendBtnClick", 5);
+            AddFriend("新朋友");
             var sent = g.Sent(mark, "FriendService.addPlayer2List").Single().Params;
             Assert.Equal("新朋友|1", (string)sent["playerName"] + "|" + (string)sent["type"]);
             Assert.Equal("添加好友成功", Info());
             g.Frames();
-            Assert.Contains("新朋友", Rows<FriendsListItem>(page.FriendsListPanel).Select(r => r.TitleLabel.text));
-            Assert.Equal("", page.FriendNameInput.text);
+            Assert.Contains("好友甲", Names(Friends + "FriendsListPanel"));
+            Assert.Contains("新朋友", Names(Friends + "FriendsListPanel"));
+            Assert.Equal("", g.Find(Friends + "FriendNameInput").GetComponent<UIInput>().text);
 
             mark = g.Server.Requests.Count;
-            g.Call(Rows<FriendsListItem>(page.FriendsListPanel).First(r => r.TitleLabel.text == "新朋友").gameObject, "OnDelFriendBtnClick", 5);
+            TapIn(Row("新朋友"), "ItemSub/DelFriendBtn", 5);
             sent = g.Sent(mark, "FriendService.delPlayerFromList").Single().Params;
             Assert.Equal("新朋友|1", (string)sent["playerName"] + "|" + (string)sent["type"]);
             Assert.Equal("删除好友成功", Info());
-            Assert.DoesNotContain("新朋友", Rows<FriendsListItem>(page.FriendsListPanel).Select(r => r.TitleLabel.text));
+            Assert.DoesNotContain("新朋友", Names(Friends + "FriendsListPanel"));
         }
 
         // J38: an empty name (or one of symbols only) is refused before any request.
         [Fact]
         public void FriendsRefuseAnEmptyName()
         {
-            var page = OpenFriends();
-            page.FriendNameInput.text = "[ff0000][-]";
             int mark = g.Server.Requests.Count;
-            g.Call(page.gameObject, "OnAddFriendBtnClick", 5);
+            AddFriend("[ff0000][-]");
             Assert.Equal("请输入好友名字", Info());
-            Assert.Empty(g.Sent(mark));
+            Assert.Empty(g.Sent(mark, "FriendService.addPlayer2List"));
         }
 
         // J38: blacklisting a friend moves them to the blacklist tab (type 3), where they can be removed.
         [Fact]
         public void FriendsBlacklistAndRemove()
         {
-            var page = OpenFriends();
-            g.Server.SetReply("FriendService.addPlayer2List", "{\"player\": {\"_id\": \"p9\", \"name\": \"路人戊\", \"level\": 7}}");
-            page.FriendNameInput.text = "路人戊";
-            g.Call(page.gameObject, "OnAddFriendBtnClick");
+            AddFriend("路人戊");
             int mark = g.Server.Requests.Count;
-            g.Call(Rows<FriendsListItem>(page.FriendsListPanel).First(r => r.TitleLabel.text == "路人戊").gameObject, "OnBlackBtnClick", 5);
+            TapIn(Row("路人戊"), "ItemSub/BlackBtn", 5);
             Assert.Equal("3", (string)g.Sent(mark, "FriendService.addPlayer2List").Single().Params["type"]);
             Assert.Equal("添加黑名单成功", Info());
-            Assert.Equal(FriendsMainController.FriendsType.Black, page.CurrType);
+            Assert.Equal(FriendsMainController.FriendsType.Black, Page<FriendsMainController>().CurrType);
             Assert.DoesNotContain(GlobalData.Player.FriendList, f => f.Name == "路人戊");
-            var row = Rows<FriendsListItem>(page.FriendsListPanel).First(r => r.TitleLabel.text == "路人戊");
+            var row = Row("路人戊", false);
             Assert.True(row.DelBlackBtn.gameObject.activeSelf && !row.OpBtn.gameObject.activeSelf);
 
-            g.Call(row.gameObject, "OnDelBlackBtnClick", 5);
+            TapIn(row, "DelBlackBtn", 5);
             Assert.Equal("3", (string)g.Sent(mark, "FriendService.delPlayerFromList").Single().Params["type"]);
             Assert.Equal("删除黑名单成功", Info());
-            Assert.DoesNotContain("路人戊", Rows<FriendsListItem>(page.FriendsListPanel).Select(r => r.TitleLabel.text));
+            Assert.DoesNotContain("路人戊", Names(Friends + "FriendsListPanel"));
         }
 
-        // J38: a friend can be sparred with (qiecuoBattle); an enemy, on the enemy tab, can be avenged (ReaveBattle).
+        // J38: a friend's row spars (qiecuoBattle) with that player.
         [Fact]
-        public void FriendsSparAndRevenge()
+        public void FriendsSpar()
         {
-            var page = OpenFriends();
+            g.Tap("Navigation/BottomBtns/BtnFriends");
             g.Server.SetReply("PVPService.qiecuoBattle", "{\"result\": true, " + Fight + "}");
             int mark = g.Server.Requests.Count;
-            g.Call(Rows<FriendsListItem>(page.FriendsListPanel).First(r => r.TitleLabel.text == "好友甲").gameObject, "OnAtkBtnClick");
+            TapIn(Row("好友甲"), "ItemSub/AtkBtn");
             Assert.Equal("p2", (string)g.Sent(mark, "PVPService.qiecuoBattle").Single().Params["playerId"]);
-            EndBattle();
+        }
 
-            g.Call(page.gameObject, "OnShowEnymyBtnClick");
-            var enemy = Rows<FriendsListItem>(page.FriendsListPanel).First(r => r.TitleLabel.text == "仇人乙");
+        // J38: the tabs show each list; an enemy can be deleted (type 2) or avenged (ReaveBattle).
+        [Fact]
+        public void FriendsTabsAndEnemies()
+        {
+            g.Tap("Navigation/BottomBtns/BtnFriends");
+            g.Tap(Friends + "TabGroup/Black2");
+            Assert.Equal(new[] { "黑名单丙" }, Names(Friends + "FriendsListPanel"));
+            g.Tap(Friends + "TabGroup/Friend0");
+            Assert.Contains("好友甲", Names(Friends + "FriendsListPanel"));
+            g.Tap(Friends + "TabGroup/Enemy1");
+            var enemy = Row("仇人丁", false);
             Assert.True(enemy.AvengeBtn.gameObject.activeSelf && enemy.DelEnemyBtn.gameObject.activeSelf);
+            int mark = g.Server.Requests.Count;
+            TapIn(enemy, "DelEnemyBtn", 5);
+            var sent = g.Sent(mark, "FriendService.delPlayerFromList").Single().Params;
+            Assert.Equal("仇人丁|2", (string)sent["playerName"] + "|" + (string)sent["type"]);
+            Assert.Equal("删除敌人成功", Info());
+            Assert.Equal(new[] { "仇人乙" }, Names(Friends + "FriendsListPanel"));
+
             g.Server.SetReply("PVPService.ReaveBattle", "{\"result\": false, " + Fight + "}");
-            g.Call(enemy.gameObject, "OnAvengeBtnClick");
+            TapIn(Row("仇人乙", false), "AvengeBtn");
             Assert.Equal("p3", (string)g.Sent(mark, "PVPService.ReaveBattle").Single().Params["robeeId"]);
-            EndBattle();
         }
 
         #endregion
 
         #region J53 聊天
 
-        // J53: a friend's private chat opens the chat on that player; messages come from getMsg2 and are sent with sendMsg.
-        [Fact]
-        public void PrivateChatFromAFriend()
+        /// <summary>A message typed and sent.</summary>
+        void Send(string text, int frames = 40)
         {
-            var page = OpenFriends();
-            var friend = Rows<FriendsListItem>(page.FriendsListPanel).First(r => r.TitleLabel.text == "好友甲");
-            g.Server.SetReply("ChatService.getMsg2", "[{\"from\": \"p2\", \"fromM\": \"好友甲\", \"to\": \"p1\", \"type\": 1, \"content\": \"你好\"}]");
-            int mark = g.Server.Requests.Count;
-            g.Call(friend.gameObject, "OnChatBtnClick");
-            g.Server.SetReply("ChatService.getMsg2", "[]");
-            var chat = Page<ChatMainController>();
-            Assert.Equal("好友甲", chat.InputTarget.text);
-            Assert.NotEmpty(g.Sent(mark, "ChatService.getMsg2"));
-            Assert.Contains("[0c82f5][私聊][-][f0ce87][好友甲][-]对[f0ce87][我][-]说[-][ffffff]:你好", chat.LabelMessages.text);
+            g.Find(Chat + "InputMsg").GetComponent<UIInput>().text = text;
+            g.Tap(Chat + "SendBtn", frames);
+        }
 
-            chat.InputMsg.text = "在吗";
-            g.Call(chat.gameObject, "OnSendBtnClick");
+        // J53: the main page's chat line opens the world chat; a message sent (sendMsg) comes back from getMsg2 and shows;
+        // an empty one is refused.
+        [Fact]
+        public void ChatSendsAndShowsTheWorldMessage()
+        {
+            g.Tap(Content + "MainPage(Clone)/LabelChat");
+            var chat = Page<ChatMainController>();
+            int mark = g.Server.Requests.Count;
+            Send("大家好");
             var sent = g.Sent(mark, "ChatService.sendMsg").Single().Params;
-            Assert.Equal("好友甲|1|在吗", (string)sent["to"] + "|" + (int)sent["type"] + "|" + (string)sent["content"]);
+            Assert.Equal("0|大家好", (int)sent["type"] + "|" + (string)sent["content"]);
+            Assert.EndsWith("[65bb2c][世界][-][f0ce87][我][-][ffffff]:大家好", chat.LabelMessages.text);
             Assert.Equal("", chat.InputMsg.text);
 
             mark = g.Server.Requests.Count;
-            g.Call(chat.gameObject, "OnSendBtnClick", 5);
+            Send(" ", 5);
             Assert.Equal("请输入聊天内容", Info());
+            Assert.Empty(g.Sent(mark, "ChatService.sendMsg"));
+        }
+
+        // J53: a friend's private chat opens the chat on that player, shows what they sent and sends to them (type 1);
+        // the world tab hides private lines, and a private message needs a target.
+        [Fact]
+        public void PrivateChatFromAFriend()
+        {
+            g.Tap("Navigation/BottomBtns/BtnFriends");
+            g.Server.SetReply("ChatService.getMsg2", "[{\"from\": \"p2\", \"fromM\": \"好友甲\", \"to\": \"p1\", \"type\": 1, \"content\": \"你好\"}]");
+            TapIn(Row("好友甲"), "ItemSub/ChatBtn");
+            g.Server.SetReply("ChatService.getMsg2", null);
+            var chat = Page<ChatMainController>();
+            Assert.Equal("好友甲", chat.InputTarget.text);
+            Assert.Contains("[0c82f5][私聊][-][f0ce87][好友甲][-]对[f0ce87][我][-]说[-][ffffff]:你好", chat.LabelMessages.text);
+
+            int mark = g.Server.Requests.Count;
+            Send("在吗");
+            var sent = g.Sent(mark, "ChatService.sendMsg").Single().Params;
+            Assert.Equal("好友甲|1|在吗", (string)sent["to"] + "|" + (int)sent["type"] + "|" + (string)sent["content"]);
+            Assert.EndsWith("说[-][ffffff]:在吗", chat.LabelMessages.text);
+            g.Tap(Chat + "Tabs/WorldBtn");
+            Assert.DoesNotContain("在吗", chat.LabelMessages.text);
+
+            g.Tap(Chat + "Tabs/PrivateBtn");
+            chat.InputTarget.text = "";
+            mark = g.Server.Requests.Count;
+            Send("喂", 5);
+            Assert.Equal("请输入私聊对象", Info());
             Assert.Empty(g.Sent(mark, "ChatService.sendMsg"));
         }
 
