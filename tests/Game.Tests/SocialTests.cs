@@ -49,7 +49,7 @@ namespace Game.Tests
         static T[] Rows<T>(string table) where T : Component =>
             Host.Find(table).GetComponentsInChildren<T>().Where(r => r.gameObject.activeInHierarchy).ToArray();
 
-        string[] Names(string table) => Rows<FriendsListItem>(table).Select(r => r.TitleLabel.text).ToArray();
+        static string[] Names() => Rows<FriendsListItem>(Friends + "FriendsListPanel").Select(r => r.TitleLabel.text).ToArray();
 
         #region J35 竞技场
 
@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.Equal("[FFFFCC]今日已挑战: 2", arena.TopAtkDoneTimes.text);
         }
 
-        // J35: during the cooldown (as the ranking reports it) a challenge asks for a diamond a started minute; no sends nothing.
+        // J35: during the cooldown (as the ranking reports it) a challenge asks for a diamond per started minute; declining sends nothing.
         [Fact]
         public void ArenaCooldownAsksForDiamonds()
         {
@@ -222,7 +222,8 @@ namespace Game.Tests
             TapIn(info, "CloseBtn");
         }
 
-        // J36: search by name opens at VIP5, refuses an empty name, costs diamonds by the day's count and lists what it finds.
+        // J36: search by name opens at VIP5, refuses an empty name, costs diamonds by the day's count and lists what it finds;
+        // back leads home.
         [Fact]
         public void RobSearchByName()
         {
@@ -241,6 +242,9 @@ namespace Game.Tests
             g.Server.SetReply("PVPService.getReaveList", null);
             g.Tap(Rob + "SearchBtn");
             Assert.True(rob.SearchWindowGo.activeSelf);
+            g.Tap(Rob + "SearchWindowGo/CloseBtn");
+            Assert.False(rob.SearchWindowGo.activeSelf);
+            g.Tap(Rob + "SearchBtn");
             int mark = g.Server.Requests.Count;
             g.Tap(Rob + "SearchWindowGo/SearchConfirmBtn");
             info = Page<PopupClosableInfo>();
@@ -256,6 +260,8 @@ namespace Game.Tests
             Assert.Equal("搜索列表", rob.MainTitleLabel.text);
             Assert.Equal("[FFFFCC]目标丁[-]", Rows<RobListItem>(Rob + "SearchListGo/SearchResultTablePanel").Single().PlayerName.text);
             Assert.Equal("本日第2次|40", rob.SearchLabel.text + "|" + rob.SearchConsume.text);
+            g.Tap(Rob + "BackToMainBtn");
+            Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
         #endregion
@@ -317,7 +323,7 @@ namespace Game.Tests
             g.Tap(Report);
             TapIn(Page<BattleReportPopup>(), "RobBtns/EnemyListBtn");
             Assert.Equal(FriendsMainController.FriendsType.Enemy, Page<FriendsMainController>().CurrType);
-            Assert.Contains("仇人乙", Names(Friends + "FriendsListPanel"));
+            Assert.Contains("仇人乙", Names());
         }
 
         #endregion
@@ -340,7 +346,8 @@ namespace Game.Tests
             return row;
         }
 
-        // J38: the friends page lists the player's friends; a name typed is added with addPlayer2List type 1, and deleted again.
+        // J38: the friends page lists the player's friends; a name typed is added with addPlayer2List type 1 and deleted again;
+        // a friend's row spars (qiecuoBattle) with that player.
         [Fact]
         public void FriendsAddAndDelete()
         {
@@ -350,8 +357,8 @@ namespace Game.Tests
             Assert.Equal("新朋友|1", (string)sent["playerName"] + "|" + (string)sent["type"]);
             Assert.Equal("添加好友成功", Info());
             g.Frames();
-            Assert.Contains("好友甲", Names(Friends + "FriendsListPanel"));
-            Assert.Contains("新朋友", Names(Friends + "FriendsListPanel"));
+            Assert.Contains("好友甲", Names());
+            Assert.Contains("新朋友", Names());
             Assert.Equal("", g.Find(Friends + "FriendNameInput").GetComponent<UIInput>().text);
 
             mark = g.Server.Requests.Count;
@@ -359,10 +366,13 @@ namespace Game.Tests
             sent = g.Sent(mark, "FriendService.delPlayerFromList").Single().Params;
             Assert.Equal("新朋友|1", (string)sent["playerName"] + "|" + (string)sent["type"]);
             Assert.Equal("删除好友成功", Info());
-            Assert.DoesNotContain("新朋友", Names(Friends + "FriendsListPanel"));
+            Assert.DoesNotContain("新朋友", Names());
+
+            TapIn(Row("好友甲"), "ItemSub/AtkBtn");
+            Assert.Equal("p2", (string)g.Sent(mark, "PVPService.qiecuoBattle").Single().Params["playerId"]);
         }
 
-        // J38: an empty name (or one of symbols only) is refused before any request.
+        // J38: an empty name (or one of symbols only) is refused before any request; back leads home.
         [Fact]
         public void FriendsRefuseAnEmptyName()
         {
@@ -370,6 +380,8 @@ namespace Game.Tests
             AddFriend("[ff0000][-]");
             Assert.Equal("请输入好友名字", Info());
             Assert.Empty(g.Sent(mark, "FriendService.addPlayer2List"));
+            g.Tap(Friends + "BackBtn");
+            Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
         // J38: blacklisting a friend moves them to the blacklist tab (type 3), where they can be removed.
@@ -389,18 +401,7 @@ namespace Game.Tests
             TapIn(row, "DelBlackBtn", 5);
             Assert.Equal("3", (string)g.Sent(mark, "FriendService.delPlayerFromList").Single().Params["type"]);
             Assert.Equal("删除黑名单成功", Info());
-            Assert.DoesNotContain("路人戊", Names(Friends + "FriendsListPanel"));
-        }
-
-        // J38: a friend's row spars (qiecuoBattle) with that player.
-        [Fact]
-        public void FriendsSpar()
-        {
-            g.Tap("Navigation/BottomBtns/BtnFriends");
-            g.Server.SetReply("PVPService.qiecuoBattle", "{\"result\": true, " + Fight + "}");
-            int mark = g.Server.Requests.Count;
-            TapIn(Row("好友甲"), "ItemSub/AtkBtn");
-            Assert.Equal("p2", (string)g.Sent(mark, "PVPService.qiecuoBattle").Single().Params["playerId"]);
+            Assert.DoesNotContain("路人戊", Names());
         }
 
         // J38: the tabs show each list; an enemy can be deleted (type 2) or avenged (ReaveBattle).
@@ -409,9 +410,9 @@ namespace Game.Tests
         {
             g.Tap("Navigation/BottomBtns/BtnFriends");
             g.Tap(Friends + "TabGroup/Black2");
-            Assert.Equal(new[] { "黑名单丙" }, Names(Friends + "FriendsListPanel"));
+            Assert.Equal(new[] { "黑名单丙" }, Names());
             g.Tap(Friends + "TabGroup/Friend0");
-            Assert.Contains("好友甲", Names(Friends + "FriendsListPanel"));
+            Assert.Contains("好友甲", Names());
             g.Tap(Friends + "TabGroup/Enemy1");
             var enemy = Row("仇人丁", false);
             Assert.True(enemy.AvengeBtn.gameObject.activeSelf && enemy.DelEnemyBtn.gameObject.activeSelf);
@@ -420,7 +421,7 @@ namespace Game.Tests
             var sent = g.Sent(mark, "FriendService.delPlayerFromList").Single().Params;
             Assert.Equal("仇人丁|2", (string)sent["playerName"] + "|" + (string)sent["type"]);
             Assert.Equal("删除敌人成功", Info());
-            Assert.Equal(new[] { "仇人乙" }, Names(Friends + "FriendsListPanel"));
+            Assert.Equal(new[] { "仇人乙" }, Names());
 
             g.Server.SetReply("PVPService.ReaveBattle", "{\"result\": false, " + Fight + "}");
             TapIn(Row("仇人乙", false), "AvengeBtn");
@@ -434,12 +435,12 @@ namespace Game.Tests
         /// <summary>A message typed and sent.</summary>
         void Send(string text, int frames = 40)
         {
-            g.Find(Chat + "InputMsg").GetComponent<UIInput>().text = text;
-            g.Tap(Chat + "SendBtn", frames);
+            g.Find(Chat + "Bottom/InputMsg").GetComponent<UIInput>().text = text;
+            g.Tap(Chat + "Bottom/SendBtn", frames);
         }
 
         // J53: the main page's chat line opens the world chat; a message sent (sendMsg) comes back from getMsg2 and shows;
-        // an empty one is refused.
+        // an empty one is refused; back leads home.
         [Fact]
         public void ChatSendsAndShowsTheWorldMessage()
         {
@@ -456,6 +457,8 @@ namespace Game.Tests
             Send(" ", 5);
             Assert.Equal("请输入聊天内容", Info());
             Assert.Empty(g.Sent(mark, "ChatService.sendMsg"));
+            g.Tap(Chat + "BackBtn");
+            Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
         // J53: a friend's private chat opens the chat on that player, shows what they sent and sends to them (type 1);
@@ -476,10 +479,10 @@ namespace Game.Tests
             var sent = g.Sent(mark, "ChatService.sendMsg").Single().Params;
             Assert.Equal("好友甲|1|在吗", (string)sent["to"] + "|" + (int)sent["type"] + "|" + (string)sent["content"]);
             Assert.EndsWith("说[-][ffffff]:在吗", chat.LabelMessages.text);
-            g.Tap(Chat + "Tabs/WorldBtn");
+            g.Tap(Chat + "NavigationBtns/WorldBtn");
             Assert.DoesNotContain("在吗", chat.LabelMessages.text);
 
-            g.Tap(Chat + "Tabs/PrivateBtn");
+            g.Tap(Chat + "NavigationBtns/PrivateBtn");
             chat.InputTarget.text = "";
             mark = g.Server.Requests.Count;
             Send("喂", 5);
