@@ -108,7 +108,7 @@ namespace Game.Tests
             Assert.Single(g.Sent(mark, "PVPService.getClimbList"));
         }
 
-        // J35: ranked 12th or worse, the player may only view a top-10 lineup (no challenge); the own row has no button.
+        // J35: ranked 12th or worse, the player may only view a top-10 lineup (no challenge), hero by hero; the own row has no button.
         [Fact]
         public void ArenaTopTenShowsTheLineupOnly()
         {
@@ -122,6 +122,8 @@ namespace Game.Tests
             var view = Page<HeroArrViewController>();
             Assert.True(view.transform.parent == GlobalUtils.GetStretchGameObject().transform);
             Assert.Equal("总战力: 9000|Lv20 法师", view.LabelTotalBattlePower.text + "|" + view.LabelName.text);
+            TapIn(view, "Heros/Hero1");
+            Assert.Equal("Lv18 剑士", view.LabelName.text);
             TapIn(view, "BackBtn");
             Assert.True(Page<HeroArrViewController>() == null);
         }
