@@ -92,6 +92,14 @@ public class ItemUnionSummary : MonoBehaviour {
 		DataTracking.SendBtnClickEvent("点捐献", TrackingModule.公会);
 	}
 	
+	// 限时捐献排行榜
+	private void OnContributionBtnClick()
+	{
+		GlobalUtils.LoadGameObject("Prefab/Union/PopupContribution", delegate(Object o) {
+			MessageBox.ShowPopupWindow((Object.Instantiate(o) as GameObject).GetComponent<Contribution>());
+		}, true);
+	}
+	
 	private void popupWindow(Object o)
 	{
 		GameObject go = Object.Instantiate(o) as GameObject;
