@@ -315,7 +315,7 @@ namespace Game.Tests
         }
 
         // J47: the union shop lists its items (those above the store's level locked) and sells one for union points;
-        // without enough points it refuses; back returns to the welfare rows.
+        // one dearer than the player's points is refused; back returns to the welfare rows.
         [Fact]
         public void BuysInTheUnionShop()
         {
@@ -335,9 +335,7 @@ namespace Game.Tests
             Assert.Equal(1, (int)g.Sent(mark, "Union.buyStoreItems").Single().Params["itemKey"]);
             Assert.Equal((points - 30).ToString(), shop.LabelScore.text);
             Assert.Equal(2, GlobalData.Player.BackpackItem["31001"].Num);
-            GlobalData.Player.UnionGrade = 49;
             Tap(items[2], "ButtonBuy", 5);
-            GlobalData.Player.UnionGrade = points;
             Assert.Equal("您的公会积分不足", Msg);
             Assert.Single(g.Sent(mark, "Union.buyStoreItems"));
             g.Tap(Welfare + "UnionWelfareContainer/BackBtn");
