@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Battle;
 using Common;
@@ -15,77 +16,89 @@ namespace Game.Tests
 
         static T One<T>() where T : Component => Object.FindObjectsOfType(typeof(T)).OfType<T>().FirstOrDefault();
 
-        // Popups that other screens left open or queued are closed first, as the player would, so this screen's own can show.
-        void ClosePopups()
-        {
-            foreach (var w in Host.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<PopupWindow>(true)).ToList())
-                Object.DestroyImmediate(w.gameObject);
-            PopupInfo.RemoveAll();
-        }
+        /// <summary>A tap on the button at the path under the object.</summary>
+        void Tap(Component c, string path, int frames = 40) => g.Tap(c.transform.Find(path).gameObject, frames);
 
-        // The campaign page with the player at the given progress; returns the first chapter's stage map.
-        StageSelector OpenChapter(int progress, int grade = 3)
-        {
-            OpenCampaign(progress, grade);
-            g.Call(CampaignController.Instance.StorySltr.StoryCtrls[0].gameObject, "OnEnterStoryClicked");
-            Assert.True(g.Until(() => CampaignController.Instance.StageSltr.gameObject.activeSelf));
-            return CampaignController.Instance.StageSltr;
-        }
-
-        void OpenCampaign(int progress, int grade)
+        // The campaign page from the bottom bar, with the player at the given progress.
+        void OpenCampaign(int progress, int grade = 3)
         {
             var sb = GlobalData.Player.StoryBattleObj;
             sb.Progress = progress;
             sb.DialogProgress = progress;
             sb.StoryDtlObj.Clear();
             for (int i = 1; i <= progress; i++) sb.StoryDtlObj[i] = new StoryBattleDtlObj { Id = i, Grade = grade, Quota = 10 };
-            ClosePopups();
-            Navigation.Instance.DisplayMainPage();
-            g.Until(() => Navigation.currentPageName == Navigation.PrefabMainPage);
-            Navigation.Instance.DisplayBattle();
-            Assert.True(g.Until(() => Navigation.currentPageName == Navigation.PrefabCampaign && CampaignController.Instance.StorySltr.gameObject.activeSelf));
+            g.Tap("Navigation/BottomBtns/BtnCampaign");
+            Assert.True(g.Until(() => CampaignController.Instance != null && CampaignController.Instance.StorySltr.gameObject.activeSelf));
+        }
+
+        // Taps the chapter; returns its stage map.
+        StageSelector OpenChapter(int progress, int grade = 3, int chapter = 1)
+        {
+            OpenCampaign(progress, grade);
+            g.Tap("Navigation/ContentPanel/Campaign(Clone)/Campaign/StorySltr/Story" + chapter);
+            Assert.True(g.Until(() => CampaignController.Instance.StageSltr.gameObject.activeSelf));
+            return CampaignController.Instance.StageSltr;
         }
 
         StageController Stage(StageSelector s, int index) => s.StageMap.GetComponentsInChildren<StageController>()[index];
 
         static string Msg => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
-        // Taps the stage on the map; a story dialogue, if any, is clicked through. Returns the stage popup.
+        // Taps the stage on the map and taps through its story dialogue, if any. Returns the stage popup.
         PopupNormalStageInfo EnterStage(StageSelector map, int index)
         {
-            g.Call(Stage(map, index).gameObject, "OnEnterStageClicked", 10);
-            return ClickThroughDialogue();
+            g.Tap(Stage(map, index).gameObject, 10);
+            return TapThroughDialogue();
         }
 
-        PopupNormalStageInfo ClickThroughDialogue()
+        PopupNormalStageInfo TapThroughDialogue()
         {
             var dlg = CampaignController.Instance.DialogueCtrl;
-            for (int i = 0; i < 4 && dlg.gameObject.activeSelf; i++) g.Call(dlg.gameObject, "OnContinueClicked");
+            for (int i = 0; i < 4 && dlg.gameObject.activeSelf; i++)
+                g.Tap(dlg.PlayerContinue.activeInHierarchy ? dlg.PlayerContinue : dlg.NpcContinue);
             return One<PopupNormalStageInfo>();
         }
 
-        // Confirms the stage popup and waits for the replay to reach its result screen.
+        // Taps the stage popup's confirm and waits for the replay to reach its result screen.
         BattleResultMainController Fight(PopupNormalStageInfo popup)
         {
-            g.Tap(popup.transform.Find("ConfirmButton").gameObject);
+            Tap(popup, "ConfirmButton");
             Assert.True(g.Until(() => BattleController.Instance != null && BattleController.Instance.gameObject.activeInHierarchy));
+            return Result();
+        }
+
+        BattleResultMainController Result()
+        {
             Assert.True(g.Until(() => One<BattleResultMainController>() != null, 3000));
             g.Frames(10);
             return One<BattleResultMainController>();
         }
 
-        // J30, J31: chapter 1, stage 1: the story dialogue is saved and played, the fight is sent, the battle log plays
-        // (cards, hits, hp tweens) to the result screen; closing it returns to the map with the rewards and the progress.
+        // Closes the result screen and confirms the reward popup; returns the rewards' names.
+        string CloseResult()
+        {
+            Tap(One<BattleResultMainController>(), "Grid/CloseBtn", 80);
+            Assert.True(BattleController.Instance == null);
+            var reward = One<PopupWindows.PopupRewardDialogController>();
+            if (reward == null) return null;
+            var names = string.Join("|", reward.gameObject.GetComponentsInChildren<PopupWindows.RewardItemCell>().Select(c => c.NameLabel.text + c.QuantityLabel.text));
+            Tap(reward, "ConfirmBtn");
+            return names;
+        }
+
+        // J30, J31: chapter 1, stage 1: the story dialogue is saved and tapped through, the fight is sent, the battle log
+        // plays (cards, hits, hp tweens) to the result screen; closing it returns to the map with the rewards and the progress.
         [Fact]
         public void StoryStageFightsAndShowsTheResult()
         {
             var map = OpenChapter(0);
             int mark = g.Server.Requests.Count;
-            g.Call(Stage(map, 0).gameObject, "OnEnterStageClicked");
+            g.Tap(Stage(map, 0).gameObject);
             Assert.Equal(1, (int)g.Sent(mark, "PVEService.saveStoryBattleDialog").Single().Params["progress"]);
-            Assert.Equal("精灵仙女|玩家一, 前方有敌人!", CampaignController.Instance.DialogueCtrl.NpcName.text + "|" + CampaignController.Instance.DialogueCtrl.NpcContent.text);
-            var popup = ClickThroughDialogue();
-            Assert.Equal(1, GlobalData.Player.StoryBattleObj.DialogProgress);
+            var dlg = CampaignController.Instance.DialogueCtrl;
+            Assert.Equal("精灵仙女|玩家一, 前方有敌人!", dlg.NpcName.text + "|" + dlg.NpcContent.text);
+            var popup = TapThroughDialogue();
+            Assert.False(dlg.gameObject.activeSelf);
             Assert.Equal("1-1|村口", popup.Alias.text + "|" + popup.Name.text);
 
             var result = Fight(popup);
@@ -95,30 +108,50 @@ namespace Game.Tests
             Assert.Equal(0, ui.ThEnemy.CurrHp);
             Assert.Equal(250, ui.ThPlayer.CurrHp);
             Assert.Equal("100|10|3", result.PlayerGold.text + "|" + result.PlayerExp.text + "|" + result.StarIcon.StarNum);
+            Assert.True(result.Win != null && result.Win.activeSelf && result.Replay.activeSelf && result.GoldDisplay.activeSelf);
+            Assert.Equal("剑士", result.Hero1.transform.parent.GetChild(1).GetComponent<HeroCompPanel>().HeroName.text);
 
-            g.Call(result.gameObject, "OnCloseClicked", 80);
-            Assert.True(BattleController.Instance == null);
+            Assert.Contains("经验书", CloseResult());
             Assert.True(Navigation.Instance.gameObject.activeInHierarchy);
-            g.Call(One<PopupWindows.PopupRewardDialogController>().gameObject, "ConfirmButtonClicked");
             Assert.Equal(3, Stage(map, 0).Stars.Count(s => s.gameObject.activeSelf));
             Assert.Equal(DataObj.Stage.StageStatus.InProgressing, Stage(map, 1).CorrStage.Status);
         }
 
-        // J31: replay from the result screen plays the log again, skippable, and grants no rewards.
+        // J31: the battle starts at double speed; the accelerator toggles it to normal and back; the result screen's replay plays the log again,
+        // skippable, showing no new rewards; the fight's own rewards show once back.
         [Fact]
-        public void ResultScreenReplaysTheBattle()
+        public void AccelerateThenReplayTheBattle()
         {
-            var result = Fight(EnterStage(OpenChapter(1), 0));
-            g.Call(result.gameObject, "OnReplayClicked", 20);
-            Assert.True(g.Until(() => BattleController.Instance != null && BattleController.Instance.BtlSettings.Type == PlayType.Replay));
-            Assert.True(BattleController.Instance.BtlUi.SkipButton.activeSelf);
-            g.Call(BattleController.Instance.BtlUi.gameObject, "OnSkipClicked");
-            Assert.True(g.Until(() => One<BattleResultMainController>() != null));
-            g.Frames(10);
-            Assert.Equal("0|0", One<BattleResultMainController>().PlayerGold.text + "|" + One<BattleResultMainController>().PlayerExp.text);
-            g.Call(One<BattleResultMainController>().gameObject, "OnCloseClicked", 80);
-            Assert.True(BattleController.Instance == null);
-            g.Call(One<PopupWindows.PopupRewardDialogController>().gameObject, "ConfirmButtonClicked");
+            Tap(EnterStage(OpenChapter(1), 0), "ConfirmButton", 1);
+            Assert.True(g.Until(() => BattleController.Instance != null && BattleController.Instance.gameObject.activeInHierarchy));
+            var ui = BattleController.Instance.BtlUi;
+            Tap(ui, "Accelerator", 1);
+            Assert.Equal("1|1", ui.SpeedLabel.text + "|" + Time.timeScale);
+            Tap(ui, "Accelerator", 1);
+            Assert.Equal("2|2", ui.SpeedLabel.text + "|" + Time.timeScale);
+
+            Tap(Result(), "Grid/Replay", 20);
+            Assert.True(g.Until(() => BattleController.Instance != null && BattleController.Instance.BtlSettings.Type == PlayType.Replay
+                && BattleController.Instance.gameObject.activeInHierarchy));
+            Tap(BattleController.Instance.BtlUi, "SkipButton", 5);
+            Assert.Equal("0|0", Result().PlayerGold.text + "|" + Result().PlayerExp.text);
+            Assert.Contains("经验书", CloseResult());
+        }
+
+        // A fight of two heroes loads each one's own card, so the bundles after the cards are each skill's own effect.
+        [Fact]
+        public void TwoHeroesEachLoadTheirCard()
+        {
+            var file = Path.Combine(g.Server.DataPath, "replies", "PVEService.storyBattle.json");
+            var reply = File.ReadAllText(file);
+            g.Server.SetReply("PVEService.storyBattle", reply.Replace("\"heroId\": 900", "\"heroId\": 125"));
+            try
+            {
+                Assert.True(Fight(EnterStage(OpenChapter(1), 0)).Win.activeSelf);
+                Assert.All(BattleLoader.Instance.LoadedSkills.Values, k => Assert.NotNull(k.SpEffect));
+                CloseResult();
+            }
+            finally { g.Server.SetReply("PVEService.storyBattle", reply); }
         }
 
         // J30: a stage is refused when today's tries are used up or energy is short: no popup, no fight.
@@ -142,58 +175,69 @@ namespace Game.Tests
         public void SweepNeedsVip3AndThreeStars()
         {
             var popup = EnterStage(OpenChapter(1, grade: 2), 0);
-            int mark = g.Server.Requests.Count, vip = GlobalData.Player.Vip;
-            GlobalData.Player.Vip = 2;
-            g.Call(popup.gameObject, "GoAutoPanel", 5);
+            int mark = g.Server.Requests.Count;
+            Tap(popup, "NormalPanel/GoAutoBtn", 5);
             Assert.Contains("VIP3级才可进行扫荡", Msg);
             GlobalData.Player.Vip = 3;
-            g.Call(popup.gameObject, "GoAutoPanel", 5);
-            Assert.Contains("通关获得三星评价才可进行扫荡", Msg);
-            Assert.False(popup.AutoPanel.activeSelf);
+            try
+            {
+                Tap(popup, "NormalPanel/GoAutoBtn", 5);
+                Assert.Contains("通关获得三星评价才可进行扫荡", Msg);
+                Assert.False(popup.AutoPanel.activeSelf);
 
-            GlobalData.Player.StoryBattleObj.StoryDtlObj[1].Grade = 3;
-            g.Call(popup.gameObject, "GoAutoPanel", 5);
-            Assert.Equal("5/10", popup.InputTimes.text);
-            g.Call(popup.gameObject, "OnMaxClick");
-            g.Call(popup.gameObject, "OnPlusClick");
-            Assert.Equal("10/10|本次扫荡将消耗体力: 60", popup.InputTimes.text + "|" + popup.CurrCostAfp.text);
-            g.Call(popup.gameObject, "AutoConfirmButtonClicked");
-            GlobalData.Player.Vip = vip;
+                GlobalData.Player.StoryBattleObj.StoryDtlObj[1].Grade = 3;
+                Tap(popup, "NormalPanel/GoAutoBtn", 5);
+                Assert.Equal("5/10", popup.InputTimes.text);
+                Tap(popup, "AutoPanel/MinusBtn", 1);
+                Assert.Equal("4/10", popup.InputTimes.text);
+                Tap(popup, "AutoPanel/MaxBtn", 1);
+                Tap(popup, "AutoPanel/PlusBtn", 1);
+                Assert.Equal("10/10|本次扫荡将消耗体力: 60", popup.InputTimes.text + "|" + popup.CurrCostAfp.text);
+                Tap(popup, "AutoPanel/AutoConfirmBtn");
+            }
+            finally { GlobalData.Player.Vip = 0; }
             var sent = g.Sent(mark, "PVEService.storyBattleSweep").Single().Params;
             Assert.Equal("1x10", sent["storyId"] + "x" + sent["sweepNum"]);
             var result = One<BattleResultMainController>();
             Assert.Equal("600", result.PlayerGold.text);
             Assert.False(result.Replay.activeSelf);
             Assert.True(BattleController.Instance == null);
-            g.Call(result.gameObject, "OnCloseClicked");
+            Tap(result, "Grid/CloseBtn");
         }
 
-        // J30: a boss stage opens the boss popup: its reward items listed, no sweep; a later chapter waits for its level.
+        // J30: a boss stage opens the boss popup: its reward items listed, no sweep, closed without a fight. Chapter 2 waits
+        // for level 30, then opens its own map.
         [Fact]
-        public void BossStagePopupAndLockedChapter()
+        public void BossStagePopupAndChapterTwo()
         {
             var boss = EnterStage(OpenChapter(1), 1) as PopupBossStageInfo;
             Assert.NotNull(boss);
             Assert.False(boss.GoAutoBtn.gameObject.activeSelf);
             Assert.Contains("经验书", boss.RewardGrid.GetComponentInChildren<PopupWindows.RewardItemCell>().NameLabel.text);
-            g.Call(boss.gameObject, "CloseButtonClicked");
+            int mark = g.Server.Requests.Count;
+            Tap(boss, "CloseBtn");
+            Assert.True(boss == null);
+            Assert.Empty(g.Sent(mark, "PVEService.storyBattle"));
 
-            OpenCampaign(2, 3);
+            g.Home();
+            int level = GlobalData.Player.Level;
+            GlobalData.Player.Level = 29;
+            try { OpenCampaign(2); }
+            finally { GlobalData.Player.Level = level; }
             var ch2 = CampaignController.Instance.StorySltr.StoryCtrls[1];
-            Assert.Equal(StoryController.StoryStatus.LockByLevel, ch2.CurrentStatus);
-            Assert.Equal("30级开启", g.Texts(ch2.Info));
+            Assert.Equal("LockByLevel|30级开启", ch2.CurrentStatus + "|" + g.Texts(ch2.Info));
+
+            g.Home();
+            var map = OpenChapter(2, chapter: 2);
+            Assert.Equal("2-1", Stage(map, 0).CorrStage.Alias);
         }
 
-        // The activity hub, through its own opener; then one of its entries by the handler its button wires.
-        T OpenActivity<T>(string handler) where T : Component
+        // The activity hub from the bottom bar; then one of its entries by its button.
+        T OpenActivity<T>(string entry) where T : Component
         {
-            ClosePopups();
-            Navigation.Instance.DisplayMainPage();
-            g.Until(() => Navigation.currentPageName == Navigation.PrefabMainPage);
-            Navigation.Instance.DisplayActivity();
-            Assert.True(g.Until(() => Navigation.currentPageName == Navigation.PrefabActivity && UI.Activity.ActivityMainController.Instance != null));
-            g.Frames(2);
-            if (handler != null) g.Call(UI.Activity.ActivityMainController.Instance.gameObject, handler);
+            g.Tap("Navigation/BottomBtns/BtnActivity");
+            Assert.True(g.Until(() => UI.Activity.ActivityMainController.Instance != null));
+            if (entry != null) g.Tap("Navigation/ContentPanel/ActivityMainPage(Clone)/ActivityList/" + entry);
             return One<T>();
         }
 
@@ -201,42 +245,38 @@ namespace Game.Tests
         {
             var t = GlobalData.Player.TowerInfo;
             t.Progress = progress; t.ResetTowerTimes = resets; t.MaxFloor = 2;
-            return OpenActivity<UI.Activity.EndlessTowerMainController>("OnTowerBtnClick");
+            return OpenActivity<UI.Activity.EndlessTowerMainController>("TowerBtn");
         }
 
-        // J32: the tower shows the next floor; fighting it replays the battle, then the rewards and the next floor show.
+        // J32: the tower shows the next floor; attacking replays the battle, then the rewards and the next floor show.
         [Fact]
         public void TowerFightsTheNextFloor()
         {
             var tower = OpenTower(0, 0);
             Assert.Equal("第1层|100|floor_selected", tower.FloorTitleLabel.text + "|" + tower.GoldLabel.text + "|" + tower.TowerFloor1Sprite.spriteName);
             int mark = g.Server.Requests.Count;
-            g.Call(tower.gameObject, "OnAtkBtnClick", 10);
+            Tap(tower, "AtkButton", 10);
             Assert.Equal(0, (int)g.Sent(mark, "PVEService.towerBattle").Single().Params["type"]);
-            Assert.True(g.Until(() => One<BattleResultMainController>() != null, 3000));
-            g.Call(One<BattleResultMainController>().gameObject, "OnCloseClicked", 80);
-            Assert.True(BattleController.Instance == null);
+            Result();
+            CloseResult();
             Assert.Equal("第2层|5|floor_selected", tower.FloorTitleLabel.text + "|" + tower.HGLabel.text + "|" + tower.TowerFloor2Sprite.spriteName);
-            g.Call(One<PopupWindows.PopupRewardDialogController>().gameObject, "ConfirmButtonClicked");
         }
 
-        // J32: auto-fight shows the result without a replay and refreshes the page; it is off once the best floor is reached.
+        // J32: auto attack shows the result without a replay and refreshes the page; it is off once the best floor is reached.
         [Fact]
         public void TowerAutoFightsUpToTheBestFloor()
         {
-            var tower = OpenTower(2, 0);
-            Assert.False(tower.AutoAtkButton.isEnabled);
-            tower = OpenTower(0, 0);
+            Assert.False(OpenTower(2, 0).AutoAtkButton.isEnabled);
+            g.Home();
+            var tower = OpenTower(0, 0);
             Assert.True(tower.AutoAtkButton.isEnabled);
             int mark = g.Server.Requests.Count;
-            g.Call(tower.gameObject, "OnAutoAtkBtnClick");
+            Tap(tower, "AutoAtkButton");
             Assert.Equal(1, (int)g.Sent(mark, "PVEService.towerBattle").Single().Params["type"]);
             Assert.True(BattleController.Instance == null);
-            var result = One<BattleResultMainController>();
-            Assert.False(result.Replay.activeSelf);
-            g.Call(result.gameObject, "OnCloseClicked");
+            Assert.False(One<BattleResultMainController>().Replay.activeSelf);
+            CloseResult();
             Assert.Equal("第2层", tower.FloorTitleLabel.text);
-            g.Call(One<PopupWindows.PopupRewardDialogController>().gameObject, "ConfirmButtonClicked");
         }
 
         // J32: the free reset goes at once; later resets cost diamonds (asked first) and are refused when short.
@@ -246,37 +286,25 @@ namespace Game.Tests
             var tower = OpenTower(1, 0);
             Assert.Equal("免费次数:1", tower.FreeTimesLabel.text);
             int mark = g.Server.Requests.Count;
-            g.Call(tower.gameObject, "OnResetBtnClick", 10);
+            Tap(tower, "ResetButton", 10);
             Assert.Single(g.Sent(mark, "PVEService.resetTower"));
             Assert.Contains("重置成功", Msg);
             Assert.Equal("50", tower.PayForResetLabel.text);
 
-            g.Call(tower.gameObject, "OnResetBtnClick", 10);
+            Tap(tower, "ResetButton", 10);
             Assert.Equal("确认花费50钻石进行重置?", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 10);
+            Tap(MessageBox.PopupConfirmWindow, "ConfirmBtn", 10);
             Assert.Equal(2, g.Sent(mark, "PVEService.resetTower").Count);
 
             int coin = GlobalData.Player.Coin;
             GlobalData.Player.Coin = 10;
-            g.Call(tower.gameObject, "OnResetBtnClick", 10);
+            Tap(tower, "ResetButton", 10);
             GlobalData.Player.Coin = coin;
             Assert.Contains("您的钻石不足", Msg);
             Assert.Equal(2, g.Sent(mark, "PVEService.resetTower").Count);
         }
 
-        UI.Activity.SpecialDungeonMainController OpenDungeons() => OpenActivity<UI.Activity.SpecialDungeonMainController>("OnSpecialBtnClick");
-
-        // Waits for a dungeon battle to reach its result, closes it and returns the reward popup's item names.
-        string FightToRewards()
-        {
-            Assert.True(g.Until(() => One<BattleResultMainController>() != null, 3000));
-            g.Call(One<BattleResultMainController>().gameObject, "OnCloseClicked", 80);
-            Assert.True(BattleController.Instance == null);
-            var reward = One<PopupWindows.PopupRewardDialogController>();
-            var names = string.Join("|", reward.gameObject.GetComponentsInChildren<PopupWindows.RewardItemCell>().Select(c => c.NameLabel.text + c.QuantityLabel.text));
-            g.Call(reward.gameObject, "ConfirmButtonClicked");
-            return names;
-        }
+        UI.Activity.SpecialDungeonMainController OpenDungeons() => OpenActivity<UI.Activity.SpecialDungeonMainController>("SpecialBtn");
 
         // J33: a ticket dungeon spends a ticket: the fight is sent, replayed, and its rewards shown.
         [Fact]
@@ -285,11 +313,11 @@ namespace Game.Tests
             GlobalData.Player.BackpackItem["31007"] = new BackpackItemObj { ItemId = 31007, Num = 2, ItemKey = "31007" };
             var page = OpenDungeons();
             Assert.Contains("英雄门票[-]x2", page.TicketCounter.text);
-            var hero = page.gameObject.GetComponentsInChildren<TicketDungeonCtrl>().Single(t => t.Type == TicketDungeonCtrl.TicketDungeonType.Hero);
             int mark = g.Server.Requests.Count;
-            g.Call(hero.gameObject, "OnEnterClicked", 10);
+            Tap(page, "Hero/EnterBtn", 10);
             Assert.Equal("h", (string)g.Sent(mark, "PVEService.ticketCopyBattle").Single().Params["type"]);
-            Assert.Contains("经验书", FightToRewards());
+            Result();
+            Assert.Contains("经验书", CloseResult());
             Assert.Equal(1, GlobalData.Player.BackpackItem["31007"].Num);
         }
 
@@ -299,27 +327,30 @@ namespace Game.Tests
         {
             var bp = GlobalData.Player.BackpackItem;
             bp.Remove("31008"); bp.Remove("31010");
-            var equip = OpenDungeons().gameObject.GetComponentsInChildren<TicketDungeonCtrl>().Single(t => t.Type == TicketDungeonCtrl.TicketDungeonType.Equip);
+            var page = OpenDungeons();
             int mark = g.Server.Requests.Count, afp = GlobalData.Player.Afp;
-            g.Call(equip.gameObject, "OnEnterClicked", 10);
+            Tap(page, "Equip/EnterBtn", 10);
             Assert.Equal("门票不足", One<PopupClosableInfo>().MsgLabel.text);
-            g.Call(One<PopupClosableInfo>().gameObject, "CloseButtonClicked", 10);
+            Tap(One<PopupClosableInfo>(), "CloseBtn", 10);
             GlobalData.Player.Afp = 4;
             bp["31010"] = new BackpackItemObj { ItemId = 31010, Num = 1, ItemKey = "31010" };
-            g.Call(equip.gameObject, "OnEnterClicked", 10);
+            Tap(page, "Equip/EnterBtn", 10);
             GlobalData.Player.Afp = afp;
             Assert.Empty(g.Sent(mark, "PVEService.ticketCopyBattle"));
-            g.Call(equip.gameObject, "OnEnterClicked", 10);
+            Tap(page, "Equip/EnterBtn", 10);
             Assert.Equal("e", (string)g.Sent(mark, "PVEService.ticketCopyBattle").Single().Params["type"]);
-            FightToRewards();
+            Result();
+            CloseResult();
             bp.Remove("31010");
         }
 
-        // J33: timed dungeons open only inside their weekly windows (gold: all week; star soul: Wednesday 20:00-22:00).
+        // J33: timed dungeons open only inside their weekly windows (gold: all week; star soul: Wednesday 20:00-22:00);
+        // each dungeon's info tells its rule.
         [Fact]
         public void TimedDungeonsOpenInTheirWeeklyWindows()
         {
-            var timed = OpenDungeons().gameObject.GetComponentsInChildren<TimedDungeonCtrl>();
+            var page = OpenDungeons();
+            var timed = page.gameObject.GetComponentsInChildren<TimedDungeonCtrl>();
             var gold = timed.Single(t => t.Type == TimedDungeonCtrl.TimedDungeonType.GoldParadise);
             var star = timed.Single(t => t.Type == TimedDungeonCtrl.TimedDungeonType.StarSoulParadise);
             var now = System.DateTime.Now;
@@ -329,11 +360,15 @@ namespace Game.Tests
             Assert.True(gold.EnterDungeon.isEnabled);
             Assert.Matches("^(剩余:\\d+小时|<1小时)$", gold.TimeRemain.text);
 
+            Tap(page, "Gold/InfoBtn", 10);
+            Assert.NotEqual("", One<PopupClosableInfo>().MsgLabel.text);
+            Tap(One<PopupClosableInfo>(), "CloseBtn", 10);
             int mark = g.Server.Requests.Count;
-            g.Call(gold.gameObject, "OnEnterClicked", 10);
+            Tap(page, "Gold/EnterDungeon", 10);
             var sent = g.Sent(mark, "PVEService.specialCopyBattle").Single().Params;
             Assert.Equal("0/1", sent["type"] + "/" + sent["level"]);
-            Assert.EndsWith("金币x5000", FightToRewards());
+            Result();
+            Assert.EndsWith("金币x5000", CloseResult());
         }
 
         // J33: event dungeons come from the server list the main-page icon fetches; the icon opens them from level 19;
@@ -341,43 +376,46 @@ namespace Game.Tests
         [Fact]
         public void EventDungeonOpensFromTheMainPageIcon()
         {
-            ClosePopups();
-            Navigation.Instance.DisplayMainPage();
-            g.Until(() => Navigation.currentPageName == Navigation.PrefabMainPage);
-            var icon = One<UI.Activity.SpecialDungeonIcon>();
+            const string icon = "Navigation/ContentPanel/MainPage(Clone)/SpecialDungeonIcon/EnterBtn";
             Assert.Equal("圣诞大战", GlobalData.Player.DungeonObjList.Single().name);
-            Assert.True(icon.ButtonGo.activeSelf);
-            g.Call(icon.gameObject, "GoToSpecialDungeon", 10);
-            Assert.Equal("圣诞大战19级开放, 请努力升级~", One<PopupClosableInfo>().MsgLabel.text);
-            g.Call(One<PopupClosableInfo>().gameObject, "CloseButtonClicked", 10);
-
             int level = GlobalData.Player.Level;
-            GlobalData.Player.Level = 19;
-            g.Call(icon.gameObject, "GoToSpecialDungeon");
-            GlobalData.Player.Level = level;
+            GlobalData.Player.Level = 18;
+            try { g.Tap(icon, 10); }
+            finally { GlobalData.Player.Level = level; }
+            Assert.Equal("圣诞大战19级开放, 请努力升级~", One<PopupClosableInfo>().MsgLabel.text);
+            Tap(One<PopupClosableInfo>(), "CloseBtn", 10);
+
+            g.Tap(icon);
             var ev = One<UI.Activity.OtherDungeonCtrl>();
             Assert.Equal("圣诞大战|击败圣诞怪兽", ev.TitleLabel.text + "|" + ev.DescLabel.text);
+            Tap(ev, "InfoBtn", 10);
+            Assert.Equal("每天3次", One<PopupClosableInfo>().MsgLabel.text);
+            Tap(One<PopupClosableInfo>(), "CloseBtn", 10);
             int mark = g.Server.Requests.Count;
-            g.Call(ev.gameObject, "OnEnterClicked", 10);
+            Tap(ev, "EnterButton", 10);
             Assert.Equal("xmas", (string)g.Sent(mark, "Activity.specialCopyActBattle").Single().Params["key"]);
             Assert.False(ev.EnterButton.isEnabled);
-            Assert.Contains("经验书", FightToRewards());
+            Result();
+            Assert.Contains("经验书", CloseResult());
             GlobalData.Player.DungeonObjList.Single().clickable = true;
         }
 
         // J34: the activity hub lists its entries; each opens its page in place of the list, back returns to the list.
         [Fact]
-        public void ActivityHubOpensArenaTowerAndDungeons()
+        public void ActivityHubOpensEachEntry()
         {
             var hub = OpenActivity<UI.Activity.ActivityMainController>(null);
             Assert.True(hub.ActivityList.activeSelf && !hub.ActivityDetail.activeSelf);
-            foreach (var (handler, page) in new[] { ("OnArenaBtnClick", typeof(ArenaMainController)),
-                ("OnTowerBtnClick", typeof(UI.Activity.EndlessTowerMainController)), ("OnSpecialBtnClick", typeof(UI.Activity.SpecialDungeonMainController)) })
+            foreach (var (entry, page) in new[] { ("ArenaBtn", typeof(ArenaMainController)),
+                ("TowerBtn", typeof(UI.Activity.EndlessTowerMainController)), ("SpecialBtn", typeof(UI.Activity.SpecialDungeonMainController)),
+                ("GoldGardenBtn", typeof(UI.Activity.GoldGardenMainController)), ("RouletteBtn", typeof(UI.Activity.RouletteMainController)),
+                ("SpringBtn", typeof(UI.Activity.SpringMainController)), ("ChristmasBalloonBtn", typeof(UI.Activity.ChristmasBalloonMainController)),
+                ("DailyFountainBtn", typeof(DailyFountain)) })
             {
-                g.Call(hub.gameObject, handler);
+                Tap(hub, "ActivityList/" + entry);
                 Assert.False(hub.ActivityList.activeSelf);
                 Assert.Contains(hub.ActivityDetail.GetComponentsInChildren<MonoBehaviour>(), c => page.IsInstanceOfType(c));
-                g.Call(hub.gameObject, "OnBackBtnClick");
+                Tap(hub, "ActivityDetail/BackButton");
                 Assert.True(hub.ActivityList.activeSelf);
                 Assert.DoesNotContain(hub.ActivityDetail.GetComponentsInChildren<MonoBehaviour>(true), c => page.IsInstanceOfType(c));
             }

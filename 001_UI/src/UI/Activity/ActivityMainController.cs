@@ -55,7 +55,7 @@ namespace UI.Activity
             }
             _pendingSpecial = false;
             DataTracking.SendBtnClickEvent("特殊副本", TrackingModule.秘境);
-            Open(SpecialPrefab, "gui_activity_into_special");
+            Open(SpecialPrefab, Constants.GUI_ACTIVITY_INTO_SPECIAL);
         }
 
         #region Event handler
@@ -63,13 +63,13 @@ namespace UI.Activity
         void OnArenaBtnClick()
         {
             DataTracking.SendBtnClickEvent("竞技场", TrackingModule.秘境);
-            Open(ArenaPrefab, "gui_activity_into_arena");
+            Open(ArenaPrefab, Constants.GUI_ACTIVITY_INTO_ARENA);
         }
 
         void OnTowerBtnClick()
         {
             DataTracking.SendBtnClickEvent("虚幻之塔", TrackingModule.秘境);
-            Open(TowerPrefab, "gui_activity_into_tower");
+            Open(TowerPrefab, Constants.GUI_ACTIVITY_INTO_TOWER);
         }
 
         void OnSpecialBtnClick()
@@ -83,11 +83,11 @@ namespace UI.Activity
             SwitchToActivityList(true);
         }
 
-        void OnGoldGardenBtnClick() { Open(GoldGardenPrefab, "gui_activity_into_goldgarden"); }
-        void OnRouletteBtnClick() { Open(RoulettePrefab, "gui_activity_into_roulette"); }
-        void OnSpringBtnClick() { Open(SpringPrefab, "gui_activity_into_spring"); }
-        void OnChristmasBalloonBtnClick() { Open(ChristmasBalloonPrefab, "gui_activity_into_christmas"); }
-        void OnDailyFountainBtnClick() { Open(DailyFountainPrefab, "gui_activity_into_fountain"); }
+        void OnGoldGardenBtnClick() { Open(GoldGardenPrefab); }
+        void OnRouletteBtnClick() { Open(RoulettePrefab); }
+        void OnSpringBtnClick() { Open(SpringPrefab); }
+        void OnChristmasBalloonBtnClick() { Open(ChristmasBalloonPrefab); }
+        void OnDailyFountainBtnClick() { Open(DailyFountainPrefab); }
 
         public void BackToMain()
         {
@@ -98,12 +98,17 @@ namespace UI.Activity
 
         private void Open(GameObject prefab, string evt)
         {
+            Open(prefab);
+            EventDespatcher.Instance.despatch(evt, _current);
+        }
+
+        private void Open(GameObject prefab)
+        {
             RemoveCurrent();
             _current = Instantiate(prefab) as GameObject;
             _current.SetActive(true);
             GlobalUtils.AddGameObjectChild(_current, ActivityDetail, false);
             SwitchToActivityList(false);
-            EventDespatcher.Instance.despatch(evt, _current);
         }
 
         private void RemoveCurrent()
