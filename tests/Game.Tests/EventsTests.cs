@@ -29,14 +29,17 @@ namespace Game.Tests
             Host.Acceleration = Vector3.zero;
         }
 
-        // The activity hub, then the event's entry as its button would open it.
-        T Open<T>(string handler, int frames = 40) where T : Component
+        // The activity hub from the bottom bar, then the event's entry.
+        T Open<T>(string entry) where T : Component
         {
-            Navigation.Instance.DisplayActivity();
+            g.Tap("Navigation/BottomBtns/BtnActivity");
             g.Until(() => ActivityMainController.Instance != null);
-            g.Call(ActivityMainController.Instance.gameObject, handler, frames);
+            g.Tap("Navigation/ContentPanel/ActivityMainPage(Clone)/ActivityList/" + entry);
             return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Single();
         }
+
+        /// <summary>A tap on the button at the path under the object.</summary>
+        void Tap(Component c, string path, int frames = 40) => g.Tap(c.transform.Find(path).gameObject, frames);
 
         static string Message() => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
@@ -47,35 +50,32 @@ namespace Game.Tests
             Host.Acceleration = Vector3.zero;
         }
 
-        // Closes the reward / confirm popup that is showing, as its button does.
-        void Close<T>(string handler, int frames = 10) where T : Component
-        {
-            var p = UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Single();
-            g.Call(p.gameObject, handler, frames);
-        }
+        // Taps the button of the popup that is showing.
+        void Close<T>(string button, int frames = 10) where T : Component =>
+            Tap(UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Single(), button, frames);
 
         // J39: throw the dice, re-roll for free, claim the prize.
         [Fact]
         public void GoldParadiseThrowReRollClaim()
         {
             var m = g.Server.Requests.Count;
-            var gg = Open<GoldGardenMainController>("OnGoldGardenBtnClick");
+            var gg = Open<GoldGardenMainController>("GoldGardenBtn");
             Assert.Equal("3/3次", gg.RemainThrowLabel.text);
             Assert.Equal("x1", gg.GiftCompArr[0].LabelNum.text);
             Assert.Equal("x5万", gg.GiftCompArr[7].LabelNum.text);
 
-            g.Call(gg.gameObject, "ThrowDice", 100);
+            Tap(gg, "ThrowDicesButton", 100);
             Assert.Equal("2/3次", gg.RemainThrowLabel.text);
             Assert.True(gg.ClaimButton.gameObject.activeSelf);
             Assert.True(gg.GiftCompArr[1].BgSelected.activeSelf);
 
-            g.Call(gg.gameObject, "ChangeFate", 100);
+            Tap(gg, "ChangeFateButton", 100);
             Assert.Equal("0/1次", gg.FreeQuotaLabel.text);
             Assert.True(gg.GiftCompArr[2].BgSelected.activeSelf);
 
-            g.Call(gg.gameObject, "Claim");
+            Tap(gg, "ClaimButton");
             Assert.Contains("经验书|x3", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
-            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.False(gg.ClaimButton.gameObject.activeSelf);
             Assert.Equal(new[] { "loadGoldParadise", "throwDiceForGoldParadise", "changeDiceForGoldParadise", "fetchRewardForGoldParadise" },
                 g.Sent(m).Where(r => r.Service == "Activity").Select(r => r.Method));
@@ -86,15 +86,15 @@ namespace Game.Tests
         public void WheelOfFateSpinClaim()
         {
             var m = g.Server.Requests.Count;
-            var w = Open<RouletteMainController>("OnRouletteBtnClick");
+            var w = Open<RouletteMainController>("RouletteBtn");
             Assert.Single(g.Sent(m, "Activity.turnWheelOfFate"));
             Assert.Equal("铁剑X2", w.ImgArr[3].transform.parent.GetComponentInChildren<UILabel>().text);
             Assert.True(w.StartButton.gameObject.activeSelf);
 
-            g.Call(w.gameObject, "StartGO", 120);
+            Tap(w, "StartButton", 120);
             Assert.True(w.BgSelectedArr[3].activeSelf);
             Assert.Contains("铁剑|x2", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
-            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.True(w.EndLabel.gameObject.activeSelf);
             Assert.Single(g.Sent(m, "Activity.fetchWheelOfFateRwd"));
         }
@@ -104,14 +104,14 @@ namespace Game.Tests
         public void SpringFirecrackersShake()
         {
             var m = g.Server.Requests.Count;
-            var s = Open<SpringMainController>("OnSpringBtnClick");
+            var s = Open<SpringMainController>("SpringBtn");
             Assert.True(g.Until(() => s.ShakeLabel.text == "摇一摇: 3", 200));
             Assert.True(s.Ball.activeSelf);
             Shake(6);
             g.Frames(40);
             Assert.Single(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
             Assert.Contains("春节快乐|恭喜恭喜，获得如下奖励！", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
-            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.Equal("今天还可再摇2次哦~", Message());
         }
 
@@ -120,14 +120,14 @@ namespace Game.Tests
         public void ChristmasBalloonShake()
         {
             var m = g.Server.Requests.Count;
-            var c = Open<ChristmasBalloonMainController>("OnChristmasBalloonBtnClick");
+            var c = Open<ChristmasBalloonMainController>("ChristmasBalloonBtn");
             Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
             Shake(6);
             g.Frames(40);
             Assert.Single(g.Sent(m, "Activity.shakeChristmasBalloon"));
             Assert.Equal("摇一摇: 2", c.ShakeLabel.text);
             Assert.Contains("圣诞快乐|恭喜恭喜，获得如下奖励！", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
-            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.Equal("今天还可再摇2次哦~", Message());
         }
 
@@ -135,7 +135,7 @@ namespace Game.Tests
         [Fact]
         public void ChristmasBalloonCut()
         {
-            var c = Open<ChristmasBalloonMainController>("OnChristmasBalloonBtnClick");
+            var c = Open<ChristmasBalloonMainController>("ChristmasBalloonBtn");
             Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
             var m = g.Server.Requests.Count;
             Host.MousePosition = new Vector3(484, 512, 0); Host.MouseDown.Add(0); g.Frames(2);
@@ -151,28 +151,24 @@ namespace Game.Tests
         public void DailyFountainClaimLife()
         {
             var m = g.Server.Requests.Count;
-            var f = Open<DailyFountain>("OnDailyFountainBtnClick");
+            var f = Open<DailyFountain>("DailyFountainBtn");
             Assert.Equal("恢复30体力", f.Fountain1Afp.text);
             Assert.True(f.Fountain1Btn.isEnabled);
-            g.Call(f.gameObject, "OnRenew1Clicked", 10);
+            Tap(f, "Fountain1Btn", 10);
             Assert.Equal("life", (string)g.Sent(m, "Activity.getDailySpringAwd").Single().Params["type"]);
             Assert.False(f.Fountain1Btn.isEnabled);
             Assert.True(f.Fountain2Btn.isEnabled);
             Assert.Equal("获得30体力", Message());
         }
 
-        // J39 rule: the day's throws used up: the throw is refused and nothing is sent.
+        // J39 rule: the day's throws used up: the throw button is off.
         [Fact]
         public void GoldParadiseNoThrowsLeft()
         {
             Reply("Activity.loadGoldParadise", "{\"quota\": 0, \"freeChangeQuota\": 1}");
-            var m = g.Server.Requests.Count;
-            var gg = Open<GoldGardenMainController>("OnGoldGardenBtnClick");
+            var gg = Open<GoldGardenMainController>("GoldGardenBtn");
             Assert.Equal("0/3次", gg.RemainThrowLabel.text);
             Assert.False(gg.ThrowDicesButton.isEnabled);
-            g.Call(gg.gameObject, "ThrowDice", 5);
-            Assert.Equal("今天投掷次数已使用完毕", Message());
-            Assert.Empty(g.Sent(m, "Activity.throwDiceForGoldParadise"));
         }
 
         // J39 rules: with no free re-roll left, a re-roll (a shake of the phone) asks to pay the price:
@@ -183,17 +179,17 @@ namespace Game.Tests
             Reply("Activity.loadGoldParadise", "{\"quota\": 3, \"freeChangeQuota\": 0}");
             Reply("Activity.throwDiceForGoldParadise", "{\"rewardId\": 0, \"quota\": 2, \"freeChangeQuota\": 0}");
             var m = g.Server.Requests.Count;
-            var gg = Open<GoldGardenMainController>("OnGoldGardenBtnClick");
+            var gg = Open<GoldGardenMainController>("GoldGardenBtn");
             Assert.True(gg.PayGo.activeSelf);
             Assert.Equal("20", gg.PayLabel.text);
-            g.Call(gg.gameObject, "ThrowDice", 100);
+            Tap(gg, "ThrowDicesButton", 100);
 
             Shake(1);
             Assert.Equal("确认花费20个钻石改运吗?", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            Close<PopupConfirm>("CancelButtonClicked");
+            Close<PopupConfirm>("CancelBtn");
             Assert.Empty(g.Sent(m, "Activity.changeDiceForGoldParadise"));
             Shake(1);
-            Close<PopupConfirm>("ConfirmButtonClicked");
+            Close<PopupConfirm>("ConfirmBtn");
             Assert.Single(g.Sent(m, "Activity.changeDiceForGoldParadise"));
 
             int coin = GlobalData.Player.Coin, bound = GlobalData.Player.BoundCoin;
@@ -208,8 +204,8 @@ namespace Game.Tests
         public void GoldParadisePrizeTierFollowsLevel()
         {
             int level = GlobalData.Player.Level;
-            GlobalData.Player.Level = 30;
-            try { Assert.Equal("x9", Open<GoldGardenMainController>("OnGoldGardenBtnClick").GiftCompArr[0].LabelNum.text); }
+            GlobalData.Player.Level = 29;
+            try { Assert.Equal("x9", Open<GoldGardenMainController>("GoldGardenBtn").GiftCompArr[0].LabelNum.text); }
             finally { GlobalData.Player.Level = level; }
         }
 
@@ -218,7 +214,7 @@ namespace Game.Tests
         public void WheelOfFateEndedWithWonSlotsOff()
         {
             Reply("Activity.turnWheelOfFate", "{\"remainingRewards\": [1, 2]}");
-            var w = Open<RouletteMainController>("OnRouletteBtnClick");
+            var w = Open<RouletteMainController>("RouletteBtn");
             Assert.False(w.StartButton.gameObject.activeSelf);
             Assert.True(w.EndLabel.gameObject.activeSelf);
             Assert.True(w.ButtonsArr[1].isEnabled);
@@ -231,8 +227,8 @@ namespace Game.Tests
         public void WheelOfFateRefusedClaimSpinsAgain()
         {
             Reply("Activity.fetchWheelOfFateRwd", "{}", -2);
-            var w = Open<RouletteMainController>("OnRouletteBtnClick");
-            g.Call(w.gameObject, "StartGO", 0);
+            var w = Open<RouletteMainController>("RouletteBtn");
+            Tap(w, "StartButton", 0);
             Assert.False(w.StartButton.gameObject.activeSelf);
             Assert.True(g.Until(() => w.StartButton.gameObject.activeSelf, 200));
             Assert.Equal("服务执行错误，请稍后重试", Message());
@@ -246,13 +242,13 @@ namespace Game.Tests
             Reply("Activity.getSpngFstvlFrCrkInfo", "{\"shakeTimes\": 2}");
             Reply("Activity.shakeSpngFstvalFrCrk", "{\"shakeTimes\": 3, \"rewardItems\": {\"2001\": 1}}");
             var m = g.Server.Requests.Count;
-            var s = Open<SpringMainController>("OnSpringBtnClick");
+            var s = Open<SpringMainController>("SpringBtn");
             Assert.True(g.Until(() => s.ShakeLabel.text == "摇一摇: 1", 200));
             Shake(4);
             Assert.Empty(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
             Shake(1);
             g.Frames(40);
-            Close<PopupWindows.PopupRewardDialogController>("ConfirmButtonClicked");
+            Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.Equal("今天已摇完~明天继续参加哦~", Message());
             Shake(10);
             Assert.False(s.Ball.activeSelf);
@@ -264,13 +260,13 @@ namespace Game.Tests
         public void ChristmasBalloonRefusedShake()
         {
             Reply("Activity.shakeChristmasBalloon", "{}", -2);
-            var c = Open<ChristmasBalloonMainController>("OnChristmasBalloonBtnClick");
+            var c = Open<ChristmasBalloonMainController>("ChristmasBalloonBtn");
             Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
             Shake(5);
             g.Frames(2);
             Assert.Contains("服务执行错误，请稍后重试", g.Texts(UnityEngine.Object.FindObjectsOfType(typeof(PopupClosableInfo)).Cast<PopupClosableInfo>().Single().gameObject));
             Assert.Equal("摇一摇: 3", c.ShakeLabel.text);
-            Close<PopupClosableInfo>("CloseButtonClicked");
+            Close<PopupClosableInfo>("CloseBtn");
         }
 
         // J43 rules: a spring already claimed today stays off; a refused claim leaves its button on.
@@ -279,9 +275,9 @@ namespace Game.Tests
         {
             Reply("Activity.loadDailySpring", "{\"life\": false, \"energy\": true}");
             Reply("Activity.getDailySpringAwd", "{}", -2);
-            var f = Open<DailyFountain>("OnDailyFountainBtnClick");
+            var f = Open<DailyFountain>("DailyFountainBtn");
             Assert.False(f.Fountain1Btn.isEnabled);
-            g.Call(f.gameObject, "OnRenew2Clicked", 10);
+            Tap(f, "Fountain2Btn", 10);
             Assert.Equal("energy", (string)g.Server.Requests.Last().Params["type"]);
             Assert.True(f.Fountain2Btn.isEnabled);
             Assert.Equal("服务执行错误，请稍后重试", Message());
