@@ -11,47 +11,53 @@ namespace Game.Tests
         readonly GameFixture g;
         public MainPageTests(GameFixture g) { this.g = g; g.Home(); }
 
-        // J7: the main page swaps pages under the content panel and comes back; the HUD shows the player.
+        // The inn, then home: the new main page's battle report icon asks BattleReportService.getBattleReport, whose reply carries this player part.
+        void HomeWith(string player)
+        {
+            g.Tap("Navigation/ContentPanel/MainPage(Clone)/ConInn");
+            Assert.Equal(Navigation.PrefabInn, Navigation.currentPageName);
+            Assert.True(MainPageController.Instance == null);  // the old page is gone
+            g.Server.SetReply("BattleReportService.getBattleReport", "{}", player);
+            try { g.Tap("Navigation/BottomBtns/BtnHome"); }
+            finally { g.Server.SetReply("BattleReportService.getBattleReport", null); }
+        }
+
+        static Object[] LevelUps() => Object.FindObjectsOfType(typeof(PopupLevelUp));
+
+        // J7: a building swaps its page under the content panel and the home button comes back; the HUD shows the
+        // player the server sends (the VIP badge through the "aul" bundle's Lua, hidden at 0), and a level rise
+        // (only a rise) shows the level-up popup, which a tap closes.
         [Fact]
         public void TheMainPageOpensAPageAndComesBack()
         {
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
-            Assert.Contains(g.Server.Requests, r => r.Service == "Achievement" && r.Method == "getAchievement");
-            g.Call(MainPageController.Instance.gameObject, "OnChatClick");
-            Assert.Equal(Navigation.PrefabChat, Navigation.currentPageName);
-            Assert.True(MainPageController.Instance == null);  // the old page is gone
-            Navigation.Instance.DisplayMainPage();
-            g.Frames();
-            Assert.True(MainPageController.Instance != null);
-            Assert.Contains("Lv" + GlobalData.Player.Level, g.Texts(g.Find("Navigation/TopDataPanel")));
-        }
-
-        // J7: a level-up shows the level-up popup over the page, and a tap closes it.
-        [Fact]
-        public void ALevelUpShowsItsPopup()
-        {
-            EventDespatcher.Instance.despatch("player_level_up", new object());
-            g.Frames();
-            var popup = (PopupLevelUp)Object.FindObjectsOfType(typeof(PopupLevelUp)).Single();
-            g.Tap(popup.gameObject);
-            Assert.Empty(Object.FindObjectsOfType(typeof(PopupLevelUp)));
+            var vip = g.Find("Navigation/TopDataPanel").GetComponent<TopDataPanel>().Vip;
+            try
+            {
+                HomeWith("{\"level\": 31, \"vip\": 4}");
+                Assert.True(MainPageController.Instance != null);
+                Assert.Contains("Lv31", g.Texts(g.Find("Navigation/TopDataPanel")));
+                Assert.Equal(("VIP4", true), (vip.GetComponent<UILabel>().text, vip.activeSelf));
+                g.Tap(((PopupLevelUp)LevelUps().Single()).gameObject);
+                Assert.Empty(LevelUps());
+            }
+            finally { HomeWith("{\"level\": 30, \"vip\": 0}"); }
+            Assert.Empty(LevelUps());
+            Assert.Contains("Lv30", g.Texts(g.Find("Navigation/TopDataPanel")));
+            Assert.False(vip.activeSelf);
         }
 
         // J7: below the cap, energy comes back one point per cooldown, and the top bar shows it.
         [Fact]
         public void EnergyRefillsOverTime()
         {
-            var p = GlobalData.Player;
-            int afp = p.Afp, last = p.LastAfpRefreshTime;
-            p.Afp = 100;
-            p.LastAfpRefreshTime = RemoteService.RemoteServiceManager.Instance.GetCurrServerTimestamp() - Constants.ENERGY_CD_TIME;
-            g.Frames(20);
-            Assert.Equal(101, p.Afp);
-            Assert.Contains("101/120", g.Texts(g.Find("Navigation/TopDataPanel")));
-            p.Afp = afp;
-            p.LastAfpRefreshTime = last;
-            g.Find("Navigation/TopDataPanel").GetComponent<TopDataPanel>().InitVal();
+            int now = RemoteService.RemoteServiceManager.Instance.GetCurrServerTimestamp();
+            try
+            {
+                HomeWith($"{{\"afp\": 100, \"afpLastRefreshTime\": {now - Constants.ENERGY_CD_TIME}}}");
+                Assert.Equal(101, GlobalData.Player.Afp);
+                Assert.Contains("101/120", g.Texts(g.Find("Navigation/TopDataPanel")));
+            }
+            finally { HomeWith($"{{\"afp\": 120, \"afpLastRefreshTime\": {now}}}"); }
         }
     }
 }

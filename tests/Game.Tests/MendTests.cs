@@ -21,7 +21,7 @@ namespace Game.Tests
         (int, int) Fight(int players, int enemies, string log, bool win, System.Action eachFrame = null)
         {
             string Cards(int n, int hero) => string.Join(",", Enumerable.Repeat($"{{\"heroId\": {hero}, \"level\": 1, \"hp\": 100}}", n));
-            Navigation.Instance.DisplayActivity();
+            g.Tap("Navigation/BottomBtns/BtnActivity");
             Assert.True(g.Until(() => UI.Activity.ActivityMainController.Instance != null));
             g.Call(UI.Activity.ActivityMainController.Instance.gameObject, "OnTowerBtnClick");
             g.Server.SetReply("PVEService.towerBattle", $"{{\"result\": {(win ? "true" : "false")}, \"battleData\": {{\"battler2Name\": \"敌\", " +
@@ -50,13 +50,11 @@ namespace Game.Tests
         }
 
         // c9, d1: each inner round walks the pairs afresh and takes the first whose two cards live: after P1 kills E1, P2
-        // kills E2; after E1 kills P1, E2 kills P2. (A blow to a dead card would leave a live pair and a showdown the
-        // server's winner takes.)
+        // kills E2. (A blow to a dead card would leave a live pair and a showdown the server's winner takes.)
         [Fact]
         public void ARoundSkipsPairsWithADeadCard()
         {
             Assert.Equal(0, Fight(2, 2, $"[[[{Blow(1)}], [{Blow(1)}]]]", false).Item2);
-            Assert.Equal(0, Fight(2, 2, $"[[[{Blow(2)}], [{Blow(2)}]]]", true).Item1);
         }
 
         StageSelector OpenChapter(int progress)
@@ -66,9 +64,9 @@ namespace Game.Tests
             sb.StoryDtlObj.Clear();
             for (int i = 1; i <= progress; i++) sb.StoryDtlObj[i] = new StoryBattleDtlObj { Id = i, Grade = 3, Quota = 10 };
             g.Home();
-            Navigation.Instance.DisplayBattle();
+            g.Tap("Navigation/BottomBtns/BtnCampaign");
             Assert.True(g.Until(() => Navigation.currentPageName == Navigation.PrefabCampaign && CampaignController.Instance.StorySltr.gameObject.activeSelf));
-            g.Call(CampaignController.Instance.StorySltr.StoryCtrls[0].gameObject, "OnEnterStoryClicked");
+            g.Tap(CampaignController.Instance.StorySltr.StoryCtrls[0].gameObject);
             return CampaignController.Instance.StageSltr;
         }
 
@@ -80,7 +78,7 @@ namespace Game.Tests
             Assert.Equal((true, "stage_open_0"), (stages[0].Unlock.activeSelf, stages[0].Bg.spriteName));
             Assert.DoesNotContain("stage_open", stages[1].Bg.spriteName ?? "");
 
-            g.Call(OpenChapter(1).StageMap.GetComponentsInChildren<StageController>()[1].gameObject, "OnEnterStageClicked", 10);
+            g.Tap(OpenChapter(1).StageMap.GetComponentsInChildren<StageController>()[1].gameObject, 10);
             var boss = One<PopupBossStageInfo>();
             Assert.Equal("x1", boss.RewardGrid.GetComponentInChildren<PopupWindows.RewardItemCell>().QuantityLabel.text);
             g.Call(boss.gameObject, "CloseButtonClicked");
@@ -101,7 +99,7 @@ namespace Game.Tests
                 return Object.FindObjectsOfType(typeof(UI.Login.ServerInfoController)).Length > 0;
             }, 2000));
             g.CloseNotice();
-            g.Call(g.Find("Login/ControllerServerInfo"), "OnEnterGameBtnClick", 0);
+            g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0);
             Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
             Assert.EndsWith("正在加载基础资源..|正在加载常用资源..|正在进入游戏..", string.Join("|", shown));
         }

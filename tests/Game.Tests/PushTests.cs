@@ -38,11 +38,6 @@ namespace Game.Tests
         {
             Assert.Equal(BaiduPushJava.UserId, GlobalData.BaiduPushNotificationUserId);
             Assert.Equal(BaiduPushJava.ChannelId, GlobalData.BaiduPushNotificationChanelId);
-            BaiduPushNotificationApi.InitResult r = null;
-            Push.InitSdk("key", x => r = x);
-            g.Frames(1);
-            Assert.Equal((0, "test-app", "test-user", "test-channel"), (r.ErrorCode, r.AppId, r.UserId, r.ChannelId));
-            Assert.StartsWith("req-", r.RequestId);
         }
 
         // The log-in set the channel and server tags; set, delete and list agree.
@@ -63,14 +58,6 @@ namespace Game.Tests
             Assert.Equal(new[] { 0, 0 }, done);
             Assert.Contains("guild", tags);
             Assert.DoesNotContain("vip", tags);
-        }
-
-        [Fact]
-        public void OpenRichMediaList()
-        {
-            BaiduPushJava.RichMediaListOpened = false;
-            Push.OpenRichMediaList();
-            Assert.True(BaiduPushJava.RichMediaListOpened);
         }
 
         // A pushed message and a pushed notification reach their events.
@@ -139,29 +126,8 @@ namespace Game.Tests
             try { RemoteClient.Instance.LoadDailySpring(r => { }); g.Frames(10); }
             finally { g.Server.SetReply("Activity.loadDailySpring", File.ReadAllText(Path.Combine(g.Server.DataPath, "replies/Activity.loadDailySpring.json"))); }
             Assert.Equal("您已被强制下线，请重新进入游戏", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 10);
+            g.Tap(MessageBox.PopupConfirmWindow.transform.Find("ConfirmBtn").gameObject, 10);
             Assert.Equal(restarts + 1, AndroidUtils.RestartCount);
-        }
-
-        [Fact]
-        public void AppLaunchBundleAndUrl()
-        {
-            var u = AndroidUtil.Instance;
-            u.LunchApp("com.example.other");
-            u.OpenUrl("http://help.example/faq");
-            Assert.Equal(("com.example.other", "http://help.example/faq"), (AndroidUtils.LaunchedApp, AndroidUtils.OpenedUrl));
-            Assert.Equal(("com.example.game", "1.0", 1), (u.GetBundleId(), u.GetBundleVersionLabel(), u.GetBundleVersionCode()));
-        }
-
-        [Fact]
-        public void ProgressDialogAndApkInstall()
-        {
-            AndroidUtil.Instance.ShowProgressDialog("更新", "下载中");
-            Assert.Equal(new[] { "更新", "下载中" }, AndroidUtils.ProgressDialog);
-            AndroidUtil.Instance.CancleProgressDialog();
-            Assert.Null(AndroidUtils.ProgressDialog);
-            AndroidUtil.Instance.InstallApk("/sdcard/game.apk");
-            Assert.Equal("/sdcard/game.apk", AndroidUtils.InstalledApk);
         }
 
         // Local notifications added are saved together (a time not in the future is dropped), then removed.

@@ -11,31 +11,134 @@ namespace Common.Linq
     /// </summary>
     public static class Enumerable
     {
-        public static bool Any<TSource>(this IEnumerable<TSource> source) => L.Any(source);
-        public static bool Any<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.Any(source, predicate);
-        public static bool All<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.All(source, predicate);
-        public static IEnumerable<TResult> Cast<TResult>(this IEnumerable source) => L.Cast<TResult>(source);
-        public static bool Contains<TSource>(this IEnumerable<TSource> source, TSource value) => L.Contains(source, value);
-        public static int Count<TSource>(this IEnumerable<TSource> source) => L.Count(source);
-        public static int Count<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.Count(source, predicate);
-        public static TSource First<TSource>(this IEnumerable<TSource> source) => L.First(source);
-        public static TSource First<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.First(source, predicate);
-        public static TSource FirstOrDefault<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.FirstOrDefault(source, predicate);
-        public static TSource LastOrDefault<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.LastOrDefault(source, predicate);
-        public static int Max(this IEnumerable<int> source) => L.Max(source);
-        public static int Max<TSource>(this IEnumerable<TSource> source, Func<TSource, int> selector) => L.Max(source, selector);
-        public static IOrderedEnumerable<TSource> OrderBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector) => L.OrderBy(source, keySelector);
-        public static IOrderedEnumerable<TSource> OrderByDescending<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector) => L.OrderByDescending(source, keySelector);
-        public static IOrderedEnumerable<TSource> ThenByDescending<TSource, TKey>(this IOrderedEnumerable<TSource> source, Func<TSource, TKey> keySelector) => L.ThenByDescending(source, keySelector);
-        public static IEnumerable<TSource> Reverse<TSource>(this IEnumerable<TSource> source) => L.Reverse(source);
-        public static IEnumerable<TResult> Select<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector) => L.Select(source, selector);
-        public static IEnumerable<TResult> SelectMany<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, IEnumerable<TResult>> selector) => L.SelectMany(source, selector);
-        public static TSource Single<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.Single(source, predicate);
-        public static TSource SingleOrDefault<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.SingleOrDefault(source, predicate);
-        public static int Sum<TSource>(this IEnumerable<TSource> source, Func<TSource, int> selector) => L.Sum(source, selector);
-        public static TSource[] ToArray<TSource>(this IEnumerable<TSource> source) => L.ToArray(source);
-        public static List<TSource> ToList<TSource>(this IEnumerable<TSource> source) => L.ToList(source);
-        public static IEnumerable<TSource> Union<TSource>(this IEnumerable<TSource> first, IEnumerable<TSource> second) => L.Union(first, second);
-        public static IEnumerable<TSource> Where<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate) => L.Where(source, predicate);
+        public static bool Any<TSource>(this IEnumerable<TSource> source)
+        {
+            return L.Any(source);
+        }
+
+        public static bool Any<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.Any(source, predicate);
+        }
+
+        public static bool All<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.All(source, predicate);
+        }
+
+        public static IEnumerable<TResult> Cast<TResult>(this IEnumerable source)
+        {
+            return L.Cast<TResult>(source);
+        }
+
+        public static bool Contains<TSource>(this IEnumerable<TSource> source, TSource value)
+        {
+            return L.Contains(source, value);
+        }
+
+        public static int Count<TSource>(this IEnumerable<TSource> source)
+        {
+            return L.Count(source);
+        }
+
+        public static int Count<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.Count(source, predicate);
+        }
+
+        public static TSource First<TSource>(this IEnumerable<TSource> source)
+        {
+            return L.First(source);
+        }
+
+        public static TSource First<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.First(source, predicate);
+        }
+
+        public static TSource FirstOrDefault<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.FirstOrDefault(source, predicate);
+        }
+
+        public static TSource LastOrDefault<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.LastOrDefault(source, predicate);
+        }
+
+        public static int Max(this IEnumerable<int> source)
+        {
+            return L.Max(source);
+        }
+
+        public static int Max<TSource>(this IEnumerable<TSource> source, Func<TSource, int> selector)
+        {
+            return L.Max(source, selector);
+        }
+
+        public static IOrderedEnumerable<TSource> OrderBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return L.OrderBy(source, keySelector);
+        }
+
+        public static IOrderedEnumerable<TSource> OrderByDescending<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return L.OrderByDescending(source, keySelector);
+        }
+
+        public static IOrderedEnumerable<TSource> ThenByDescending<TSource, TKey>(this IOrderedEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return L.ThenByDescending(source, keySelector);
+        }
+
+        public static IEnumerable<TSource> Reverse<TSource>(this IEnumerable<TSource> source)
+        {
+            return L.Reverse(source);
+        }
+
+        public static IEnumerable<TResult> Select<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector)
+        {
+            return L.Select(source, selector);
+        }
+
+        public static IEnumerable<TResult> SelectMany<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, IEnumerable<TResult>> selector)
+        {
+            return L.SelectMany(source, selector);
+        }
+
+        public static TSource Single<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.Single(source, predicate);
+        }
+
+        public static TSource SingleOrDefault<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.SingleOrDefault(source, predicate);
+        }
+
+        public static int Sum<TSource>(this IEnumerable<TSource> source, Func<TSource, int> selector)
+        {
+            return L.Sum(source, selector);
+        }
+
+        public static TSource[] ToArray<TSource>(this IEnumerable<TSource> source)
+        {
+            return L.ToArray(source);
+        }
+
+        public static List<TSource> ToList<TSource>(this IEnumerable<TSource> source)
+        {
+            return L.ToList(source);
+        }
+
+        public static IEnumerable<TSource> Union<TSource>(this IEnumerable<TSource> first, IEnumerable<TSource> second)
+        {
+            return L.Union(first, second);
+        }
+
+        public static IEnumerable<TSource> Where<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+        {
+            return L.Where(source, predicate);
+        }
     }
 }
