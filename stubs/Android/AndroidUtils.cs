@@ -10,9 +10,8 @@ namespace AndroidJava
         public static string Receiver = "_androidutil_";
         public static bool PressConfirm = true;   // the button the "user" presses on a confirm dialog (an alert has only confirm)
         public static string[] LastDialog;        // title, message, confirm label, cancel label
-        public static string BundleId = "com.example.game", BundleVersion = "1.0", LaunchedApp, OpenedUrl, InstalledApk;
-        public static int BundleVersionCode = 1, RestartCount;
-        public static string[] ProgressDialog;    // title, message while shown
+        public static string InstalledApk;
+        public static int RestartCount;
         public static readonly List<string[]> Notifications = new List<string[]>();   // title, content, seconds from now
 
         public static void setReceiveGameobject(string name) { Receiver = name; }
@@ -21,14 +20,14 @@ namespace AndroidJava
             LastDialog = new[] { title, message, confirmLabel, cancelLabel };
             UnityPlayer.UnitySendMessage(Receiver, PressConfirm || cancelLabel == null ? "OnConfirmButtonClick" : "OnCancelButtonClick", "");
         }
-        public static void lunchApp(string packageName) { LaunchedApp = packageName; }
+        public static void lunchApp(string packageName) { }
         public static void restartApp(int delayMilliSec) { RestartCount++; }
-        public static string getBundleId() { return BundleId; }
-        public static string getBundleVersion() { return BundleVersion; }
-        public static int getBundleVersionCode() { return BundleVersionCode; }
-        public static void openUrl(string url) { OpenedUrl = url; }
-        public static void showProgressDialog(string title, string message) { ProgressDialog = new[] { title, message }; }
-        public static void cancleProgressDialog() { ProgressDialog = null; }
+        public static string getBundleId() { return "com.example.game"; }
+        public static string getBundleVersion() { return "1.0"; }
+        public static int getBundleVersionCode() { return 1; }
+        public static void openUrl(string url) { }
+        public static void showProgressDialog(string title, string message) { }
+        public static void cancleProgressDialog() { }
         public static void installApk(string path) { InstalledApk = path; }
         public static void installApp(string path) { InstalledApk = path; }
         public static void registerLocalNotification() { }

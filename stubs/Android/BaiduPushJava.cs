@@ -8,7 +8,7 @@ namespace AndroidJava
     public static class BaiduPushJava
     {
         public static string Receiver = "_baiduPushNotification";
-        public static string AppId = "test-app", UserId = "test-user", ChannelId = "test-channel";
+        public static string UserId = "test-user", ChannelId = "test-channel";
         public static readonly List<string> Tags = new List<string>();
         static int _requestId;
 
@@ -22,7 +22,7 @@ namespace AndroidJava
         public static void setReceiveGameobject(string name) { Receiver = name; }
         public static void initSdk(string apiKey)
         {
-            Answer("OnInitFinished", "errorCode", "0", "appId", AppId, "userId", UserId, "channelId", ChannelId, "requestId", NextId());
+            Answer("OnInitFinished", "errorCode", "0", "appId", "test-app", "userId", UserId, "channelId", ChannelId, "requestId", NextId());
         }
         public static void setTags(string tags)
         {
@@ -35,8 +35,7 @@ namespace AndroidJava
             Answer("OnDeleteTagsFinished", "errorCode", "0", "requestId", NextId());
         }
         public static void listTags() { Answer("OnListTagsFinished", "errorCode", "0", "requestId", NextId(), "tags", string.Join(",", Tags)); }
-        public static bool RichMediaListOpened;
-        public static void openRichMediaList() { RichMediaListOpened = true; }
+        public static void openRichMediaList() { }
 
         // for a test: the server pushes a message (title null) or a notification
         public static void Push(string message, string customContent = "", string title = null)

@@ -9,8 +9,7 @@ namespace AndroidJava
     {
         public static string Receiver = "_uc_";
         public static string Sid = "uc-test-sid";   // the plain test account's session
-        public static bool LoggedIn, FloatButtonVisible;
-        public static string Zone;
+        public static bool LoggedIn;
 
         static void Answer(string type, int code, object data)
         {
@@ -27,9 +26,9 @@ namespace AndroidJava
         public static string getSid() { return LoggedIn ? Sid : ""; }
         public static void logout() { LoggedIn = false; Answer("Logout", 0, "logout success"); }
         public static void createFloatButton() { }
-        public static void showFloatButton(float x, float y, bool visible) { FloatButtonVisible = visible; }
-        public static void destroyFloatButton() { FloatButtonVisible = false; }
-        public static void notifyZone(string zoneName, string roleId, string roleName) { Zone = zoneName; }
+        public static void showFloatButton(float x, float y, bool visible) { }
+        public static void destroyFloatButton() { }
+        public static void notifyZone(string zoneName, string roleId, string roleName) { }
         // no payment in the stand-in: every charge answers failed (unpaid)
         public static void pay(bool allowContinuousPay, float amount, string roleId, string roleName, string grade, string customInfo) { Answer("Pay", -1, null); }
         public static void uPointCharge() { Answer("UPointCharge", -1, "charge failed"); }

@@ -15,8 +15,6 @@ namespace LuaInterface
 
         public LuaState() { Lua.LoadCLRPackage(); }
         public object[] DoString(string chunk) { return Wrap(Lua.DoString(chunk), Lua); }
-        public LuaFunction GetFunction(string path) { return Wrap(Lua.GetFunction(path), Lua) as LuaFunction; }
-        public LuaTable GetTable(string path) { return Wrap(Lua.GetTable(path), Lua) as LuaTable; }
         public object this[string path] { get { return Wrap(Lua[path], Lua); } set { Lua[path] = value; } }
         public void Dispose() { Lua.Dispose(); }
 

@@ -6,38 +6,35 @@ using AnimationOrTween;
 public class UICamera : MonoBehaviour
 {
     public static Camera currentCamera;
-    static UICamera mFirst;
+    static UICamera _first;
 
     void Awake()
     {
-        if (mFirst == null) mFirst = this;
+        if (_first == null) _first = this;
     }
 
     // Press, release, click, each sent to every component of go (inactive objects cannot be touched).
     public static void Click(GameObject go)
     {
         if (go == null || !go.activeInHierarchy) return;
-        currentCamera = mFirst != null ? mFirst.GetComponent<Camera>() : null;
+        currentCamera = _first != null ? _first.GetComponent<Camera>() : null;
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         if (go != null && go.activeInHierarchy) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
     }
 }
 
-// Tints tweenTarget's widget: pressed or hovered colour, back to its own colour after.
+// Keeps the colour of tweenTarget's widget, which UIButton tints back to; a press or hover shows no tint.
 public class UIButtonColor : MonoBehaviour
 {
-    public Color hover = new Color(0.88f, 0.88f, 0.88f, 1f);
-    public Color pressed = Color.grey;
-    public float duration = 0.2f;
     public GameObject tweenTarget;
     protected bool mStarted;
-    Color mColor = Color.white;
+    Color _color = Color.white;
 
     public Color defaultColor
     {
-        get { if (!mStarted) Init(); return mColor; }
-        set { mColor = value; }
+        get { if (!mStarted) Init(); return _color; }
+        set { _color = value; }
     }
 
     protected void Start()
@@ -52,22 +49,12 @@ public class UIButtonColor : MonoBehaviour
         mStarted = true;
         if (tweenTarget == null) tweenTarget = gameObject;
         UIWidget w = NGUITools.Get<UIWidget>(tweenTarget);
-        if (w != null) mColor = w.color;
+        if (w != null) _color = w.color;
     }
 
-    public virtual void OnHover(bool isOver)
-    {
-        if (!enabled) return;
-        if (!mStarted) Init();
-        TweenColor.Begin(tweenTarget, duration, isOver ? hover : mColor);
-    }
+    public virtual void OnHover(bool isOver) { }
 
-    public virtual void OnPress(bool isPressed)
-    {
-        if (!enabled) return;
-        if (!mStarted) Init();
-        TweenColor.Begin(tweenTarget, duration, isPressed ? pressed : mColor);
-    }
+    public virtual void OnPress(bool isPressed) { }
 }
 
 // On a click, calls functionName (with this button's object as argument) on target, or, with no
@@ -109,7 +96,8 @@ public class UIButtonTween : MonoBehaviour
             if (ifDisabledOnPlay != EnableCondition.EnableThenPlay) return;
             NGUITools.SetActive(go, true);
         }
-        Direction dir = forward ? playDirection : (Direction)(-(int)playDirection);
+        Direction dir = playDirection;
+        if (!forward && dir != Direction.Toggle) dir = dir == Direction.Forward ? Direction.Reverse : Direction.Forward;
         foreach (UITweener tw in go.GetComponentsInChildren<UITweener>(true))
         {
             if (tw.gameObject != go || tw.tweenGroup != tweenGroup) continue;
@@ -122,7 +110,8 @@ public class UIButtonTween : MonoBehaviour
     void OnTweenFinished(UITweener tw)
     {
         if (onFinished != null) onFinished(tw);
-        if ((int)disableWhenFinished != 0 && (int)disableWhenFinished == (int)tw.direction) NGUITools.SetActive(tw.gameObject, false);
+        if (disableWhenFinished == (tw.direction == Direction.Forward ? DisableCondition.DisableAfterForward : DisableCondition.DisableAfterReverse))
+            NGUITools.SetActive(tw.gameObject, false);
     }
 }
 

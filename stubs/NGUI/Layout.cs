@@ -5,14 +5,9 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
+    public float cellWidth = 100f;
+    public float cellHeight = 100f;
     public bool sorted;
-    public bool hideInactive = true;
     public bool repositionNow;
 
     void Start() { Reposition(); }
@@ -24,30 +19,22 @@ public class UIGrid : MonoBehaviour
         Reposition();
     }
 
-    // Children go cell by cell along the arrangement, wrapping after maxPerLine (0: one line).
+    // The active children go one cell each along a row.
     public void Reposition()
     {
-        int x = 0, y = 0;
-        foreach (Transform t in NGUITools.Children(transform, hideInactive, sorted))
-        {
-            float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z)
-                : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
-        }
+        int x = 0;
+        foreach (Transform t in NGUITools.Children(transform, true, sorted))
+            t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
     }
 }
 
 public class UITable : MonoBehaviour
 {
-    public int columns;
     public Vector2 padding = Vector2.zero;
     public bool sorted;
-    public bool hideInactive = true;
     public bool repositionNow;
 
-    public List<Transform> children { get { return NGUITools.Children(transform, hideInactive, sorted); } }
+    public List<Transform> children { get { return NGUITools.Children(transform, true, sorted); } }
 
     void Start() { Reposition(); }
 
@@ -58,27 +45,18 @@ public class UITable : MonoBehaviour
         Reposition();
     }
 
-    // Each child takes the size of its widgets plus padding; rows wrap after columns (0: one row).
+    // Each child takes the size of its widgets plus padding, one after another along a row.
     public void Reposition()
     {
-        float x = 0f, y = 0f, rowHeight = 0f;
-        int col = 0;
+        float x = 0f;
         foreach (Transform t in children)
         {
             Vector3 min, max, s = t.localScale;
             NGUIMath.Relative(t, t, out min, out max);
             min = new Vector3(min.x * s.x, min.y * s.y, 0f);
             max = new Vector3(max.x * s.x, max.y * s.y, 0f);
-            t.localPosition = new Vector3(x + padding.x - min.x, -y - padding.y - max.y, t.localPosition.z);
+            t.localPosition = new Vector3(x + padding.x - min.x, -padding.y - max.y, t.localPosition.z);
             x += max.x - min.x + padding.x * 2f;
-            rowHeight = Mathf.Max(rowHeight, max.y - min.y + padding.y * 2f);
-            if (columns > 0 && ++col >= columns)
-            {
-                col = 0;
-                x = 0f;
-                y += rowHeight;
-                rowHeight = 0f;
-            }
         }
     }
 }
@@ -104,7 +82,7 @@ public class SpringPanel : MonoBehaviour
     public delegate void OnFinished();
 
     public Vector3 target;
-    public float strength = 10f;
+    public float strength;
     public OnFinished onFinished;
 
     public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
@@ -114,17 +92,17 @@ public class SpringPanel : MonoBehaviour
         sp.target = pos;
         sp.strength = strength;
         sp.onFinished = null;
-        sp.mLast = -1f;
+        sp._last = -1f;
         sp.enabled = true;
         return sp;
     }
 
-    float mLast = -1f;
+    float _last = -1f;
 
     void Update()
     {
         Vector3 before = transform.localPosition;
-        Vector3 after = before + (target - before) * (1f - (float)System.Math.Exp(-strength * NGUITools.RealDelta(ref mLast)));
+        Vector3 after = before + (target - before) * (1f - (float)System.Math.Exp(-strength * NGUITools.RealDelta(ref _last)));
         Vector3 left = target - after;
         bool done = left.x * left.x + left.y * left.y + left.z * left.z < 0.0001f;
         if (done) after = target;

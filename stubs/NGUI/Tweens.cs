@@ -4,16 +4,16 @@ using UnityEngine;
 namespace AnimationOrTween
 {
     public enum Trigger { OnClick }
-    public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+    public enum Direction { Reverse, Toggle, Forward }
     public enum EnableCondition { DoNothing, EnableThenPlay }
-    public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
+    public enum DisableCondition { DisableAfterReverse, DoNotDisable, DisableAfterForward }
 }
 
 // Runs its factor from 0 to 1 (or back) over duration seconds of game time, after delay, while enabled.
 public abstract class UITweener : MonoBehaviour
 {
     public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once, PingPong }
     public delegate void OnFinished(UITweener tween);
 
     public Method method = Method.Linear;
@@ -22,29 +22,25 @@ public abstract class UITweener : MonoBehaviour
     public float duration = 1f;
     public bool ignoreTimeScale = true;
     public int tweenGroup;
-    public string callWhenFinished;
     public OnFinished onFinished;
-    public GameObject eventReceiver;
 
-    bool mStarted;
-    float mWait, mFactor, mDir = 1f, mLast = -1f;
+    bool _started;
+    float _wait, _factor, _dir = 1f, _last = -1f;
 
     public AnimationOrTween.Direction direction
     {
-        get { return mDir < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; }
+        get { return _dir < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; }
     }
 
     public static T Begin<T>(GameObject go, float duration) where T : UITweener
     {
         T tw = NGUITools.Get<T>(go);
         if (tw == null) tw = go.AddComponent<T>();
-        tw.mStarted = false;
-        tw.mFactor = 0f;
-        tw.mDir = 1f;
+        tw._started = false;
+        tw._factor = 0f;
+        tw._dir = 1f;
         tw.duration = duration;
         tw.style = Style.Once;
-        tw.eventReceiver = null;
-        tw.callWhenFinished = null;
         tw.onFinished = null;
         tw.enabled = true;
         return tw;
@@ -52,67 +48,60 @@ public abstract class UITweener : MonoBehaviour
 
     public void Reset()
     {
-        mStarted = false;
-        mFactor = mDir < 0f ? 1f : 0f;
-        Sample(mFactor, false);
+        _started = false;
+        _factor = _dir < 0f ? 1f : 0f;
+        Sample(_factor, false);
     }
 
     public void Play(bool forward)
     {
-        mDir = forward ? 1f : -1f;
+        _dir = forward ? 1f : -1f;
         enabled = true;
     }
 
     // Plays back from wherever it is, or forward when at the start.
     public void Toggle()
     {
-        Play(mFactor <= 0f);
+        Play(_factor <= 0f);
     }
 
     protected virtual void OnEnable()
     {
-        mLast = -1f;
+        _last = -1f;
     }
 
     protected void Update()
     {
-        float dt = ignoreTimeScale ? NGUITools.RealDelta(ref mLast) : Time.deltaTime;
-        if (!mStarted)
+        float dt = ignoreTimeScale ? NGUITools.RealDelta(ref _last) : Time.deltaTime;
+        if (!_started)
         {
-            mStarted = true;
-            mWait = delay;
+            _started = true;
+            _wait = delay;
         }
-        if (mWait > 0f)
+        if (_wait > 0f)
         {
-            mWait -= dt;
-            if (mWait > 0f) return;
-            dt = -mWait;
-            mWait = 0f;
+            _wait -= dt;
+            if (_wait > 0f) return;
+            dt = -_wait;
+            _wait = 0f;
         }
-        mFactor += (duration > 0f ? dt / duration : 1f) * mDir;
+        _factor += (duration > 0f ? dt / duration : 1f) * _dir;
         bool done = false;
-        if (style == Style.Loop)
+        if (style == Style.PingPong)
         {
-            if (mFactor > 1f) mFactor -= (float)System.Math.Floor(mFactor);
-            else if (mFactor < 0f) mFactor += (float)System.Math.Ceiling(-mFactor);
+            if (_factor > 1f) { _factor = Mathf.Max(0f, 2f - _factor); _dir = -_dir; }
+            else if (_factor < 0f) { _factor = Mathf.Min(1f, -_factor); _dir = -_dir; }
         }
-        else if (style == Style.PingPong)
+        else if (_dir > 0f ? _factor >= 1f : _factor <= 0f)
         {
-            if (mFactor > 1f) { mFactor = Mathf.Max(0f, 2f - mFactor); mDir = -mDir; }
-            else if (mFactor < 0f) { mFactor = Mathf.Min(1f, -mFactor); mDir = -mDir; }
-        }
-        else if (mDir > 0f ? mFactor >= 1f : mFactor <= 0f)
-        {
-            mFactor = Mathf.Clamp01(mFactor);
+            _factor = Mathf.Clamp01(_factor);
             done = true;
         }
-        Sample(mFactor, done);
+        Sample(_factor, done);
         if (!done) return;
-        // Disabled before the callbacks, so a callback may restart it.
+        // Disabled before the callback, so the callback may restart it.
         enabled = false;
         if (onFinished != null) onFinished(this);
-        if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-            eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
     }
 
     void Sample(float factor, bool isFinished)
@@ -133,13 +122,10 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
+    // Reaches the end at three quarters of the time, falls back a little and lands again.
     static float Bounce(float f)
     {
-        if (f < 1f / 2.75f) return 7.5625f * f * f;
-        if (f < 2f / 2.75f) { f -= 1.5f / 2.75f; return 7.5625f * f * f + 0.75f; }
-        if (f < 2.5f / 2.75f) { f -= 2.25f / 2.75f; return 7.5625f * f * f + 0.9375f; }
-        f -= 2.625f / 2.75f;
-        return 7.5625f * f * f + 0.984375f;
+        return f < 0.75f ? f * f / 0.5625f : 1f - 4f * (f - 0.75f) * (1f - f);
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
@@ -207,18 +193,18 @@ public class TweenAlpha : UITweener
 public class TweenColor : UITweener
 {
     public Color from = Color.white, to = Color.white;
-    Color mColor = Color.white;
+    Color _color = Color.white;
 
     public Color color
     {
         get
         {
             UIWidget w = NGUITools.Get<UIWidget>(gameObject);
-            return w != null ? w.color : mColor;
+            return w != null ? w.color : _color;
         }
         set
         {
-            mColor = value;
+            _color = value;
             UIWidget w = NGUITools.Get<UIWidget>(gameObject);
             if (w != null) w.color = value;
         }

@@ -96,16 +96,16 @@ public class UISlider : MonoBehaviour
     public delegate void OnValueChange(float val);
 
     public OnValueChange onValueChange;
-    [SerializeField] float mValue = 1f;
+    [SerializeField] float _value;
 
     public float sliderValue
     {
-        get { return mValue; }
+        get { return _value; }
         set
         {
             float v = value < 0f ? 0f : (value > 1f ? 1f : value);
-            if (v == mValue) return;
-            mValue = v;
+            if (v == _value) return;
+            _value = v;
             if (onValueChange != null) onValueChange(v);
         }
     }
@@ -118,15 +118,15 @@ public class UICheckbox : MonoBehaviour
     public OnStateChange onStateChange;
     public string functionName = "OnActivate";
     public GameObject eventReceiver;
-    [SerializeField] bool mChecked;
+    [SerializeField] bool _checked;
 
     public bool isChecked
     {
-        get { return mChecked; }
+        get { return _checked; }
         set
         {
-            if (value == mChecked) return;
-            mChecked = value;
+            if (value == _checked) return;
+            _checked = value;
             if (onStateChange != null) onStateChange(value);
             if (string.IsNullOrEmpty(functionName)) return;
             // Without a receiver the row that owns the checkbox (on it or above it) hears the change.
@@ -147,17 +147,17 @@ public class UIPopupList : MonoBehaviour
 
     public List<string> items = new List<string>();
     public OnSelectionChange onSelectionChange;
-    public string functionName = "OnSelectionChange";
+    public string functionName;
     public GameObject eventReceiver;
-    [SerializeField] string mSelection;
+    [SerializeField] string _selection;
 
     public string selection
     {
-        get { return mSelection; }
+        get { return _selection; }
         set
         {
-            if (value == mSelection) return;
-            mSelection = value;
+            if (value == _selection) return;
+            _selection = value;
             if (onSelectionChange != null) onSelectionChange(value);
             if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
                 eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
@@ -165,60 +165,58 @@ public class UIPopupList : MonoBehaviour
     }
 }
 
-// Sprites come from a blank atlas, so an animation counts as Frames frames at framesPerSecond.
-// The game only asks one-shot effects whether they still play, so loop is off unless set.
+// Sprites come from a blank atlas, so an animation plays for Seconds of game time, once (the game only
+// asks one-shot effects whether they still play).
 public class UISpriteAnimation : MonoBehaviour
 {
-    const int Frames = 8;
-    public int framesPerSecond = 30;
-    public bool loop;
-    [SerializeField] string mPrefix = "";
-    float mTime;
-    bool mActive = true;
+    const float Seconds = 0.25f;
+    [SerializeField] string _prefix = "";
+    float _time;
+    bool _playing = true;
 
-    public bool isPlaying { get { return mActive; } }
+    public bool isPlaying { get { return _playing; } }
 
     public string namePrefix
     {
-        get { return mPrefix; }
-        set { if (mPrefix != value) { mPrefix = value; Reset(); } }
+        get { return _prefix; }
+        set { if (_prefix != value) { _prefix = value; Reset(); } }
     }
 
     public void Reset()
     {
-        mActive = true;
-        mTime = 0f;
+        _playing = true;
+        _time = 0f;
     }
 
     void Update()
     {
-        if (!mActive || loop || framesPerSecond <= 0) return;
-        mTime += Time.deltaTime;
-        if (mTime * framesPerSecond >= Frames) mActive = false;
+        if (!_playing) return;
+        _time += Time.deltaTime;
+        if (_time >= Seconds) _playing = false;
     }
 }
 
 public class Localization : MonoBehaviour
 {
-    static Localization mInst;
+    static Localization _instance;
     public TextAsset[] languages;
-    string mLanguage;
+    string _language;
 
-    public static Localization instance { get { return mInst; } }
+    public static Localization instance { get { return _instance; } }
 
     public string currentLanguage
     {
-        get { return mLanguage == null && languages != null && languages.Length > 0 ? languages[0].name : mLanguage; }
-        set { mLanguage = value; }
+        get { return _language == null && languages != null && languages.Length > 0 ? languages[0].name : _language; }
+        set { _language = value; }
     }
 
     void Awake()
     {
-        if (mInst == null) mInst = this;
+        if (_instance == null) _instance = this;
     }
 
     void OnDestroy()
     {
-        if (mInst == this) mInst = null;
+        if (_instance == this) _instance = null;
     }
 }

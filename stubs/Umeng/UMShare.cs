@@ -6,11 +6,11 @@ public class UMShareApi
     public enum SharePlatform { SinaWeibo, TencentWeibo, WechatTimeline }
 
     public static readonly UMShareApi Instance = new UMShareApi();
-    public static bool ShareResult = true;   // what the "user" gets when sharing
 
+    // The share goes through.
     public void OpenShare(UMShareInfo info, Action<UMShareResult> callback)
     {
-        if (callback != null) callback(new UMShareResult { Result = ShareResult });
+        if (callback != null) callback(new UMShareResult { Result = true });
     }
 }
 

@@ -40,13 +40,6 @@ namespace UnityEngine
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => As<ReturnType>(Call(methodName, args));
 
-        public FieldType GetStatic<FieldType>(string fieldName)
-        {
-            const BindingFlags s = BindingFlags.Public | BindingFlags.Static;
-            var v = _type?.GetField(fieldName, s)?.GetValue(null) ?? _type?.GetProperty(fieldName, s)?.GetValue(null);
-            return As<FieldType>(v);
-        }
-
         static T As<T>(object v) => v == null ? default : v is T t ? t : (T)Convert.ChangeType(v, typeof(T));
 
         object Call(string methodName, object[] args)

@@ -53,7 +53,7 @@ namespace UnityEngine
         {
             if (!CanAdd(t)) { Debug.LogError("AddComponent: cannot add " + t); return null; }
             foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-                if (r.m_Type0 != null && GetExisting(r.m_Type0) == null) AddComponent(r.m_Type0);
+                if (GetExisting(r.Required) == null) AddComponent(r.Required);
             var c = Engine.Create(t);
             Attach(c);
             Prefabs.Defaults(c);
@@ -112,7 +112,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
+                Debug.LogError("SendMessage: nothing on " + name + " answers " + methodName);
         }
 
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
@@ -121,7 +121,7 @@ namespace UnityEngine
             for (var t = _transform; t != null; t = t._parent)
                 any |= t.gameObject.Deliver(methodName, value);
             if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver! (" + name + ")");
+                Debug.LogError("SendMessageUpwards: nothing on " + name + " or above answers " + methodName);
         }
 
         internal bool Deliver(string methodName, object value)

@@ -130,7 +130,7 @@ namespace UnityEngine
         {
             if (!mb.gameObject.Live)
             {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
+                Debug.LogError("StartCoroutine: " + mb.name + " is not active, so nothing starts");
                 return null;
             }
             var c = new Coroutine { Owner = mb, Routine = routine, Name = name };
@@ -171,7 +171,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object o)
         {
             if (ReferenceEquals(o, null) || o._destroyed) return;
-            if (o is Transform) { Debug.LogError("Can't destroy Transform component."); return; }
+            if (o is Transform) { Debug.LogError("Destroy: a Transform goes only with its object"); return; }
             if (o is GameObject go)
             {
                 var all = go.Walk(false).ToList();

@@ -13,8 +13,8 @@ namespace UnityEngine
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None, Escape }
+    public enum TouchPhase { Began, Ended }
     public struct Touch
     {
         public TouchPhase phase { get; set; }
@@ -33,7 +33,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => Host.MouseUp.Contains(button);
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, Landscape = 3 }
+    public enum ScreenOrientation { Portrait, LandscapeLeft, LandscapeRight, Landscape }
 
     public static class Screen
     {
@@ -80,7 +80,7 @@ namespace UnityEngine
     public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
     public class Collision { }
 
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Impulse, Acceleration }
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
@@ -116,10 +116,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    // AddComponent adds the required component first, if the object lacks it.
+    [AttributeUsage(AttributeTargets.Class)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        internal readonly Type Required;
+        public RequireComponent(Type requiredComponent) { Required = requiredComponent; }
     }
 }

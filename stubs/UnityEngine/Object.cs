@@ -8,8 +8,9 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
+    // Only DontSave counts here: a root with it stays when a level loads.
     [Flags]
-    public enum HideFlags { HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+    public enum HideFlags { DontSave = 1, HideInHierarchy = 2, HideInInspector = 4, NotEditable = 8, HideAndDontSave = DontSave | HideInHierarchy }
 
     public class Object
     {
@@ -60,7 +61,7 @@ namespace UnityEngine
     {
         internal static Object Instantiate(Object original)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original == null) throw new ArgumentException("Instantiate: no original (null or destroyed)");
             var src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null) return original.ShallowCopy();
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

@@ -57,7 +57,7 @@ namespace UnityEngine
             {
                 if (ReferenceEquals(value, _parent)) return;
                 for (var p = value; p != null; p = p._parent)
-                    if (p == this) { Debug.LogError("Cannot parent a transform to its own child"); return; }
+                    if (p == this) { Debug.LogError("Transform.parent: " + name + " cannot go under its own child"); return; }
                 Vector3 wp = position, ws = lossyScale;
                 Quaternion wr = rotation;
                 var go = gameObject;

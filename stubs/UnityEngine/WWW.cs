@@ -40,12 +40,12 @@ namespace UnityEngine
             {
                 var path = Path.IsPathRooted(url) ? url : new Uri(url).LocalPath;
                 if (File.Exists(path)) bytes = File.ReadAllBytes(path);
-                else error = "Couldn't open file " + path;
+                else error = "WWW: no file " + path;
                 return;
             }
             var uri = new Uri(url);
             if (!string.IsNullOrEmpty(Host.ServerUrl)) uri = new Uri(Host.ServerUrl.TrimEnd('/') + uri.PathAndQuery);
-            else if (!uri.IsLoopback) { error = "Couldn't resolve host '" + uri.Host + "'"; return; }
+            else if (!uri.IsLoopback) { error = "WWW: no server set for " + uri.Host; return; }
             using var req = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, uri);
             if (post != null)
             {

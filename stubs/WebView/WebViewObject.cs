@@ -16,13 +16,11 @@ namespace WebView
         public bool Visibility { get; set; }
         public string Url { get; private set; }
         public string Page { get; private set; }   // what the URL answered
-        public Color BackgroundColor { get; private set; }
-        public int[] Margins { get; private set; }
         string _loading;
 
         public void Init(Action onReady) { if (onReady != null) onReady(); }
-        public void SetBackgroundColor(Color color) { BackgroundColor = color; }
-        public void SetMargins(int left, int top, int right, int bottom) { Margins = new[] { left, top, right, bottom }; }
+        public void SetBackgroundColor(Color color) { }
+        public void SetMargins(int left, int top, int right, int bottom) { }
         public void LoadURL(string url) { _loading = url; }
 
         void Update()

@@ -9,7 +9,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
     public enum EaseType { linear, easeInCubic, easeOutCubic, easeInExpo, easeOutExpo, easeInBack, easeInOutCirc, easeInOutElastic, spring }
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none, loop }
 
     enum Kind { Move, Rotate, Scale, Shake, Punch }
 
@@ -19,7 +19,7 @@ public class iTween : MonoBehaviour
     bool _add, _local, _started, _dead;
     Vector3 _value, _from, _to;
     float _time = 1f, _delay, _speed, _elapsed;
-    EaseType _ease = EaseType.easeOutExpo;
+    EaseType _ease = EaseType.linear;
     LoopType _loop = LoopType.none;
     string _onComplete;
     GameObject _onCompleteTarget;
@@ -96,7 +96,6 @@ public class iTween : MonoBehaviour
         Apply(p);
         if (p < 1f) return;
         if (_loop == LoopType.loop) { _elapsed = 0f; return; }
-        if (_loop == LoopType.pingPong) { Vector3 f = _from; _from = _to; _to = f; _elapsed = 0f; return; }
         Kill();
         if (!string.IsNullOrEmpty(_onComplete))
             (_onCompleteTarget != null ? _onCompleteTarget : gameObject).SendMessage(_onComplete, _onCompleteParams, SendMessageOptions.DontRequireReceiver);
@@ -161,23 +160,15 @@ public class iTween : MonoBehaviour
 
     static float Rnd() { return UnityEngine.Random.Range(-1f, 1f); }
 
+    // Each move ends where it is sent; the ease only shapes the way: an "in" starts slow, an "out" ends slow, the others both.
     static float Ease(EaseType e, float t)
     {
         switch (e)
         {
-            case EaseType.easeInCubic: return t * t * t;
-            case EaseType.easeOutCubic: t = 1f - t; return 1f - t * t * t;
-            case EaseType.easeInExpo: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
-            case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
-            case EaseType.easeInBack: return t * t * (2.70158f * t - 1.70158f);
-            case EaseType.easeInOutCirc:
-                return t < 0.5f ? (1f - (float)Math.Sqrt(1 - 4 * t * t)) / 2f : ((float)Math.Sqrt(1 - (2 - 2 * t) * (2 - 2 * t)) + 1f) / 2f;
-            case EaseType.easeInOutElastic:
-                if (t <= 0f || t >= 1f) return t;
-                double c = 2 * Math.PI / 4.5, s = Math.Sin((20 * t - 11.125) * c);
-                return (float)(t < 0.5f ? -Math.Pow(2, 20 * t - 10) * s / 2 : Math.Pow(2, -20 * t + 10) * s / 2 + 1);
-            case EaseType.spring: return 1f - (float)(Math.Cos(t * 4.5 * Math.PI) * Math.Exp(-6 * t));
-            default: return t;
+            case EaseType.linear: return t;
+            case EaseType.easeInCubic: case EaseType.easeInExpo: case EaseType.easeInBack: return t * t;
+            case EaseType.easeOutCubic: case EaseType.easeOutExpo: return 1f - (1f - t) * (1f - t);
+            default: return t * t * (3f - 2f * t);
         }
     }
 }
