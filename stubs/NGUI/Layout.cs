@@ -7,7 +7,6 @@ public class UIGrid : MonoBehaviour
 {
     public float cellWidth = 100f;
     public float cellHeight = 100f;
-    public bool sorted;
     public bool repositionNow;
 
     void Start() { Reposition(); }
@@ -23,7 +22,7 @@ public class UIGrid : MonoBehaviour
     public void Reposition()
     {
         int x = 0;
-        foreach (Transform t in NGUITools.Children(transform, true, sorted))
+        foreach (Transform t in NGUITools.Children(transform))
             t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
     }
 }
@@ -31,10 +30,9 @@ public class UIGrid : MonoBehaviour
 public class UITable : MonoBehaviour
 {
     public Vector2 padding = Vector2.zero;
-    public bool sorted;
     public bool repositionNow;
 
-    public List<Transform> children { get { return NGUITools.Children(transform, true, sorted); } }
+    public List<Transform> children { get { return NGUITools.Children(transform); } }
 
     void Start() { Reposition(); }
 
@@ -81,16 +79,16 @@ public class SpringPanel : MonoBehaviour
 {
     public delegate void OnFinished();
 
-    public Vector3 target;
-    public float strength;
     public OnFinished onFinished;
+    Vector3 _target;
+    float _strength;
 
     public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
     {
         SpringPanel sp = NGUITools.Get<SpringPanel>(go);
         if (sp == null) sp = go.AddComponent<SpringPanel>();
-        sp.target = pos;
-        sp.strength = strength;
+        sp._target = pos;
+        sp._strength = strength;
         sp.onFinished = null;
         sp._last = -1f;
         sp.enabled = true;
@@ -102,10 +100,10 @@ public class SpringPanel : MonoBehaviour
     void Update()
     {
         Vector3 before = transform.localPosition;
-        Vector3 after = before + (target - before) * (1f - (float)System.Math.Exp(-strength * NGUITools.RealDelta(ref _last)));
-        Vector3 left = target - after;
+        Vector3 after = before + (_target - before) * (1f - (float)System.Math.Exp(-_strength * NGUITools.RealDelta(ref _last)));
+        Vector3 left = _target - after;
         bool done = left.x * left.x + left.y * left.y + left.z * left.z < 0.0001f;
-        if (done) after = target;
+        if (done) after = _target;
         UIPanel panel = NGUITools.Get<UIPanel>(gameObject);
         if (panel != null) panel.MoveBy(after - before);
         else transform.localPosition = after;
@@ -214,15 +212,15 @@ public static class NGUITools
         return go.GetExisting(typeof(T)) as T;
     }
 
-    internal static List<Transform> Children(Transform t, bool activeOnly, bool sorted)
+    // The active children, in order.
+    internal static List<Transform> Children(Transform t)
     {
         var list = new List<Transform>();
         for (int i = 0; i < t.childCount; i++)
         {
             Transform c = t.GetChild(i);
-            if (!activeOnly || c.gameObject.activeSelf) list.Add(c);
+            if (c.gameObject.activeSelf) list.Add(c);
         }
-        if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
         return list;
     }
 }

@@ -151,14 +151,10 @@ public class TweenScale : UITweener
     }
 }
 
+// The game only switches it on and off; there is no turn to show.
 public class TweenRotation : UITweener
 {
-    public Vector3 from, to;
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        transform.localRotation = Quaternion.Euler(from + (to - from) * factor);
-    }
+    protected override void OnUpdate(float factor, bool isFinished) { }
 }
 
 // Fades the widget on its object, or else the panel.

@@ -16,9 +16,8 @@ public class UMShareApi
 
 public class UMShareInfo
 {
-    public UMShareApi.SharePlatform Platform;
     public string Content, ImgUrl, ClickUrl;
-    public UMShareInfo(UMShareApi.SharePlatform platform, bool editable, object extra) { Platform = platform; }
+    public UMShareInfo(UMShareApi.SharePlatform platform, bool editable, object extra) { }
 }
 
 public class UMShareResult

@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
         internal TextAsset(string name, byte[] bytes) { this.name = name; _bytes = bytes; }
-        public byte[] bytes => _bytes;
         public string text => new StreamReader(new MemoryStream(_bytes), Encoding.UTF8, true).ReadToEnd();
     }
 
@@ -44,10 +43,9 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public bool isDone => true;
-        public float progress => 1f;
     }
     public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
-    public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }
+    public class AssetBundleRequest : AsyncOperation { }
 
     public static class Resources
     {
@@ -74,7 +72,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-        internal static void Clear() => Cache.Clear();
     }
 
     // Stand-in format: a zip of the same kind of files as under Resources; mainAsset is the first entry.
@@ -126,7 +123,7 @@ namespace UnityEngine
         public Object Load(string name, Type type) => As(Load(name), type);
         public Object[] LoadAll() => Enumerable.Range(0, _entries.Count).Select(Get).Where(o => o != null).ToArray();
         public Object[] LoadAll(Type type) => LoadAll().Select(o => As(o, type)).Where(o => o != null).ToArray();
-        public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest { asset = Load(name, type) };
+        public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest();
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) => new AssetBundleCreateRequest { assetBundle = FromBytes(binary) };
 
         public void Unload(bool unloadAllLoadedObjects)

@@ -45,7 +45,6 @@ namespace UnityEngine
         public static void Frame() => Engine.Frame();
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
         public static void Pause(bool paused) => Engine.Broadcast("OnApplicationPause", paused);
-        public static void Reset() => Engine.Reset();
         public static IReadOnlyList<GameObject> Roots => Engine.Roots;
 
         // An object by its path from a root ("Navigation/ContentPanel/..."); "Name#k" is the k-th (from 1) of the children of that name.
@@ -315,21 +314,6 @@ namespace UnityEngine
                 Roots.Add(root);
                 Refresh(root);
             }
-        }
-
-        internal static void Reset()
-        {
-            foreach (var r in Roots.ToArray())
-                foreach (var g in r.Walk(false)) { g._destroyed = true; foreach (var c in g._components) c._destroyed = true; }
-            Roots.Clear(); Behaviours.Clear(); Coroutines.Clear(); Invokes.Clear(); Doomed.Clear(); Sends.Clear();
-            PendingLevel = null;
-            FrameCount = 0; GameTime = RealTime = 0;
-            Time.timeScale = 1;
-            Random.Rng = new System.Random(0);
-            Resources.Clear();
-            Host.KeysDown.Clear(); Host.MouseDown.Clear(); Host.MouseUp.Clear();
-            Host.Acceleration = Vector3.zero;
-            Host.QuitCalled = false;
         }
     }
 

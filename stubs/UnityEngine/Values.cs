@@ -53,8 +53,8 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal float x, y, z, w;
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         internal static Quaternion identity => new Quaternion(0, 0, 0, 1);
         internal Quaternion Inverse => new Quaternion(-x, -y, -z, w);
 
@@ -101,7 +101,7 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
+        internal float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
@@ -130,8 +130,9 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center, extents;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        internal Vector3 center;
+        public Vector3 extents;
+        internal Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
         public Vector3 size => extents * 2;
         public void Expand(Vector3 amount) => extents = extents + amount * 0.5f;
     }
@@ -187,14 +188,13 @@ namespace UnityEngine
         public static float Atan(float f) => (float)Math.Atan(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        internal static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
     }
 
-    // Seeded, so runs repeat; Host.Reset reseeds it.
+    // Seeded, so runs repeat.
     public static class Random
     {
-        internal static System.Random Rng = new System.Random(0);
+        static readonly System.Random Rng = new System.Random(0);
         public static float Range(float min, float max) => min + (float)Rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : Rng.Next(min, max);
     }
