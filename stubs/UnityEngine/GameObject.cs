@@ -14,7 +14,7 @@ namespace UnityEngine
         internal bool _activeSelf = true, _asset, _blank, _keep; // _blank: made by the prefab loader's auto-fill
         readonly Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
+        public GameObject() : this("GameObject") { }
         public GameObject(string name) : this(name, false) => Engine.Roots.Add(this);
         public GameObject(string name, params Type[] components) : this(name)
         {

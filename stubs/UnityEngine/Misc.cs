@@ -47,7 +47,7 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public sealed class SleepTimeout { public const int NeverSleep = -1; }
+    public sealed class SleepTimeout { public const int NeverSleep = 1; }
     public static class Handheld { public static void Vibrate() { } }
     public static class AudioListener { public static float volume { get; set; } = 1f; }
     public class AudioSource : Behaviour { public void PlayOneShot(AudioClip clip, float volumeScale) { } }
@@ -57,7 +57,7 @@ namespace UnityEngine
     {
         public static Camera main =>
             Engine.Roots.SelectMany(r => r.Walk(true)).Select(g => g.GetExisting(typeof(Camera)) as Camera).FirstOrDefault(c => c != null && c.enabled);
-        public float farClipPlane { get; set; } = 1000f;
+        public float farClipPlane { get; set; } = 100f;
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var p = transform.worldToLocalMatrix.MultiplyPoint3x4(position);
@@ -84,7 +84,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
+        public bool useGravity { get; set; }
         public void AddForce(Vector3 force, ForceMode mode) { }
     }
 

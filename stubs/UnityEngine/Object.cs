@@ -28,7 +28,7 @@ namespace UnityEngine
         public static implicit operator bool(Object exists) => !IsNull(exists);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && _destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name + " (" + GetType().FullName + ")";
+        public override string ToString() => GetType().Name + " " + name;
         internal Object ShallowCopy() => (Object)MemberwiseClone();
 
         public static Object Instantiate(Object original) => Cloner.Instantiate(original);

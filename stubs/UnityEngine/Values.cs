@@ -1,6 +1,5 @@
 // Stand-in of UnityEngine value types (Vector2/3/4, Quaternion, Color, Rect, Bounds, Matrix4x4, Mathf, Random) for running the game's scripts outside Unity (not Unity's code).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -42,7 +41,7 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+        public override string ToString() => FormattableString.Invariant($"({x}, {y}, {z})");
     }
 
     public struct Vector4
