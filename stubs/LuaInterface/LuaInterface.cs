@@ -11,7 +11,7 @@ namespace LuaInterface
 {
     public class LuaState : IDisposable
     {
-        public readonly NLua.Lua Lua = new NLua.Lua();
+        internal readonly NLua.Lua Lua = new NLua.Lua();
 
         public LuaState() { Lua.LoadCLRPackage(); }
         public object[] DoString(string chunk) { return Wrap(Lua.DoString(chunk), Lua); }
@@ -54,7 +54,7 @@ namespace LuaInterface
     public class ObjectTranslator
     {
         readonly NLua.Lua _lua;
-        public ObjectTranslator(NLua.Lua lua) { _lua = lua; }
+        internal ObjectTranslator(NLua.Lua lua) { _lua = lua; }
         public LuaFunction getFunction(IntPtr luaState, int stackPos) { return new LuaFunction(Ref(luaState, stackPos), _lua); }
         public LuaTable getTable(IntPtr luaState, int stackPos) { return new LuaTable(Ref(luaState, stackPos), _lua); }
         static int Ref(IntPtr l, int i) { var s = KeraLua.Lua.FromIntPtr(l); s.PushCopy(i); return s.Ref(LuaRegistry.Index); }

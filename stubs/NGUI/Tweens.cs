@@ -27,7 +27,7 @@ public abstract class UITweener : MonoBehaviour
     bool _started;
     float _wait, _factor, _dir = 1f, _last = -1f;
 
-    public AnimationOrTween.Direction direction
+    internal AnimationOrTween.Direction direction
     {
         get { return _dir < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; }
     }
@@ -53,14 +53,14 @@ public abstract class UITweener : MonoBehaviour
         Sample(_factor, false);
     }
 
-    public void Play(bool forward)
+    internal void Play(bool forward)
     {
         _dir = forward ? 1f : -1f;
         enabled = true;
     }
 
     // Plays back from wherever it is, or forward when at the start.
-    public void Toggle()
+    internal void Toggle()
     {
         Play(_factor <= 0f);
     }

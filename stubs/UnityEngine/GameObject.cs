@@ -115,7 +115,7 @@ namespace UnityEngine
                 Debug.LogError("SendMessage: nothing on " + name + " answers " + methodName);
         }
 
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+        internal void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
             bool any = false;
             for (var t = _transform; t != null; t = t._parent)
