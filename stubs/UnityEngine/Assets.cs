@@ -124,12 +124,12 @@ namespace UnityEngine
         public Object[] LoadAll() => Enumerable.Range(0, _entries.Count).Select(Get).Where(o => o != null).ToArray();
         public Object[] LoadAll(Type type) => LoadAll().Select(o => As(o, type)).Where(o => o != null).ToArray();
         public AssetBundleRequest LoadAsync(string name, Type type) => new AssetBundleRequest();
-        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) => new AssetBundleCreateRequest { assetBundle = FromBytes(binary) };
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] data) => new AssetBundleCreateRequest { assetBundle = FromBytes(data) };
 
-        public void Unload(bool unloadAllLoadedObjects)
+        public void Unload(bool all)
         {
             _unloaded = true;
-            if (unloadAllLoadedObjects)
+            if (all)
                 foreach (var o in _loaded.Values) Engine.DestroyNow(o);
             _loaded.Clear();
         }

@@ -50,7 +50,7 @@ namespace UnityEngine
     public sealed class SleepTimeout { public const int NeverSleep = 1; }
     public static class Handheld { public static void Vibrate() { } }
     public static class AudioListener { public static float volume { get; set; } = 1f; }
-    public class AudioSource : Behaviour { public void PlayOneShot(AudioClip clip, float volumeScale) { } }
+    public class AudioSource : Behaviour { public void PlayOneShot(AudioClip clip, float volume) { } }
 
     // Orthographic, size 1 (as NGUI's UI camera): one world unit is half the screen height.
     public class Camera : Behaviour
@@ -115,12 +115,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string path) { } }
     // AddComponent adds the required component first, if the object lacks it.
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class RequireComponent : Attribute
     {
         internal readonly Type Required;
-        public RequireComponent(Type requiredComponent) { Required = requiredComponent; }
+        public RequireComponent(Type type) { Required = type; }
     }
 }

@@ -21,8 +21,8 @@ namespace UnityEngine
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.Invokes.Add(new Engine.Invocation { Owner = this, Name = methodName, Time = Engine.GameTime + time, Rate = repeatRate });
+        public void InvokeRepeating(string methodName, float time, float rate) =>
+            Engine.Invokes.Add(new Engine.Invocation { Owner = this, Name = methodName, Time = Engine.GameTime + time, Rate = rate });
         public void CancelInvoke(string methodName)
         {
             foreach (var i in Engine.Invokes)

@@ -25,7 +25,7 @@ namespace UnityEngine
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o._destroyed;
         public static bool operator ==(Object x, Object y) { bool a = IsNull(x), b = IsNull(y); return a || b ? a && b : ReferenceEquals(x, y); }
         public static bool operator !=(Object x, Object y) => !(x == y);
-        public static implicit operator bool(Object exists) => !IsNull(exists);
+        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && _destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => GetType().Name + " " + name;

@@ -80,10 +80,10 @@ namespace UnityEngine
         // Links a child without keeping world values or sending messages (for trees being built).
         internal void Adopt(Transform child) { child._parent = this; _children.Add(child); }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
         public void Rotate(Vector3 eulerAngles) => Rotate(eulerAngles, Space.Self);
-        public void Rotate(Vector3 eulerAngles, Space relativeTo) => Turn(Quaternion.Euler(eulerAngles), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo) => Turn(Quaternion.AngleAxis(angle, axis), relativeTo);
+        public void Rotate(Vector3 eulerAngles, Space space) => Turn(Quaternion.Euler(eulerAngles), space);
+        public void Rotate(Vector3 axis, float angle, Space space) => Turn(Quaternion.AngleAxis(angle, axis), space);
         void Turn(Quaternion q, Space s)
         {
             if (s == Space.Self) _lr = _lr * q;
