@@ -13,8 +13,8 @@ namespace UnityEngine
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None, Escape }
+    public enum TouchPhase { Began, Ended }
     public struct Touch
     {
         public TouchPhase phase { get; set; }
@@ -33,7 +33,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => Host.MouseUp.Contains(button);
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, Landscape = 3 }
+    public enum ScreenOrientation { Portrait, LandscapeLeft, LandscapeRight, Landscape }
 
     public static class Screen
     {
@@ -47,17 +47,17 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public sealed class SleepTimeout { public const int NeverSleep = -1; }
+    public sealed class SleepTimeout { public const int NeverSleep = 1; }
     public static class Handheld { public static void Vibrate() { } }
     public static class AudioListener { public static float volume { get; set; } = 1f; }
-    public class AudioSource : Behaviour { public void PlayOneShot(AudioClip clip, float volumeScale) { } }
+    public class AudioSource : Behaviour { public void PlayOneShot(AudioClip clip, float volume) { } }
 
     // Orthographic, size 1 (as NGUI's UI camera): one world unit is half the screen height.
     public class Camera : Behaviour
     {
         public static Camera main =>
             Engine.Roots.SelectMany(r => r.Walk(true)).Select(g => g.GetExisting(typeof(Camera)) as Camera).FirstOrDefault(c => c != null && c.enabled);
-        public float farClipPlane { get; set; } = 1000f;
+        public float farClipPlane { get; set; } = 100f;
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var p = transform.worldToLocalMatrix.MultiplyPoint3x4(position);
@@ -80,11 +80,11 @@ namespace UnityEngine
     public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
     public class Collision { }
 
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Impulse, Acceleration }
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
+        public bool useGravity { get; set; }
         public void AddForce(Vector3 force, ForceMode mode) { }
     }
 
@@ -115,11 +115,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string path) { } }
+    // AddComponent adds the required component first, if the object lacks it.
+    [AttributeUsage(AttributeTargets.Class)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        internal readonly Type Required;
+        public RequireComponent(Type type) { Required = type; }
     }
 }

@@ -8,8 +8,9 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
+    // Only DontSave counts here: a root with it stays when a level loads.
     [Flags]
-    public enum HideFlags { HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+    public enum HideFlags { DontSave = 1, HideInHierarchy = 2, HideInInspector = 4, NotEditable = 8, HideAndDontSave = DontSave | HideInHierarchy }
 
     public class Object
     {
@@ -24,10 +25,10 @@ namespace UnityEngine
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o._destroyed;
         public static bool operator ==(Object x, Object y) { bool a = IsNull(x), b = IsNull(y); return a || b ? a && b : ReferenceEquals(x, y); }
         public static bool operator !=(Object x, Object y) => !(x == y);
-        public static implicit operator bool(Object exists) => !IsNull(exists);
+        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && _destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name + " (" + GetType().FullName + ")";
+        public override string ToString() => GetType().Name + " " + name;
         internal Object ShallowCopy() => (Object)MemberwiseClone();
 
         public static Object Instantiate(Object original) => Cloner.Instantiate(original);
@@ -60,7 +61,7 @@ namespace UnityEngine
     {
         internal static Object Instantiate(Object original)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original == null) throw new ArgumentException("Instantiate: no original (null or destroyed)");
             var src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null) return original.ShallowCopy();
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
