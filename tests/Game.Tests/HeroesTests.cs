@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Common;
 using UnityEngine;
@@ -12,52 +11,44 @@ namespace Game.Tests
         readonly GameFixture g;
         public HeroesTests(GameFixture g) { this.g = g; g.Home(); }
 
+        // The hero page from the bottom bar.
         MyArrayPage Open()
         {
-            Navigation.Instance.DisplayMainPage();
-            g.Until(() => MyArrayPage.Instance == null);
-            Navigation.Instance.DisplayHeroArray();
+            g.Tap("Navigation/BottomBtns/BtnHero", 5);
             g.Until(() => MyArrayPage.Instance != null && MyArrayPage.Instance.gameObject.activeInHierarchy);
             g.Frames(5);
             return MyArrayPage.Instance;
         }
 
-        string Msg() => string.Join("|", Object.FindObjectsOfType(typeof(PopupInfo)).Cast<PopupInfo>().Select(p => p.MsgLabel.text));
+        /// <summary>A tap on the child at the path under the object.</summary>
+        void Press(Component root, string path, int frames = 5) => g.Tap(root.transform.Find(path).gameObject, frames);
+
+        void Confirm() => Press(MessageBox.PopupConfirmWindow, "ConfirmBtn");
+
+        string Msg() => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
         // Reward popups wait in the popup queue until confirmed; later popups come only after them.
         void CloseRewards()
         {
-            foreach (var r in Object.FindObjectsOfType(typeof(PopupWindows.PopupRewardDialogController)))
-                g.Call(((Component)r).gameObject, "ConfirmButtonClicked", 5);
+            foreach (Component r in Object.FindObjectsOfType(typeof(PopupWindows.PopupRewardDialogController))) Press(r, "ConfirmBtn");
         }
 
         T[] All<T>(GameObject root) where T : Component => root.GetComponentsInChildren<T>();
 
-        // J18: tap an empty slot, add a hero from the list (its lineup effect shows up), drag it to the front, save.
-        [Fact]
-        public void LineupAddsReordersAndSaves()
+        // Runs a test step that changes the lineup or removes heroes, then puts them back for the tests after it.
+        void Keep(System.Action act)
         {
-            var page = Open();
-            var empty = All<HeroImgInfoComp>(page.TopArrayPanel.gameObject).First(c => c.CurrType == HeroImgInfoComp.CompType.Empty);
-            g.Tap(empty.gameObject);
-            Assert.Equal(MyArrayPage.PageType.ArrayList, page.CurrPage);
-            var rows = All<HeroArrayItemInfoComp>(page.ArrayHeroListPage);
-            g.Tap(rows.First(r => r.HeroKey == "h2").gameObject, 5);
-            var list = page.ArrayHeroListPage.GetComponent<ArrayHeroListPage>();
-            Assert.Contains("剑法合璧", list.SFXComp.SFXPopList.items);
-            var slots = All<HeroImgInfoComp>(list.ArrayPanel.gameObject);
-            var dragged = slots.Single(c => c.HeroKey == "h2").gameObject;
-            dragged.SendMessage("OnPress", true);
-            dragged.SendMessage("OnTriggerEnter", slots.Single(c => c.HeroKey == "h1").GetComponent<Collider>());
-            dragged.SendMessage("OnPress", false);
-            g.Frames(40);
-            int mark = g.Server.Requests.Count;
-            g.Call(list.gameObject, "OnSaveArray", 5);
-            Assert.Contains("保存成功", Msg());
-            var req = g.Sent(mark, "HeroService.setBattleHero").Single().Params;
-            Assert.Equal("[\"h2\",\"h1\"]", req["heroKeys"].ToJsonString());
-            Assert.Equal("1", (string)req["sfxId"]);
-            Assert.Equal("h2", page.CurrHeroKey);
+            var info = GlobalData.Player.HeroInfo;
+            var (roster, lineup, sfx) = (info.HeroDic.Select(kv => (kv.Key, kv.Value, kv.Value.HeroId)).ToList(), info.BattleHeroList.ToList(), info.SfxId);
+            try { act(); }
+            finally
+            {
+                foreach (var k in info.HeroDic.Keys.Except(roster.Select(r => r.Key)).ToList()) info.HeroDic.Remove(k);
+                foreach (var (key, hero, id) in roster) (info.HeroDic[key] = hero).HeroId = id;
+                info.BattleHeroList.Clear();
+                foreach (var k in lineup) info.BattleHeroList.Add(k);
+                info.SfxId = sfx;
+            }
         }
 
         ArrayHeroListPage OpenLineupList(MyArrayPage page)
@@ -68,10 +59,38 @@ namespace Game.Tests
 
         HeroArrayItemInfoComp Row(ArrayHeroListPage list, string key) => All<HeroArrayItemInfoComp>(list.gameObject).Single(r => r.HeroKey == key);
 
-        // J18 rules: the quota (level 5: 3 heroes) disables the other rows; removing a hero frees a place;
+        string[] Lineup(MyArrayPage page) => All<HeroImgInfoComp>(page.TopArrayPanel.gameObject).Where(c => c.HeroKey != null).Select(c => c.HeroKey).ToArray();
+
+        // J18: tap an empty slot, add a hero from the list (its lineup effect shows up), drag it to the front,
+        // save; back on the page the saved lineup shows.
+        [Fact]
+        public void LineupAddsReordersAndSaves() => Keep(() =>
+        {
+            var page = Open();
+            var list = OpenLineupList(page);
+            Assert.Equal(MyArrayPage.PageType.ArrayList, page.CurrPage);
+            g.Tap(Row(list, "h2").gameObject, 5);
+            Assert.Contains("剑法合璧", list.SFXComp.SFXPopList.items);
+            var slots = All<HeroImgInfoComp>(list.ArrayPanel.gameObject);
+            var dragged = slots.Single(c => c.HeroKey == "h2").gameObject;
+            dragged.SendMessage("OnPress", true);
+            dragged.SendMessage("OnTriggerEnter", slots.Single(c => c.HeroKey == "h1").GetComponent<Collider>());
+            dragged.SendMessage("OnPress", false);
+            g.Frames(40);
+            int mark = g.Server.Requests.Count;
+            Press(list, "BtnSave");
+            Assert.Contains("保存成功", Msg());
+            var req = g.Sent(mark, "HeroService.setBattleHero").Single().Params;
+            Assert.Equal(("[\"h2\",\"h1\"]", "1"), (req["heroKeys"].ToJsonString(), (string)req["sfxId"]));
+            Assert.Equal("h2", page.CurrHeroKey);
+            Press(page, "BtnBack");
+            Assert.Equal(new[] { "h2", "h1" }, Lineup(page));
+        });
+
+        // J18 rules: the quota (level 30: 3 heroes) disables the other rows; removing a hero frees a place;
         // the effect needs its heroes; an empty lineup is not sent.
         [Fact]
-        public void LineupKeepsToTheQuotaAndRefusesAnEmptyLineup()
+        public void LineupKeepsToTheQuotaAndRefusesAnEmptyLineup() => Keep(() =>
         {
             var list = OpenLineupList(Open());
             g.Tap(Row(list, "h2").gameObject, 1);
@@ -87,62 +106,61 @@ namespace Game.Tests
             g.Tap(Row(list, "h1").gameObject, 1);
             g.Tap(Row(list, "h3").gameObject, 1);
             int mark = g.Server.Requests.Count;
-            g.Call(list.gameObject, "OnSaveArray", 5);
+            Press(list, "BtnSave");
             Assert.Contains("需要至少一个英雄上阵", Msg());
             Assert.Empty(g.Sent(mark, "HeroService.setBattleHero"));
-        }
+        });
 
-        EquipListItem[] OpenGear(MyArrayPage page, string slot)
+        // The equipment page of the slot ("hadbtf"), from the hero page.
+        EquipListItem Gear(MyArrayPage page, string slot, string key)
         {
             g.Tap(page.HeroDetail.EquipsComp.Equips["hadbtf".IndexOf(slot)].gameObject);
-            return All<EquipListItem>(page.gameObject).Where(e => e.EquipInfo != null).ToArray();
+            return All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo?.EquipKey == key);
         }
 
-        // J19: from the hero page's weapon slot, equip gear from the backpack, then take it off again.
+        // J19: from the hero page's weapon slot, equip gear from the backpack (worn gear is not decomposed),
+        // then take it off again.
         [Fact]
         public void GearIsEquippedAndTakenOff()
         {
             var page = Open();
             var hero = GlobalData.Player.HeroInfo.HeroDic["h1"];
             int mark = g.Server.Requests.Count;
-            g.Call(OpenGear(page, "a").Single(e => e.EquipInfo.EquipKey == "he1").gameObject, "OnEquipLoadOrUnLoad", 5);
+            Press(Gear(page, "a", "he2"), "ItemMain/BtnLoad");
             Assert.Contains("装备成功", Msg());
-            Assert.Equal("he1", (string)g.Sent(mark, "HeroService.attachEquip").Single().Params["equipKey"]);
-            Assert.True(hero.EquipDict.ContainsKey("he1"));
-            Assert.False(GlobalData.Player.BackpackEquip.ContainsKey("he1"));
+            Assert.Equal("he2", (string)g.Sent(mark, "HeroService.attachEquip").Single().Params["equipKey"]);
+            Assert.Equal(new[] { "he2" }, hero.EquipDict.Keys);
+            Assert.False(GlobalData.Player.BackpackEquip.ContainsKey("he2"));
             var worn = All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo != null && e.IsCurrentEquip);
-            g.Call(worn.gameObject, "OnEquipLoadOrUnLoad", 5);
+            Press(worn, "BtnDecompose");
+            Assert.Contains("请卸下后分解", Msg());
+            Press(worn, "ItemMain/BtnUnload");
             Assert.Contains("卸下成功", Msg());
             Assert.Single(g.Sent(mark, "HeroService.detachEquip"));
-            Assert.False(hero.EquipDict.ContainsKey("he1"));
-            Assert.True(GlobalData.Player.BackpackEquip.ContainsKey("he1"));
+            Assert.Empty(g.Sent(mark, "BackpackService.decomposeEquip"));
+            Assert.Empty(hero.EquipDict);
+            Assert.True(GlobalData.Player.BackpackEquip.ContainsKey("he2"));
+            Press(All<EquipDetailPage>(page.gameObject).Single(), "BtnBack");
+            Assert.Empty(All<EquipDetailPage>(page.gameObject));
         }
 
-        // J19 rules: the buff slot is closed; gear decomposes from level 6 on, worn gear first comes off.
+        // J19 rules: the buff slot is closed; gear decomposes from level 6 on, after a confirm.
         [Fact]
         public void GearDecomposesFromLevelSixAndNotWhileWorn()
         {
             var page = Open();
             g.Tap(page.HeroDetail.EquipsComp.Equips[5].gameObject, 5);
             Assert.Contains("Buff功能未开放", Msg());
-            var item = OpenGear(page, "a").Single(e => e.EquipInfo.EquipKey == "he2");
+            var item = Gear(page, "a", "he1");
             int mark = g.Server.Requests.Count, level = GlobalData.Player.Level;
-            g.Call(item.gameObject, "OnDecomposeBtnClick", 5);
-            Assert.Contains("装备分解功能6级开放", Msg());
-            try
-            {
-                GlobalData.Player.Level = 6;
-                item.IsCurrentEquip = true;
-                g.Call(item.gameObject, "OnDecomposeBtnClick", 5);
-                Assert.Contains("请卸下后分解", Msg());
-                item.IsCurrentEquip = false;
-                g.Call(item.gameObject, "OnDecomposeBtnClick", 5);
-                g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 5);
-            }
+            try { GlobalData.Player.Level = 5; Press(item, "BtnDecompose"); }
             finally { GlobalData.Player.Level = level; }
+            Assert.Contains("装备分解功能6级开放", Msg());
+            Press(item, "BtnDecompose");
+            Confirm();
             CloseRewards();
-            Assert.Equal("he2", (string)g.Sent(mark, "BackpackService.decomposeEquip").Single().Params["equipKey"]);
-            Assert.False(GlobalData.Player.BackpackEquip.ContainsKey("he2"));
+            Assert.Equal("he1", (string)g.Sent(mark, "BackpackService.decomposeEquip").Single().Params["equipKey"]);
+            Assert.False(GlobalData.Player.BackpackEquip.ContainsKey("he1"));
         }
 
         HeroSkillStudyPage OpenSkills(MyArrayPage page)
@@ -151,21 +169,25 @@ namespace Game.Tests
             return page.GetComponentInChildren<HeroSkillStudyPage>();
         }
 
-        SkillBookItem Book(HeroSkillStudyPage study, string name) => All<SkillBookItem>(study.gameObject).Single(b => b.LabelBookName.text.EndsWith(name));
+        void Study(HeroSkillStudyPage study, string name, int frames = 5) =>
+            Press(All<SkillBookItem>(study.gameObject).Single(b => b.LabelBookName.text.EndsWith(name)), "BtnDynamicStudy", frames);
 
-        // J20: from a skill slot of the hero page, learn a new skill from a skill book.
+        // J20: from a skill slot of the hero page, learn a new skill from a skill book; back closes the page.
         [Fact]
         public void SkillBookTeachesANewSkill()
         {
-            var study = OpenSkills(Open());
+            var page = Open();
+            var study = OpenSkills(page);
             int mark = g.Server.Requests.Count;
-            g.Call(Book(study, "旋风斩").gameObject, "OnStudyBtnClick", 5);
+            Study(study, "旋风斩");
             Assert.Contains("旋风斩", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 5);
+            Confirm();
             Assert.Contains("学习成功", Msg());
             var req = g.Sent(mark, "HeroService.studySkill").Single().Params;
-            Assert.Equal("3001", (string)req["skillBookKey"]);
-            Assert.Equal("h1", (string)req["heroKey"]);
+            Assert.Equal(("3001", "h1"), ((string)req["skillBookKey"], (string)req["heroKey"]));
+            Press(study, "BtnBack", 40);
+            Assert.Null(page.GetComponentInChildren<HeroSkillStudyPage>());
+            Assert.True(page.Offset.gameObject.activeSelf);
         }
 
         // J20 rules: locking a skill costs diamonds (main/lockSkillCost: 1 lock = 150 > the player's 100), so
@@ -176,16 +198,15 @@ namespace Game.Tests
             var study = OpenSkills(Open());
             g.Tap(All<SkillInfoComp>(study.SkillsComp.gameObject)[0].CheckboxLock.gameObject, 2);
             int mark = g.Server.Requests.Count;
-            g.Call(Book(study, "旋风斩").gameObject, "OnStudyBtnClick", 10);
-            g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 10);
+            Study(study, "旋风斩", 10);
+            Confirm();
             Assert.Contains("您锁定了1个技能, 需要花费150个钻石", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 5);
+            Confirm();
             Assert.Contains("您的钻石不足", Msg());
-            g.Call(Book(study, "重击").gameObject, "OnStudyBtnClick", 5);
+            Study(study, "重击");
             Assert.Contains("升级成功", Msg());
             var sent = g.Sent(mark, "HeroService.studySkill").Single().Params;
-            Assert.Equal("3002", (string)sent["skillBookKey"]);
-            Assert.Equal("[1]", sent["lockedSkills"].ToJsonString());
+            Assert.Equal(("3002", "[1]"), ((string)sent["skillBookKey"], sent["lockedSkills"].ToJsonString()));
         }
 
         HeroListPage OpenHeroList(MyArrayPage page)
@@ -196,21 +217,13 @@ namespace Game.Tests
 
         HeroListItemComp Item(HeroListPage list, string key) => All<HeroListItemComp>(list.gameObject).Single(i => i.HeroData != null && i.HeroData.HeroKey == key);
 
-        // Runs a test step that removes heroes, then puts the roster back for the tests after it.
-        void KeepRoster(System.Action act)
-        {
-            var roster = GlobalData.Player.HeroInfo.HeroDic.Select(kv => (kv.Key, kv.Value, kv.Value.HeroId)).ToList();
-            try { act(); }
-            finally { foreach (var (key, hero, id) in roster) (GlobalData.Player.HeroInfo.HeroDic[key] = hero).HeroId = id; }
-        }
-
         // J21: the hero list decomposes an idle 2-star hero at once.
         [Fact]
-        public void HeroListDecomposesAnIdleHero() => KeepRoster(() =>
+        public void HeroListDecomposesAnIdleHero() => Keep(() =>
         {
             var list = OpenHeroList(Open());
             int mark = g.Server.Requests.Count;
-            g.Call(Item(list, "h3").gameObject, "OnDecomposeBtnClick", 5);
+            Press(Item(list, "h3"), "DecomposeBtn");
             CloseRewards();
             Assert.Equal("h3", (string)g.Sent(mark, "HeroService.refineHero").Single().Params["heroKey"]);
             Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h3"));
@@ -220,58 +233,56 @@ namespace Game.Tests
         // J21 rules: a 5-star or lineup hero is refused, a 3-star one asks first; decompose-all counts
         // only the idle 1-2 star heroes.
         [Fact]
-        public void HeroDecomposeRefusesFiveStarsAndLineupHeroes() => KeepRoster(() =>
+        public void HeroDecomposeRefusesFiveStarsAndLineupHeroes() => Keep(() =>
         {
             var list = OpenHeroList(Open());
             int mark = g.Server.Requests.Count;
-            g.Call(Item(list, "h4").gameObject, "OnDecomposeBtnClick", 5);
+            Press(Item(list, "h4"), "DecomposeBtn");
             Assert.Contains("5星英雄得来不易", Msg());
-            g.Call(Item(list, "h1").gameObject, "OnDecomposeBtnClick", 5);
+            Press(Item(list, "h1"), "DecomposeBtn");
             Assert.Contains("当前英雄在阵容中", Msg());
-            g.Call(Item(list, "h2").gameObject, "OnDecomposeBtnClick", 5);
+            Press(Item(list, "h2"), "DecomposeBtn");
             Assert.Contains("正在分解的是3星英雄", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            g.Call(MessageBox.PopupConfirmWindow.gameObject, "CancelButtonClicked", 5);
+            Press(MessageBox.PopupConfirmWindow, "CancelBtn");
             Assert.Empty(g.Sent(mark, "HeroService.refineHero"));
-            g.Call(list.gameObject, "OnOneKeyDecompose", 5);
+            Press(list, "TitlePanel/BtnOneKeyDecompose");
             Assert.Contains("总数为: 1.", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 5);
+            Confirm();
             CloseRewards();
             Assert.Single(g.Sent(mark, "HeroService.refineHeroByOneKey"));
             Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h3"));
         });
 
+        InheritPage Inherit(HeroListPage list) => list.transform.parent.GetComponentInChildren<InheritPage>();
+
         // Opens the inheritance page for the receiver, then picks the giver from the selection list.
         InheritPage OpenInherit(HeroListPage list, string to, string from)
         {
-            g.Call(Item(list, to).gameObject, "OnInheritBtnClick", 5);
-            var page = list.transform.parent.GetComponentInChildren<InheritPage>();
-            if (from == null) return page;
-            g.Call(page.gameObject, "OnLeftProfileClick", 5);
-            g.Call(Item(list, from).gameObject, "OnSelectedBtnClick", 5);
-            return list.transform.parent.GetComponentInChildren<InheritPage>();
+            Press(Item(list, to), "InheritBtn");
+            if (from == null) return Inherit(list);
+            Press(Inherit(list), "HeroFromProfile");
+            Press(Item(list, from), "SelectBtn");
+            return Inherit(list);
         }
 
-        // J22: from level 29, a hero inherits another's exp for diamonds; the giver is gone.
+        // J22: a hero inherits another's exp for diamonds; the giver is gone; back returns to the list.
         [Fact]
-        public void HeroInheritsExpForDiamonds() => KeepRoster(() =>
+        public void HeroInheritsExpForDiamonds() => Keep(() =>
         {
             var list = OpenHeroList(Open());
-            int level = GlobalData.Player.Level;
-            try
-            {
-                GlobalData.Player.Level = 29;
-                var page = OpenInherit(list, "h1", "h2");
-                Assert.Equal("350", page.PreviewCash.LabelContributeExp.text);
-                int mark = g.Server.Requests.Count;
-                g.Call(page.gameObject, "OnCashInheritClick", 5);
-                g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 5);
-                Assert.Contains("传承成功", Msg());
-                var req = g.Sent(mark, "HeroService.imo").Single().Params;
-                Assert.Equal((1, "h2", "h1"), ((int)req["type"], (string)req["from"], (string)req["to"]));
-                Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h2"));
-                Assert.Equal(3, GlobalData.Player.HeroInfo.HeroDic["h1"].Level);
-            }
-            finally { GlobalData.Player.Level = level; }
+            var page = OpenInherit(list, "h1", "h2");
+            Assert.Equal("350", page.PreviewCash.LabelContributeExp.text);
+            int mark = g.Server.Requests.Count;
+            Press(page, "PreviewCash/BtnInherit");
+            Confirm();
+            Assert.Contains("传承成功", Msg());
+            var req = g.Sent(mark, "HeroService.imo").Single().Params;
+            Assert.Equal((1, "h2", "h1"), ((int)req["type"], (string)req["from"], (string)req["to"]));
+            Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h2"));
+            Assert.Equal(3, GlobalData.Player.HeroInfo.HeroDic["h1"].Level);
+            Press(page, "BtnBack", 40);
+            Assert.Null(Inherit(list));
+            Assert.True(list.HeroListPanel.gameObject.activeSelf);
         });
 
         // J22 rules: level 29 opens it; the giver must be chosen and above level 1; gold must cover the cost;
@@ -281,23 +292,24 @@ namespace Game.Tests
         {
             var list = OpenHeroList(Open());
             int level = GlobalData.Player.Level, mark = g.Server.Requests.Count;
-            g.Call(Item(list, "h3").gameObject, "OnInheritBtnClick", 5);
-            Assert.Contains("29[-]级", Msg());
             try
             {
-                GlobalData.Player.Level = 29;
+                GlobalData.Player.Level = 28;
+                Press(Item(list, "h3"), "InheritBtn");
+                Assert.Contains("29[-]级", Msg());
+                GlobalData.Player.Level = level;
                 var page = OpenInherit(list, "h3", null);
-                g.Call(page.gameObject, "OnCashInheritClick", 5);
+                Press(page, "PreviewCash/BtnInherit");
                 Assert.Contains("请选择传承的英雄", Msg());
-                g.Call(page.gameObject, "OnLeftProfileClick", 5);
-                g.Call(Item(list, "h4").gameObject, "OnSelectedBtnClick", 5);
+                Press(page, "HeroFromProfile");
+                Press(Item(list, "h4"), "SelectBtn");
                 Assert.Contains("传承的英雄必须大于1级", Msg());
-                g.Call(Item(list, "h2").gameObject, "OnSelectedBtnClick", 5);
-                page = list.transform.parent.GetComponentInChildren<InheritPage>();
-                g.Call(page.gameObject, "OnCoinInheritClick", 5);
+                Press(Item(list, "h2"), "SelectBtn");
+                page = Inherit(list);
+                Press(page, "PreviewCoin/BtnInherit");
                 Assert.Contains("您的金币不足", Msg());
                 GlobalData.Player.Level = 2;
-                g.Call(page.gameObject, "OnCashInheritClick", 5);
+                Press(page, "PreviewCash/BtnInherit");
                 Assert.Contains("不得大于君主等级", Msg());
             }
             finally { GlobalData.Player.Level = level; }
@@ -309,21 +321,21 @@ namespace Game.Tests
         {
             g.Tap(page.TabGroup.switchBtns[2].gameObject, 10);
             var ctrl = page.HeroSynthesis.GetComponent<HeroSynthesisCtrl>();
-            g.Call(ctrl.gameObject, "OnSelectTargetClicked", 5);
-            g.Call(All<HeroListItemComp>(ctrl.CandidatesGrid.gameObject).Single(c => c.HeroData.HeroKey == key).gameObject, "OnSynthesisBtnClicked", 5);
+            Press(ctrl, "MainPanel/BtnSelectTarget");
+            Press(All<HeroListItemComp>(ctrl.CandidatesGrid.gameObject).Single(c => c.HeroData.HeroKey == key), "SelectBtn");
             return ctrl;
         }
 
         // J23: the rebirth tab reborns a hero from its two material heroes.
         [Fact]
-        public void RebirthTurnsAHeroIntoItsTarget() => KeepRoster(() =>
+        public void RebirthTurnsAHeroIntoItsTarget() => Keep(() =>
         {
             int mark = g.Server.Requests.Count;
             var ctrl = OpenRebirth(Open(), "h1");
             Assert.Single(g.Sent(mark, "HeroService.getReincarnationConf"));
             Assert.Equal("剑圣", ctrl.TargetName.text);
             Assert.True(ctrl.SynthesisBtn.isEnabled);
-            g.Call(ctrl.gameObject, "OnSynthesisClicked", 5);
+            Press(ctrl, "MainPanel/SynthesisBtn");
             Assert.Equal("[\"h1\",\"h3\",\"h2\"]", g.Sent(mark, "HeroService.reincarnateHero").Single().Params["heroKeys"].ToJsonString());
             Assert.Equal(129, GlobalData.Player.HeroInfo.HeroDic["h1"].HeroId);
             Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h3"));
@@ -349,26 +361,29 @@ namespace Game.Tests
             WithRebirthConf("{\"open\": false}", () => g.Tap(page.TabGroup.switchBtns[2].gameObject, 5));
             var info = (PopupClosableInfo)Object.FindObjectsOfType(typeof(PopupClosableInfo)).Single();
             Assert.Contains("敬请期待", info.MsgLabel.text);
-            g.Call(info.gameObject, "CloseButtonClicked", 5);
+            Press(info, "CloseBtn");
             Assert.Equal(MyArrayPage.PageType.Main, page.CurrPage);
             WithRebirthConf("{\"open\": true, \"reincarnationList\": {\"124\": {\"target\": 129, \"material\": [126, 130]}, \"125\": {\"target\": 129, \"material\": [126, 124]}}}", () =>
             {
                 Assert.False(OpenRebirth(page, "h1").SynthesisBtn.isEnabled);
-                g.Call(OpenRebirth(page, "h2").gameObject, "OnSynthesisClicked", 5);
+                Press(OpenRebirth(page, "h2"), "MainPanel/SynthesisBtn");
             });
             Assert.Contains("转生材料中有英雄在阵", Msg());
             Assert.Empty(g.Sent(mark, "HeroService.reincarnateHero"));
         }
 
         UI.HeroDetail.HeroDetailMainController Detail() =>
-            (UI.HeroDetail.HeroDetailMainController)Object.FindObjectsOfType(typeof(UI.HeroDetail.HeroDetailMainController)).Single();
+            (UI.HeroDetail.HeroDetailMainController)Object.FindObjectsOfType(typeof(UI.HeroDetail.HeroDetailMainController)).SingleOrDefault();
 
-        void CloseDetail() => g.Call(Detail().gameObject, "OnBackBtnClick", 5);
+        void CloseDetail()
+        {
+            Press(Detail(), "BtnBack");
+            Assert.Null(Detail());
+        }
 
-        // J24: the hero details popup from a hero tile, from a rebirth material and, with the hire button,
-        // from the inn.
+        // J24: the hero details popup from a hero tile and from a rebirth material; back closes it.
         [Fact]
-        public void HeroDetailsShowFromTileMaterialAndInn()
+        public void HeroDetailsShowFromTileAndMaterial()
         {
             var page = Open();
             g.Tap(Item(OpenHeroList(page), "h2").HeroImgInfo.gameObject, 5);
@@ -378,26 +393,29 @@ namespace Game.Tests
             CloseDetail();
 
             WithRebirthConf("{\"open\": true, \"reincarnationList\": {\"124\": {\"target\": 129, \"material\": [126, 130]}}}",
-                () => g.Call(OpenRebirth(page, "h1").SynthesisComps[1].gameObject, "OnIconClicked", 5));
+                () => g.Tap(OpenRebirth(page, "h1").SynthesisComps[1].gameObject, 5));
             Assert.Contains("游侠", Detail().LabelHeroName.text);
             Assert.Equal("Lv1", Detail().LabelHeroLevel.text);
             CloseDetail();
+        }
 
+        // J24: from the inn, the details popup offers hire; hire recruits the hero and closes it.
+        [Fact]
+        public void HeroDetailHiresFromTheInn() => Keep(() =>
+        {
             var info = GlobalData.Player.HeroInfo;
-            var kept = (new Dictionary<int, int>(info.LastRefreshHeroDict), info.FreeQuota, info.GeneralQuota, info.AdvanceQuota, GlobalData.Player.RefreshHeroGrade);
+            var kept = (info.LastRefreshHeroDict.ToDictionary(kv => kv.Key, kv => kv.Value), info.FreeQuota, info.GeneralQuota, info.AdvanceQuota, GlobalData.Player.RefreshHeroGrade);
             try
             {
-                Navigation.Instance.DisplayMainPage();
-                g.Until(() => MainPageController.Instance != null);
-                g.Call(MainPageController.Instance.gameObject, "OnInnClick");
-                var inn = (PanelNormalInn)Object.FindObjectsOfType(typeof(PanelNormalInn)).Single();
-                g.Call(inn.gameObject, "OnFreeRefreshBtnClick", 5);
-                if (MessageBox.PopupConfirmWindow?.gameObject.activeSelf == true) g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked", 5);
-                inn.gameObject.SendMessage("OnHeroDetailClick", inn.HeroItems[0].gameObject); // as the item's button message
-                g.Frames(5);
-                Assert.Contains(inn.HeroItems[0].Hero.HeroName, Detail().LabelHeroName.text);
+                g.Tap("Navigation/ContentPanel/MainPage(Clone)/ConInn");
+                g.Tap(Handler("OnFreeRefreshBtnClick").Single(), 5);
+                if (MessageBox.PopupConfirmWindow?.gameObject.activeSelf == true) Confirm();
+                g.Tap(Handler("OnHeroDetailClick").First(), 5);
                 Assert.True(Detail().BtnHire.gameObject.activeSelf);
-                CloseDetail();
+                int mark = g.Server.Requests.Count;
+                Press(Detail(), "BtnHire", 40);
+                Assert.Single(g.Sent(mark, "HeroService.recruitHero1"));
+                Assert.Null(Detail());
             }
             finally
             {
@@ -405,6 +423,10 @@ namespace Game.Tests
                 foreach (var kv in kept.Item1) info.LastRefreshHeroDict[kv.Key] = kv.Value;
                 (info.FreeQuota, info.GeneralQuota, info.AdvanceQuota, GlobalData.Player.RefreshHeroGrade) = (kept.Item2, kept.Item3, kept.Item4, kept.Item5);
             }
-        }
+        });
+
+        // The active objects whose button message sends the handler.
+        static GameObject[] Handler(string name) =>
+            Object.FindObjectsOfType(typeof(UIButtonMessage)).Cast<UIButtonMessage>().Where(m => m.functionName == name && m.gameObject.activeInHierarchy).Select(m => m.gameObject).ToArray();
     }
 }
