@@ -43,41 +43,53 @@ namespace Game.Tests
 
         static string Msg => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
-        void Confirm() => g.Call(MessageBox.PopupConfirmWindow.gameObject, "ConfirmButtonClicked");
+        /// <summary>A tap on the child at the path under the object.</summary>
+        void Press(Component root, string path, int frames = 40) => g.Tap(root.transform.Find(path).gameObject, frames);
 
-        // The reward popup's texts; it is closed, as its button does.
+        void Confirm() => Press(MessageBox.PopupConfirmWindow, "ConfirmBtn");
+
+        // The reward popup's texts; it is closed with its button.
         string Reward()
         {
-            var d = ((Component)UnityEngine.Object.FindObjectsOfType(typeof(PopupWindows.PopupRewardDialogController)).Single()).gameObject;
-            var texts = g.Texts(d);
-            g.Call(d, "ConfirmButtonClicked");
+            var d = (Component)UnityEngine.Object.FindObjectsOfType(typeof(PopupWindows.PopupRewardDialogController)).Single();
+            var texts = g.Texts(d.gameObject);
+            Press(d, "ConfirmBtn");
             return texts;
         }
 
-        // Opens the page through the navigation (from the main page, so it is built afresh).
-        T Open<T>(Action display) where T : Component
+        // Opens the page with its bottom-bar button (from the main page, so it is built afresh).
+        T Open<T>(string button) where T : Component
         {
-            Navigation.Instance.DisplayMainPage();
-            g.Frames(5);
-            display();
+            g.Tap("Navigation/BottomBtns/BtnHome", 5);
+            g.Tap("Navigation/BottomBtns/" + button, 5);
             g.Until(() => UnityEngine.Object.FindObjectsOfType(typeof(T)).Length > 0);
             g.Frames(5);
             return (T)UnityEngine.Object.FindObjectsOfType(typeof(T))[0];
         }
 
-        BackpackEquipMainController Gear() => Open<BackpackEquipMainController>(Navigation.Instance.DisplayBackpackEquip);
+        BackpackEquipMainController Gear() => Open<BackpackEquipMainController>("Btn2");
+
+        // A tab of the bag: weapon, armour, helm, ornament, treasure.
+        void Tab(Component page, char category) =>
+            Press(page, "Tabs/" + new[] { "BtnWeapon", "BtnArmor", "BtnHeadArmor", "BtnDecoration", "BtnTreasure" }["abhdt".IndexOf(category)]);
+
+        // A row's button: a tap on the row opens its button strip first.
+        void RowTap(Component page, string key, string button, int frames = 40)
+        {
+            var row = Row(page, key);
+            g.Tap(row.GoMainItem, 5);
+            Press(row, "GoSubItem/" + button, frames);
+        }
 
         static BackpackEquipItemController[] Rows(Component page) =>
             page.gameObject.GetComponentsInChildren<BackpackEquipItemController>().Where(r => r.transform.parent.name == "GoEquipItemContainer").ToArray();
 
-        // Opens an operation panel from the gear's row in the bag (its tab picked first), at the given player level.
-        T Op<T>(string key, string handler, int level) where T : MonoBehaviour
+        // Opens an operation panel from the gear's row in the bag (its tab picked first).
+        T Op<T>(string key, string button) where T : MonoBehaviour
         {
             var page = Gear();
-            var tab = new[] { "OnWeaponBtnClick", "OnArmorBtnClick", "OnHeadArmorBtnClick", "OnDecorationBtnClick", "OnTreasureBtnClick" };
-            g.Call(page.gameObject, tab["abhdt".IndexOf(GlobalData.Player.BackpackEquip[key].Category)], 5);
-            GlobalData.Player.Level = level;
-            g.Call(Row(page, key).gameObject, handler);
+            Tab(page, GlobalData.Player.BackpackEquip[key].Category[0]);
+            RowTap(page, key, button);
             return page.gameObject.GetComponentInChildren<T>();
         }
 
@@ -93,13 +105,13 @@ namespace Game.Tests
             var page = Gear();
             Assert.All(Rows(page), r => Assert.Equal("a", r.Equip.Category));
             Assert.Contains("铜剑", g.Texts(Row(page, "pe1").gameObject));
-            g.Call(page.gameObject, "OnArmorBtnClick");
+            Tab(page, 'b');
             Assert.All(Rows(page), r => Assert.Equal("b", r.Equip.Category));
             Assert.Contains(Rows(page), r => r.Equip.EquipKey == "pe2");
 
-            g.Call(page.gameObject, "OnWeaponBtnClick");
+            Tab(page, 'a');
             int total = GlobalData.Player.BackpackEquip.Count, mark = g.Server.Requests.Count;
-            g.Call(Row(page, "pe1").gameObject, "OnDecompseBtnClick");
+            RowTap(page, "pe1", "BtnDecompose");
             Confirm();
             Assert.Equal("pe1", (string)g.Sent(mark, "BackpackService.decomposeEquip").Single().Params["equipKey"]);
             Assert.NotEmpty(Reward());
@@ -113,15 +125,15 @@ namespace Game.Tests
         {
             var page = Gear();
             int mark = g.Server.Requests.Count;
-            g.Call(page.gameObject, "OnTreasureBtnClick");
-            g.Call(Row(page, "pe4").gameObject, "OnDecompseBtnClick", 5);
+            Tab(page, 't');
+            RowTap(page, "pe4", "BtnDecompose", 5);
             Assert.Contains("请先卸下宝石", Msg);
-            g.Call(page.gameObject, "OnHeadArmorBtnClick");
-            g.Call(Row(page, "pe3").gameObject, "OnRefineBtnClick", 5);
+            Tab(page, 'h');
+            RowTap(page, "pe3", "BtnRefine", 5);
             Assert.Equal("1星(绿色)装备不能精炼", Msg);
             Assert.Empty(g.Sent(mark));
 
-            g.Call(page.gameObject, "DecomposeAllBtnClick");
+            Press(page, "BtnDecomposeAll");
             Assert.Contains("总数:" + GlobalData.Player.BackpackEquip.Count(e => e.Value.Quality < 3) + ".", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
             Assert.Single(g.Sent(mark, "BackpackService.decomposeEquipByOneKey"));
@@ -129,7 +141,7 @@ namespace Game.Tests
             Assert.All(GlobalData.Player.BackpackEquip.Values, e => Assert.True(e.Quality >= 3));
             Assert.Contains("pe4", GlobalData.Player.BackpackEquip.Keys);
             Assert.DoesNotContain(Rows(page), r => r.Equip.EquipKey == "pe3");
-            g.Call(page.gameObject, "DecomposeAllBtnClick", 5);
+            Press(page, "BtnDecomposeAll", 5);
             Assert.Equal("您没有2星(蓝色)及1星(绿色)的装备", Msg);
         }
 
@@ -137,17 +149,19 @@ namespace Game.Tests
         [Fact]
         public void GearActionsOpenAtTheirLevel()
         {
-            foreach (var (handler, level, refused, panel) in new[] { ("OnEnhanceBtnClick", 8, "装备强化", typeof(EquipEnhanceMainController)),
-                ("OnRefineBtnClick", 9, "装备精炼", typeof(EquipRefineMainController)), ("OnAttachBtnClick", 12, "宝石镶嵌", typeof(EquipMountMainController)) })
+            foreach (var (button, level, refused, panel) in new[] { ("BtnEnhance", 8, "装备强化", typeof(EquipEnhanceMainController)),
+                ("BtnRefine", 9, "装备精炼", typeof(EquipRefineMainController)), ("BtnAttach", 12, "宝石镶嵌", typeof(EquipMountMainController)) })
             {
                 var page = Gear();
                 GlobalData.Player.Level = level - 1;
-                g.Call(Row(page, "pe1").gameObject, handler, 5);
+                RowTap(page, "pe1", button, 5);
                 Assert.Equal(refused + "功能" + level + "级开放", Msg);
                 Assert.Null(Panel(page));
-                GlobalData.Player.Level = level;
-                g.Call(Row(page, "pe1").gameObject, handler);
+                GlobalData.Player.Level = _kept.level;
+                RowTap(page, "pe1", button);
                 Assert.IsType(panel, Panel(page));
+                Press(Panel(page), "BtnBack");
+                Assert.Null(Panel(page));
             }
         }
 
@@ -155,21 +169,21 @@ namespace Game.Tests
         [Fact]
         public void EnhanceUpgradesAndAppends()
         {
-            GlobalData.Player.Gold = 5000;
-            var p = Op<EquipEnhanceMainController>("pe1", "OnEnhanceBtnClick", 10);
+            GlobalData.Player.Level = 10;
+            var p = Op<EquipEnhanceMainController>("pe1", "BtnEnhance");
             Assert.Equal(("15", "20", "200"), (p.LabelConsumeXingHun.text, p.LabelCurrXingHun.text, p.LabelAppendConsumGold.text));
             int mark = g.Server.Requests.Count;
-            g.Call(p.gameObject, "OnUpgradeBtnClick", 10);
+            Press(p, "ButtonUpgrade", 10);
             Assert.Equal("pe1", (string)g.Sent(mark, "BackpackService.upgradeEquip").Single().Params["equipKey"]);
             Assert.Equal("升级成功", Msg);
             Assert.Contains("Lv10 精铜剑", p.LabelNameUpgradeFrom.text);
             Assert.Equal(5, GlobalData.Player.BackpackItem["31005"].Num);
 
-            g.Call(p.gameObject, "OnAppendBtnClick", 10);
+            Press(p, "ButtonAppend", 10);
             Assert.Equal(1, (int)g.Sent(mark, "BackpackService.appendEquip").Single().Params["appendLvl"]);
             Assert.Equal("追加成功", Msg);
             Assert.EndsWith("精铜剑+1", p.LabelNameAppendFrom.text);
-            g.Call(p.gameObject, "OnAppendAllBtnClick");
+            Press(p, "ButtonAppendAll");
             Assert.Equal("【精铜剑】追加到10, 消耗金币2700", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
             Assert.Equal(10, (int)g.Sent(mark, "BackpackService.appendEquip").Last().Params["appendLvl"]);
@@ -180,24 +194,24 @@ namespace Game.Tests
         [Fact]
         public void EnhanceKeepsToCostsAndLevelCaps()
         {
-            Assert.Equal("60", Op<EquipEnhanceMainController>("pe4", "OnEnhanceBtnClick", 10).LabelConsumeXingHun.text);
+            Assert.Equal("60", Op<EquipEnhanceMainController>("pe4", "BtnEnhance").LabelConsumeXingHun.text);
 
             GlobalData.Player.BackpackItem["31005"].Num = 10;
-            GlobalData.Player.Gold = 100;
-            var p = Op<EquipEnhanceMainController>("pe1", "OnEnhanceBtnClick", 8);
+            (GlobalData.Player.Gold, GlobalData.Player.Level) = (100, 8);
+            var p = Op<EquipEnhanceMainController>("pe1", "BtnEnhance");
             Assert.Equal(("[FFF722]10", "[FFF722]200"), (p.LabelCurrXingHun.text, p.LabelAppendConsumGold.text));
             Assert.False(p.ButtonUpgrade.isEnabled);
             Assert.Equal("装备等级不能高于君主等级", p.LabelUpgradeReq.text);
             int mark = g.Server.Requests.Count;
-            g.Call(p.gameObject, "OnUpgradeBtnClick", 5);
+            Press(p, "ButtonUpgrade", 5);
             Assert.Equal("您的星魂不足", Msg);
-            g.Call(p.gameObject, "OnAppendBtnClick", 5);
+            Press(p, "ButtonAppend", 5);
             Assert.Equal("您的金币不足", Msg);
 
             GlobalData.Player.BackpackEquip["pe1"].AppendLevel = 8;
             p.UpdateUi();
             Assert.False(p.ButtonAppend.isEnabled);
-            g.Call(p.gameObject, "OnAppendAllBtnClick", 5);
+            Press(p, "ButtonAppendAll", 5);
             Assert.Empty(g.Sent(mark));
         }
 
@@ -207,12 +221,12 @@ namespace Game.Tests
         [Fact]
         public void RefineRerollsUnlockedAttributes()
         {
-            var p = Op<EquipRefineMainController>("pe2", "OnRefineBtnClick", 9);
+            var p = Op<EquipRefineMainController>("pe2", "BtnRefine");
             Assert.Equal("还可以免费精炼2次", p.LabelQuota.text);
             Assert.Equal(("Stamina", "[3e96c4]+15[-] [ffffcc](5 ~ 30)[-]"), (Attr(p, 0).Attr.PropType.ToString(), Attr(p, 0).Attr.LabelValue.text));
             g.Tap(Attr(p, 1).Checkbox.gameObject);
             int mark = g.Server.Requests.Count;
-            g.Call(p.gameObject, "OnRefineBtnClick");
+            Press(p, "ButtonRefine");
             var sent = g.Sent(mark, "BackpackService.refineEquip").Single().Params;
             Assert.Equal(("pe2", "strength"), ((string)sent["equipKey"], (string)sent["lockAttrs"][0]));
             Assert.Equal(("Agile", "[b037e9]+25[-] [ffffcc](5 ~ 30)[-]"), (Attr(p, 0).Attr.PropType.ToString(), Attr(p, 0).Attr.LabelValue.text));
@@ -225,10 +239,10 @@ namespace Game.Tests
         [Fact]
         public void RefineCostFollowsLocks()
         {
-            var none = Op<EquipRefineMainController>("pe4", "OnRefineBtnClick", 9);
+            var none = Op<EquipRefineMainController>("pe4", "BtnRefine");
             Assert.Equal((true, false), (none.GoLabelWarmingMsg.activeSelf, none.ButtonRefine.isEnabled));
             GlobalData.Player.FreeRefineQuota = 0;
-            var p = Op<EquipRefineMainController>("pe2", "OnRefineBtnClick", 9);
+            var p = Op<EquipRefineMainController>("pe2", "BtnRefine");
             Assert.True(p.GoConsume.activeSelf);
             Assert.Equal("10", p.LabelConsumeCoin.text);
             g.Tap(Attr(p, 0).Checkbox.gameObject);
@@ -236,7 +250,7 @@ namespace Game.Tests
             g.Tap(Attr(p, 1).Checkbox.gameObject);
             Assert.False(Attr(p, 1).Checkbox.isChecked);
             int mark = g.Server.Requests.Count;
-            g.Call(p.gameObject, "OnRefineBtnClick");
+            Press(p, "ButtonRefine");
             Assert.Equal("stamina", (string)g.Sent(mark, "BackpackService.refineEquip").Single().Params["lockAttrs"].AsArray().Single());
         }
 
@@ -249,28 +263,28 @@ namespace Game.Tests
         [Fact]
         public void MountAttachesReplacesAndDetachesGems()
         {
-            var p = Op<EquipMountMainController>("pe1", "OnAttachBtnClick", 12);
+            var p = Op<EquipMountMainController>("pe1", "BtnAttach");
             Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
             int mark = g.Server.Requests.Count;
-            g.Call(p.Runes[0].gameObject, "OnSelectRuneBtnClick");
+            Press(p.Runes[0], "BtnSelectRune");
             Assert.True(p.GoRuneList.activeSelf);
             Assert.Equal(Gems(p).Select(r => r.Item.ItemId).OrderByDescending(i => i), Gems(p).Select(r => r.Item.ItemId));
             Assert.DoesNotContain(Gems(p), r => r.Item.Category is "def" or "hp");
             Assert.All(Gems(p), r => Assert.Equal("插 入", r.ButtonUse.ButtonText));
-            g.Call(Gem(p, 41001).gameObject, "OnBtnClick");
+            Press(Gem(p, 41001), "ButtonUse");
             var sent = g.Sent(mark, "BackpackService.attachRune").Single().Params;
             Assert.Equal((41001, 1, "pe1", false), ((int)sent["runeItemKey"], (int)sent["runeIndex"], (string)sent["equipKey"], sent.ContainsKey("heroKey")));
             Assert.False(p.GoRuneList.activeSelf);
             Assert.Equal("攻击宝石1级", p.Runes[0].LabelRuneName.text);
             Assert.Equal(2, GlobalData.Player.BackpackItem["41001"].Num);
 
-            g.Call(p.Runes[0].gameObject, "OnSelectRuneBtnClick");
+            Press(p.Runes[0], "BtnSelectRune");
             Assert.Equal(("卸 下", "更 换"), (Gems(p)[0].ButtonUse.ButtonText, Gem(p, 41201).ButtonUse.ButtonText));
-            g.Call(Gem(p, 41201).gameObject, "OnBtnClick");
+            Press(Gem(p, 41201), "ButtonUse");
             Assert.Equal(41201, (int)g.Sent(mark, "BackpackService.attachRune").Last().Params["runeItemKey"]);
 
-            g.Call(p.Runes[0].gameObject, "OnSelectRuneBtnClick");
-            g.Call(Gem(p, 41001, true).gameObject, "OnBtnClick");
+            Press(p.Runes[0], "BtnSelectRune");
+            Press(Gem(p, 41001, true), "ButtonUse");
             Assert.Equal(1, (int)g.Sent(mark, "BackpackService.detachRune").Single().Params["runeIndex"]);
             Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
             Assert.Empty(GlobalData.Player.BackpackEquip["pe1"].Runes);
@@ -280,24 +294,26 @@ namespace Game.Tests
         [Fact]
         public void MountFiltersGemsAndDetachesAll()
         {
-            var p = Op<EquipMountMainController>("pe4", "OnAttachBtnClick", 12);
+            var p = Op<EquipMountMainController>("pe4", "BtnAttach");
             Assert.Equal("攻击宝石1级", p.Runes[0].LabelRuneName.text);
             Assert.True(p.BtnOnekeyUnload.isEnabled);
-            g.Call(p.Runes[1].gameObject, "OnSelectRuneBtnClick");
+            Press(p.Runes[1], "BtnSelectRune");
             Assert.Contains(Gems(p), r => r.LabelName.text == "力量宝石1级");
             Assert.DoesNotContain(Gems(p), r => r.Item.Category is "atk" or "def");
-            g.Call(p.gameObject, "OnSelectRuneBackBtnClick");
+            Press(p, "GoRuneList/BtnBack");
+            Assert.False(p.GoRuneList.activeSelf);
             int mark = g.Server.Requests.Count;
-            g.Call(p.gameObject, "OnOneKeyUnloadClick");
+            Press(p, "BtnOnekeyUnload");
             Assert.Equal("pe4", (string)g.Sent(mark, "BackpackService.detachRuneOneKey").Single().Params["equipKey"]);
             Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
             Assert.Equal((false, "Bg_Btn_2_0"), (p.BtnOnekeyUnload.isEnabled, p.BtnOnekeyUnload.ButtonBg));
         }
 
-        BackpackItemsMainController Items(string tab)
+        // The item bag on a tab: skill books, gems, chests, fragments, other.
+        BackpackItemsMainController Items(int tab)
         {
-            var page = Open<BackpackItemsMainController>(Navigation.Instance.DisplayBackpackItem);
-            g.Call(page.gameObject, tab);
+            var page = Open<BackpackItemsMainController>("BtnItems");
+            g.Tap(page.NavigateTabBtns.switchBtns[tab].gameObject);
             return page;
         }
 
@@ -308,22 +324,22 @@ namespace Game.Tests
         [Fact]
         public void ItemBagUsesDropsAndCombines()
         {
-            var page = Items("OnChestBtnClick");
+            var page = Items(2);
             int mark = g.Server.Requests.Count;
-            g.Call(Item(page, 39001).gameObject, "OnUseBtnClick");
+            Press(Item(page, 39001), "ButtonUse");
             Assert.Equal(39001, (int)g.Sent(mark, "BackpackService.useItem").Single().Params["itemKey"]);
             Assert.Contains("星魂", Reward());
             Assert.Equal("x1", Item(page, 39001).LabelNum.text);
 
-            g.Call(page.gameObject, "OnRuneBtnClick");
-            g.Call(Item(page, 41101).gameObject, "OnDropBtnClick");
+            g.Tap(page.NavigateTabBtns.switchBtns[1].gameObject);
+            Press(Item(page, 41101), "ButtonDrop");
             Assert.Equal("确定丢弃防御宝石1级?", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
             Assert.Equal(41101, (int)g.Sent(mark, "BackpackService.tossItem").Single().Params["itemKey"]);
             Assert.Null(Item(page, 41101));
             Assert.False(GlobalData.Player.BackpackItem.ContainsKey("41101"));
 
-            g.Call(Item(page, 41001).gameObject, "OnCombineBtnClick", 10);
+            Press(Item(page, 41001), "ButtonCombine", 10);
             Assert.Equal(41001, (int)g.Sent(mark, "BackpackService.combineRune").Single().Params["runeId"]);
             Assert.Equal("宝石合成成功\n【攻击宝石2级】增加为: 1个", Msg);
             Assert.Equal("x1", Item(page, 41002).LabelNum.text);
@@ -333,12 +349,12 @@ namespace Game.Tests
         [Fact]
         public void ItemBagKeepsToGemLimits()
         {
-            var page = Items("OnRuneBtnClick");
+            var page = Items(1);
             Assert.Equal((true, "可用于合成2级攻击宝石"), (Item(page, 41001).ButtonCombine.isEnabled, Item(page, 41001).LabelDesc.text));
             Assert.Equal((false, "最高等级宝石"), (Item(page, 41010).ButtonCombine.isEnabled, Item(page, 41010).LabelDesc.text));
             Assert.False(Item(page, 41201).ButtonCombine.isEnabled);
             g.Server.SetReply("BackpackService.combineRune", "{\"result\": false, \"backpack\": {\"41001\": {\"id\": 41001, \"num\": 2}}}");
-            try { g.Call(Item(page, 41001).gameObject, "OnCombineBtnClick", 10); }
+            try { Press(Item(page, 41001), "ButtonCombine", 10); }
             finally { g.Server.SetReply("BackpackService.combineRune", File.ReadAllText(Path.Combine(g.Server.DataPath, "replies/BackpackService.combineRune.json"))); }
             Assert.Equal("宝石合成失败\n[f1d727]1级[-]【攻击宝石1级】还剩下: 2个", Msg);
         }
@@ -352,7 +368,7 @@ namespace Game.Tests
             try
             {
                 int mark = g.Server.Requests.Count;
-                var info = Items("OnRuneBtnClick").UnionRuneInfo;
+                var info = Items(1).UnionRuneInfo;
                 Assert.Equal(9, (int)g.Sent(mark, "Union.getUnion").Single().Params["unionId"]);
                 int lv = GlobalData.Player.Union.UnionRuneLevel;
                 Assert.True(info.gameObject.activeSelf);
