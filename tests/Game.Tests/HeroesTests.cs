@@ -59,8 +59,6 @@ namespace Game.Tests
 
         HeroArrayItemInfoComp Row(ArrayHeroListPage list, string key) => All<HeroArrayItemInfoComp>(list.gameObject).Single(r => r.HeroKey == key);
 
-        string[] Lineup(MyArrayPage page) => All<HeroImgInfoComp>(page.TopArrayPanel.gameObject).Where(c => c.HeroKey != null).Select(c => c.HeroKey).ToArray();
-
         // J18: tap an empty slot, add a hero from the list (its lineup effect shows up), drag it to the front,
         // save; back on the page the saved lineup shows.
         [Fact]
@@ -84,7 +82,7 @@ namespace Game.Tests
             Assert.Equal(("[\"h2\",\"h1\"]", "1"), (req["heroKeys"].ToJsonString(), (string)req["sfxId"]));
             Assert.Equal("h2", page.CurrHeroKey);
             Press(page, "BtnBack");
-            Assert.Equal(new[] { "h2", "h1" }, Lineup(page));
+            Assert.Equal(new[] { "h2", "h1" }, All<HeroImgInfoComp>(page.TopArrayPanel.gameObject).Select(c => c.HeroKey).Where(k => k != null));
         });
 
         // J18 rules: the quota (level 30: 3 heroes) disables the other rows; removing a hero frees a place;
@@ -404,7 +402,7 @@ namespace Game.Tests
         public void HeroDetailHiresFromTheInn() => Keep(() =>
         {
             var info = GlobalData.Player.HeroInfo;
-            var kept = (info.LastRefreshHeroDict.ToDictionary(kv => kv.Key, kv => kv.Value), info.FreeQuota, info.GeneralQuota, info.AdvanceQuota, GlobalData.Player.RefreshHeroGrade);
+            var (refresh, quota, grade) = (info.LastRefreshHeroDict.ToList(), (info.FreeQuota, info.GeneralQuota, info.AdvanceQuota), GlobalData.Player.RefreshHeroGrade);
             try
             {
                 g.Tap("Navigation/ContentPanel/MainPage(Clone)/ConInn");
@@ -420,8 +418,8 @@ namespace Game.Tests
             finally
             {
                 info.LastRefreshHeroDict.Clear();
-                foreach (var kv in kept.Item1) info.LastRefreshHeroDict[kv.Key] = kv.Value;
-                (info.FreeQuota, info.GeneralQuota, info.AdvanceQuota, GlobalData.Player.RefreshHeroGrade) = (kept.Item2, kept.Item3, kept.Item4, kept.Item5);
+                foreach (var kv in refresh) info.LastRefreshHeroDict[kv.Key] = kv.Value;
+                ((info.FreeQuota, info.GeneralQuota, info.AdvanceQuota), GlobalData.Player.RefreshHeroGrade) = (quota, grade);
             }
         });
 
