@@ -178,7 +178,7 @@ public class HeroSoulItem : MonoBehaviour {
 					if (result.IsSuccess)
 					{
 						MessageBox.PopupMessage("兑换成功");
-						RefreshHeroInfo();
+						RefreshStatus();
 						// Lets InnController redraw its soul counter and hero count.
 						SendMessageUpwards("UpdateCommonInfo");
 					}
