@@ -401,7 +401,7 @@ namespace Game.Tests
             var hall = Open<UI.ResearchHall.ResearchHallController>("ConResearch");
             g.Tap(hall.TabBtns.switchBtns[1].gameObject, 10);
             Assert.Equal("你还未加入公会", Msg);
-            GlobalData.Player.UnionId = 9;
+            GlobalData.Player.UnionId = 9; GlobalData.Player.UnionGrade = 0;
             g.Tap(hall.TabBtns.switchBtns[1].gameObject);
             var items = hall.gameObject.GetComponentsInChildren<UnionTechItemController>();
             int mark = g.Server.Requests.Count;
