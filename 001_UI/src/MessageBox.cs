@@ -131,6 +131,7 @@ public class MessageBox
             obj.transform.localScale = InitialScale;
             obj.SetActive(true);
             GlobalUtils.DisplayGameObject(obj);
+            MonoLua.CallLuaBehaviour(obj, "Init");
         }, true);
     }
 

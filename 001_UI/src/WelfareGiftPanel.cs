@@ -76,6 +76,7 @@ public class WelfareGiftPanel : MonoBehaviour
                 }
                 //累积签到
                 InitTotalLoginReward();
+                InitPaymentGiftItem();
 
                 // Called once, after every row has been added, including the cumulative row.
                 Table.Reposition();

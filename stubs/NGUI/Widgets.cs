@@ -86,7 +86,10 @@ public class UIInput : MonoBehaviour
 {
     public delegate char Validator(string currentText, char nextChar);
 
-    public string text = "";
+    // the label that shows what is typed (the welfare page's CD-key reads its label)
+    public UILabel label;
+    [SerializeField] string _text = "";
+    public string text { get { return _text; } set { _text = value; if (label != null) label.text = value; } }
     public string defaultText = "";
     public Validator validator;
 }

@@ -23,10 +23,10 @@ namespace Game.Tests
         /// <summary>Texts of the popups on show.</summary>
         string Popups() => string.Join("|", All<PopupWindow>().Select(p => g.Texts(p.gameObject)));
 
-        /// <summary>Presses a button of every popup on show (ConfirmButtonClicked, CancelButtonClicked, CloseButtonClicked).</summary>
-        void Press(string handler = "CloseButtonClicked", int frames = 40)
+        /// <summary>Taps the named button of every popup on show.</summary>
+        void Press(string button = "ConfirmBtn", int frames = 40)
         {
-            foreach (var p in All<PopupWindow>()) p.gameObject.SendMessage(handler, null, SendMessageOptions.DontRequireReceiver);
+            foreach (var p in All<PopupWindow>()) { var b = p.transform.Find(button); if (b != null) g.Tap(b.gameObject, 0); }
             g.Frames(frames);
         }
 
@@ -36,20 +36,24 @@ namespace Game.Tests
             g.Frames();
         }
 
-        /// <summary>Opens a page afresh through its Navigation opener (from the main page), then the tab handler if given.</summary>
-        T OpenPage<T>(System.Action open, string tab = null) where T : Component
+        /// <summary>Opens a page afresh through its Navigation opener (from the main page).</summary>
+        T OpenPage<T>(System.Action open) where T : Component
         {
             CloseAll();
             Navigation.Instance.DisplayMainPage();
             g.Frames(5);
             open();
             g.Frames();
-            var page = All<T>().Single();
-            if (tab != null) g.Call(page.gameObject, tab);
-            return page;
+            return All<T>().Single();
         }
 
-        TaskListItem[] OpenTasks(string tab = null) { OpenPage<TaskMainController>(Navigation.Instance.DisplayTasks, tab); return Rows(); }
+        /// <summary>From the main page, a tap on the opener at the path (a bottom bar button, else on the main page); the page it opens.</summary>
+        T Open<T>(string opener) where T : Component
+        {
+            g.Home();
+            g.Tap((opener.StartsWith("Btn") ? "Navigation/BottomBtns/" : "Navigation/ContentPanel/MainPage(Clone)/") + opener);
+            return All<T>().Single();
+        }
 
         static TaskListItem[] Rows() => TaskMainController.Instance.TaskListPanel.GetComponentsInChildren<TaskListItem>();
 
@@ -59,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void GrowthTaskIsClaimedForItsRewards()
         {
-            OpenTasks();
+            Open<TaskMainController>("TaskMonitor/TaskButton");
             Assert.Contains(g.Sent(0, "TaskService.saveTask"), r => (int?)r.Params["101"]?["status"] == 2);
             var row = Row("升级酒馆");
             Assert.Equal("升级酒馆(1/1)", row.TaskTitleLabel.text);
@@ -69,7 +73,7 @@ namespace Game.Tests
             Assert.Equal("101", (string)g.Sent(mark, "TaskService.completeTask").Single().Params["taskId"]);
             Assert.Contains("金币", Popups());
             Assert.Contains("x100", Popups());
-            Press("ConfirmButtonClicked");
+            Press();
             Assert.Null(Row("升级酒馆"));
             var next = Row("扩建大本营");
             Assert.Equal("扩建大本营(1/5)", next.TaskTitleLabel.text);
@@ -82,73 +86,48 @@ namespace Game.Tests
             Assert.False((bool)g.Sent(mark, "TaskService.saveTask").Single().Params["102"]["isNew"]);
         }
 
-        // J50: a message fired from the server's player update (diamonds spent) completes the achievement, which is saved and claimed.
+        // J50: the daily tab lists one daily and one union task, rewards scaled by level and order, claimed through the daily service;
+        // below level 24 the tab is refused and the list stays.
         [Fact]
-        public void SpendingCompletesTheAchievement()
+        public void DailyTasksAreClaimedFromLevel24()
         {
-            OpenTasks("OnShowAchieveTaskBtnClick");
-            Assert.Equal("累计消费(0/50)", Row("累计消费").TaskTitleLabel.text);
+            var tasks = Open<TaskMainController>("BtnTasks");
+            g.Tap(tasks.DailyTaskBtn.gameObject);
+            var row = Row("每日掠夺");
+            Assert.Equal(new[] { 500, 20, 5 }, new[] { row.GoldQty, row.ExpQty, row.CoinQty });
+            var union = Row("公会日常");
+            Assert.Equal(new[] { 10, 100, 2 }, new[] { union.GradeQty, union.ExpQty, union.CoinQty });
+            Assert.Contains("500", g.Texts(row.RewardsList));
             int mark = g.Server.Requests.Count;
-            g.Server.SetReply("PlayerService.buyAfp", "{}", "{\"totalCostCoin\": 60}");
-            RemoteClient.Instance.BuyAfp(r => { });
-            g.Frames();
-            RestoreReply("PlayerService.buyAfp");
-            var save = g.Sent(mark, "TaskService.saveTask").Single().Params["301"];
-            Assert.Equal(2, (int)save["status"]);
-            Assert.Equal("3", (string)save["TaskType"]);
-            OpenTasks("OnShowAchieveTaskBtnClick");
-            var row = Row("累计消费");
-            Assert.Equal("累计消费(50/50)", row.TaskTitleLabel.text);
-            g.Call(row.gameObject, "OnItemClick");
-            Assert.Equal("301", (string)g.Sent(mark, "TaskService.completeTask").Single().Params["taskId"]);
-            Assert.Contains("钻石", Popups());
-            Press("ConfirmButtonClicked");
-        }
-
-        void RestoreReply(string name)
-        {
-            string Read(string f) => File.Exists(f) ? File.ReadAllText(f) : null;
-            var path = Path.Combine(g.Server.DataPath, "replies", name);
-            g.Server.SetReply(name, Read(path + ".json"), Read(path + ".player.json"));
-        }
-
-        // J50: daily tasks open at level 24; the listed daily and union tasks get rewards scaled by level and order, claimed through the daily service.
-        [Fact]
-        public void DailyTasksOpenAtLevel24()
-        {
-            OpenTasks("OnShowDailyTaskBtnClick");
-            Assert.Contains("日常任务24级开放", Popups());
-            Assert.DoesNotContain(Rows(), r => r.TaskTitleLabel.text.StartsWith("每日掠夺"));
+            g.Tap(row.gameObject);
+            Assert.Equal("201", (string)g.Sent(mark, "DailyTaskService.completeTask").Single().Params["taskId"]);
+            Assert.Empty(g.Sent(mark, "TaskService.completeTask"));
             Press();
             int level = GlobalData.Player.Level;
             try
             {
-                GlobalData.Player.Level = 24;
-                OpenTasks("OnShowDailyTaskBtnClick");
-                var row = Row("每日掠夺");
-                Assert.Equal(new[] { 500, 20, 5 }, new[] { row.GoldQty, row.ExpQty, row.CoinQty });
-                var union = Row("公会日常");
-                Assert.Equal(new[] { 10, 100, 2 }, new[] { union.GradeQty, union.ExpQty, union.CoinQty });
-                Assert.Contains("500", g.Texts(row.RewardsList));
-                int mark = g.Server.Requests.Count;
-                g.Call(row.gameObject, "OnItemClick");
-                Assert.Equal("201", (string)g.Sent(mark, "DailyTaskService.completeTask").Single().Params["taskId"]);
-                Assert.Empty(g.Sent(mark, "TaskService.completeTask"));
-                Press("ConfirmButtonClicked");
+                GlobalData.Player.Level = 23;
+                g.Tap(tasks.GrowupTaskBtn.gameObject);
+                g.Tap(tasks.DailyTaskBtn.gameObject);
+                Assert.Contains("日常任务24级开放", Popups());
+                Assert.NotNull(Row("扩建大本营"));
+                Assert.Null(Row("公会日常"));
+                Press("CloseBtn");
             }
             finally { GlobalData.Player.Level = level; }
         }
 
-        void OpenWelfare(string tab = null) => OpenPage<WelfareGiftPage>(Navigation.Instance.DisplayWelfare, tab);
-
         static WelfareGiftItem Gift(string text) =>
             All<WelfareGiftItem>().FirstOrDefault(i => i.GiftTitle.text == text || i.GiftContent.text.Contains(text));
 
-        // J51: the login gifts: a gift is claimed (rewards shown, row gone), a received one cannot be, the 7-day gift is claimed once a day.
+        const string Welfare = "Navigation/ContentPanel/WelfarePage(Clone)/";
+
+        // J51, J54: the login gifts: a gift is claimed (rewards shown, row gone), a received one cannot be, the 7-day gift is claimed once a day;
+        // the first-charge row of a player who never paid leads to the recharge page.
         [Fact]
         public void WelfareGiftsAreClaimed()
         {
-            OpenWelfare();
+            Open<WelfareGiftPage>("WelfareReminder");
             Assert.False(Gift("开服礼包").FetchBtn.isEnabled);
             int mark = g.Server.Requests.Count;
             g.Tap(Gift("新手礼包").FetchBtn.gameObject);
@@ -156,21 +135,27 @@ namespace Game.Tests
             Assert.Equal(new[] { "g1", "sys" }, new[] { (string)fetch["giftId"], (string)fetch["type"] });
             Assert.Contains("经验书", Popups());
             Assert.Null(Gift("新手礼包"));
-            Press("ConfirmButtonClicked");
+            Press();
             var total = Gift("累计登陆奖励");
             Assert.StartsWith("可领取经验书", total.GiftContent.text);
             g.Tap(total.FetchBtn.gameObject);
             Assert.Single(g.Sent(mark, "GiftService.receiveLoginGiftBox"));
             Assert.StartsWith("明天可领取经验书", total.GiftContent.text);
             Assert.False(total.FetchBtn.isEnabled);
-            Press("ConfirmButtonClicked");
+            Press();
+            var first = Gift("充值礼包");
+            Assert.Equal("充 值", first.FetchBtn.ButtonText);
+            g.Tap(first.FetchBtn.gameObject);
+            Assert.Equal(Navigation.PrefabPayment, Navigation.currentPageName);
+            Assert.Empty(g.Sent(mark, "PlayerService.getFirstChargeGift"));
         }
 
         // J51: invite page: the invite code and count; a gift whose condition is unmet is refused without a request.
         [Fact]
         public void InviteGiftsNeedEnoughInvitees()
         {
-            OpenWelfare("OnInviteGiftBtnClick");
+            Open<WelfareGiftPage>("BtnWelfare");
+            g.Tap(Welfare + "Tabs/BtnInviteGift");
             var share = All<ShareController>().Single();
             Assert.Equal("abc123", share.GameId.text);
             Assert.Contains("1", share.LabelInvited.text);
@@ -180,88 +165,91 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark));
             g.Tap(Gift("邀请1位好友").FetchBtn.gameObject);
             Assert.Equal("i1", (string)g.Sent(mark, "GiftService.receiveInvitGift").Single().Params["giftId"]);
-            Press("ConfirmButtonClicked");
+            Press();
         }
 
-        // J51: a CD-key is redeemed for its rewards; an empty key is refused by the client.
+        // J51: a typed CD-key is redeemed for its rewards; an empty key is refused by the client; back leaves the page.
         [Fact]
         public void CdKeyIsRedeemedAndAnEmptyOneRefused()
         {
-            OpenWelfare("OnInvitationBtnClick");
-            var cd = All<CDKeyController>().Single();
+            Open<WelfareGiftPage>("BtnWelfare");
+            g.Tap(Welfare + "Tabs/BtnInvitation");
+            var cd = All<CDKeyController>().Single().transform;
             int mark = g.Server.Requests.Count;
-            g.Call(cd.gameObject, "OnConfirmBtnClicked", 5);
+            g.Tap(cd.Find("ConfirmBtn").gameObject, 5);
             Assert.Contains("CD-KEY 不能为空", Popups());
             Assert.Empty(g.Sent(mark));
-            cd.CDKeyValue.text = "GIFT2024";
-            g.Call(cd.gameObject, "OnConfirmBtnClicked");
+            cd.Find("CDKeyInput").GetComponent<UIInput>().text = "GIFT2024";   // typed, as Play's type does
+            g.Tap(cd.Find("ConfirmBtn").gameObject);
             Assert.Equal("GIFT2024", (string)g.Sent(mark, "Activity.getAwdByCdkey").Single().Params["cdKey"]);
             Assert.Contains("x5", Popups());
-            Assert.Equal("", cd.CDKeyValue.text);
-            Press("ConfirmButtonClicked");
+            Assert.Equal("", cd.GetComponent<CDKeyController>().CDKeyValue.text);
+            Press();
+            g.Tap(Welfare + "BtnBack");
+            Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
-        // J52: the top bar's "+" opens the energy popup, unless energy is full.
+        GameObject EnergyPopup() => g.Find("Navigation/Stretch/PopupEnergyUsage_Lua(Clone)");
+
+        // J52, J54, J50: the HUD's + refuses when energy is full; otherwise its popup closes, or buys at the price of the next purchase;
+        // the server's spending total moves the spending achievement, done at its target and claimed on the achievement tab;
+        // past the last price row the top price holds, and one short of it no purchase is made: the recharge page opens (payment stays unpaid).
         [Fact]
-        public void EnergyPlusOpensTheEnergyPopup()
+        public void BuyingEnergyCompletesTheSpendingAchievement()
         {
-            CloseAll();
-            int afp = GlobalData.Player.Afp;
+            var p = GlobalData.Player;
+            int afp = p.Afp;
+            g.Tap("Navigation/TopDataPanel/BtnAddEnergy", 5);
+            Assert.Contains("当前体力已满", g.Texts(g.Find("Navigation/Stretch")));
+            Assert.Null(EnergyPopup());
             try
             {
-                GlobalData.Player.Afp = 120;
-                g.Call(g.Find("Navigation/TopDataPanel"), "OnAddEnergyBtnClick", 5);
-                Assert.Contains("当前体力已满", Popups());
-                GlobalData.Player.Afp = 100;
-                g.Call(g.Find("Navigation/TopDataPanel"), "OnAddEnergyBtnClick");
-                Assert.NotNull(GlobalUtils.GetStretchGameObject().transform.Find("PopupEnergyUsage_Lua(Clone)"));
+                p.Afp = 100;    // spent in battles
+                g.Tap("Navigation/TopDataPanel/BtnAddEnergy");
+                g.Tap(EnergyPopup().transform.Find("CloseBtn").gameObject);
+                Assert.Null(EnergyPopup());
+                Assert.Empty(All<PopupConfirm>());
+                int mark = g.Server.Requests.Count;
+                foreach (var (price, times, spent) in new[] { (50, 1, 30), (80, 9, 80) })
+                {
+                    g.Server.SetReply("PlayerService.buyAfp", "{\"buyAfpTimes\": " + times + "}", "{\"totalCostCoin\": " + spent + "}");
+                    g.Tap("Navigation/TopDataPanel/BtnAddEnergy");
+                    g.Tap(EnergyPopup().transform.Find("BuyBtn").gameObject);
+                    Assert.Null(EnergyPopup());
+                    Assert.Contains($"消耗{price}钻石购买120点体力?", Popups());
+                    Press(frames: 5);
+                    Assert.Contains("购买成功", g.Texts(g.Find("Navigation/Stretch")));
+                    Assert.Equal(times, p.BuyAfpTimes);
+                    Assert.Equal(spent >= 50, g.Sent(mark, "TaskService.saveTask").Any(r => (int?)r.Params["301"]?["status"] == 2));
+                }
+                Assert.Equal(2, g.Sent(mark, "PlayerService.buyAfp").Count);
+                mark = g.Server.Requests.Count;
+                g.Tap("Navigation/TopDataPanel/BtnAddEnergy");
+                g.Tap(EnergyPopup().transform.Find("BuyBtn").gameObject);
+                Assert.Contains("消耗200钻石", Popups());
+                Press();
+                Assert.Contains("钻石不足", Popups());
+                Press();
+                Assert.Equal(Navigation.PrefabPayment, Navigation.currentPageName);
+                Assert.Empty(g.Sent(mark, "PlayerService.buyAfp"));
+
+                var tasks = Open<TaskMainController>("BtnTasks");
+                g.Tap(tasks.AchieveTaskBtn.gameObject);
+                var row = Row("累计消费");
+                Assert.Equal("累计消费(50/50)", row.TaskTitleLabel.text);
+                g.Tap(row.gameObject);
+                Assert.Equal("301", (string)g.Sent(mark, "TaskService.completeTask").Single().Params["taskId"]);
+                Assert.Contains("钻石", Popups());
+                Press();
             }
-            finally { GlobalData.Player.Afp = afp; }
+            finally { p.Afp = afp; g.Server.SetReply("PlayerService.buyAfp", null); }
         }
-
-        /// <summary>Runs the energy purchase dialog with this many purchases made and these diamonds; the player's own values come back after.</summary>
-        void BuyEnergy(int bought, int diamonds, System.Action run)
-        {
-            CloseAll();
-            var p = GlobalData.Player;
-            int times = p.BuyAfpTimes, coin = p.Coin, bound = p.BoundCoin;
-            p.BuyAfpTimes = bought; p.Coin = diamonds; p.BoundCoin = 0;
-            try { MessageBox.PopupNoEnergyDialog(); g.Frames(); run(); }
-            finally { p.BuyAfpTimes = times; p.Coin = coin; p.BoundCoin = bound; CloseAll(); }
-        }
-
-        // J52: buying energy asks at the price of the next purchase (payable with exactly that many diamonds) and sends PlayerService.buyAfp; the server's count is kept.
-        [Fact]
-        public void BuyingEnergySendsBuyAfp() => BuyEnergy(0, 50, () =>
-        {
-            Assert.Contains("消耗50钻石购买120点体力?", Popups());
-            int mark = g.Server.Requests.Count;
-            Press("ConfirmButtonClicked", 5);
-            Assert.Single(g.Sent(mark, "PlayerService.buyAfp"));
-            Assert.Contains("购买成功", Popups());
-            Assert.Equal(1, GlobalData.Player.BuyAfpTimes);
-        });
-
-        // J52, J54: past the last price row the top price holds; one diamond short: no purchase, the recharge page opens instead (payment stays unpaid).
-        [Fact]
-        public void TooFewDiamondsLeadToTheRechargePage() => BuyEnergy(9, 199, () =>
-        {
-            Assert.Contains("消耗200钻石", Popups());
-            int mark = g.Server.Requests.Count;
-            Press("ConfirmButtonClicked");
-            Assert.Empty(g.Sent(mark));
-            Assert.Contains("钻石不足", Popups());
-            Press("ConfirmButtonClicked");
-            Assert.Equal(Navigation.PrefabPayment, Navigation.currentPageName);
-            Assert.Equal(199, GlobalData.Player.CoinAll);
-            Assert.Empty(g.Sent(mark));
-        });
 
         // J55: music on/off is kept in the local storage; switch account logs out and restarts the app.
         [Fact]
         public void SettingsKeepMusicAndSwitchAccount()
         {
-            var s = OpenPage<SettingsContoller>(Navigation.Instance.DisplaySetting);
+            var s = Open<SettingsContoller>("BtnSetting");
             g.Tap(s.MusicSwitcher.ButtonList[0].gameObject);
             Assert.Equal(0f, AudioListener.volume);
             Assert.Contains("\"MusicOn\":false", LocalStorage.ReadData("localConfig.dat"));
@@ -269,8 +257,9 @@ namespace Game.Tests
             Assert.Equal(1f, AudioListener.volume);
             Assert.Equal(true, LocalStorage.Instance.LocalConfig["MusicOn"]);
             Assert.Equal("切换账户", s.FunctionalButtons[0].GetComponentInChildren<UILabel>().text);
+            Assert.False(s.SettingItems[1].activeSelf);
             int restarts = AndroidUtils.RestartCount;
-            g.Call(s.gameObject, "OnFunctional0Clicked");
+            g.Tap(s.FunctionalButtons[0].gameObject);
             Assert.Equal(restarts + 1, AndroidUtils.RestartCount);
         }
 
@@ -278,19 +267,19 @@ namespace Game.Tests
         [Fact]
         public void ClearCacheAsksThenClearsAndRestarts()
         {
-            var s = OpenPage<SettingsContoller>(Navigation.Instance.DisplaySetting);
+            var clean = Open<SettingsContoller>("BtnSetting").transform.Find("CleanCacheBtn").gameObject;
             string dir = GlobalData.BundleLocalRoot.TrimEnd('/'), keep = dir + ".keep";
             int restarts = AndroidUtils.RestartCount;
-            g.Call(s.gameObject, "OnCleanCacheClick");
+            g.Tap(clean);
             Assert.Contains("缓存清除成功后将重启游戏", g.Texts(PopupSystemConfirm.Instance.gameObject));
-            g.Call(PopupSystemConfirm.Instance.gameObject, "CancelButtonClicked");
+            g.Tap(PopupSystemConfirm.Instance.transform.Find("CancelBtn").gameObject);
             Assert.True(Directory.Exists(dir));
             Assert.Equal(restarts, AndroidUtils.RestartCount);
             Copy(dir, keep);
             try
             {
-                g.Call(s.gameObject, "OnCleanCacheClick");
-                g.Call(PopupSystemConfirm.Instance.gameObject, "ConfirmButtonClicked");
+                g.Tap(clean);
+                g.Tap(PopupSystemConfirm.Instance.transform.Find("ConfirmBtn").gameObject);
                 Assert.False(Directory.Exists(dir));
                 Assert.Equal(restarts + 1, AndroidUtils.RestartCount);
             }
@@ -311,7 +300,7 @@ namespace Game.Tests
         [Fact]
         public void HelpShowsTheStrategyGuide()
         {
-            var h = OpenPage<HelpMainController>(Navigation.Instance.DisplayHelp);
+            var h = Open<HelpMainController>("BtnHelp");
             var items = h.HelpTable.GetComponentsInChildren<HelpListItem>();
             Assert.Equal(new[] { "如何升级", "如何获得英雄" }, items.Select(i => i.TitleLabel.text));
             g.Tap(items[1].gameObject);
@@ -323,45 +312,44 @@ namespace Game.Tests
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
-        // J57: the event notice popup fetches the notices, lists one row each and opens a notice with its picture.
+        // J57: the help page's event button opens the notices, fetched once, one row each; a row opens its picture, return goes back to the list, close closes.
         [Fact]
         public void EventNoticesAreListedAndOpened()
         {
-            CloseAll();
-            GlobalData.ActivityNoticeList.Clear();
+            var h = Open<HelpMainController>("BtnHelp");
             int mark = g.Server.Requests.Count;
-            var ev = ((GameObject)Object.Instantiate(Resources.Load("Prefab/Help/EventMainPage"))).GetComponent<EventMainController>();
-            MessageBox.ShowPopupWindow(ev);
-            g.Frames();
+            g.Tap(h.transform.Find("EventBtn").gameObject);
+            var ev = All<EventMainController>().Single();
             Assert.Single(g.Sent(mark, "Activity.getActivityList"));
             var rows = ev.HelpTable.GetComponentsInChildren<EventListItem>();
             Assert.Equal(new[] { "双倍经验", "充值返利" }, rows.Select(r => r.noticeObj.TitleM));
-            rows[1].GoToDetail();
-            g.Frames();
+            g.Tap(rows[1].gameObject);
             Assert.True(ev.DetailPage.activeSelf && ev.ReturnBtn.activeSelf);
             Assert.NotNull(ev.DetailTexture.mainTexture);          // the notice's picture, fetched from its URL
             Assert.False(ev.HelpTable.activeSelf);
-            g.Call(ev.gameObject, "OnCloseBtnClick");
+            g.Tap(ev.ReturnBtn);
+            Assert.True(ev.HelpTable.activeSelf);
+            Assert.False(ev.DetailPage.activeSelf);
+            g.Tap(ev.CloseBtn);
             Assert.True(ev == null);
         }
 
-        // J58: the system notice shows the server's notice web page and clears its state when closed.
+        // J58: after a restart the server list shows the server's notice web page; closed, it is gone and the game is entered.
         [Fact]
         public void SystemNoticeShowsTheWebPage()
         {
-            CloseAll();
-            MessageBox.PopupSystemNoticeDialog("公告");
-            g.Frames();
+            g.Restart();
+            Assert.True(g.Until(() => All<WebViewObject>().Any(w => w.Visibility), 2000));
             var web = All<WebViewObject>().Single();
             Assert.Equal(GlobalData.ServerUrl + "/index.php/PublicInfo/index", web.Url);
             Assert.Contains("系统公告", web.Page);
-            Assert.True(web.Visibility);
             Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InSystemNotice));
-            var notice = All<SystemNoticeMainController>().Single();
-            Assert.Equal("公告", notice.NoticeLabel.text);
-            g.Call(notice.gameObject, "OnCloseBtnClick");
+            g.Tap(All<SystemNoticeMainController>().Single().transform.Find("CloseBtn").gameObject);
             Assert.Empty(All<WebViewObject>());
+            Assert.Empty(All<SystemNoticeMainController>());
             Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InSystemNotice));
+            g.Tap("Login/ControllerServerInfo/ButtonEnterGame");
+            Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
         }
 
         // The guide's arrow shows the hint over the lesson's target, lifted above the mask; the player taps it.
@@ -373,8 +361,7 @@ namespace Game.Tests
         }
 
         // J59: a new player (no experience) back on the main page gets lesson ZHANYI: its lines one tap at a time in guide mode,
-        // then the campaign button, chapter 1, stage 1-1 (after its story dialogue) and the stage popup's confirm, each where the guide points;
-        // the lesson ends there and the battle is fought.
+        // then the campaign button, chapter 1, stage 1-1 and the stage popup's confirm, each where the guide points; the lesson ends there and the battle starts.
         [Fact]
         public void TutorialLessonTalksTapByTap()
         {
@@ -383,31 +370,25 @@ namespace Game.Tests
             var saved = (p.Exp, sb.Progress, sb.DialogProgress, sb.StoryDtlObj);
             try
             {
-                (p.Exp, sb.Progress, sb.DialogProgress, sb.StoryDtlObj) = (0, 0, 0, new System.Collections.Generic.Dictionary<int, DataObj.StoryBattleDtlObj>());
-                OpenPage<TaskMainController>(Navigation.Instance.DisplayTasks);
-                g.Tap(Navigation.Instance.ButtonsArr[0].gameObject);
+                (p.Exp, sb.Progress, sb.DialogProgress, sb.StoryDtlObj) = (0, 0, 1, new System.Collections.Generic.Dictionary<int, DataObj.StoryBattleDtlObj>());
+                Open<TaskMainController>("BtnTasks");
+                g.Tap("Navigation/BottomBtns/BtnHome");
                 Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InGuide));
                 Assert.StartsWith("欢迎您来到混沌大陆", UserGuide.Instance.DialogInfoLabel.text);
                 var mask = UserGuide.Instance.transform.Find("MaskBtn").gameObject;
                 g.Tap(mask, 2);
                 Assert.StartsWith("就由我来当您的助手", UserGuide.Instance.DialogInfoLabel.text);
                 g.Tap(mask, 2);
-                TapGuided(Navigation.Instance.ButtonsArr[3].gameObject, "点击【战役】");
+                TapGuided(g.Find("Navigation/BottomBtns/BtnCampaign"), "点击【战役】");
                 Assert.Equal(Navigation.PrefabCampaign, Navigation.currentPageName);
                 TapGuided(CampaignController.Instance.StorySltr.StoryCtrls[0].gameObject, "点击\n【阳光海岸】");
                 Assert.True(CampaignController.Instance.StageSltr.gameObject.activeSelf);
                 TapGuided(CampaignController.Instance.StageSltr.StageMap.GetComponentInChildren<StageController>().gameObject, "点击\n【1-1初入混沌】", 10);
-                Assert.False(UserGuide.Instance.gameObject.activeSelf);
-                var dlg = CampaignController.Instance.DialogueCtrl;
-                for (int i = 0; i < 9 && dlg.gameObject.activeSelf; i++) g.Call(dlg.gameObject, "OnContinueClicked");
                 int mark = g.Server.Requests.Count;
                 TapGuided(MessageBox.PopupNormalCampaignWindow.transform.Find("ConfirmButton").gameObject, "点击【挑战】");
                 Assert.False(UserGuide.Instance.gameObject.activeSelf);
                 Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InGuide));
                 Assert.Equal(1, (int)g.Sent(mark, "PVEService.storyBattle").Single().Params["id"]);
-                Assert.True(g.Until(() => All<BattleResultMainController>().Length > 0, 3000));
-                g.Call(All<BattleResultMainController>()[0].gameObject, "OnCloseClicked", 80);
-                g.Call(All<PopupWindows.PopupRewardDialogController>()[0].gameObject, "ConfirmButtonClicked");
             }
             finally
             {

@@ -104,5 +104,14 @@ namespace UI.Help
         {
             Navigation.Instance.DisplayMainPage();
         }
+
+        // 活动公告弹窗
+        void OnEventBtnClick()
+        {
+            GlobalUtils.LoadGameObject("Prefab/Help/EventMainPage", o =>
+            {
+                MessageBox.ShowPopupWindow((Instantiate(o) as GameObject).GetComponent<EventMainController>());
+            }, true);
+        }
     }
 }
