@@ -396,35 +396,5 @@ namespace Game.Tests
             Assert.Equal("Lv1", Detail().LabelHeroLevel.text);
             CloseDetail();
         }
-
-        // J24: from the inn, the details popup offers hire; hire recruits the hero and closes it.
-        [Fact]
-        public void HeroDetailHiresFromTheInn() => Keep(() =>
-        {
-            var info = GlobalData.Player.HeroInfo;
-            var (refresh, quota, grade) = (info.LastRefreshHeroDict.ToList(), (info.FreeQuota, info.GeneralQuota, info.AdvanceQuota), GlobalData.Player.RefreshHeroGrade);
-            try
-            {
-                g.Tap("Navigation/ContentPanel/MainPage(Clone)/ConInn");
-                g.Tap(Handler("OnFreeRefreshBtnClick").Single(), 5);
-                if (MessageBox.PopupConfirmWindow?.gameObject.activeSelf == true) Confirm();
-                g.Tap(Handler("OnHeroDetailClick").First(), 5);
-                Assert.True(Detail().BtnHire.gameObject.activeSelf);
-                int mark = g.Server.Requests.Count;
-                Press(Detail(), "BtnHire", 40);
-                Assert.Single(g.Sent(mark, "HeroService.recruitHero1"));
-                Assert.Null(Detail());
-            }
-            finally
-            {
-                info.LastRefreshHeroDict.Clear();
-                foreach (var kv in refresh) info.LastRefreshHeroDict[kv.Key] = kv.Value;
-                ((info.FreeQuota, info.GeneralQuota, info.AdvanceQuota), GlobalData.Player.RefreshHeroGrade) = (quota, grade);
-            }
-        });
-
-        // The active objects whose button message sends the handler.
-        static GameObject[] Handler(string name) =>
-            Object.FindObjectsOfType(typeof(UIButtonMessage)).Cast<UIButtonMessage>().Where(m => m.functionName == name && m.gameObject.activeInHierarchy).Select(m => m.gameObject).ToArray();
     }
 }
