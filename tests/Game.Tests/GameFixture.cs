@@ -79,7 +79,7 @@ namespace Game.Tests
         {
             Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UI.SystemNotice.SystemNoticeMainController)).Length > 0, 60);
             foreach (UI.SystemNotice.SystemNoticeMainController n in UnityEngine.Object.FindObjectsOfType(typeof(UI.SystemNotice.SystemNoticeMainController)))
-                Call(n.gameObject, "OnCloseBtnClick", 4);
+                Tap(n.transform.Find("CloseBtn").gameObject, 4);
         }
 
         public void Frames(int n = 40) => Host.RunFrames(n);
@@ -89,13 +89,6 @@ namespace Game.Tests
 
         /// <summary>A tap on the object at the path (as Play's click takes it), then frames.</summary>
         public void Tap(string path, int frames = 40) => Tap(Find(path) ?? throw new ArgumentException("no object at " + path), frames);
-
-        /// <summary>Calls a handler by name, as the prefab's UIButtonMessage would, then frames.</summary>
-        public void Call(GameObject go, string method, int frames = 40)
-        {
-            go.SendMessage(method, go, SendMessageOptions.DontRequireReceiver);
-            Frames(frames);
-        }
 
         /// <summary>An object by its path from a root, e.g. "Navigation/ContentPanel".</summary>
         public GameObject Find(string path) => Host.Find(path);

@@ -23,15 +23,15 @@ namespace Game.Tests
             string Cards(int n, int hero) => string.Join(",", Enumerable.Repeat($"{{\"heroId\": {hero}, \"level\": 1, \"hp\": 100}}", n));
             g.Tap("Navigation/BottomBtns/BtnActivity");
             Assert.True(g.Until(() => UI.Activity.ActivityMainController.Instance != null));
-            g.Call(UI.Activity.ActivityMainController.Instance.gameObject, "OnTowerBtnClick");
+            g.Tap(UI.Activity.ActivityMainController.Instance.transform.Find("ActivityList/TowerBtn").gameObject);
             g.Server.SetReply("PVEService.towerBattle", $"{{\"result\": {(win ? "true" : "false")}, \"battleData\": {{\"battler2Name\": \"敌\", " +
                 $"\"battler1\": [{Cards(players, 124)}], \"battler2\": [{Cards(enemies, 900)}]}}, \"battleLog\": {log}}}");
-            try { g.Call(One<UI.Activity.EndlessTowerMainController>().gameObject, "OnAtkBtnClick", 10); }
+            try { g.Tap(One<UI.Activity.EndlessTowerMainController>().transform.Find("AtkButton").gameObject, 10); }
             finally { g.Server.SetReply("PVEService.towerBattle", null); }
             Assert.True(g.Until(() => { eachFrame?.Invoke(); return One<BattleResultMainController>() != null; }, 3000));
             var ui = BattleController.Instance.BtlUi;
             var hp = (ui.ThPlayer.CurrHp, ui.ThEnemy.CurrHp);
-            g.Call(One<BattleResultMainController>().gameObject, "OnCloseClicked", 80);
+            g.Tap(One<BattleResultMainController>().transform.Find("Grid/CloseBtn").gameObject, 80);
             return hp;
         }
 
@@ -81,7 +81,7 @@ namespace Game.Tests
             g.Tap(OpenChapter(1).StageMap.GetComponentsInChildren<StageController>()[1].gameObject, 10);
             var boss = One<PopupBossStageInfo>();
             Assert.Equal("x1", boss.RewardGrid.GetComponentInChildren<PopupWindows.RewardItemCell>().QuantityLabel.text);
-            g.Call(boss.gameObject, "CloseButtonClicked");
+            g.Tap(boss.transform.Find("CloseBtn").gameObject);
         }
 
         // c4: the loader's one-argument progress messages show on its loading label.

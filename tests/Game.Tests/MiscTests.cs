@@ -30,23 +30,6 @@ namespace Game.Tests
             g.Frames(frames);
         }
 
-        void CloseAll()
-        {
-            foreach (var p in All<PopupWindow>()) p.Close(MessageBox.ButtonType.Cancel);
-            g.Frames();
-        }
-
-        /// <summary>Opens a page afresh through its Navigation opener (from the main page).</summary>
-        T OpenPage<T>(System.Action open) where T : Component
-        {
-            CloseAll();
-            Navigation.Instance.DisplayMainPage();
-            g.Frames(5);
-            open();
-            g.Frames();
-            return All<T>().Single();
-        }
-
         /// <summary>From the main page, a tap on the opener at the path (a bottom bar button, else on the main page); the page it opens.</summary>
         T Open<T>(string opener) where T : Component
         {
@@ -429,7 +412,8 @@ namespace Game.Tests
         [Fact]
         public void BackKeyReturnsOrAsksToQuit()
         {
-            OpenPage<HelpMainController>(Navigation.Instance.DisplayHelp);
+            g.Tap("Navigation/BottomBtns/BtnHelp");
+            Assert.Equal(Navigation.PrefabHelp, Navigation.currentPageName);
             MessageBox.PopupSystemNoticeDialog("公告");
             g.Frames();
             Back();
@@ -437,12 +421,12 @@ namespace Game.Tests
             Assert.Contains("确定要退出游戏吗?", g.Texts(PopupSystemConfirm.Instance.gameObject));
             Back();
             Assert.Null(PopupSystemConfirm.Instance);
-            g.Call(All<SystemNoticeMainController>().Single().gameObject, "OnCloseBtnClick");
+            g.Tap(All<SystemNoticeMainController>().Single().transform.Find("CloseBtn").gameObject);
             Back();
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
             Back();
             Assert.Contains("确定要退出游戏吗?", g.Texts(PopupSystemConfirm.Instance.gameObject));
-            g.Call(PopupSystemConfirm.Instance.gameObject, "CancelButtonClicked");
+            g.Tap(PopupSystemConfirm.Instance.transform.Find("CancelBtn").gameObject);
             Assert.Null(PopupSystemConfirm.Instance);
             Assert.False(Host.QuitCalled);
         }

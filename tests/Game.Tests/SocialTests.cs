@@ -58,10 +58,9 @@ namespace Game.Tests
         {
             var list = ReplyFile("PVPService.getClimbList");
             g.Server.SetReply("PVPService.getClimbList", dr == null ? list : System.Text.RegularExpressions.Regex.Replace(list, "\"dr\": {.*}", "\"dr\": {" + dr + "}"));
+            g.Home();
             g.Tap("Navigation/BottomBtns/BtnActivity");
-            // TODO tap ArenaBtn: g.Tap(Content + "ActivityMainPage(Clone)/ArenaBtn") once the hub's ArenaBtn (another branch) is merged
-            ActivityMainController.Instance.SendMessage("OnArenaBtnClick");
-            g.Frames();
+            g.Tap(Content + "ActivityMainPage(Clone)/ActivityList/ArenaBtn");
             return Page<ArenaMainController>();
         }
 
