@@ -123,6 +123,7 @@ public class SettingsContoller : MonoBehaviour
 	
 	void OnCleanCacheClick() {
 		GLUtils.PopupWindowSystemConfirm((button) => {
+			PopupSystemConfirm.Dispose();
 			if (button == MessageBox.ButtonType.Confirm) {
 				// The cache is cleared before the restart; the game restarts only after the player
 				// confirms.

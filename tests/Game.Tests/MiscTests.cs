@@ -58,6 +58,7 @@ namespace Game.Tests
             Assert.Contains("x100", Popups());
             Press();
             Assert.Null(Row("升级酒馆"));
+            Assert.False(TaskMainController.Instance.GrowupTaskBtnPropNumLabel.gameObject.activeInHierarchy);
             var next = Row("扩建大本营");
             Assert.Equal("扩建大本营(1/5)", next.TaskTitleLabel.text);
             Assert.True(next.IconNew.gameObject.activeSelf);
@@ -246,7 +247,7 @@ namespace Game.Tests
             Assert.Equal(restarts + 1, AndroidUtils.RestartCount);
         }
 
-        // J55: clearing the cache asks first; confirmed, the cache folders go and the app restarts.
+        // J55: clearing the cache asks first (a cancel closes the prompt); confirmed, the cache folders go and the app restarts.
         [Fact]
         public void ClearCacheAsksThenClearsAndRestarts()
         {
@@ -256,6 +257,7 @@ namespace Game.Tests
             g.Tap(clean);
             Assert.Contains("缓存清除成功后将重启游戏", g.Texts(PopupSystemConfirm.Instance.gameObject));
             g.Tap(PopupSystemConfirm.Instance.transform.Find("CancelBtn").gameObject);
+            Assert.Null(PopupSystemConfirm.Instance);
             Assert.True(Directory.Exists(dir));
             Assert.Equal(restarts, AndroidUtils.RestartCount);
             Copy(dir, keep);

@@ -113,7 +113,7 @@ namespace Game.Tests
             Assert.Equal(9, GlobalData.Player.UnionId);
             Assert.Equal(9, (int)g.Sent(mark, "Union.getUnion").Single().Params["unionId"]);
             Assert.Equal("Lv2 新会", Label(Info + "ItemSummary/LabelUnionName"));
-            Assert.Equal("1500/3000", Label(Info + "ItemSummary/LabelExpInfo"));
+            Assert.Equal("1500/3000", Label(Info + "ItemSummary/SliderExp/LabelExpInfo"));
         }
 
         // J44: creation is refused below level 18, and for a name over 16 characters or with a bad word.
@@ -291,7 +291,7 @@ namespace Game.Tests
         {
             Join("BtnWelfare");
             const string shop = Welfare + "UnionWelfareList/ItemUnionShop/";
-            Assert.Equal(("Lv2 公会商店", "600/2000"), (Label(shop + "LabelUnionShopName"), Label(shop + "LabelExpInfo")));
+            Assert.Equal(("Lv2 公会商店", "600/2000"), (Label(shop + "LabelUnionShopName"), Label(shop + "SliderExp/LabelExpInfo")));
             Assert.Equal("Lv1 公会科技", Label(Welfare + "UnionWelfareList/ItemUnionTech/LabelName"));
             Assert.Equal("Lv1 公会宝石合成", Label(Welfare + "UnionWelfareList/ItemUnionRune/LabelUnionRuneName"));
             int mark = g.Server.Requests.Count;
@@ -300,6 +300,7 @@ namespace Game.Tests
             var sent = g.Sent(mark, "Union.upgrade").Single().Params;
             Assert.Equal(("store", 9, 0, 10), ((string)sent["type"], (int)sent["unionId"], (int)sent["gold"], (int)sent["coin"]));
             Assert.Equal(("Lv3 公会商店", "已满级"), (Label(shop + "LabelUnionShopName"), Label(shop + "LabelDesc")));
+            Assert.False(g.Find(shop + "SliderExp/LabelExpInfo").activeInHierarchy);
         }
 
         // J47: the welfare tab fetches the union as it shows, and its own rows (no blank copies) show what came.
