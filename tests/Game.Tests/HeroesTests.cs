@@ -85,12 +85,14 @@ namespace Game.Tests
             Assert.Equal(new[] { "h2", "h1" }, All<HeroImgInfoComp>(page.TopArrayPanel.gameObject).Select(c => c.HeroKey).Where(k => k != null));
         });
 
-        // J18 rules: the quota (level 30: 3 heroes) disables the other rows; removing a hero frees a place;
-        // the effect needs its heroes; an empty lineup is not sent.
+        // J18 rules (opened by the top panel's 布阵 button): the quota (level 30: 3 heroes) disables the other
+        // rows; removing a hero frees a place; the effect needs its heroes; an empty lineup is not sent.
         [Fact]
         public void LineupKeepsToTheQuotaAndRefusesAnEmptyLineup() => Keep(() =>
         {
-            var list = OpenLineupList(Open());
+            var page = Open();
+            Press(page.TopArrayPanel, "BtnToModifyArray");
+            var list = page.ArrayHeroListPage.GetComponent<ArrayHeroListPage>();
             g.Tap(Row(list, "h2").gameObject, 1);
             g.Tap(Row(list, "h3").gameObject, 1);
             Assert.Equal(new[] { "h1", "h2", "h3" }, list.ArrayPanel.CurrHeroKeys);
