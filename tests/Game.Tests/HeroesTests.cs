@@ -130,6 +130,7 @@ namespace Game.Tests
             Assert.Contains("装备成功", Msg());
             Assert.Equal("he2", (string)g.Sent(mark, "HeroService.attachEquip").Single().Params["equipKey"]);
             Assert.Equal(new[] { "he2" }, hero.EquipDict.Keys);
+            Assert.Equal(1102, hero.EquipDict["he2"].EquipId);       // the gear the request named, as the backpack held it
             Assert.False(GlobalData.Player.BackpackEquip.ContainsKey("he2"));
             var worn = All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo != null && e.IsCurrentEquip);
             Press(worn, "BtnDecompose");
