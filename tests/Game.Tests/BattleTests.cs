@@ -400,7 +400,7 @@ namespace Game.Tests
             GlobalData.Player.DungeonObjList.Single().clickable = true;
         }
 
-        // J34: the activity hub lists its entries; each opens its page in place of the list, back returns to the list.
+        // J34: the activity hub lists its entries; each opens its page in place of the list, back returns to the list; its back-to-main button goes home.
         [Fact]
         public void ActivityHubOpensEachEntry()
         {
@@ -419,6 +419,8 @@ namespace Game.Tests
                 Assert.True(hub.ActivityList.activeSelf);
                 Assert.DoesNotContain(hub.ActivityDetail.GetComponentsInChildren<MonoBehaviour>(true), c => page.IsInstanceOfType(c));
             }
+            Tap(hub, "BackToMainButton");
+            Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
     }
 }

@@ -70,13 +70,14 @@ namespace Game.Tests
             return CampaignController.Instance.StageSltr;
         }
 
-        // c13: a stage not reached yet keeps its closed look; c3: the boss stage's reward items count one each.
+        // c13: a stage not reached yet keeps its closed look, without stars; c3: the boss stage's reward items count one each.
         [Fact]
         public void ALockedStageStaysClosedAndBossRewardsCountOne()
         {
             var stages = OpenChapter(0).StageMap.GetComponentsInChildren<StageController>();
             Assert.Equal((true, "stage_open_0"), (stages[0].Unlock.activeSelf, stages[0].Bg.spriteName));
             Assert.DoesNotContain("stage_open", stages[1].Bg.spriteName ?? "");
+            Assert.DoesNotContain(stages[1].Stars.Select(s => s.gameObject).Append(stages[1].Unlock), o => o.activeSelf);
 
             g.Tap(OpenChapter(1).StageMap.GetComponentsInChildren<StageController>()[1].gameObject, 10);
             var boss = One<PopupBossStageInfo>();
