@@ -87,7 +87,8 @@ namespace Game.Tests
         }
 
         // J30, J31: chapter 1, stage 1: the story dialogue is saved and tapped through, the fight is sent, the battle log
-        // plays (cards, hits, hp tweens) to the result screen; closing it returns to the map with the rewards and the progress.
+        // plays (cards, hits, hp tweens) to the result screen; closing it returns to the map with the rewards and the progress;
+        // the corner button goes back to the chapters.
         [Fact]
         public void StoryStageFightsAndShowsTheResult()
         {
@@ -115,6 +116,10 @@ namespace Game.Tests
             Assert.True(Navigation.Instance.gameObject.activeInHierarchy);
             Assert.Equal(3, Stage(map, 0).Stars.Count(s => s.gameObject.activeSelf));
             Assert.Equal(DataObj.Stage.StageStatus.InProgressing, Stage(map, 1).CorrStage.Status);
+
+            g.Tap("Navigation/ContentPanel/Campaign(Clone)/Campaign/CornerButton");
+            Assert.True(CampaignController.Instance.StorySltr.gameObject.activeSelf && !map.gameObject.activeSelf);
+            Assert.Equal("当前", CampaignController.Instance.CornerLabel.text);
         }
 
         // J31: the battle starts at double speed; the accelerator toggles it to normal and back; the result screen's replay plays the log again,
