@@ -46,6 +46,18 @@ namespace Game.Tests
             Assert.False(vip.activeSelf);
         }
 
+        // J7: the event-dungeon icon shows only while an event dungeon can be entered.
+        [Fact]
+        public void TheEventIconHidesWithNoDungeonOpen()
+        {
+            const string icon = "Navigation/ContentPanel/MainPage(Clone)/SpecialDungeonIcon/EnterBtn";
+            var dungeon = GlobalData.Player.DungeonObjList.Single();
+            dungeon.clickable = false;
+            try { HomeWith("{}"); Assert.False(g.Find(icon).activeSelf); }
+            finally { dungeon.clickable = true; HomeWith("{}"); }
+            Assert.True(g.Find(icon).activeSelf);
+        }
+
         // J7: below the cap, energy comes back one point per cooldown, and the top bar shows it.
         [Fact]
         public void EnergyRefillsOverTime()

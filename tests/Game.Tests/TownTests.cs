@@ -247,6 +247,8 @@ namespace Game.Tests
             Assert.Equal("8小时内, 您处于免战状态", Msg);
             Assert.Equal("免战", page.GetComponentInChildren<TownHallStatus>().LabelProtection.text);
 
+            var slots = page.ArrayPanel.gameObject.GetComponentsInChildren<HeroImgInfoComp>().Where(c => c.gameObject.activeSelf).ToList();
+            Assert.Equal("Normal,Empty,Empty,Lock,Lock", string.Join(",", slots.Select(c => c.CurrType)));  // the hero, the quota, the locked slots
             g.Tap(page.ArrayPanel.gameObject);
             Assert.Equal(Navigation.PrefabHeroArray, Navigation.currentPageName);
         }
