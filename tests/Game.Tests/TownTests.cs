@@ -173,19 +173,20 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "HeroService.exchangeHero"));
         }
 
-        // J8: the town hall's upgrade arrow on the town upgrades it and plays the upgrade effect.
+        // J8: the town hall's upgrade arrow on the town plays the upgrade effect and upgrades it.
         [Fact]
         public void TownUpgradesABuilding()
         {
             var hall = GlobalData.Player.BuildingInfo.TownHall;
             var castle = Redrawn().ConCastle;
             int mark = g.Server.Requests.Count;
-            g.Tap(Town + "ConCastle/BtnUpgrade");
+            g.Tap(Town + "ConCastle/BtnUpgrade", 0);
+            Assert.True(g.Until(() => g.Find("Navigation/Stretch/UpgradeConstruction(Clone)") != null, 40));
+            Assert.True(g.Until(() => g.Find("Navigation/Stretch/UpgradeConstruction(Clone)") == null, 40));   // the effect plays once and goes
             var sent = g.Sent(mark, "BuildingService.upgrade").Single().Params;
             Assert.Equal(("townhall", 1), ((string)sent["type"], (int)sent["level"]));
             Assert.Equal(2, hall.Level);
             Assert.Equal("LV2 大本营", castle.LabelInfo.text);
-            Assert.NotNull(g.Find("Navigation/Stretch/UpgradeConstruction(Clone)"));
         }
 
         // J8: at level 10 the town hall's upgrade asks to expand the territory first; the expansion battle is won.
