@@ -13,10 +13,10 @@ public class UICamera : MonoBehaviour
         if (_first == null) _first = this;
     }
 
-    // Press, release, click, each sent to every component of go (inactive objects cannot be touched).
+    // Press, release, click, each sent to every component of go (inactive objects, and those whose collider is off, cannot be touched).
     public static void Click(GameObject go)
     {
-        if (go == null || !go.activeInHierarchy) return;
+        if (go == null || !go.activeInHierarchy || go.GetExisting(typeof(Collider)) is Collider c && !c.enabled) return;
         currentCamera = _first != null ? _first.GetComponent<Camera>() : null;
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         if (go != null && go.activeInHierarchy) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

@@ -240,6 +240,7 @@ namespace Game.Tests
         // The activity hub from the bottom bar; then one of its entries by its button.
         T OpenActivity<T>(string entry) where T : Component
         {
+            g.Tap("Navigation/BottomBtns/BtnHome");
             g.Tap("Navigation/BottomBtns/BtnActivity");
             Assert.True(g.Until(() => UI.Activity.ActivityMainController.Instance != null));
             if (entry != null) g.Tap("Navigation/ContentPanel/ActivityMainPage(Clone)/ActivityList/" + entry);
@@ -295,7 +296,9 @@ namespace Game.Tests
             Assert.Single(g.Sent(mark, "PVEService.resetTower"));
             Assert.Contains("重置成功", Msg);
             Assert.Equal("50", tower.PayForResetLabel.text);
+            Assert.False(tower.ResetButton.isEnabled);                  // nothing to reset on the first floor
 
+            tower = OpenTower(1, 1);
             Tap(tower, "ResetButton", 10);
             Assert.Equal("确认花费50钻石进行重置?", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Tap(MessageBox.PopupConfirmWindow, "ConfirmBtn", 10);
@@ -303,6 +306,7 @@ namespace Game.Tests
 
             int coin = GlobalData.Player.Coin;
             GlobalData.Player.Coin = 10;
+            tower = OpenTower(1, 2);
             Tap(tower, "ResetButton", 10);
             GlobalData.Player.Coin = coin;
             Assert.Contains("您的钻石不足", Msg);

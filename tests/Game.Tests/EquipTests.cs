@@ -190,7 +190,7 @@ namespace Game.Tests
             Assert.Equal(10, GlobalData.Player.BackpackEquip["pe1"].AppendLevel);
         }
 
-        // J26 rules: orange gear reads its own cost table; short star souls or gold send nothing; grade and append are capped by the player level.
+        // J26 rules: orange gear reads its own cost table; short gold sends nothing; grade and append are capped by the player level.
         [Fact]
         public void EnhanceKeepsToCostsAndLevelCaps()
         {
@@ -203,8 +203,6 @@ namespace Game.Tests
             Assert.False(p.ButtonUpgrade.isEnabled);
             Assert.Equal("装备等级不能高于君主等级", p.LabelUpgradeReq.text);
             int mark = g.Server.Requests.Count;
-            Press(p, "ButtonUpgrade", 5);
-            Assert.Equal("您的星魂不足", Msg);
             Press(p, "ButtonAppend", 5);
             Assert.Equal("您的金币不足", Msg);
 

@@ -134,7 +134,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "PlayerService.getFirstChargeGift"));
         }
 
-        // J51: invite page: the invite code and count; a gift whose condition is unmet is refused without a request.
+        // J51: invite page: the invite code and count; a gift whose condition is unmet can't be claimed.
         [Fact]
         public void InviteGiftsNeedEnoughInvitees()
         {
@@ -144,9 +144,7 @@ namespace Game.Tests
             Assert.Equal("abc123", share.GameId.text);
             Assert.Contains("1", share.LabelInvited.text);
             int mark = g.Server.Requests.Count;
-            g.Tap(Gift("邀请5位好友").FetchBtn.gameObject, 5);
-            Assert.Contains("不满足领取条件", Popups());
-            Assert.Empty(g.Sent(mark));
+            Assert.False(Gift("邀请5位好友").FetchBtn.isEnabled);
             g.Tap(Gift("邀请1位好友").FetchBtn.gameObject);
             Assert.Equal("i1", (string)g.Sent(mark, "GiftService.receiveInvitGift").Single().Params["giftId"]);
             Press();

@@ -407,10 +407,14 @@ namespace Game.Tests
             GlobalData.Player.UnionId = 9; GlobalData.Player.UnionGrade = 0;
             g.Tap(hall.TabBtns.switchBtns[1].gameObject);
             var items = hall.gameObject.GetComponentsInChildren<UnionTechItemController>();
+            Assert.False(items.Single(t => t.Tech.Id == "104").ButtonUpgrade.isEnabled);
+            GlobalData.Player.UnionGrade = 1000;
+            g.Tap(hall.TabBtns.switchBtns[0].gameObject);
+            g.Tap(hall.TabBtns.switchBtns[1].gameObject);
+            items = hall.gameObject.GetComponentsInChildren<UnionTechItemController>();
             int mark = g.Server.Requests.Count;
             Tap(items.Single(t => t.Tech.Id == "108"), "ButtonUpgrade", 10);
             Assert.Equal("需要公会等级: 3级", Msg);
-            Assert.False(items.Single(t => t.Tech.Id == "104").ButtonUpgrade.isEnabled);
             Assert.Empty(g.Sent(mark, "Union.researchTech"));
         }
 

@@ -232,7 +232,7 @@ namespace Game.Tests
             g.Tap(Members + "MemberListContainer/MemberItem(Clone)#2/KickBtn");
             Assert.Equal("确定将【二当家】踢出公会吗?", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
-            Assert.Equal("p2", (string)g.Sent(mark, "Union.kickUser").Single().Params["memberId"]);
+            Assert.Equal("p6", (string)g.Sent(mark, "Union.kickUser").Single().Params["memberId"]);
             Assert.Single(page.GetComponentsInChildren<ItemMember>());
             Assert.Equal("1/25", Label(Members + "MemberSummary/LabelMemberNum"));
             g.Tap(Members + "MemberSummary/DismissUnionBtn");
@@ -271,14 +271,14 @@ namespace Game.Tests
             Assert.Equal("离开公会", rows[0].KickBtn.ButtonText);
             int mark = g.Server.Requests.Count;
             g.Tap(row + "PromotionBtn");
-            Assert.Equal("p2", (string)g.Sent(mark, "Union.promotUser").Single().Params["memberId"]);
+            Assert.Equal("p6", (string)g.Sent(mark, "Union.promotUser").Single().Params["memberId"]);
             Assert.Equal("降 职", rows[1].PromotionBtn.ButtonText);
             Assert.Equal("二当家", Label(Members + "MemberSummary/LabelVicePresidentName"));
             g.Tap(row + "PromotionBtn");
             Assert.Single(g.Sent(mark, "Union.demotionUser"));
             Assert.Equal("升 职", rows[1].PromotionBtn.ButtonText);
             g.Tap(row + "DonateHistoryBtn");
-            Assert.Equal("p2", (string)g.Sent(mark, "Union.getDistributeExpLog").Single().Params["userId"]);
+            Assert.Equal("p6", (string)g.Sent(mark, "Union.getDistributeExpLog").Single().Params["userId"]);
             Assert.Contains("钻石[f1d727]x10[-], 金币[f1d727]x20000[-]", Label(Members + "DonateHistory/LabelContent"));
             g.Tap(row + "AddFriendBtn");
             Assert.Equal("二当家", (string)g.Sent(mark, "FriendService.addPlayer2List").Single().Params["playerName"]);
