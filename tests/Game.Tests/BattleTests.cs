@@ -240,10 +240,7 @@ namespace Game.Tests
         // The activity hub from the bottom bar; then one of its entries by its button.
         T OpenActivity<T>(string entry) where T : Component
         {
-            g.Tap("Navigation/BottomBtns/BtnHome");
-            g.Tap("Navigation/BottomBtns/BtnActivity");
-            Assert.True(g.Until(() => UI.Activity.ActivityMainController.Instance != null));
-            if (entry != null) g.Tap("Navigation/ContentPanel/ActivityMainPage(Clone)/ActivityList/" + entry);
+            g.OpenActivity(entry);
             return One<T>();
         }
 

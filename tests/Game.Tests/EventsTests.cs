@@ -32,9 +32,7 @@ namespace Game.Tests
         // The activity hub from the bottom bar, then the event's entry.
         T Open<T>(string entry) where T : Component
         {
-            g.Tap("Navigation/BottomBtns/BtnActivity");
-            g.Until(() => ActivityMainController.Instance != null);
-            g.Tap("Navigation/ContentPanel/ActivityMainPage(Clone)/ActivityList/" + entry);
+            g.OpenActivity(entry);
             return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Single();
         }
 

@@ -90,6 +90,14 @@ namespace Game.Tests
         /// <summary>A tap on the object at the path (as Play's click takes it), then frames.</summary>
         public void Tap(string path, int frames = 40) => Tap(Find(path) ?? throw new ArgumentException("no object at " + path), frames);
 
+        /// <summary>From the main page, the activity hub opened by the bottom bar, then its entry (e.g. "TowerBtn") if given.</summary>
+        public void OpenActivity(string entry)
+        {
+            Tap("Navigation/BottomBtns/BtnHome");
+            Tap("Navigation/BottomBtns/BtnActivity");
+            if (entry != null) Tap("Navigation/ContentPanel/ActivityMainPage(Clone)/ActivityList/" + entry);
+        }
+
         /// <summary>An object by its path from a root, e.g. "Navigation/ContentPanel".</summary>
         public GameObject Find(string path) => Host.Find(path);
 

@@ -21,9 +21,7 @@ namespace Game.Tests
         (int, int) Fight(int players, int enemies, string log, bool win, System.Action eachFrame = null)
         {
             string Cards(int n, int hero) => string.Join(",", Enumerable.Repeat($"{{\"heroId\": {hero}, \"level\": 1, \"hp\": 100}}", n));
-            g.Tap("Navigation/BottomBtns/BtnActivity");
-            Assert.True(g.Until(() => UI.Activity.ActivityMainController.Instance != null));
-            g.Tap(UI.Activity.ActivityMainController.Instance.transform.Find("ActivityList/TowerBtn").gameObject);
+            g.OpenActivity("TowerBtn");
             g.Server.SetReply("PVEService.towerBattle", $"{{\"result\": {(win ? "true" : "false")}, \"battleData\": {{\"battler2Name\": \"敌\", " +
                 $"\"battler1\": [{Cards(players, 124)}], \"battler2\": [{Cards(enemies, 900)}]}}, \"battleLog\": {log}}}");
             try { g.Tap(One<UI.Activity.EndlessTowerMainController>().transform.Find("AtkButton").gameObject, 10); }

@@ -58,9 +58,7 @@ namespace Game.Tests
         {
             var list = ReplyFile("PVPService.getClimbList");
             g.Server.SetReply("PVPService.getClimbList", dr == null ? list : System.Text.RegularExpressions.Regex.Replace(list, "\"dr\": {.*}", "\"dr\": {" + dr + "}"));
-            g.Home();
-            g.Tap("Navigation/BottomBtns/BtnActivity");
-            g.Tap(Content + "ActivityMainPage(Clone)/ActivityList/ArenaBtn");
+            g.OpenActivity("ArenaBtn");
             return Page<ArenaMainController>();
         }
 
