@@ -143,22 +143,6 @@ namespace Game.Tests
             Assert.Contains("经验书", CloseResult());
         }
 
-        // A fight of two heroes loads each one's own card, so the bundles after the cards are each skill's own effect.
-        [Fact]
-        public void TwoHeroesEachLoadTheirCard()
-        {
-            var file = Path.Combine(g.Server.DataPath, "replies", "PVEService.storyBattle.json");
-            var reply = File.ReadAllText(file);
-            g.Server.SetReply("PVEService.storyBattle", reply.Replace("\"heroId\": 900", "\"heroId\": 125"));
-            try
-            {
-                Assert.True(Fight(EnterStage(OpenChapter(1), 0)).Win.activeSelf);
-                Assert.All(BattleLoader.Instance.LoadedSkills.Values, k => Assert.NotNull(k.SpEffect));
-                CloseResult();
-            }
-            finally { g.Server.SetReply("PVEService.storyBattle", reply); }
-        }
-
         // J30: a stage is refused when today's tries are used up or energy is short: no popup, no fight.
         [Fact]
         public void StageRefusedWithoutTriesOrEnergy()

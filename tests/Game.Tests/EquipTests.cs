@@ -207,10 +207,10 @@ namespace Game.Tests
             Assert.Equal("您的金币不足", Msg);
 
             GlobalData.Player.BackpackEquip["pe1"].AppendLevel = 8;
-            p.UpdateUi();
+            p = Op<EquipEnhanceMainController>("pe1", "BtnEnhance");
             Assert.False(p.ButtonAppend.isEnabled);
             Press(p, "ButtonAppendAll", 5);
-            Assert.Empty(g.Sent(mark));
+            Assert.Empty(g.Sent(mark, "BackpackService.appendEquip"));
         }
 
         static EquipRefineAttrItemController Attr(EquipRefineMainController p, int i) => p.GoAttributes[i].GetComponent<EquipRefineAttrItemController>();

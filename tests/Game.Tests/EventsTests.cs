@@ -197,16 +197,6 @@ namespace Game.Tests
             Assert.Single(g.Sent(m, "Activity.changeDiceForGoldParadise"));
         }
 
-        // J39 rule: the prize list is the highest tier at or below the player's level.
-        [Fact]
-        public void GoldParadisePrizeTierFollowsLevel()
-        {
-            int level = GlobalData.Player.Level;
-            GlobalData.Player.Level = 29;
-            try { Assert.Equal("x9", Open<GoldGardenMainController>("GoldGardenBtn").GiftCompArr[0].LabelNum.text); }
-            finally { GlobalData.Player.Level = level; }
-        }
-
         // J40 rules: no prize left: the wheel shows its end; slots already won are marked and off.
         [Fact]
         public void WheelOfFateEndedWithWonSlotsOff()

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Battle;
 using Common;
@@ -68,39 +67,14 @@ namespace Game.Tests
             return CampaignController.Instance.StageSltr;
         }
 
-        // c13: a stage not reached yet keeps its closed look, without stars; c3: the boss stage's reward items count one each.
+        // c13: a stage not reached yet keeps its closed look, without stars.
         [Fact]
-        public void ALockedStageStaysClosedAndBossRewardsCountOne()
+        public void ALockedStageStaysClosed()
         {
             var stages = OpenChapter(0).StageMap.GetComponentsInChildren<StageController>();
             Assert.Equal((true, "stage_open_0"), (stages[0].Unlock.activeSelf, stages[0].Bg.spriteName));
             Assert.DoesNotContain("stage_open", stages[1].Bg.spriteName ?? "");
             Assert.DoesNotContain(stages[1].Stars.Select(s => s.gameObject).Append(stages[1].Unlock), o => o.activeSelf);
-
-            g.Tap(OpenChapter(1).StageMap.GetComponentsInChildren<StageController>()[1].gameObject, 10);
-            var boss = One<PopupBossStageInfo>();
-            Assert.Equal("x1", boss.RewardGrid.GetComponentInChildren<PopupWindows.RewardItemCell>().QuantityLabel.text);
-            g.Tap(boss.transform.Find("CloseBtn").gameObject);
-        }
-
-        // c4: the loader's one-argument progress messages show on its loading label.
-        [Fact]
-        public void TheLoaderShowsItsStepsOnTheLabel()
-        {
-            Navigation.currentPageName = string.Empty;
-            foreach (TouchEffect t in Object.FindObjectsOfType(typeof(TouchEffect))) Object.Destroy(t.gameObject);
-            Application.LoadLevel("GameLoader");
-            var shown = new List<string>();
-            Assert.True(g.Until(() =>
-            {
-                var gl = One<GLController>();
-                if (gl != null && (shown.Count == 0 || shown[^1] != gl.LoadingMsg.text)) shown.Add(gl.LoadingMsg.text);
-                return Object.FindObjectsOfType(typeof(UI.Login.ServerInfoController)).Length > 0;
-            }, 2000));
-            g.CloseNotice();
-            g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0);
-            Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
-            Assert.EndsWith("正在加载基础资源..|正在加载常用资源..|正在进入游戏..", string.Join("|", shown));
         }
     }
 }

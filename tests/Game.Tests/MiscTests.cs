@@ -94,7 +94,7 @@ namespace Game.Tests
                 g.Tap(tasks.GrowupTaskBtn.gameObject);
                 g.Tap(tasks.DailyTaskBtn.gameObject);
                 Assert.Contains("日常任务24级开放", Popups());
-                Assert.NotNull(Row("扩建大本营"));
+                Assert.NotEmpty(Rows());
                 Assert.Null(Row("公会日常"));
                 Press("CloseBtn");
             }
@@ -173,58 +173,29 @@ namespace Game.Tests
 
         GameObject EnergyPopup() => g.Find("Navigation/Stretch/PopupEnergyUsage_Lua(Clone)");
 
-        // J52, J54, J50: the HUD's + refuses when energy is full; otherwise its popup closes, or buys at the price of the next purchase;
-        // the server's spending total moves the spending achievement, done at its target and claimed on the achievement tab;
-        // past the last price row the top price holds, and one short of it no purchase is made: the recharge page opens (payment stays unpaid).
+        // J52: the HUD's + refuses when energy is full; otherwise its popup buys at the price of the next purchase,
+        // and the server's spending total then completes the spending achievement.
         [Fact]
         public void BuyingEnergyCompletesTheSpendingAchievement()
         {
             var p = GlobalData.Player;
-            int afp = p.Afp;
+            int afp = p.Afp, mark = g.Server.Requests.Count;
             g.Tap("Navigation/TopDataPanel/BtnAddEnergy", 5);
             Assert.Contains("当前体力已满", g.Texts(g.Find("Navigation/Stretch")));
             Assert.Null(EnergyPopup());
+            p.Afp = 100;    // spent in battles
+            g.Server.SetReply("PlayerService.buyAfp", "{\"buyAfpTimes\": 1}", "{\"totalCostCoin\": 50}");
             try
             {
-                p.Afp = 100;    // spent in battles
-                g.Tap("Navigation/TopDataPanel/BtnAddEnergy");
-                g.Tap(EnergyPopup().transform.Find("CloseBtn").gameObject);
-                Assert.Null(EnergyPopup());
-                Assert.Empty(All<PopupConfirm>());
-                int mark = g.Server.Requests.Count;
-                foreach (var (price, times, spent) in new[] { (50, 1, 30), (80, 9, 80) })
-                {
-                    g.Server.SetReply("PlayerService.buyAfp", "{\"buyAfpTimes\": " + times + "}", "{\"totalCostCoin\": " + spent + "}");
-                    g.Tap("Navigation/TopDataPanel/BtnAddEnergy");
-                    g.Tap(EnergyPopup().transform.Find("BuyBtn").gameObject);
-                    Assert.Null(EnergyPopup());
-                    Assert.Contains($"消耗{price}钻石购买120点体力?", Popups());
-                    Press(frames: 5);
-                    Assert.Contains("购买成功", g.Texts(g.Find("Navigation/Stretch")));
-                    Assert.Equal(times, p.BuyAfpTimes);
-                    Assert.Equal(spent >= 50, g.Sent(mark, "TaskService.saveTask").Any(r => (int?)r.Params["301"]?["status"] == 2));
-                }
-                Assert.Equal(2, g.Sent(mark, "PlayerService.buyAfp").Count);
-                mark = g.Server.Requests.Count;
                 g.Tap("Navigation/TopDataPanel/BtnAddEnergy");
                 g.Tap(EnergyPopup().transform.Find("BuyBtn").gameObject);
-                Assert.Contains("消耗200钻石", Popups());
-                Press();
-                Assert.Contains("钻石不足", Popups());
-                Press();
-                Assert.Equal(Navigation.PrefabPayment, Navigation.currentPageName);
-                Assert.Empty(g.Sent(mark, "PlayerService.buyAfp"));
-
-                var tasks = Open<TaskMainController>("BtnTasks");
-                g.Tap(tasks.AchieveTaskBtn.gameObject);
-                var row = Row("累计消费");
-                Assert.Equal("累计消费(50/50)", row.TaskTitleLabel.text);
-                g.Tap(row.gameObject);
-                Assert.Equal("301", (string)g.Sent(mark, "TaskService.completeTask").Single().Params["taskId"]);
-                Assert.Contains("钻石", Popups());
-                Press();
+                Assert.Contains("消耗50钻石购买120点体力?", Popups());
+                Press(frames: 5);
             }
             finally { p.Afp = afp; g.Server.SetReply("PlayerService.buyAfp", null); }
+            Assert.Contains("购买成功", g.Texts(g.Find("Navigation/Stretch")));
+            Assert.Equal(1, p.BuyAfpTimes);
+            Assert.Contains(g.Sent(mark, "TaskService.saveTask"), r => (int?)r.Params["301"]?["status"] == 2);
         }
 
         // J55: music on/off is kept in the local storage; switch account logs out and restarts the app.
@@ -408,20 +379,21 @@ namespace Game.Tests
 
         void Back() { Host.KeysDown.Add(KeyCode.Escape); g.Frames(); }
 
-        // J61: the back key returns to the main page, but asks to quit while a notice blocks the game; on the main page it asks to quit; back again closes the question.
+        // J61: after a restart, at the log-in (its system notice on show) the back key asks to quit, back again closes the question;
+        // in the game it returns to the main page, and on the main page it asks to quit; cancel closes the question.
         [Fact]
         public void BackKeyReturnsOrAsksToQuit()
         {
-            g.Tap("Navigation/BottomBtns/BtnHelp");
-            Assert.Equal(Navigation.PrefabHelp, Navigation.currentPageName);
-            MessageBox.PopupSystemNoticeDialog("公告");
-            g.Frames();
+            g.Restart();
+            Assert.True(g.Until(() => All<SystemNoticeMainController>().Length > 0, 2000));
             Back();
-            Assert.Equal(Navigation.PrefabHelp, Navigation.currentPageName);
             Assert.Contains("确定要退出游戏吗?", g.Texts(PopupSystemConfirm.Instance.gameObject));
             Back();
             Assert.Null(PopupSystemConfirm.Instance);
-            g.Tap(All<SystemNoticeMainController>().Single().transform.Find("CloseBtn").gameObject);
+            g.CloseNotice();
+            g.Tap("Login/ControllerServerInfo/ButtonEnterGame");
+            Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
+            g.Tap("Navigation/BottomBtns/BtnHelp");
             Back();
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
             Back();

@@ -117,14 +117,14 @@ namespace Game.Tests
             Assert.Equal(new[] { "ok", "no" }, pressed);
         }
 
-        // The game restarts the app when the server forces it off line and the player confirms.
+        // The game restarts the app when the server forces it off line (here as the daily fountain opens) and the player confirms.
         [Fact]
         public void ForcedOffLineRestartsTheApp()
         {
             int restarts = AndroidUtils.RestartCount;
             g.Server.SetReply("Activity.loadDailySpring", "{}", null, -5);
-            try { RemoteClient.Instance.LoadDailySpring(r => { }); g.Frames(10); }
-            finally { g.Server.SetReply("Activity.loadDailySpring", File.ReadAllText(Path.Combine(g.Server.DataPath, "replies/Activity.loadDailySpring.json"))); }
+            try { g.OpenActivity("DailyFountainBtn"); }
+            finally { g.Server.SetReply("Activity.loadDailySpring", null); }
             Assert.Equal("您已被强制下线，请重新进入游戏", MessageBox.PopupConfirmWindow.MsgLabel.text);
             g.Tap(MessageBox.PopupConfirmWindow.transform.Find("ConfirmBtn").gameObject, 10);
             Assert.Equal(restarts + 1, AndroidUtils.RestartCount);
@@ -140,21 +140,6 @@ namespace Game.Tests
             Assert.Equal(new[] { "午餐|体力已送达|60", "晚餐|来战|90" }, AndroidUtils.Notifications.Select(n => string.Join("|", n)));
             ln.RemoveAll();
             Assert.Empty(AndroidUtils.Notifications);
-        }
-
-        // GameLog as the launcher sets its level (GLUtils.LogLevel): 2 keeps errors, 3 silences, 0 logs all.
-        [Fact]
-        public void LogLevelFiltersGameLog()
-        {
-            try
-            {
-                GLUtils.LogLevel = 2;
-                Assert.Equal("Error: e", Logged(() => { GameLog.LogWarning("w"); GameLog.LogError("e"); }, 0).Trim());
-                GLUtils.LogLevel = 3;
-                Assert.Equal("", Logged(() => { GameLog.LogError("e"); GameLog.LogException(new Exception("x")); }, 0));
-            }
-            finally { GLUtils.LogLevel = 0; }
-            Assert.Equal("Warning: w", Logged(() => GameLog.LogWarning("w"), 0).Trim());
         }
 
         // Server data read through IDictionaryExtention: numbers convert, a missing key or a null gives

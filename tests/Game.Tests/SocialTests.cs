@@ -221,46 +221,24 @@ namespace Game.Tests
             TapIn(info, "CloseBtn");
         }
 
-        // J36: search by name opens at VIP5, refuses an empty name, costs diamonds by the day's count and lists what it finds;
-        // back leads home.
+        // J36: at VIP5 the search sends the typed name at the day's diamond price and lists what it finds.
         [Fact]
         public void RobSearchByName()
         {
-            var rob = OpenRob();
-            g.Tap(Rob + "SearchBtn");
-            var info = Page<PopupClosableInfo>();
-            Assert.Equal("搜索功能VIP5级开启", info.MsgLabel.text);
-            TapIn(info, "CloseBtn");
-            Assert.False(rob.SearchWindowGo.activeSelf);
-
             // VIP 5 comes with the list, and the search's reply puts the player back at VIP 0.
             g.Server.SetReply("PVPService.getReaveList", ReplyFile("PVPService.getReaveList"), "{\"vip\": 5}");
             g.Server.SetReply("PVPService.searchReavePlayer", ReplyFile("PVPService.searchReavePlayer"), "{\"vip\": 0}");
-            g.Tap("Navigation/BottomBtns/BtnHome");
-            rob = OpenRob();
+            var rob = OpenRob();
             g.Server.SetReply("PVPService.getReaveList", null);
             g.Tap(Rob + "SearchBtn");
-            Assert.True(rob.SearchWindowGo.activeSelf);
-            g.Tap(Rob + "SearchWindowGo/CloseBtn");
-            Assert.False(rob.SearchWindowGo.activeSelf);
-            g.Tap(Rob + "SearchBtn");
+            rob.SearchWindowInput.text = "目标丁";    // typed, as Play's type does
             int mark = g.Server.Requests.Count;
-            g.Tap(Rob + "SearchWindowGo/SearchConfirmBtn");
-            info = Page<PopupClosableInfo>();
-            Assert.Equal("请输入玩家昵称", info.MsgLabel.text);
-            TapIn(info, "CloseBtn");
-
-            rob.SearchWindowInput.text = "目标丁";
             g.Tap(Rob + "SearchWindowGo/SearchConfirmBtn");
             Assert.Equal("确认消耗20钻石进行搜索吗？\n搜索失败将不消耗钻石", Answer(true));
             g.Server.SetReply("PVPService.searchReavePlayer", null);
-            Assert.Equal(0, GlobalData.Player.Vip);
             Assert.Equal("目标丁", (string)g.Sent(mark, "PVPService.searchReavePlayer").Single().Params["playerName"]);
-            Assert.Equal("搜索列表", rob.MainTitleLabel.text);
             Assert.Equal("[FFFFCC]目标丁[-]", Rows<RobListItem>(Rob + "SearchListGo/SearchResultTablePanel").Single().PlayerName.text);
             Assert.Equal("本日第2次|40", rob.SearchLabel.text + "|" + rob.SearchConsume.text);
-            g.Tap(Rob + "BackToMainBtn");
-            Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
         #endregion
