@@ -10,6 +10,7 @@ namespace AndroidJava
         public static string Receiver = "_uc_";
         public static string Sid = "uc-test-sid";   // the plain test account's session
         public static bool LoggedIn;
+        public static int CancelLogins;             // so many log-ins to come answer cancelled, as when the player closes the UC window
 
         static void Answer(string type, int code, object data)
         {
@@ -22,7 +23,11 @@ namespace AndroidJava
         public static void setOrientation(int orientation) { }
         public static void setLoginUISwitch(int loginUi) { }
         public static void initSDK(bool debug, int cpId, int gameId, int serverId, string serverName, bool enablePayHistory, bool enableLogout) { Answer("InitSDK", 0, "init success"); }
-        public static void login(bool enableGameAccount, string title) { LoggedIn = true; Answer("Login", 0, "login success"); }
+        public static void login(bool enableGameAccount, string title)
+        {
+            if (CancelLogins > 0) { CancelLogins--; Answer("Login", -1, "login cancelled"); return; }
+            LoggedIn = true; Answer("Login", 0, "login success");
+        }
         public static string getSid() { return LoggedIn ? Sid : ""; }
         public static void logout() { LoggedIn = false; Answer("Logout", 0, "logout success"); }
         public static void createFloatButton() { }

@@ -2,7 +2,7 @@
 using UnityEngine;
 using AnimationOrTween;
 
-// Input comes from the host: Click(go) touches go as a finger would.
+// Input comes from the host: Click(go) touches go as a finger would, Drag(go, delta) drags it.
 public class UICamera : MonoBehaviour
 {
     public static Camera currentCamera;
@@ -21,6 +21,28 @@ public class UICamera : MonoBehaviour
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         if (go != null && go.activeInHierarchy) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         if (go != null && go.activeInHierarchy) go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+    }
+
+    // A finger put on go (from the screen's middle), moved by delta in even steps, one a frame, and lifted: go gets
+    // OnPress(true), OnDrag(step) each move and OnPress(false), no click; Input sees mouse button 0 go down, move and up.
+    public static void Drag(GameObject go, Vector2 delta, int moves = 8)
+    {
+        if (go == null || !go.activeInHierarchy || go.GetExisting(typeof(Collider)) is Collider c && !c.enabled) return;
+        currentCamera = _first != null ? _first.GetComponent<Camera>() : null;
+        Vector2 step = new Vector2(delta.x / moves, delta.y / moves);
+        Host.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        Host.MouseDown.Add(0);
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        Host.Frame();
+        for (int i = 0; i < moves && go != null && go.activeInHierarchy; i++)
+        {
+            Host.MousePosition += (Vector3)step;
+            go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
+            Host.Frame();
+        }
+        Host.MouseUp.Add(0);
+        if (go != null && go.activeInHierarchy) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        Host.Frame();
     }
 }
 

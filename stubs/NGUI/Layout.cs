@@ -113,10 +113,16 @@ public class SpringPanel : MonoBehaviour
     }
 }
 
+// Moves target along a drag, times scale per axis; one screen pixel is one unit (the stand-in has no UIRoot scaling).
 public class UIDragObject : MonoBehaviour
 {
     public Transform target;
     public Vector3 scale = Vector3.one;
+
+    void OnDrag(Vector2 delta)
+    {
+        if (enabled && target != null) target.localPosition += Vector3.Scale(delta, scale);
+    }
 }
 
 public static class NGUIMath

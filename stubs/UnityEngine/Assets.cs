@@ -137,7 +137,8 @@ namespace UnityEngine
 
     // Prefab/scene description, one item a line ('#' starts a comment):
     //   <Type>  |  inactive [<Child/Path>]  |  [<Child/Path>:]<Type>.<field> = Prefab/Path (asset ref) or "literal"  |  child <Path/Name>: <Type>, <Type>
-    //   (an inspector field takes the child named after it, if the description makes one; a value may name a child path, e.g. for arrays, or "." the root)
+    //   (an inspector field takes the child named after it, if the description makes one; a value may name a child path, e.g. for arrays, or "." the root;
+    //   a Vector3 is "x,y,z", e.g. Transform.localPosition = "180,0,0")
     internal static class Prefabs
     {
         static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
@@ -242,6 +243,7 @@ namespace UnityEngine
             if (value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"')
             {
                 var s = value.Substring(1, value.Length - 2);
+                if (ft == typeof(Vector3)) { var n = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(n[0], n[1], n[2]); }
                 return ft == typeof(string) ? s : ft.IsEnum ? Enum.Parse(ft, s, true) : Convert.ChangeType(s, ft, CultureInfo.InvariantCulture);
             }
             var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;

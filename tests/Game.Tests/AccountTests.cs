@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using Battle;
 using Common;
+using UI.Guide;
 using UI.Login;
 using UnityEngine;
 using Xunit;
@@ -18,16 +19,16 @@ namespace Game.Tests
             (LoginController)Object.FindObjectsOfType(typeof(LoginController)).FirstOrDefault();
 
         // The game restarted (as switching account does); the UC log-in then shows the server list, or, where the
-        // game server refuses it, the platform retry panel.
-        LoginController ToLogin(bool refused = false)
+        // player closes the UC window, the platform retry panel.
+        LoginController ToLogin(bool cancelled = false)
         {
-            if (refused) g.Server.SetReply("PlayerService.loginUC_", "null", null, 1);
+            AndroidJava.UCGameSdkJava.CancelLogins = cancelled ? 1 : 0;
             try
             {
                 g.Restart();
-                Assert.True(g.Until(() => Login() != null && (refused ? Login().ControllerOtherPlaform.gameObject.activeSelf : Login().ControllerServerInfo.ServerData != null), 2000));
+                Assert.True(g.Until(() => Login() != null && (cancelled ? Login().ControllerOtherPlaform.gameObject.activeSelf : Login().ControllerServerInfo.ServerData != null), 2000));
             }
-            finally { g.Server.SetReply("PlayerService.loginUC_", null); }
+            finally { AndroidJava.UCGameSdkJava.CancelLogins = 0; }
             return Login();
         }
 
@@ -40,18 +41,19 @@ namespace Game.Tests
             Assert.True(g.Until(() => MainPageController.Instance != null, 1200));
         }
 
-        // J2: a refused UC log-in shows the platform retry panel, whose retry logs in again. J3: its change-account
+        // J2: a cancelled UC log-in says so and shows the platform retry panel, whose retry logs in again. J3: its change-account
         // goes to the account panel, where an account log-in (an empty account refused first) ends at the server list.
         [Fact]
         public void RetryAndAccountLogInShowTheServerList()
         {
-            var login = ToLogin(refused: true);
+            var login = ToLogin(cancelled: true);
+            Assert.Contains("UC帐号登录失败，请重试", PopupInfo.Instances.Select(p => p.MsgLabel.text));
             int mark = g.Server.Requests.Count;
             g.Tap("Login/ControllerOtherPlaform/BtnPlatformLogin");
             Assert.Single(g.Sent(mark, "PlayerService.loginUC_"));
             Assert.True(login.ControllerServerInfo.gameObject.activeSelf);
 
-            login = ToLogin(refused: true);
+            login = ToLogin(cancelled: true);
             g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
             Assert.True(login.ControllerLoginPanel.gameObject.activeSelf);
             Type("ControllerLoginPanel/GoLoginNormal/InputAccount", "");
@@ -72,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void GuestLogInAutoRegistersOnce()
         {
-            var login = ToLogin(refused: true);
+            var login = ToLogin(cancelled: true);
             g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
             ((IDictionary)LocalStorage.Instance.GetConfigFromLocal("loginData"))?.Remove("localName");
             g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnLocalLogin");
@@ -83,7 +85,7 @@ namespace Game.Tests
             Assert.Equal("guest1001", ((IDictionary)LocalStorage.Instance.GetConfigFromLocal("loginData"))["localName"]);
             Assert.True(login.ControllerServerInfo.gameObject.activeSelf);
 
-            login = ToLogin(refused: true);
+            login = ToLogin(cancelled: true);
             g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
             mark = g.Server.Requests.Count;
             g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnLocalLogin");
@@ -96,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void RegisterChecksTheAccountThenLogsIn()
         {
-            var login = ToLogin(refused: true);
+            var login = ToLogin(cancelled: true);
             g.Tap("Login/ControllerOtherPlaform/BtnChangeAccount");
             g.Tap("Login/ControllerLoginPanel/GoLoginNormal/BtnRegister");
             Assert.True(login.ControllerRegister.gameObject.activeSelf);
@@ -114,14 +116,15 @@ namespace Game.Tests
             BackIn();
         }
 
-        // A server with no role yet: entering it starts the prologue.
+        // 二服 has no role yet (none kept there by an earlier test): entering it from the server list starts the prologue.
         PreCreateRole Prologue()
         {
+            g.Server.Players.Remove(2);
             ToLogin();
             g.CloseNotice();
-            g.Server.SetReply("PlayerService.loginToServer", "null");
-            try { g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0); }
-            finally { g.Server.SetReply("PlayerService.loginToServer", null); }
+            g.Tap("Login/ControllerServerInfo/GoCurrServer/BtnAllServers");
+            g.Tap("Login/ControllerServerInfo/GoAllServer/GridServerItems/GoServerItem(Clone)11");
+            g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0);
             var pre = (PreCreateRole)null;
             Assert.True(g.Until(() => (pre = (PreCreateRole)Object.FindObjectsOfType(typeof(PreCreateRole)).FirstOrDefault()) != null, 400));
             Assert.True(GlobalData.InStatus(GlobalData.GameStatus.InCreateRole));
@@ -131,13 +134,32 @@ namespace Game.Tests
         static BattleController EpisodeBattle() =>
             BattleController.Instance != null && BattleController.Instance.BtlSettings.Type == PlayType.Episode ? BattleController.Instance : null;
 
-        // Role creation shows (within max frames); the role is named and created and the game entered.
-        void CreateRole(int max)
+        // Role creation shows (within max frames).
+        RoleCreationController RoleCreation(int max)
         {
             var create = (RoleCreationController)null;
             Assert.True(g.Until(() => (create = (RoleCreationController)Object.FindObjectsOfType(typeof(RoleCreationController)).FirstOrDefault()) != null, max));
+            return create;
+        }
+
+        // J6: a server with no role yet plays the prologue (episodes from main/prologue, the scripted battle with its
+        // dialogue on each speaker's side, the last episode); role creation shows the middle hero, a drag on the carousel
+        // brings the next; the role is named and created, and the new player's main page starts lesson ZHANYI (J59).
+        [Fact]
+        public void ANewPlayerCreatesTheRole()
+        {
+            var pre = Prologue();
+            Assert.True(g.Until(() => pre.Episodes[0].GetComponentInChildren<UILabel>()?.text == "天下大乱", 200));
+            Assert.True(g.Until(() => EpisodeBattle() != null, 400));
+            var dlg = EpisodeBattle().BtlUi.DialogueCtrl;                 // storyDialog 1001 ("Player"), then 1003 (the bandit)
+            Assert.True(g.Until(() => dlg.Player.activeSelf && dlg.PlayerContent.text == "贼人休走!", 800));
+            Assert.True(g.Until(() => dlg.Npc.activeSelf && dlg.NpcContent.text == "好汉饶命!" && dlg.NpcName.text == "山贼", 1600));
+            Assert.True(g.Until(() => pre.gameObject.activeSelf && pre.Episodes[1].GetComponentInChildren<UILabel>()?.text == "英雄出世", 400));
+            var create = RoleCreation(400);
             var desc = create.RolesController.RoleDesc;        // the picked hero's name and description write themselves out
             Assert.True(g.Until(() => desc.RoleDesc.text == "远程, 法术伤害高" && desc.RoleName.text == "法师", 200));
+            UICamera.Drag(create.RolesController.gameObject, new Vector2(-180, 0));
+            Assert.True(g.Until(() => desc.RoleDesc.text == "近战, 皮厚血多" && desc.RoleName.text == "剑士", 200));
             int mark = g.Server.Requests.Count;
             GameObject Btn(string path) => create.transform.Find(path).gameObject;
             g.Tap(Btn("GoSelectRole/BtnNext"));
@@ -152,24 +174,14 @@ namespace Game.Tests
             g.Tap(Btn("GoArmyInput/BtnStart"), 0);
             var sent = g.Sent(mark, "PlayerService.createRole").Single();
             Assert.Equal("测试军团", (string)sent.Params["playerName"]);
-            Assert.Equal(125, (int)sent.Params["heroId"]);       // the middle of main/roleHeroIds is picked first
+            Assert.Equal(124, (int)sent.Params["heroId"]);       // the dragged-in hero, after the middle of main/roleHeroIds
             Assert.True(g.Until(() => MainPageController.Instance != null, 1200));
             Assert.False(GlobalData.InStatus(GlobalData.GameStatus.InCreateRole));
-        }
-
-        // J6: a server with no role yet plays the prologue (episodes from main/prologue, the scripted battle with its
-        // dialogue on each speaker's side, the last episode), then the role is named and created and the game entered.
-        [Fact]
-        public void ANewPlayerCreatesTheRole()
-        {
-            var pre = Prologue();
-            Assert.True(g.Until(() => pre.Episodes[0].GetComponentInChildren<UILabel>()?.text == "天下大乱", 200));
-            Assert.True(g.Until(() => EpisodeBattle() != null, 400));
-            var dlg = EpisodeBattle().BtlUi.DialogueCtrl;                 // storyDialog 1001 ("Player"), then 1003 (the bandit)
-            Assert.True(g.Until(() => dlg.Player.activeSelf && dlg.PlayerContent.text == "贼人休走!", 800));
-            Assert.True(g.Until(() => dlg.Npc.activeSelf && dlg.NpcContent.text == "好汉饶命!" && dlg.NpcName.text == "山贼", 1600));
-            Assert.True(g.Until(() => pre.gameObject.activeSelf && pre.Episodes[1].GetComponentInChildren<UILabel>()?.text == "英雄出世", 400));
-            CreateRole(400);
+            var p = GlobalData.Player;                                    // 二服 keeps the new level-1 player
+            Assert.Equal(("测试军团", 1, 0, 124), (p.Name, p.Level, p.Exp, p.HeroInfo.HeroDic.Values.Single().HeroId));
+            Assert.True(g.Until(() => GlobalData.InStatus(GlobalData.GameStatus.InGuide) && UserGuide.Instance.DialogInfoLabel.text.StartsWith("欢迎您来到混沌大陆"), 100));
+            Navigation.Instance.LessonMgr.CloseLesson(UserGuide.GuideType.ZHANYI);
+            g.Launch();                                                   // back to 一服's player for the tests after
         }
 
         // J6: the prologue's skip (confirmed) fades the episode out and goes to role creation at once. (Taken in the last
@@ -182,7 +194,7 @@ namespace Game.Tests
             Assert.True(g.Until(() => pre.gameObject.activeInHierarchy && pre.Episodes[1].activeSelf, 2000));
             g.Tap(pre.Skip, 8);
             g.Tap(((PopupConfirm)Object.FindObjectsOfType(typeof(PopupConfirm)).Single()).transform.Find("ConfirmBtn").gameObject, 0);
-            CreateRole(60);                                   // the episode would have run on for 8 s
+            RoleCreation(60);                                 // the episode would have run on for 8 s
         }
     }
 }

@@ -100,7 +100,7 @@ namespace Game.Tests
             Assert.Equal("精灵仙女|玩家一, 前方有敌人!", dlg.NpcName.text + "|" + dlg.NpcContent.text);
             var popup = TapThroughDialogue();
             Assert.False(dlg.gameObject.activeSelf);
-            Assert.Equal("1-1|村口", popup.Alias.text + "|" + popup.Name.text);
+            Assert.Equal("1-1|初入混沌", popup.Alias.text + "|" + popup.Name.text);
 
             var result = Fight(popup);
             Assert.Equal(1, (int)g.Sent(mark, "PVEService.storyBattle").Single().Params["id"]);

@@ -69,11 +69,7 @@ namespace Game.Tests
             Assert.Equal(MyArrayPage.PageType.ArrayList, page.CurrPage);
             g.Tap(Row(list, "h2").gameObject, 5);
             Assert.Contains("剑法合璧", list.SFXComp.SFXPopList.items);
-            var slots = All<HeroImgInfoComp>(list.ArrayPanel.gameObject);
-            var dragged = slots.Single(c => c.HeroKey == "h2").gameObject;
-            dragged.SendMessage("OnPress", true);
-            dragged.SendMessage("OnTriggerEnter", slots.Single(c => c.HeroKey == "h1").GetComponent<Collider>());
-            dragged.SendMessage("OnPress", false);
+            UICamera.Drag(All<HeroImgInfoComp>(list.ArrayPanel.gameObject).Single(c => c.HeroKey == "h2").gameObject, new Vector2(-120, 0)); // onto h1's slot
             g.Frames(40);
             int mark = g.Server.Requests.Count;
             Press(list, "BtnSave");

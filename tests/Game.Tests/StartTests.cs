@@ -104,14 +104,14 @@ namespace Game.Tests
             var list = g.Find("Login/ControllerServerInfo/GoAllServer/GridServerItems");
             Assert.Equal("一服(荐)|二服(忙)", g.Texts(list));
             int mark = g.Server.Requests.Count;
-            g.Tap(list.transform.GetChild(1).gameObject);
+            g.Tap(list.transform.GetChild(0).gameObject);    // 一服 (二服, with no role yet, leads to role creation: AccountTests)
             g.Tap("Login/ControllerServerInfo/ButtonEnterGame", 0);
             Assert.True(g.Until(() => MainPageController.Instance != null, 2000));
             var sent = g.Sent(mark).Select(r => r.Service + "." + r.Method).ToList();
             int i = sent.IndexOf("PlayerService.loginToServer");
             Assert.Equal("TaskService.loadTasks", sent[i + 1]);
-            Assert.Equal(2, (int)g.Sent(mark)[i].Params["serverId"]);
-            Assert.Equal("二服", GlobalData.CurrServerName);
+            Assert.Equal(1, (int)g.Sent(mark)[i].Params["serverId"]);
+            Assert.Equal("一服", GlobalData.CurrServerName);
             Assert.Contains("玩家一", g.Texts(g.Find("Navigation/TopDataPanel")));
             Assert.True(MainPageController.Instance != null);
         }
