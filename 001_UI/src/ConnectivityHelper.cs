@@ -65,7 +65,7 @@ public class ConnectivityHelper : MonoBehaviour
                 {
                     Application.Quit();
                 }
-            }, "无法连接到服务器, 请检查网络再试.", "退出", "重试");
+            }, "无法连接到服务器, 请检查网络再试.", "重试", "退出");
 
         }
         else if (reachability == NetworkReachability.ReachableViaCarrierDataNetwork)

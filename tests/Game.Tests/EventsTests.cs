@@ -108,6 +108,7 @@ namespace Game.Tests
             Shake(6);
             g.Frames(40);
             Assert.Single(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
+            Assert.Equal("摇一摇: 2", s.ShakeLabel.text);
             Assert.Contains("春节快乐|恭喜恭喜，获得如下奖励！", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
             Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.Equal("今天还可再摇2次哦~", Message());

@@ -206,6 +206,7 @@ namespace UI.Activity
 						// The server's count replaces the local one, so the remaining shakes come
 						// from the server and are not counted locally.
 						_hasShakedCount = data.GetValue<int> ("shakeTimes");
+						UpdateUI();
 
 						//显示奖励的东东
 						if( _rewardItems != null  && _rewardItems.Count>0){
