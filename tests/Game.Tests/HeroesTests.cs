@@ -332,7 +332,9 @@ namespace Game.Tests
         public void RebirthTurnsAHeroIntoItsTarget() => Keep(() =>
         {
             int mark = g.Server.Requests.Count;
-            var ctrl = OpenRebirth(Open(), "h1");
+            var page = Open();
+            Assert.False(page.HeroSynthesis.GetComponent<HeroSynthesisCtrl>().SynthesisBtn.isEnabled); // off until a hero is picked
+            var ctrl = OpenRebirth(page, "h1");
             Assert.Single(g.Sent(mark, "HeroService.getReincarnationConf"));
             Assert.Equal("剑圣", ctrl.TargetName.text);
             Assert.True(ctrl.SynthesisBtn.isEnabled);
