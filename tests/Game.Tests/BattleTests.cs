@@ -288,6 +288,7 @@ namespace Game.Tests
         {
             var tower = OpenTower(1, 0);
             Assert.Equal("免费次数:1", tower.FreeTimesLabel.text);
+            Assert.False(tower.PayForResetLabel.gameObject.activeInHierarchy);
             int mark = g.Server.Requests.Count;
             Tap(tower, "ResetButton", 10);
             Assert.Single(g.Sent(mark, "PVEService.resetTower"));

@@ -502,6 +502,7 @@ namespace Game.Tests
             Confirm();
             Assert.Equal(1, (int)g.Sent(mark, "BuildingService.buyItemsInShop").Single().Params["itemKey"]);
             Assert.Null(shop.Items[0].ShopItem);
+            Assert.False(shop.Items[0].LabelPrice.gameObject.activeInHierarchy);
             Assert.False(shop.GoItemDetail.activeSelf);
             Assert.Equal(25, GlobalData.Player.BackpackItem["31005"].Num);
 

@@ -335,6 +335,7 @@ namespace Game.Tests
             Confirm();
             Assert.Equal(1, (int)g.Sent(mark, "Union.buyStoreItems").Single().Params["itemKey"]);
             Assert.Equal((points - 30).ToString(), shop.LabelScore.text);
+            Assert.False(items[0].LabelPrice.gameObject.activeInHierarchy);
             Assert.Equal(2, GlobalData.Player.BackpackItem["31001"].Num);
             Tap(items[2], "ButtonBuy", 5);
             Assert.Equal("您的公会积分不足", Msg);
@@ -350,7 +351,7 @@ namespace Game.Tests
             Join("BtnActivity");
             int mark = g.Server.Requests.Count;
             g.Tap(Act + "ActivityList/BtnMonsterInvade");
-            Assert.Equal(9, (int)g.Sent(mark, "Union.getUnionMonsterList").Single().Params["unionId"]);
+            Assert.Equal(9, (int)g.Sent(mark, "Union.getUnionMonsterList").Last().Params["unionId"]); // asked again as its container opens
             Assert.False(g.Find(Act + "ActivityList").activeSelf);
             var mi = Find<UI.Union.Activity.MonsterInvadeMainController>();
             var rows = mi.MonsterTablePanel.GetComponentsInChildren<UI.Union.Activity.MonsterInvadeListItem>();
