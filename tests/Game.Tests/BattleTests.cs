@@ -86,14 +86,16 @@ namespace Game.Tests
             return names;
         }
 
-        // J30, J31: chapter 1, stage 1: the story dialogue is saved and tapped through, the fight is sent, the battle log
-        // plays (cards, hits, hp tweens) to the result screen; closing it returns to the map with the rewards and the progress;
-        // the corner button goes back to the chapters.
+        // J30, J31, J52: chapter 1, stage 1: the story dialogue is saved and tapped through, the fight is sent, the battle log
+        // plays (cards, hits, hp tweens) to the result screen; closing it returns to the map with the rewards, the progress, the
+        // stage's tries left, the gold and the energy on the HUD (whose energy "+" then opens the energy popup); the corner button
+        // goes back to the chapters.
         [Fact]
         public void StoryStageFightsAndShowsTheResult()
         {
             var map = OpenChapter(0);
-            int mark = g.Server.Requests.Count;
+            var p = GlobalData.Player;
+            (int mark, long gold, int afp) = (g.Server.Requests.Count, p.Gold, p.Afp);
             g.Tap(Stage(map, 0).gameObject);
             Assert.Equal(1, (int)g.Sent(mark, "PVEService.saveStoryBattleDialog").Single().Params["progress"]);
             var dlg = CampaignController.Instance.DialogueCtrl;
@@ -116,6 +118,13 @@ namespace Game.Tests
             Assert.True(Navigation.Instance.gameObject.activeInHierarchy);
             Assert.Equal(3, Stage(map, 0).Stars.Count(s => s.gameObject.activeSelf));
             Assert.Equal(DataObj.Stage.StageStatus.InProgressing, Stage(map, 1).CorrStage.Status);
+            var hud = TopDataPanel.Instance;
+            Assert.Equal($"{gold + 100}|{afp - 6}/120", p.Gold + "|" + hud.LabelEnergy.text);
+            g.Tap("Navigation/TopDataPanel/BtnAddEnergy");
+            g.Tap(g.Find("Navigation/Stretch/PopupEnergyUsage_Lua(Clone)/CloseBtn"));
+            var again = EnterStage(map, 0);
+            Assert.Equal("剩余次数：9", again.QuotaRemain.text);
+            Tap(again, "CloseBtn");
 
             g.Tap("Navigation/ContentPanel/Campaign(Clone)/Campaign/CornerButton");
             Assert.True(CampaignController.Instance.StorySltr.gameObject.activeSelf && !map.gameObject.activeSelf);
@@ -180,17 +189,19 @@ namespace Game.Tests
         public void SweepNeedsVip3AndThreeStars()
         {
             var popup = EnterStage(OpenChapter(1, grade: 2), 0);
-            int mark = g.Server.Requests.Count;
-            Tap(popup, "NormalPanel/GoAutoBtn", 5);
+            int mark = g.Server.Requests.Count, vip = GlobalData.Player.Vip, afp = GlobalData.Player.Afp;
+            GlobalData.Player.Vip = 0;      // the refusal, at VIP 0 for the check
+            try { Tap(popup, "NormalPanel/GoAutoBtn", 5); }
+            finally { GlobalData.Player.Vip = vip; }
             Assert.Contains("VIP3级才可进行扫荡", Msg);
-            GlobalData.Player.Vip = 3;
+            Tap(popup, "NormalPanel/GoAutoBtn", 5);
+            Assert.Contains("通关获得三星评价才可进行扫荡", Msg);
+            Assert.False(popup.AutoPanel.activeSelf);
+
+            GlobalData.Player.StoryBattleObj.StoryDtlObj[1].Grade = 3;
+            GlobalData.Player.Afp = 120;    // full energy for ten
             try
             {
-                Tap(popup, "NormalPanel/GoAutoBtn", 5);
-                Assert.Contains("通关获得三星评价才可进行扫荡", Msg);
-                Assert.False(popup.AutoPanel.activeSelf);
-
-                GlobalData.Player.StoryBattleObj.StoryDtlObj[1].Grade = 3;
                 Tap(popup, "NormalPanel/GoAutoBtn", 5);
                 Assert.Equal("5/10", popup.InputTimes.text);
                 Tap(popup, "AutoPanel/MinusBtn", 1);
@@ -200,7 +211,7 @@ namespace Game.Tests
                 Assert.Equal("10/10|本次扫荡将消耗体力: 60", popup.InputTimes.text + "|" + popup.CurrCostAfp.text);
                 Tap(popup, "AutoPanel/AutoConfirmBtn");
             }
-            finally { GlobalData.Player.Vip = 0; }
+            finally { GlobalData.Player.Afp = afp; }
             var sent = g.Sent(mark, "PVEService.storyBattleSweep").Single().Params;
             Assert.Equal("1x10", sent["storyId"] + "x" + sent["sweepNum"]);
             var result = One<BattleResultMainController>();

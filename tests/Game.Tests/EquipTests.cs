@@ -17,29 +17,18 @@ namespace Game.Tests
     public class EquipTests : IDisposable
     {
         readonly GameFixture g;
-        readonly (int level, long gold, int quota) _kept;
-        readonly KeyValuePair<string, EquipObj>[] _gear;
-        readonly KeyValuePair<string, BackpackItemObj>[] _items;
+        readonly int _level;
 
-        // Every test starts from the gear, items and quota of the player part, and leaves the player as it found it.
+        // Every test starts from the gear, items and quota of the player part; after it the player is loaded again from the server (a fresh log-in).
         public EquipTests(GameFixture g)
         {
             this.g = g;
             g.Home();
-            var p = GlobalData.Player;
-            (_kept, _gear, _items) = ((p.Level, p.Gold, p.FreeRefineQuota), p.BackpackEquip.ToArray(), p.BackpackItem.ToArray());
-            p.InitData((IDictionary)fastJSON.JSON.Instance.Parse(File.ReadAllText(Path.Combine(g.Server.DataPath, "player.equip.json"))));
+            _level = GlobalData.Player.Level;
+            GlobalData.Player.InitData((IDictionary)fastJSON.JSON.Instance.Parse(File.ReadAllText(Path.Combine(g.Server.DataPath, "player.equip.json"))));
         }
 
-        public void Dispose()
-        {
-            var p = GlobalData.Player;
-            (p.Level, p.Gold, p.FreeRefineQuota) = _kept;
-            p.BackpackEquip.Clear();
-            p.BackpackItem.Clear();
-            foreach (var kv in _gear) p.BackpackEquip.Add(kv);
-            foreach (var kv in _items) p.BackpackItem.Add(kv);
-        }
+        public void Dispose() => g.Launch();
 
         static string Msg => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
@@ -157,7 +146,7 @@ namespace Game.Tests
                 RowTap(page, "pe1", button, 5);
                 Assert.Equal(refused + "功能" + level + "级开放", Msg);
                 Assert.Null(Panel(page));
-                GlobalData.Player.Level = _kept.level;
+                GlobalData.Player.Level = _level;
                 RowTap(page, "pe1", button);
                 Assert.IsType(panel, Panel(page));
                 Press(Panel(page), "BtnBack");
@@ -179,10 +168,12 @@ namespace Game.Tests
             Assert.Contains("Lv10 精铜剑", p.LabelNameUpgradeFrom.text);
             Assert.Equal(5, GlobalData.Player.BackpackItem["31005"].Num);
 
+            long gold = GlobalData.Player.Gold;
             Press(p, "ButtonAppend", 10);
             Assert.Equal(1, (int)g.Sent(mark, "BackpackService.appendEquip").Single().Params["appendLvl"]);
             Assert.Equal("追加成功", Msg);
             Assert.EndsWith("精铜剑+1", p.LabelNameAppendFrom.text);
+            Assert.Equal(gold - 200, GlobalData.Player.Gold);
             Press(p, "ButtonAppendAll");
             Assert.Equal("【精铜剑】追加到10, 消耗金币2700", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
@@ -280,9 +271,10 @@ namespace Game.Tests
             Assert.Equal(("卸 下", "更 换"), (Gems(p)[0].ButtonUse.ButtonText, Gem(p, 41201).ButtonUse.ButtonText));
             Press(Gem(p, 41201), "ButtonUse");
             Assert.Equal(41201, (int)g.Sent(mark, "BackpackService.attachRune").Last().Params["runeItemKey"]);
+            Assert.Equal("力量宝石1级", p.Runes[0].LabelRuneName.text);          // the gem asked
 
             Press(p.Runes[0], "BtnSelectRune");
-            Press(Gem(p, 41001, true), "ButtonUse");
+            Press(Gem(p, 41201, true), "ButtonUse");
             Assert.Equal(1, (int)g.Sent(mark, "BackpackService.detachRune").Single().Params["runeIndex"]);
             Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
             Assert.Empty(GlobalData.Player.BackpackEquip["pe1"].Runes);

@@ -118,20 +118,21 @@ namespace Game.Tests
             return All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo?.EquipKey == key);
         }
 
-        // J19: from the hero page's weapon slot, equip gear from the backpack (worn gear is not decomposed),
-        // then take it off again.
+        // J19: from the hero page's armour slot, equip gear from the backpack (the armour it wore goes back to the backpack;
+        // worn gear is not decomposed), then take it off again.
         [Fact]
         public void GearIsEquippedAndTakenOff()
         {
             var page = Open();
             var hero = GlobalData.Player.HeroInfo.HeroDic["h1"];
+            Assert.Equal(new[] { "pe5" }, hero.EquipDict.Keys);
             int mark = g.Server.Requests.Count;
-            Press(Gear(page, "a", "he2"), "ItemMain/BtnLoad");
+            Press(Gear(page, "b", "he2"), "ItemMain/BtnLoad");
             Assert.Contains("装备成功", Msg());
             Assert.Equal("he2", (string)g.Sent(mark, "HeroService.attachEquip").Single().Params["equipKey"]);
             Assert.Equal(new[] { "he2" }, hero.EquipDict.Keys);
             Assert.Equal(1102, hero.EquipDict["he2"].EquipId);       // the gear the request named, as the backpack held it
-            Assert.False(GlobalData.Player.BackpackEquip.ContainsKey("he2"));
+            Assert.Equal((false, true), (GlobalData.Player.BackpackEquip.ContainsKey("he2"), GlobalData.Player.BackpackEquip.ContainsKey("pe5")));
             var worn = All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo != null && e.IsCurrentEquip);
             Press(worn, "BtnDecompose");
             Assert.Contains("请卸下后分解", Msg());
@@ -186,16 +187,22 @@ namespace Game.Tests
             Assert.Contains("学习成功", Msg());
             var req = g.Sent(mark, "HeroService.studySkill").Single().Params;
             Assert.Equal(("3001", "h1"), ((string)req["skillBookKey"], (string)req["heroKey"]));
+            Assert.Contains(GlobalData.Player.HeroInfo.HeroDic["h1"].Skills, s => s.SkillId == 2);      // the hero learned it, and the book is used
+            Assert.False(GlobalData.Player.BackpackItem.ContainsKey("3001"));
             Press(study, "BtnBack", 40);
             Assert.Null(page.GetComponentInChildren<HeroSkillStudyPage>());
             Assert.True(page.Offset.gameObject.activeSelf);
         }
 
-        // J20 rules: locking a skill costs diamonds (main/lockSkillCost: 1 lock = 150 > the player's 100), so
+        // J20 rules: locking a skill costs diamonds (main/lockSkillCost: 1 lock = 150 > 100 diamonds), so
         // learning with a lock is refused; a book of a known skill upgrades it at once, with no prompt.
         [Fact]
         public void SkillLocksCostDiamondsAndKnownSkillsUpgrade()
         {
+            var p = GlobalData.Player;
+            int coin = p.Coin;
+            p.HeroInfo.HeroDic["h1"].InitData(new System.Collections.Hashtable { ["skills"] = new System.Collections.Generic.List<object> { new System.Collections.Hashtable { ["skillId"] = 1, ["lvl"] = 1 } } });
+            (p.Coin, p.BackpackItem["3001"]) = (100 - p.BoundCoin, new DataObj.BackpackItemObj { ItemId = 3001, Num = 1, ItemKey = "3001" });
             var study = OpenSkills(Open());
             g.Tap(All<SkillInfoComp>(study.SkillsComp.gameObject)[0].CheckboxLock.gameObject, 2);
             int mark = g.Server.Requests.Count;
@@ -204,6 +211,7 @@ namespace Game.Tests
             Assert.Contains("您锁定了1个技能, 需要花费150个钻石", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
             Assert.Contains("您的钻石不足", Msg());
+            p.Coin = coin;
             Study(study, "重击");
             Assert.Contains("升级成功", Msg());
             var sent = g.Sent(mark, "HeroService.studySkill").Single().Params;
@@ -266,21 +274,22 @@ namespace Game.Tests
             return Inherit(list);
         }
 
-        // J22: a hero inherits another's exp for diamonds; the giver is gone; back returns to the list.
+        // J22: a hero inherits another's exp for diamonds; the giver is gone, the receiver rises; back returns to the list.
         [Fact]
         public void HeroInheritsExpForDiamonds() => Keep(() =>
         {
             var list = OpenHeroList(Open());
             var page = OpenInherit(list, "h1", "h2");
-            Assert.Equal("350", page.PreviewCash.LabelContributeExp.text);
-            int mark = g.Server.Requests.Count;
+            var giver = GlobalData.Player.HeroInfo.HeroDic["h2"];
+            Assert.Equal(giver.Exp.ToString(), page.PreviewCash.LabelContributeExp.text);
+            int mark = g.Server.Requests.Count, coin = GlobalData.Player.Coin;
             Press(page, "PreviewCash/BtnInherit");
             Confirm();
             Assert.Contains("传承成功", Msg());
             var req = g.Sent(mark, "HeroService.imo").Single().Params;
             Assert.Equal((1, "h2", "h1"), ((int)req["type"], (string)req["from"], (string)req["to"]));
             Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h2"));
-            Assert.Equal(3, GlobalData.Player.HeroInfo.HeroDic["h1"].Level);
+            Assert.Equal((giver.Level, giver.Exp, coin - 50), (GlobalData.Player.HeroInfo.HeroDic["h1"].Level, GlobalData.Player.HeroInfo.HeroDic["h1"].Exp, GlobalData.Player.Coin));
             Press(page, "BtnBack", 40);
             Assert.Null(Inherit(list));
             Assert.True(list.HeroListPanel.gameObject.activeSelf);
@@ -293,6 +302,7 @@ namespace Game.Tests
         {
             var list = OpenHeroList(Open());
             int level = GlobalData.Player.Level, mark = g.Server.Requests.Count;
+            long gold = GlobalData.Player.Gold;
             try
             {
                 GlobalData.Player.Level = 28;
@@ -307,13 +317,14 @@ namespace Game.Tests
                 Assert.Contains("传承的英雄必须大于1级", Msg());
                 Press(Item(list, "h2"), "SelectBtn");
                 page = Inherit(list);
+                GlobalData.Player.Gold = 7999;      // short of main/imoGoldCost
                 Press(page, "PreviewCoin/BtnInherit");
                 Assert.Contains("您的金币不足", Msg());
                 GlobalData.Player.Level = 2;
                 Press(page, "PreviewCash/BtnInherit");
                 Assert.Contains("不得大于君主等级", Msg());
             }
-            finally { GlobalData.Player.Level = level; }
+            finally { (GlobalData.Player.Level, GlobalData.Player.Gold) = (level, gold); }
             Assert.Empty(g.Sent(mark, "HeroService.imo"));
         }
 

@@ -40,10 +40,13 @@ namespace Game.Tests
                 g.Tap(((PopupLevelUp)LevelUps().Single()).gameObject);
                 Assert.Empty(LevelUps());
             }
-            finally { HomeWith("{\"level\": 30, \"vip\": 0}"); }
+            finally { HomeWith("{\"level\": 30, \"vip\": 5}"); }
             Assert.Empty(LevelUps());
             Assert.Contains("Lv30", g.Texts(g.Find("Navigation/TopDataPanel")));
+            Assert.Equal("VIP5", vip.GetComponent<UILabel>().text);
+            HomeWith("{\"vip\": 0}");
             Assert.False(vip.activeSelf);
+            HomeWith("{\"vip\": 5}");
         }
 
         // J7: the event-dungeon icon shows only while an event dungeon can be entered.
@@ -63,6 +66,7 @@ namespace Game.Tests
         public void EnergyRefillsOverTime()
         {
             int now = RemoteService.RemoteServiceManager.Instance.GetCurrServerTimestamp();
+            GlobalData.Player.LastAfpRefreshTime = 0;   // an older refresh time than a fight's would be refused
             try
             {
                 HomeWith($"{{\"afp\": 100, \"afpLastRefreshTime\": {now - Constants.ENERGY_CD_TIME}}}");

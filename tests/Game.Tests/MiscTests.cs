@@ -106,18 +106,20 @@ namespace Game.Tests
 
         const string Welfare = "Navigation/ContentPanel/WelfarePage(Clone)/";
 
-        // J51, J54: the login gifts: a gift is claimed (rewards shown, row gone), a received one cannot be, the 7-day gift is claimed once a day;
-        // the first-charge row of a player who never paid leads to the recharge page.
+        // J51, J54: the login gifts: a gift is claimed (rewards shown and put in the bag, row gone), a received one cannot be, the 7-day
+        // gift is claimed once a day; the first-charge row of a player who never paid leads to the recharge page.
         [Fact]
         public void WelfareGiftsAreClaimed()
         {
             Open<WelfareGiftPage>("WelfareReminder");
             Assert.False(Gift("开服礼包").FetchBtn.isEnabled);
-            int mark = g.Server.Requests.Count;
+            int Books() => GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
+            int mark = g.Server.Requests.Count, books = Books();
             g.Tap(Gift("新手礼包").FetchBtn.gameObject);
             var fetch = g.Sent(mark, "GiftService.fetchWelfare").Single().Params;
             Assert.Equal(new[] { "g1", "sys" }, new[] { (string)fetch["giftId"], (string)fetch["type"] });
             Assert.Contains("经验书", Popups());
+            Assert.Equal(books + 2, Books());
             Assert.Null(Gift("新手礼包"));
             Press();
             var total = Gift("累计登陆奖励");
@@ -180,7 +182,8 @@ namespace Game.Tests
         public void BuyingEnergyCompletesTheSpendingAchievement()
         {
             var p = GlobalData.Player;
-            int afp = p.Afp;
+            (int afp, int coin) = (p.Afp, p.Coin);
+            (p.Afp, p.Coin) = (120, 100 - p.BoundCoin);     // full energy, 100 diamonds
             g.Tap("Navigation/TopDataPanel/BtnAddEnergy", 5);
             Assert.Contains("当前体力已满", g.Texts(g.Find("Navigation/Stretch")));
             Assert.Null(EnergyPopup());
@@ -224,7 +227,7 @@ namespace Game.Tests
                 Assert.Contains("钻石", Popups());
                 Press();
             }
-            finally { p.Afp = afp; g.Server.SetReply("PlayerService.buyAfp", null); }
+            finally { (p.Afp, p.Coin) = (afp, coin); g.Server.SetReply("PlayerService.buyAfp", null); }
         }
 
         // J55: music on/off is kept in the local storage; switch account logs out and restarts the app.

@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.Single(g.Sent(mark, "PVPService.getClimbList"));
             Assert.Equal(3, Rows<ArenaListItem>(Arena + "ListTable").Length);
             Assert.Equal("挑战|第14名|Lv6|[FFFFCC]对手十四[-]|总战力: 800", g.Texts(g.Find(Arena + "ListTable/ArenaListItem(Clone)#2")));
-            Assert.Equal("当前排名: 15|[FFFFCC]今日还可挑战: 4", arena.TopRank.text + "|" + arena.TopAtkTimes.text);
+            Assert.Equal("当前排名: 15|[FFFFCC]今日还可挑战: 9", arena.TopRank.text + "|" + arena.TopAtkTimes.text);
 
             mark = g.Server.Requests.Count;
             g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
@@ -113,6 +113,7 @@ namespace Game.Tests
             var rows = Rows<ArenaListItem>(Arena + "ListTable");
             Assert.Equal("阵容", rows[0].AtkBtnLabel.text);
             Assert.False(rows[2].AtkBtn.gameObject.activeSelf);
+            Assert.Equal("第15名|Lv30|[FFFFCC]玩家一[-]|总战力: 343", g.Texts(rows[2].gameObject));     // the kept player's own row
             int mark = g.Server.Requests.Count;
             g.Tap(rows[0].AtkBtn.gameObject);
             Assert.Empty(g.Sent(mark));
@@ -129,8 +130,8 @@ namespace Game.Tests
         [Fact]
         public void ArenaBuysAttemptsAtRisingPrice()
         {
-            g.Server.SetReply("PVPService.buyArenaBattleQuota", "{\"arena\": {\"dr\": {\"challengeTimes\": 5, \"extra\": 1, \"buyTimes\": 3}}}");
-            var arena = OpenArena("\"challengeTimes\": 5, \"buyTimes\": 2");
+            g.Server.SetReply("PVPService.buyArenaBattleQuota", "{\"arena\": {\"dr\": {\"challengeTimes\": 10, \"extra\": 1, \"buyTimes\": 3}}}");
+            var arena = OpenArena("\"challengeTimes\": 10, \"buyTimes\": 2");   // VIP5: 10 a day
             Assert.Equal("[FFFFCC]今日还可挑战: 0", arena.TopAtkTimes.text);
             int mark = g.Server.Requests.Count;
             g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
@@ -140,7 +141,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "PVPService.arenaBattle"));
             Assert.Equal("[FFFFCC]今日还可挑战: 1", arena.TopAtkTimes.text);
 
-            OpenArena("\"challengeTimes\": 5, \"buyTimes\": 11");
+            OpenArena("\"challengeTimes\": 10, \"buyTimes\": 11");
             g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
             Assert.Equal("确认花费20钻石购买挑战次数?", Answer(false));
         }
@@ -221,24 +222,21 @@ namespace Game.Tests
             TapIn(info, "CloseBtn");
         }
 
-        // J36: search by name opens at VIP5, refuses an empty name, costs diamonds by the day's count and lists what it finds;
-        // back leads home.
+        // J36: search by name opens at VIP5 (the refusal at VIP 0, set for the check and put back), refuses an empty name, costs
+        // diamonds by the day's count and lists what it finds; back leads home.
         [Fact]
         public void RobSearchByName()
         {
             var rob = OpenRob();
-            g.Tap(Rob + "SearchBtn");
+            int vip = GlobalData.Player.Vip;
+            GlobalData.Player.Vip = 0;
+            try { g.Tap(Rob + "SearchBtn"); }
+            finally { GlobalData.Player.Vip = vip; }
             var info = Page<PopupClosableInfo>();
             Assert.Equal("搜索功能VIP5级开启", info.MsgLabel.text);
             TapIn(info, "CloseBtn");
             Assert.False(rob.SearchWindowGo.activeSelf);
 
-            // VIP 5 comes with the list, and the search's reply puts the player back at VIP 0.
-            g.Server.SetReply("PVPService.getReaveList", ReplyFile("PVPService.getReaveList"), "{\"vip\": 5}");
-            g.Server.SetReply("PVPService.searchReavePlayer", ReplyFile("PVPService.searchReavePlayer"), "{\"vip\": 0}");
-            g.Tap("Navigation/BottomBtns/BtnHome");
-            rob = OpenRob();
-            g.Server.SetReply("PVPService.getReaveList", null);
             g.Tap(Rob + "SearchBtn");
             Assert.True(rob.SearchWindowGo.activeSelf);
             g.Tap(Rob + "SearchWindowGo/CloseBtn");
@@ -253,8 +251,6 @@ namespace Game.Tests
             rob.SearchWindowInput.text = "目标丁";
             g.Tap(Rob + "SearchWindowGo/SearchConfirmBtn");
             Assert.Equal("确认消耗20钻石进行搜索吗？\n搜索失败将不消耗钻石", Answer(true));
-            g.Server.SetReply("PVPService.searchReavePlayer", null);
-            Assert.Equal(0, GlobalData.Player.Vip);
             Assert.Equal("目标丁", (string)g.Sent(mark, "PVPService.searchReavePlayer").Single().Params["playerName"]);
             Assert.Equal("搜索列表", rob.MainTitleLabel.text);
             Assert.Equal("[FFFFCC]目标丁[-]", Rows<RobListItem>(Rob + "SearchListGo/SearchResultTablePanel").Single().PlayerName.text);

@@ -10,35 +10,12 @@ namespace Game.Tests
     {
         const string Town = "Navigation/ContentPanel/MainPage(Clone)/";
         readonly GameFixture g;
-        readonly System.Action _restore;
 
-        // What these tests change in the shared player is put back after each test.
-        public TownTests(GameFixture g)
-        {
-            this.g = g;
-            g.Home();
-            var p = GlobalData.Player;
-            var b = p.BuildingInfo;
-            var souls = p.BackpackItem["31005"];
-            var h1 = p.HeroInfo.HeroDic["h1"];
-            var heroes = p.HeroInfo.HeroDic.Keys.ToList();
-            var levels = new DataObj.BuildingBaseObj[] { b.TownHall, b.Inn, b.Blacksmith, b.ResearchHall, b.TrainingHall, b.GoldMine, b.Shop }.Select(x => (x, x.Level)).ToList();
-            var t = p.Territory;
-            int n = souls.Num, lv = h1.Level, exp = h1.Exp, tech = p.UnionTechDict["104"].Level, grade = p.UnionGrade, union = p.UnionId, heroExp = p.HeroExp;
-            int coin = p.Coin, scale = t.Scale, status = t.Status, heroSoul = p.RefreshHeroGrade, alchemy = p.HermetistNo, quota = b.GoldMine.Quota, next = b.GoldMine.NextCollectTime;
-            long gold = p.Gold;
-            _restore = () =>
-            {
-                p.BackpackItem["31005"] = souls; souls.Num = n; h1.Level = lv; h1.Exp = exp; p.HeroExp = heroExp;
-                p.UnionTechDict["104"].Level = tech; p.UnionGrade = grade; p.UnionId = union; p.Union = null;
-                p.Coin = coin; p.Gold = gold; t.Scale = scale; t.Status = status; p.RefreshHeroGrade = heroSoul;
-                p.HermetistNo = alchemy; b.GoldMine.Quota = quota; b.GoldMine.NextCollectTime = next;
-                foreach (var (x, l) in levels) x.Level = l;
-                foreach (var k in p.HeroInfo.HeroDic.Keys.Except(heroes).ToList()) p.HeroInfo.HeroDic.Remove(k);
-            };
-        }
+        // Each test starts on the main page; the player is loaded again from the server after it (a fresh log-in), so what a test
+        // changed in the shared player goes.
+        public TownTests(GameFixture g) { this.g = g; g.Home(); }
 
-        public void Dispose() => _restore();
+        public void Dispose() => g.Launch();
 
         static T Find<T>() where T : Object => (T)Object.FindObjectsOfType(typeof(T)).Single();
 
@@ -74,7 +51,7 @@ namespace Game.Tests
             return Msg;
         }
 
-        // J10: free refresh fills the slots; a card's details hire its hero, hire all takes the rest.
+        // J10: free refresh fills the slots and gives hero souls; a card's details hire its hero (each hire a new one), hire all takes the rest.
         [Fact]
         public void InnRefreshesAndHires()
         {
@@ -82,25 +59,28 @@ namespace Game.Tests
             var inn = Open<UI.Inn.InnController>("ConInn");
             var normal = inn.NormalInn;
             Assert.Equal("可招募2-4星英雄", inn.GetComponentInChildren<AllowHireInfoHandler>().HireInfo1.text);
-            int mark = g.Server.Requests.Count;
+            int mark = g.Server.Requests.Count, souls = GlobalData.Player.RefreshHeroGrade;
             Tap(normal, "FreeGo/GoButtonFree");
             Assert.Equal("free", (string)g.Sent(mark, "HeroService.refreshHero1").Single().Params["type"]);
             Assert.Equal(125, normal.HeroItems[0].Hero.HeroId);
-            Assert.Equal("15", inn.LabelHeroSoulNum.text);
+            Assert.Equal((souls + 5).ToString(), inn.LabelHeroSoulNum.text);
 
             int heroes = GlobalData.Player.HeroInfo.HeroDic.Count;
-            g.Tap(normal.HeroItems[0].gameObject); // the card's own hire button shows on taller screens only
-            Assert.Equal(125, UI.HeroDetail.HeroDetailMainController.Instance.Hero.HeroId);
-            TapHandler(UI.HeroDetail.HeroDetailMainController.Instance, "OnHireBtnClick");
-            Assert.Equal(1, (int)g.Sent(mark, "HeroService.recruitHero1").Single().Params["index"]);
-            Assert.Null(normal.HeroItems[0].Hero);
-            Assert.Equal(heroes + 1, GlobalData.Player.HeroInfo.HeroDic.Count);
-            Assert.StartsWith((heroes + 1) + "/", inn.LabelHeroNum.text);
+            foreach (int i in new[] { 0, 1 })
+            {
+                g.Tap(normal.HeroItems[i].gameObject); // the card's own hire button shows on taller screens only
+                Assert.Equal(normal.HeroItems[i].Hero.HeroId, UI.HeroDetail.HeroDetailMainController.Instance.Hero.HeroId);
+                TapHandler(UI.HeroDetail.HeroDetailMainController.Instance, "OnHireBtnClick");
+                Assert.Equal(i + 1, (int)g.Sent(mark, "HeroService.recruitHero1").Last().Params["index"]);
+                Assert.Null(normal.HeroItems[i].Hero);
+            }
+            Assert.Equal(heroes + 2, GlobalData.Player.HeroInfo.HeroDic.Count);
+            Assert.StartsWith((heroes + 2) + "/", inn.LabelHeroNum.text);
 
             Tap(normal, "BtnOnekeyHire");
             Assert.Single(g.Sent(mark, "HeroService.recruitHeroOneKey"));
             Assert.Empty(GlobalData.Player.HeroInfo.LastRefreshHeroDict);
-            Assert.Equal(heroes + 2, GlobalData.Player.HeroInfo.HeroDic.Count);
+            Assert.Equal(heroes + 3, GlobalData.Player.HeroInfo.HeroDic.Count);
         }
 
         // J10 rules: unhired 3-star heroes are warned about; a paid refresh asks for its diamonds and refuses when short; the roster cap stops a hire.
@@ -143,14 +123,14 @@ namespace Game.Tests
             Tap(inn, "BtnHeroSoul");
             var item = inn.ExchangeInn.gameObject.GetComponentsInChildren<HeroSoulItem>().Single(h => h.HeroId == 128);
             Assert.True(item.ExchangeBtn.isEnabled);
-            int mark = g.Server.Requests.Count;
+            int mark = g.Server.Requests.Count, souls = GlobalData.Player.RefreshHeroGrade;
             Tap(item, "ExchangeBtn");
             Assert.Equal("确定要花费10英魂购买[fe8311]骑士[-]吗?", Asked);
             Confirm();
             Assert.Equal(128, (int)g.Sent(mark, "HeroService.exchangeHero").Single().Params["heroId"]);
-            Assert.Equal(128, GlobalData.Player.HeroInfo.HeroDic["h11"].HeroId);
-            Assert.Equal(5, GlobalData.Player.RefreshHeroGrade);
-            Assert.True(g.Until(() => inn.LabelHeroSoulNum.text == "5"));
+            Assert.Contains(GlobalData.Player.HeroInfo.HeroDic.Values, h => h.HeroId == 128);
+            Assert.Equal(souls - 10, GlobalData.Player.RefreshHeroGrade);
+            Assert.True(g.Until(() => inn.LabelHeroSoulNum.text == (souls - 10).ToString()));
             Assert.Equal(("已拥有", false), (item.LabelHeroInfo.text, item.ExchangeBtn.isEnabled));
             Tap(inn, "BtnHeroHire");
             Assert.True(inn.NormalInn.gameObject.activeSelf);
@@ -161,6 +141,7 @@ namespace Game.Tests
         public void InnExchangeRefusals()
         {
             GlobalData.Player.RefreshHeroGrade = 5;
+            foreach (var k in GlobalData.Player.HeroInfo.HeroDic.Where(h => h.Value.HeroId == 128).Select(h => h.Key).ToList()) GlobalData.Player.HeroInfo.HeroDic.Remove(k);
             var inn = Open<UI.Inn.InnController>("ConInn");
             Tap(inn, "BtnHeroSoul");
             var items = inn.ExchangeInn.gameObject.GetComponentsInChildren<HeroSoulItem>();
@@ -309,6 +290,7 @@ namespace Game.Tests
             GlobalData.Player.BuildingInfo.Blacksmith.LastRefreshDict.Clear();
             var smith = Open<BlacksmithController>("ConBlackSmith");
             int mark = g.Server.Requests.Count;
+            var had = GlobalData.Player.BackpackEquip.Keys.ToList();
             Tap(smith, "FreeGo/GoButtonFree");
             Assert.Equal("free", (string)g.Sent(mark, "BuildingService.refreshEquip").Single().Params["type"]);
             Assert.Equal(15001, smith.EquipItems[0].Equip.EquipId);
@@ -318,12 +300,12 @@ namespace Game.Tests
             Assert.Equal(1, (int)g.Sent(mark, "BuildingService.fetchEquip").Single().Params["index"]);
             Assert.False(smith.EquipViewController.gameObject.activeSelf);
             Assert.Null(smith.EquipItems[0].Equip);
-            Assert.Equal(15001, GlobalData.Player.BackpackEquip["be1"].EquipId);
+            Assert.Equal(15001, GlobalData.Player.BackpackEquip[GlobalData.Player.BackpackEquip.Keys.Except(had).Single()].EquipId);
             Tap(smith, "OneKeyFetchBtn", 10);
             Assert.Single(g.Sent(mark, "BuildingService.fetchEquipOneKey"));
             Assert.Equal("一键领取成功", Msg);
             Assert.Null(smith.EquipItems[1].Equip);
-            Assert.True(GlobalData.Player.BackpackEquip.ContainsKey("be2"));
+            Assert.Equal(2, GlobalData.Player.BackpackEquip.Keys.Except(had).Count());     // each fetch a new item
         }
 
         // J12 rules: forging over an unclaimed 3-star item asks first, and a forge without quota costs diamonds.
@@ -418,19 +400,25 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "Union.researchTech"));
         }
 
-        // J15: training pours a fifth of the level span from the stored exp into a hero.
+        // J15: training pours a fifth of the level span from the stored exp into a hero; one-key training fills the mage (Lv3, 50/300)
+        // to one short of the next level.
         [Fact]
         public void TrainingHallTrainsAHero()
         {
             var hall = Open<UI.TrainingHall.TrainingHallController>("ConTrainArea");
             var item = hall.Items.First(t => t.Hero.HeroKey == "h1");
-            int mark = g.Server.Requests.Count;
+            int mark = g.Server.Requests.Count, exp = item.Hero.Exp, stored = GlobalData.Player.HeroExp;
             Tap(item, "ButtonNormalTraining");
             var sent = g.Sent(mark, "HeroService.pourExp").Single().Params;
             Assert.Equal(("h1", 20), ((string)sent["heroKey"], (int)sent["exp"]));
-            Assert.Equal(20, GlobalData.Player.HeroInfo.HeroDic["h1"].Exp);
-            Assert.Equal(480, GlobalData.Player.HeroExp);
-            Assert.Equal("480/1000", hall.LabelHeroExpSummary.text);
+            Assert.Equal(exp + 20, GlobalData.Player.HeroInfo.HeroDic["h1"].Exp);
+            Assert.Equal($"{stored - 20}/1000", hall.LabelHeroExpSummary.text);
+
+            var mage = hall.Items.First(t => t.Hero.HeroKey == "h2");
+            Assert.Equal("50/300", mage.LabelHeroExp.text);
+            Tap(mage, "ButtonOneTraining");
+            Assert.Equal(249, (int)g.Sent(mark, "HeroService.pourExp").Last().Params["exp"]);
+            Assert.Equal("299/300", mage.LabelHeroExp.text);
         }
 
         // J15 rules: one-key training fills the hero to one exp short of the next level; a hero at the player's level cannot pass it.
@@ -453,19 +441,20 @@ namespace Game.Tests
         public void GoldMineCollectsAndMakesGold()
         {
             var mine = Open<GoldPitController>("ConGoldMine");
-            int mark = g.Server.Requests.Count;
+            var p = GlobalData.Player;
+            (int mark, long gold, int coin) = (g.Server.Requests.Count, p.Gold, p.Coin);
             Tap(mine, "CollectButton", 10);
             Assert.False((bool)g.Sent(mark, "BuildingService.collectGold").Single().Params["pay"]);
             Assert.Equal("收取成功", Msg);
-            Assert.Equal(6500, GlobalData.Player.Gold);
+            Assert.Equal(gold + 1500, p.Gold);
             Assert.StartsWith("2/", mine.RemainCollects.text);
 
             Tap(mine, "AlchemyButton");
             Assert.Equal("确定花费10钻石进行炼金?", Asked);
             Confirm();
             Assert.Single(g.Sent(mark, "Activity.hermetist"));
-            Assert.Equal((1, 8000), (GlobalData.Player.HermetistNo, GlobalData.Player.Gold));
-            Assert.Equal("1/2次", mine.AlchemyRemainTimes.text);
+            Assert.Equal((1, gold + 3000, coin - 10), (p.HermetistNo, p.Gold, p.Coin));
+            Assert.Equal("3/4次", mine.AlchemyRemainTimes.text);      // VIP5: 4 a day
             var reward = MessageBox.PopupRewardsWindow;
             Assert.Contains("金币", g.Texts(reward.gameObject));
             Tap(reward, "ConfirmBtn");
@@ -477,10 +466,10 @@ namespace Game.Tests
         {
             var mineObj = GlobalData.Player.BuildingInfo.GoldMine;
             mineObj.NextCollectTime = RemoteService.RemoteServiceManager.Instance.GetCurrServerTimestamp() + 100;
-            GlobalData.Player.HermetistNo = 2;
+            GlobalData.Player.HermetistNo = 4;
             var mine = Open<GoldPitController>("ConGoldMine");
             Assert.False(mine.AlchemyButton.isEnabled);
-            Assert.Equal("0/2次", mine.AlchemyRemainTimes.text);
+            Assert.Equal("0/4次", mine.AlchemyRemainTimes.text);
             int mark = g.Server.Requests.Count;
             Tap(mine, "CollectButton");
             Assert.Equal("是否消耗2钻石立即淘金?", Asked);
@@ -498,6 +487,7 @@ namespace Game.Tests
             Assert.Equal("500", shop.Items[0].LabelPrice.text);
             Tap(shop.Items[0], "ButtonItem");
             Assert.True(shop.GoItemDetail.activeSelf);
+            Assert.Equal("Lv1 材料", shop.GoItemDetail.GetComponent<UI.Shop.ShopItemDetailViewController>().LabelEquipLevelAndType.text);
             Tap(shop.GoItemDetail.transform, "ButtonFetch");
             Confirm();
             Assert.Equal(1, (int)g.Sent(mark, "BuildingService.buyItemsInShop").Single().Params["itemKey"]);

@@ -23,9 +23,10 @@ namespace Game.Tests
             return g.Find(P.TrimEnd('/'));
         }
 
-        // The player creates a union (and so joins it), then opens the tab, if one is named.
+        // The player creates a union (and so joins it; free here, its costs are CreatesAUnion's), then opens the tab, if one is named.
         GameObject Join(string tab = null)
         {
+            Reply("Union.create", "{\"_id\": 9, \"name\": \"$unionName\"}");
             var page = Open();
             g.Tap(Apply + "BtnCreateUnion");
             Type(Apply + "windowCreateUnion/InputCreateUnion", "新会");
@@ -43,12 +44,11 @@ namespace Game.Tests
         static string Msg => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
         static string Union(string more) => "{\"_id\": 9, \"name\": \"新会\", \"presidentM\": \"玩家一\", \"memberAmount\": 2, " + more + "}";
 
+        // The replies set back, and the player loaded again from the server (who is in no union): a fresh log-in.
         public void Dispose()
         {
             foreach (var s in replies) g.Server.SetReply(s, null);
-            (GlobalData.Player.UnionId, GlobalData.Player.Union) = (0, null);   // as the server's player, who is in no union
-            GlobalData.Player.BackpackItem.Remove("31001");
-            GlobalData.Player.BackpackItem.Remove("31013");
+            g.Launch();
         }
 
         // J44: without a union the page lists the unions (the one applied to marked); the player applies, reads his
@@ -97,8 +97,8 @@ namespace Game.Tests
             Assert.True(apply.NextBtn.isEnabled);
         }
 
-        // J44: the create window shows the costs of main/createUnionLimit; the union created (its name trimmed) has the
-        // player as member, and the page turns to its info.
+        // J44: the create window shows the costs of main/createUnionLimit, which the creation takes; the union created (its name
+        // trimmed) has the player as member, and the page turns to its info.
         [Fact]
         public void CreatesAUnion()
         {
@@ -106,10 +106,12 @@ namespace Game.Tests
             g.Tap(Apply + "BtnCreateUnion");
             Assert.Equal("建立公会需要花费钻石x50([fe8311]已满足[-])", win.LabelDesc1.text);
             Assert.Equal("需要花费金币x2000([fe8311]已满足[-])", win.LabelDesc2.text);
-            int mark = g.Server.Requests.Count;
+            var p = GlobalData.Player;
+            (int mark, int coin, long gold) = (g.Server.Requests.Count, p.Coin, p.Gold);
             Type(Apply + "windowCreateUnion/InputCreateUnion", " 同盟 ");
             g.Tap(Apply + "windowCreateUnion/CreateBtn");
             Assert.Equal("同盟", (string)g.Sent(mark, "Union.create").Single().Params["unionName"]);
+            Assert.Equal((coin - 50, gold - 2000), (p.Coin, p.Gold));
             Assert.Equal(9, GlobalData.Player.UnionId);
             Assert.Equal(9, (int)g.Sent(mark, "Union.getUnion").Single().Params["unionId"]);
             Assert.Equal("Lv2 新会", Label(Info + "ItemSummary/LabelUnionName"));
@@ -156,7 +158,7 @@ namespace Game.Tests
             notice.InputNotice.text = "今晚集合";
             Tap(notice, "AlterBtn");
             Assert.Equal(9, (int)g.Sent(mark, "Union.updateNotice").Single().Params["unionId"]);
-            Assert.Equal("今晚集合", Label(Info + "ItemNotice/LabelNotice"));
+            Assert.Equal("今晚集合|团结", Label(Info + "ItemNotice/LabelNotice") + "|" + Label(Info + "ItemAim/LabemUnionAim"));
         }
 
         // J45: an aim over 20 characters or with a bad word is not sent.
@@ -184,6 +186,7 @@ namespace Game.Tests
         public void DonatesFromTheInfoPage()
         {
             Join();
+            GlobalData.Player.Gold = 5000;
             g.Tap(Info + "ItemSummary/BtnDonate");
             var win = Find<WindowDonate>();
             Assert.Equal(("5000", "10"), (win.GoldDonate.InputAmount.text, win.CoinDonate.InputAmount.text));
@@ -267,7 +270,7 @@ namespace Game.Tests
         {
             const string row = Members + "MemberListContainer/MemberItem(Clone)#2/";
             var rows = Join("BtnMember").GetComponentsInChildren<ItemMember>();
-            Assert.Equal(new[] { "Lv16 玩家一", "Lv20 二当家" }, rows.Select(r => r.LabelMemberName.text));
+            Assert.Equal(new[] { "Lv30 玩家一", "Lv20 二当家" }, rows.Select(r => r.LabelMemberName.text));
             Assert.Equal("离开公会", rows[0].KickBtn.ButtonText);
             int mark = g.Server.Requests.Count;
             g.Tap(row + "PromotionBtn");
@@ -290,6 +293,7 @@ namespace Game.Tests
         public void DonatesToTheStore()
         {
             Join("BtnWelfare");
+            GlobalData.Player.Gold = 5000;      // gold goes in 10 000 steps: none
             const string shop = Welfare + "UnionWelfareList/ItemUnionShop/";
             Assert.Equal(("Lv2 公会商店", "600/2000"), (Label(shop + "LabelUnionShopName"), Label(shop + "SliderExp/LabelExpInfo")));
             Assert.Equal("Lv1 公会科技", Label(Welfare + "UnionWelfareList/ItemUnionTech/LabelName"));
@@ -355,7 +359,7 @@ namespace Game.Tests
             var mi = Find<UI.Union.Activity.MonsterInvadeMainController>();
             var rows = mi.MonsterTablePanel.GetComponentsInChildren<UI.Union.Activity.MonsterInvadeListItem>();
             Assert.Equal(new[] { "Lv20", "Lv22" }, rows.Select(r => r.Level.text));
-            Assert.Contains("后怪物逃跑", mi.CountDownLabel.text);
+            Assert.Contains("后离开|击杀全部怪物, 全会共享奖励", mi.CountDownLabel.text + "|" + mi.TopRightLabel.text);
             Tap(rows[0], "AtkBtn", 10);
             Assert.Equal("m1", (string)g.Sent(mark, "Union.unioinMonsterBattle").Single().Params["npcId"]);
             Assert.False(rows[0].gameObject.activeSelf);
@@ -371,11 +375,12 @@ namespace Game.Tests
             var slot = Find<SlotMachineCtrl>();
             Assert.Equal(16, slot.SlotContainer.GetComponentsInChildren<SlotItemCtrl>().Length);
             Assert.False(slot.LaunchButton.isEnabled);
-            int mark = g.Server.Requests.Count;
+            int mark = g.Server.Requests.Count, points = GlobalData.Player.UnionGrade;
             Tap(slot, "BtnScoreExchange");
             Assert.Equal("确定用100个积分兑换1个硬币?", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
             Assert.Equal("unionGrade", (string)g.Sent(mark, "Union.exchangeUnionCoin").Single().Params["type"]);
+            Assert.Equal("现有公会积分: " + (points - 100), slot.UScoreRemain.text);
             Assert.Equal("现有公会硬币: 3", slot.UCoinRemain.text);
             Tap(slot, "LaunchButton", 10);
             Assert.Equal("现有公会硬币: 2", slot.UCoinRemain.text);
