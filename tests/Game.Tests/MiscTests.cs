@@ -106,18 +106,20 @@ namespace Game.Tests
 
         const string Welfare = "Navigation/ContentPanel/WelfarePage(Clone)/";
 
-        // J51, J54: the login gifts: a gift is claimed (rewards shown, row gone), a received one cannot be, the 7-day gift is claimed once a day;
-        // the first-charge row of a player who never paid leads to the recharge page.
+        // J51, J54: the login gifts: a gift is claimed (rewards shown and put in the bag, row gone), a received one cannot be, the 7-day
+        // gift is claimed once a day; the first-charge row of a player who never paid leads to the recharge page.
         [Fact]
         public void WelfareGiftsAreClaimed()
         {
             Open<WelfareGiftPage>("WelfareReminder");
             Assert.False(Gift("开服礼包").FetchBtn.isEnabled);
-            int mark = g.Server.Requests.Count;
+            int Books() => GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
+            int mark = g.Server.Requests.Count, books = Books();
             g.Tap(Gift("新手礼包").FetchBtn.gameObject);
             var fetch = g.Sent(mark, "GiftService.fetchWelfare").Single().Params;
             Assert.Equal(new[] { "g1", "sys" }, new[] { (string)fetch["giftId"], (string)fetch["type"] });
             Assert.Contains("经验书", Popups());
+            Assert.Equal(books + 2, Books());
             Assert.Null(Gift("新手礼包"));
             Press();
             var total = Gift("累计登陆奖励");
