@@ -21,7 +21,7 @@ static class Program
         Host.RunFrames(300);
         Console.WriteLine("ready: tree | click <path> | type <path> <text> | drag <path> <dx> <dy> | back | shake | pause | resume | frames <n> | quit");
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while (!Host.QuitCalled && (line = Console.ReadLine()) != null) // Play ends once the game has quit
         {
             var w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0) continue;

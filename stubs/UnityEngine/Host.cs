@@ -340,6 +340,7 @@ namespace UnityEngine
         {
             if (Host.QuitCalled) return;
             Host.QuitCalled = true;
+            Console.Error.WriteLine("Application.Quit");
             Engine.Broadcast("OnApplicationQuit", null);
         }
     }

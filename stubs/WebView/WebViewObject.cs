@@ -1,4 +1,4 @@
-// Stand-in of the WebView plug-in's WebViewObject for running the game's scripts outside Unity (not the plug-in's code); keeps its state and reports a loaded page on the next frame.
+// Stand-in of the WebView plug-in's WebViewObject for running the game's scripts outside Unity (not the plug-in's code); keeps its state, reports a loaded page on the next frame and prints it.
 using System;
 using UnityEngine;
 
@@ -29,6 +29,7 @@ namespace WebView
             Url = _loading;
             _loading = null;
             Page = new UnityEngine.WWW(Url).text;   // the page, over HTTP
+            Console.Error.WriteLine("WebViewObject: " + Url + " " + Page);
             if (OnLoadPageFinishedEvent != null) OnLoadPageFinishedEvent(this, new WebViewLinkEventArgs { Url = Url });
         }
     }

@@ -143,6 +143,7 @@ namespace Game.Tests
             Assert.Equal("1|1", ui.SpeedLabel.text + "|" + Time.timeScale);
             Tap(ui, "Accelerator", 1);
             Assert.Equal("2|2", ui.SpeedLabel.text + "|" + Time.timeScale);
+            Assert.False(ui.Win.activeSelf || ui.Lose.activeSelf || ui.SkipMask.activeSelf);   // the result banners and the fade show only at the end
 
             Tap(Result(), "Grid/Replay", 20);
             Assert.True(g.Until(() => BattleController.Instance != null && BattleController.Instance.BtlSettings.Type == PlayType.Replay

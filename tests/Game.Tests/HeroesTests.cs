@@ -77,7 +77,7 @@ namespace Game.Tests
             var req = g.Sent(mark, "HeroService.setBattleHero").Single().Params;
             Assert.Equal(("[\"h2\",\"h1\"]", "1"), (req["heroKeys"].ToJsonString(), (string)req["sfxId"]));
             Assert.Equal("h2", page.CurrHeroKey);
-            Press(page, "BtnBack");
+            Press(page, "Page/BtnBack");
             Assert.Equal(new[] { "h2", "h1" }, All<HeroImgInfoComp>(page.TopArrayPanel.gameObject).Select(c => c.HeroKey).Where(k => k != null));
         });
 
@@ -140,6 +140,7 @@ namespace Game.Tests
             Assert.True(GlobalData.Player.BackpackEquip.ContainsKey("he2"));
             Press(All<EquipDetailPage>(page.gameObject).Single(), "BtnBack");
             Assert.Empty(All<EquipDetailPage>(page.gameObject));
+            Assert.False(page.HeroDetail.EquipsComp.Equips[3].ItemImg.gameObject.activeSelf);   // back on the hero page, the armour slot shows empty
         }
 
         // J19 rules: the buff slot is closed; gear decomposes from level 6 on, after a confirm.
