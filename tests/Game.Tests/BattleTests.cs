@@ -168,12 +168,15 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "PVEService.storyBattle"));
         }
 
-        // J30: sweeping needs VIP3 and a 3-star clear; the count is capped by tries and energy; the sweep shows its result.
+        // J30: sweeping needs VIP3 and a 3-star clear; the count is capped by tries and energy; the sweep shows its result and
+        // takes the energy and the tries, the gold counted in.
         [Fact]
         public void SweepNeedsVip3AndThreeStars()
         {
-            var popup = EnterStage(OpenChapter(1, grade: 2), 0);
+            var map = OpenChapter(1, grade: 2);
+            var popup = EnterStage(map, 0);
             int mark = g.Server.Requests.Count, vip = GlobalData.Player.Vip, afp = GlobalData.Player.Afp;
+            long gold = GlobalData.Player.Gold;
             GlobalData.Player.Vip = 0;      // the refusal, at VIP 0 for the check
             try { Tap(popup, "NormalPanel/GoAutoBtn", 5); }
             finally { GlobalData.Player.Vip = vip; }
@@ -183,19 +186,15 @@ namespace Game.Tests
             Assert.False(popup.AutoPanel.activeSelf);
 
             GlobalData.Player.StoryBattleObj.StoryDtlObj[1].Grade = 3;
-            GlobalData.Player.Afp = 120;    // full energy for ten
-            try
-            {
-                Tap(popup, "NormalPanel/GoAutoBtn", 5);
-                Assert.Equal("5/10", popup.InputTimes.text);
-                Tap(popup, "AutoPanel/MinusBtn", 1);
-                Assert.Equal("4/10", popup.InputTimes.text);
-                Tap(popup, "AutoPanel/MaxBtn", 1);
-                Tap(popup, "AutoPanel/PlusBtn", 1);
-                Assert.Equal("10/10|本次扫荡将消耗体力: 60", popup.InputTimes.text + "|" + popup.CurrCostAfp.text);
-                Tap(popup, "AutoPanel/AutoConfirmBtn");
-            }
-            finally { GlobalData.Player.Afp = afp; }
+            GlobalData.Player.Afp = 120;    // full energy for ten (the sweep's reply sets the player's)
+            Tap(popup, "NormalPanel/GoAutoBtn", 5);
+            Assert.Equal("5/10", popup.InputTimes.text);
+            Tap(popup, "AutoPanel/MinusBtn", 1);
+            Assert.Equal("4/10", popup.InputTimes.text);
+            Tap(popup, "AutoPanel/MaxBtn", 1);
+            Tap(popup, "AutoPanel/PlusBtn", 1);
+            Assert.Equal("10/10|本次扫荡将消耗体力: 60", popup.InputTimes.text + "|" + popup.CurrCostAfp.text);
+            Tap(popup, "AutoPanel/AutoConfirmBtn");
             var sent = g.Sent(mark, "PVEService.storyBattleSweep").Single().Params;
             Assert.Equal("1x10", sent["storyId"] + "x" + sent["sweepNum"]);
             var result = One<BattleResultMainController>();
@@ -203,6 +202,9 @@ namespace Game.Tests
             Assert.False(result.Replay.activeSelf);
             Assert.True(BattleController.Instance == null);
             Tap(result, "Grid/CloseBtn");
+            Assert.Equal((afp - 60, gold + 600), (GlobalData.Player.Afp, GlobalData.Player.Gold));
+            Assert.Null(EnterStage(map, 0));
+            Assert.Contains("本日的挑战次数已用完", Msg);
         }
 
         // J30: a boss stage opens the boss popup: its reward items listed, no sweep, closed without a fight. Chapter 2 waits
@@ -308,7 +310,7 @@ namespace Game.Tests
 
         UI.Activity.SpecialDungeonMainController OpenDungeons() => OpenActivity<UI.Activity.SpecialDungeonMainController>("SpecialBtn");
 
-        // J33: a ticket dungeon spends a ticket: the fight is sent, replayed, and its rewards shown.
+        // J33: a ticket dungeon spends a ticket: the fight is sent, replayed, and its rewards shown; the second uses the last ticket up.
         [Fact]
         public void TicketDungeonFightsWithATicket()
         {
@@ -321,6 +323,10 @@ namespace Game.Tests
             Result();
             Assert.Contains("经验书", CloseResult());
             Assert.Equal(1, GlobalData.Player.BackpackItem["31007"].Num);
+            Tap(page, "Hero/EnterBtn", 10);
+            Result();
+            CloseResult();
+            Assert.False(GlobalData.Player.BackpackItem.ContainsKey("31007"));
         }
 
         // J33: without its own ticket a dungeon takes the general one; with none, or short of energy, it is refused.
@@ -393,12 +399,14 @@ namespace Game.Tests
             Tap(ev, "InfoBtn", 10);
             Assert.Equal("每天3次", One<PopupClosableInfo>().MsgLabel.text);
             Tap(One<PopupClosableInfo>(), "CloseBtn", 10);
-            int mark = g.Server.Requests.Count;
+            var p = GlobalData.Player;
+            (int mark, long gold, int books) = (g.Server.Requests.Count, p.Gold, p.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0);
             Tap(ev, "EnterButton", 10);
             Assert.Equal("xmas", (string)g.Sent(mark, "Activity.specialCopyActBattle").Single().Params["key"]);
             Assert.False(ev.EnterButton.isEnabled);
             Result();
             Assert.Contains("经验书", CloseResult());
+            Assert.Equal((gold + 100, books + 3), (p.Gold, p.BackpackItem["2001"].Num));
             GlobalData.Player.DungeonObjList.Single().clickable = true;
         }
 

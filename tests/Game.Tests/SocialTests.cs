@@ -53,11 +53,11 @@ namespace Game.Tests
 
         #region J35 竞技场
 
-        /// <summary>The hub's arena, the ranking answered from its reply file, with the day's counters replaced by dr if given.</summary>
+        /// <summary>The hub's arena, the ranking answered from its reply file (the day's counters the kept player's), or with the counters dr if given.</summary>
         ArenaMainController OpenArena(string dr = null)
         {
             var list = ReplyFile("PVPService.getClimbList");
-            g.Server.SetReply("PVPService.getClimbList", dr == null ? list : System.Text.RegularExpressions.Regex.Replace(list, "\"dr\": {.*}", "\"dr\": {" + dr + "}"));
+            g.Server.SetReply("PVPService.getClimbList", dr == null ? list : list.Replace("\"@arena/dr\"", "{" + dr + "}"));
             g.OpenActivity("ArenaBtn");
             return Page<ArenaMainController>();
         }
@@ -69,7 +69,7 @@ namespace Game.Tests
             int end = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 170;
             g.Server.SetReply("PVPService.arenaBattle", "{\"result\": false, " + Fight + ", \"arenaDr\": {\"challengeTimes\": 2, \"success\": 2, \"freezeEndTime\": " + end + "}}");
             int mark = g.Server.Requests.Count;
-            var arena = OpenArena();
+            var arena = OpenArena("\"challengeTimes\": 1");
             Assert.Single(g.Sent(mark, "PVPService.getClimbList"));
             Assert.Equal(3, Rows<ArenaListItem>(Arena + "ListTable").Length);
             Assert.Equal("挑战|第14名|Lv6|[FFFFCC]对手十四[-]|总战力: 800", g.Texts(g.Find(Arena + "ListTable/ArenaListItem(Clone)#2")));
@@ -93,16 +93,17 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "PVPService.arenaBattle"));
         }
 
-        // J35: a win may change ranks, so the ranking is fetched again.
+        // J35: a win may change ranks, so the ranking is fetched again; it counts the fight.
         [Fact]
         public void ArenaWinReloadsTheRanking()
         {
-            g.Server.SetReply("PVPService.arenaBattle", "{\"result\": true, " + Fight + ", \"arenaDr\": {\"challengeTimes\": 2, \"success\": 3}}");
-            OpenArena();
-            int mark = g.Server.Requests.Count;
+            g.Server.SetReply("PVPService.arenaBattle", null);     // the reply file's win
+            var arena = OpenArena();
+            int mark = g.Server.Requests.Count, done = int.Parse(arena.TopAtkDoneTimes.text.Split(' ')[1]);
             g.Tap(Arena + "ListTable/ArenaListItem(Clone)#2/AtkBtn");
             Assert.Single(g.Sent(mark, "PVPService.arenaBattle"));
             Assert.Single(g.Sent(mark, "PVPService.getClimbList"));
+            Assert.Equal("[FFFFCC]今日已挑战: " + (done + 1), arena.TopAtkDoneTimes.text);
         }
 
         // J35: ranked 12th or worse, the player may only view a top-10 lineup (no challenge), hero by hero; the own row has no button.
@@ -252,7 +253,8 @@ namespace Game.Tests
             return icon;
         }
 
-        // J37: the icon polls for reports; the rob report pops up when tapped, is marked read, and revenge attacks the robber.
+        // J37: the icon polls for reports; the rob report pops up when tapped, is marked read (the next poll no longer brings it),
+        // and revenge attacks the robber.
         [Fact]
         public void BattleReportPopsUpAndRevenges()
         {
@@ -264,10 +266,13 @@ namespace Game.Tests
             Assert.True(popup.RobBtns.activeSelf && !popup.ArenaBtns.activeSelf);
             Assert.Equal(1, (int)g.Sent(mark, "BattleReportService.readBattleReport").Single().Params["reportKey"]);
             Assert.Equal("0", icon.PromptNumLabel.text);
+            g.Server.SetReply("BattleReportService.getBattleReport", null);
+            Assert.True(g.Until(() => g.Sent(mark, "BattleReportService.getBattleReport").Count > 0));
+            g.Frames(2);
+            Assert.Equal("0", icon.PromptNumLabel.text);
 
             g.Server.SetReply("PVPService.ReaveBattle", "{\"result\": false, " + Fight + "}");
             TapIn(popup, "RobBtns/RevengeBtn");
-            g.Server.SetReply("BattleReportService.getBattleReport", null);
             Assert.Equal("p3", (string)g.Sent(mark, "PVPService.ReaveBattle").Single().Params["robeeId"]);
         }
 

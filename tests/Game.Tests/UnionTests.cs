@@ -26,7 +26,7 @@ namespace Game.Tests
         // The player creates a union (and so joins it; free here, its costs are CreatesAUnion's), then opens the tab, if one is named.
         GameObject Join(string tab = null)
         {
-            Reply("Union.create", "{\"_id\": 9, \"name\": \"$unionName\"}");
+            Reply("Union.create", "{\"_id\": 9, \"name\": \"$unionName\"}", "{\"unionInfo\": {\"name\": \"$unionName\"}}");
             var page = Open();
             g.Tap(Apply + "BtnCreateUnion");
             Type(Apply + "windowCreateUnion/InputCreateUnion", "新会");
@@ -38,10 +38,11 @@ namespace Game.Tests
         void Type(string path, string text) => g.Find(path).GetComponent<UIInput>().text = text;
         void Tap(Component c, string child, int frames = 40) => g.Tap(c.transform.Find(child).gameObject, frames);
         void Confirm() => Tap(MessageBox.PopupConfirmWindow, "ConfirmBtn");
-        void Reply(string service, string data) { replies.Add(service); g.Server.SetReply(service, data); }
+        void Reply(string service, string data, string player = null) { replies.Add(service); g.Server.SetReply(service, data, player); }
         string Label(string path) => g.Find(path).GetComponent<UILabel>().text;
         static T Find<T>() where T : Component => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault();
         static string Msg => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
+        static int Coins() => GlobalData.Player.BackpackItem.TryGetValue("31013", out var c) ? c.Num : 0;     // 公会硬币
         static string Union(string more) => "{\"_id\": 9, \"name\": \"新会\", \"presidentM\": \"玩家一\", \"memberAmount\": 2, " + more + "}";
 
         // The replies set back, and the player loaded again from the server (who is in no union): a fresh log-in.
@@ -114,7 +115,7 @@ namespace Game.Tests
             Assert.Equal((coin - 50, gold - 2000), (p.Coin, p.Gold));
             Assert.Equal(9, GlobalData.Player.UnionId);
             Assert.Equal(9, (int)g.Sent(mark, "Union.getUnion").Single().Params["unionId"]);
-            Assert.Equal("Lv2 新会", Label(Info + "ItemSummary/LabelUnionName"));
+            Assert.Equal("Lv2 同盟", Label(Info + "ItemSummary/LabelUnionName"));
             Assert.Equal("1500/3000", Label(Info + "ItemSummary/SliderExp/LabelExpInfo"));
         }
 
@@ -285,7 +286,7 @@ namespace Game.Tests
             Assert.Contains("钻石[f1d727]x10[-], 金币[f1d727]x20000[-]", Label(Members + "DonateHistory/LabelContent"));
             g.Tap(row + "AddFriendBtn");
             Assert.Equal("二当家", (string)g.Sent(mark, "FriendService.addPlayer2List").Single().Params["playerName"]);
-            foreach (var f in GlobalData.Player.FriendList.Where(f => f.Id == "p5").ToList()) GlobalData.Player.FriendList.Remove(f);   // the friend the stand-in's canned reply adds
+            Assert.Equal("已是好友", rows[1].AddFriendBtn.ButtonText);
         }
 
         // J47: the welfare rows show the store, tech and gem levels; a donation to the store raises it to its top level.
@@ -344,6 +345,10 @@ namespace Game.Tests
             Tap(items[2], "ButtonBuy", 5);
             Assert.Equal("您的公会积分不足", Msg);
             Assert.Single(g.Sent(mark, "Union.buyStoreItems"));
+            int coins = Coins();
+            Tap(items[1], "ButtonBuy");
+            Confirm();
+            Assert.Equal(coins + 50000, Coins());
             g.Tap(Welfare + "UnionWelfareContainer/BackBtn");
             Assert.True(g.Find(Welfare + "UnionWelfareList").activeSelf);
         }
@@ -361,8 +366,10 @@ namespace Game.Tests
             var rows = mi.MonsterTablePanel.GetComponentsInChildren<UI.Union.Activity.MonsterInvadeListItem>();
             Assert.Equal(new[] { "Lv20", "Lv22" }, rows.Select(r => r.Level.text));
             Assert.Contains("后离开|击杀全部怪物, 全会共享奖励", mi.CountDownLabel.text + "|" + mi.TopRightLabel.text);
+            (int coins, long gold) = (Coins(), GlobalData.Player.Gold);
             Tap(rows[0], "AtkBtn", 10);
             Assert.Equal("m1", (string)g.Sent(mark, "Union.unioinMonsterBattle").Single().Params["npcId"]);
+            Assert.Equal((coins + 2, gold + 100), (Coins(), GlobalData.Player.Gold));
             Assert.False(rows[0].gameObject.activeSelf);
             Assert.True(g.Until(() => Find<BattleResultMainController>() != null, 3000));
         }
@@ -375,21 +382,21 @@ namespace Game.Tests
             g.Tap(Act + "ActivityList/BtnSlotMachine");
             var slot = Find<SlotMachineCtrl>();
             Assert.Equal(16, slot.SlotContainer.GetComponentsInChildren<SlotItemCtrl>().Length);
-            Assert.False(slot.LaunchButton.isEnabled);
-            int mark = g.Server.Requests.Count, points = GlobalData.Player.UnionGrade;
+            int mark = g.Server.Requests.Count, points = GlobalData.Player.UnionGrade, coins = Coins();
+            Assert.Equal(coins > 0, slot.LaunchButton.isEnabled);
             Tap(slot, "BtnScoreExchange");
             Assert.Equal("确定用100个积分兑换1个硬币?", MessageBox.PopupConfirmWindow.MsgLabel.text);
             Confirm();
             Assert.Equal("unionGrade", (string)g.Sent(mark, "Union.exchangeUnionCoin").Single().Params["type"]);
             Assert.Equal("现有公会积分: " + (points - 100), slot.UScoreRemain.text);
-            Assert.Equal("现有公会硬币: 3", slot.UCoinRemain.text);
+            Assert.Equal("现有公会硬币: " + (coins + 1), slot.UCoinRemain.text);
             Tap(slot, "LaunchButton", 10);
-            Assert.Equal("现有公会硬币: 2", slot.UCoinRemain.text);
+            Assert.Equal("现有公会硬币: " + coins, slot.UCoinRemain.text);
             Assert.True(g.Until(() => Find<PopupWindows.PopupRewardDialogController>() != null, 400));
             Assert.Single(g.Sent(mark, "Union.startOneArmBandit"));
-            Assert.Equal("现有公会硬币: 1", slot.UCoinRemain.text);
+            Assert.Equal("现有公会硬币: " + coins, slot.UCoinRemain.text);
             Tap(Find<PopupWindows.PopupRewardDialogController>(), "ConfirmBtn");
-            Assert.True(slot.LaunchButton.isEnabled);
+            Assert.Equal(coins > 0, slot.LaunchButton.isEnabled);
             g.Tap(Act + "ActivityContainer/BackBtn");
             Assert.True(g.Find(Act + "ActivityList").activeSelf && g.Find(P + "NavigationBtns2").activeSelf);
         }
