@@ -181,6 +181,9 @@ namespace Game.Tests
             Assert.Equal(("测试军团", 1, 0, 124), (p.Name, p.Level, p.Exp, p.HeroInfo.HeroDic.Values.Single().HeroId));
             Assert.True(g.Until(() => GlobalData.InStatus(GlobalData.GameStatus.InGuide) && UserGuide.Instance.DialogInfoLabel.text.StartsWith("欢迎您来到混沌大陆"), 100));
             Navigation.Instance.LessonMgr.CloseLesson(UserGuide.GuideType.ZHANYI);
+            g.Tap("Navigation/BottomBtns/BtnHero");                    // the role is made now: its energy has not counted up
+            var hero = ArrayHeroDetail.Instance.CompHeroData;
+            Assert.Equal(("60/120", "20", "343"), (TopDataPanel.Instance.LabelEnergy.text, hero.LabelAttack.text, hero.LabelBattlePower.text));
             g.Launch();                                                   // back to 一服's player for the tests after
         }
 

@@ -62,7 +62,7 @@ namespace Game.Tests
             int mark = g.Server.Requests.Count, souls = GlobalData.Player.RefreshHeroGrade;
             Tap(normal, "FreeGo/GoButtonFree");
             Assert.Equal("free", (string)g.Sent(mark, "HeroService.refreshHero1").Single().Params["type"]);
-            Assert.Equal(125, normal.HeroItems[0].Hero.HeroId);
+            Assert.Equal((125, 126), (normal.HeroItems[0].Hero.HeroId, normal.HeroItems[2].Hero?.HeroId));
             Assert.Equal((souls + 5).ToString(), inn.LabelHeroSoulNum.text);
 
             int heroes = GlobalData.Player.HeroInfo.HeroDic.Count;
