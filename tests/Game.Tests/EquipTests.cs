@@ -99,13 +99,14 @@ namespace Game.Tests
             Assert.Contains(Rows(page), r => r.Equip.EquipKey == "pe2");
 
             Tab(page, 'a');
-            int total = GlobalData.Player.BackpackEquip.Count, mark = g.Server.Requests.Count;
+            int total = GlobalData.Player.BackpackEquip.Count, mark = g.Server.Requests.Count, books = GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
             RowTap(page, "pe1", "BtnDecompose");
             Confirm();
             Assert.Equal("pe1", (string)g.Sent(mark, "BackpackService.decomposeEquip").Single().Params["equipKey"]);
             Assert.NotEmpty(Reward());
             Assert.DoesNotContain(Rows(page), r => r.Equip.EquipKey == "pe1");
             Assert.StartsWith((total - 1 + GlobalData.Player.HeroInfo.HeroDic.Sum(h => h.Value.EquipDict.Count)) + "/", page.LabelEquipNum.text);
+            Assert.Equal("x" + (books + 1), Item(Items(4), 2001).LabelNum.text);     // the reward in the item bag's 其他 tab
         }
 
         // J25 rules: decompose-all takes only unworn gear under 3 stars; gear with gems is refused; a 1-star piece cannot be refined.

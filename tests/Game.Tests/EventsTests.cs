@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Common;
 using UI.Activity;
@@ -25,7 +24,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            foreach (var s in _replies) g.Server.SetReply(s, File.ReadAllText(Path.Combine(g.Server.DataPath, "replies", s + ".json")));
+            foreach (var s in _replies) g.Server.SetReply(s, null);
             Host.Acceleration = Vector3.zero;
         }
 
@@ -40,6 +39,19 @@ namespace Game.Tests
         void Tap(Component c, string path, int frames = 40) => g.Tap(c.transform.Find(path).gameObject, frames);
 
         static string Message() => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
+
+        static int Books => GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
+        static int Swords => GlobalData.Player.BackpackEquip.Values.Count(e => e.EquipId == 1001);
+
+        // The count that the item bag's 其他 tab shows on the 经验书 row.
+        string BooksInTheBag()
+        {
+            g.Tap("Navigation/BottomBtns/BtnHome", 5);
+            g.Tap("Navigation/BottomBtns/BtnItems", 5);
+            var page = UnityEngine.Object.FindObjectsOfType(typeof(UI.BackpackItems.BackpackItemsMainController)).Cast<UI.BackpackItems.BackpackItemsMainController>().Single();
+            g.Tap(page.NavigateTabBtns.switchBtns[4].gameObject);
+            return page.GridContainer.gameObject.GetComponentsInChildren<UI.BackpackItems.BackpackItemController>().Single(r => r.Item.ItemId == 2001).LabelNum.text;
+        }
 
         void Shake(int frames)
         {
@@ -71,12 +83,14 @@ namespace Game.Tests
             Assert.Equal("0/1次", gg.FreeQuotaLabel.text);
             Assert.True(gg.GiftCompArr[2].BgSelected.activeSelf);
 
+            int books = Books;
             Tap(gg, "ClaimButton");
             Assert.Contains("经验书|x3", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
             Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.False(gg.ClaimButton.gameObject.activeSelf);
             Assert.Equal(new[] { "loadGoldParadise", "throwDiceForGoldParadise", "changeDiceForGoldParadise", "fetchRewardForGoldParadise" },
                 g.Sent(m).Where(r => r.Service == "Activity").Select(r => r.Method));
+            Assert.Equal("x" + (books + 3), BooksInTheBag());
         }
 
         // J40: the wheel shows its slots, spins to the server's prize and claims it.
@@ -89,12 +103,14 @@ namespace Game.Tests
             Assert.Equal("铁剑X2", w.ImgArr[3].transform.parent.GetComponentInChildren<UILabel>().text);
             Assert.True(w.StartButton.gameObject.activeSelf);
 
+            int swords = Swords;
             Tap(w, "StartButton", 120);
             Assert.True(w.BgSelectedArr[3].activeSelf);
             Assert.Contains("铁剑|x2", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
             Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.True(w.EndLabel.gameObject.activeSelf);
             Assert.Single(g.Sent(m, "Activity.fetchWheelOfFateRwd"));
+            Assert.Equal(swords + 2, Swords);
         }
 
         // J41: shaking the phone while the firecracker shows sends a shake and pops the rewards.
@@ -105,6 +121,7 @@ namespace Game.Tests
             var s = Open<SpringMainController>("SpringBtn");
             Assert.True(g.Until(() => s.ShakeLabel.text == "摇一摇: 3", 200));
             Assert.True(s.Ball.activeSelf);
+            int books = Books;
             Shake(6);
             g.Frames(40);
             Assert.Single(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
@@ -112,6 +129,7 @@ namespace Game.Tests
             Assert.Contains("春节快乐|恭喜恭喜，获得如下奖励！", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
             Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.Equal("今天还可再摇2次哦~", Message());
+            Assert.Equal("x" + (books + 1), BooksInTheBag());
         }
 
         // J42: shaking pops the Christmas balloon: the burst, then the rewards and the shakes left.
@@ -121,6 +139,7 @@ namespace Game.Tests
             var m = g.Server.Requests.Count;
             var c = Open<ChristmasBalloonMainController>("ChristmasBalloonBtn");
             Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
+            int swords = Swords;
             Shake(6);
             g.Frames(40);
             Assert.Single(g.Sent(m, "Activity.shakeChristmasBalloon"));
@@ -128,6 +147,7 @@ namespace Game.Tests
             Assert.Contains("圣诞快乐|恭喜恭喜，获得如下奖励！", g.Texts(MessageBox.PopupRewardsWindow.gameObject));
             Close<PopupWindows.PopupRewardDialogController>("ConfirmBtn");
             Assert.Equal("今天还可再摇2次哦~", Message());
+            Assert.Equal(swords + 1, Swords);
         }
 
         // J42: a drag cuts: a knife ray shows turned along the drag (the cut asks the server nothing).

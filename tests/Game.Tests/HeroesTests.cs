@@ -27,6 +27,8 @@ namespace Game.Tests
 
         string Msg() => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
+        static int Books => GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
+
         // Reward popups wait in the popup queue until confirmed; later popups come only after them.
         void CloseRewards()
         {
@@ -154,11 +156,12 @@ namespace Game.Tests
             try { GlobalData.Player.Level = 5; Press(item, "BtnDecompose"); }
             finally { GlobalData.Player.Level = level; }
             Assert.Contains("装备分解功能6级开放", Msg());
+            int books = Books;
             Press(item, "BtnDecompose");
             Confirm();
             CloseRewards();
             Assert.Equal("he1", (string)g.Sent(mark, "BackpackService.decomposeEquip").Single().Params["equipKey"]);
-            Assert.False(GlobalData.Player.BackpackEquip.ContainsKey("he1"));
+            Assert.Equal((false, books + 1), (GlobalData.Player.BackpackEquip.ContainsKey("he1"), Books));
         }
 
         HeroSkillStudyPage OpenSkills(MyArrayPage page)
@@ -227,11 +230,11 @@ namespace Game.Tests
         public void HeroListDecomposesAnIdleHero() => Keep(() =>
         {
             var list = OpenHeroList(Open());
-            int mark = g.Server.Requests.Count;
+            int mark = g.Server.Requests.Count, books = Books;
             Press(Item(list, "h3"), "DecomposeBtn");
             CloseRewards();
             Assert.Equal("h3", (string)g.Sent(mark, "HeroService.refineHero").Single().Params["heroKey"]);
-            Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h3"));
+            Assert.Equal((false, books + 1), (GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h3"), Books));
             Assert.DoesNotContain(All<HeroListItemComp>(list.gameObject), i => i.HeroData?.HeroKey == "h3");
         });
 
@@ -252,10 +255,11 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "HeroService.refineHero"));
             Press(list, "TitlePanel/BtnOneKeyDecompose");
             Assert.Contains("总数为: 1.", MessageBox.PopupConfirmWindow.MsgLabel.text);
+            int books = Books;
             Confirm();
             CloseRewards();
             Assert.Single(g.Sent(mark, "HeroService.refineHeroByOneKey"));
-            Assert.False(GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h3"));
+            Assert.Equal((false, books + 2), (GlobalData.Player.HeroInfo.HeroDic.ContainsKey("h3"), Books));
         });
 
         InheritPage Inherit(HeroListPage list) => list.transform.parent.GetComponentInChildren<InheritPage>();
