@@ -173,11 +173,13 @@ namespace Game.Tests
             var f = Open<DailyFountain>("DailyFountainBtn");
             Assert.Equal("恢复30体力", f.Fountain1Afp.text);
             Assert.True(f.Fountain1Btn.isEnabled);
+            int afp = GlobalData.Player.Afp;
             Tap(f, "Fountain1Btn", 10);
             Assert.Equal("life", (string)g.Sent(m, "Activity.getDailySpringAwd").Single().Params["type"]);
             Assert.False(f.Fountain1Btn.isEnabled);
             Assert.True(f.Fountain2Btn.isEnabled);
             Assert.Equal("获得30体力", Message());
+            Assert.Equal((afp + 30) + "/120", TopDataPanel.Instance.LabelEnergy.text);
         }
 
         // J39 rule: the day's throws used up: the throw button is off.

@@ -78,6 +78,7 @@ namespace Game.Tests
             var tasks = Open<TaskMainController>("BtnTasks");
             g.Tap(tasks.DailyTaskBtn.gameObject);
             var row = Row("每日掠夺");
+            Assert.Equal("每日掠夺(3/3)", row.TaskTitleLabel.text);
             Assert.Equal(new[] { 500, 20, 5 }, new[] { row.GoldQty, row.ExpQty, row.CoinQty });
             var union = Row("公会日常");
             Assert.Equal(new[] { 10, 100, 2 }, new[] { union.GradeQty, union.ExpQty, union.CoinQty });
@@ -134,6 +135,8 @@ namespace Game.Tests
             g.Tap(first.FetchBtn.gameObject);
             Assert.Equal(Navigation.PrefabPayment, Navigation.currentPageName);
             Assert.Empty(g.Sent(mark, "PlayerService.getFirstChargeGift"));
+            Open<WelfareGiftPage>("BtnWelfare");                         // the claimed gift is not offered again
+            Assert.False(Gift("新手礼包").FetchBtn.isEnabled);
         }
 
         // J51: invite page: the invite code and count; a gift whose condition is unmet can't be claimed.
