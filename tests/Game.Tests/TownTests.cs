@@ -92,12 +92,14 @@ namespace Game.Tests
             var normal = Open<UI.Inn.InnController>("ConInn").NormalInn;
             int mark = g.Server.Requests.Count;
             Tap(normal, "FreeGo/GoButtonFree"); // its reply uses up the free quotas too
+            int coin = GlobalData.Player.Coin;
             Tap(normal, "GoButtonGeneralCoin");
             Assert.Equal("当前有[a14817]2[-]位高品质英雄未招募, 刷新后将消失, 是否继续?", Asked);
             Confirm();
             Assert.Equal("确定要花费100钻石进行刷新?", Asked);
             Confirm();
             Assert.Equal("general", (string)g.Sent(mark, "HeroService.refreshHero1").Last().Params["type"]);
+            Assert.Equal(coin - 100, GlobalData.Player.Coin);
 
             GlobalData.Player.Coin = 50;
             Tap(normal, "GoButtonAdvanceCoin");
@@ -207,17 +209,21 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark));
         }
 
-        // J9: the town hall upgrades, buys war protection for diamonds and shows the formation.
+        // J9: the town hall upgrades for the gold each level asks, buys 8 hours of war protection for diamonds and shows the formation.
         [Fact]
         public void TownHallUpgradesBuysProtectionAndShowsFormation()
         {
             var page = Open<TownHallPage>("ConCastle");
-            int mark = g.Server.Requests.Count;
+            var p = GlobalData.Player;
+            (int mark, long gold, int coin) = (g.Server.Requests.Count, p.Gold, p.Coin);
             Tap(page, "UpgradePanel/GoNormal/BtnOkToUpgrade", 10);
             Assert.Single(g.Sent(mark, "BuildingService.upgrade"));
             Assert.Equal(2, GlobalData.Player.BuildingInfo.TownHall.Level);
             Assert.Equal("升级成功", Msg);
-            Assert.Equal("Lv2 大本营", page.GetComponentInChildren<TownHallUpgradePanel>().LabelTitle.text);
+            var upgrade = page.GetComponentInChildren<TownHallUpgradePanel>();
+            Assert.Equal(("Lv2 大本营", "300", gold - 100), (upgrade.LabelTitle.text, upgrade.LabelRequiredCoin.text, p.Gold));
+            Tap(page, "UpgradePanel/GoNormal/BtnOkToUpgrade", 10);
+            Assert.Equal(gold - 400, p.Gold);
 
             Tap(page, "Status/BtnStatus");
             var popup = page.GetComponentInChildren<BuyProtectionPopup>();
@@ -228,6 +234,8 @@ namespace Game.Tests
             Assert.Equal(6, GlobalData.Player.Territory.Status);
             Assert.Equal("8小时内, 您处于免战状态", Msg);
             Assert.Equal("免战", page.GetComponentInChildren<TownHallStatus>().LabelProtection.text);
+            Assert.Matches("^0(8:00:00|7:59:..)$", page.GetComponentInChildren<TownHallStatus>().LabelTimedown.text);
+            Assert.Equal(coin - 50, p.Coin);
 
             var slots = page.ArrayPanel.gameObject.GetComponentsInChildren<HeroImgInfoComp>().Where(c => c.gameObject.activeSelf).ToList();
             Assert.Equal("Normal,Empty,Empty,Lock,Lock", string.Join(",", slots.Select(c => c.CurrType)));  // the hero, the quota, the locked slots
@@ -259,7 +267,7 @@ namespace Game.Tests
         public void TownHallRefusals()
         {
             var p = GlobalData.Player;
-            p.BuildingInfo.TownHall.Level = p.Level; p.Territory.Scale = 5; p.Coin = 60;
+            p.BuildingInfo.TownHall.Level = p.Level; p.Territory.Scale = 5; p.Coin = 60; p.Territory.Status = 1;
             var page = Open<TownHallPage>("ConCastle");
             var status = page.GetComponentInChildren<TownHallStatus>();
             int mark = g.Server.Requests.Count;
@@ -283,7 +291,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark));
         }
 
-        // J12: the free forge fills the slots; a tapped item shows its view, which collects it; collect all takes the rest.
+        // J12: the free forge fills the slots; a tapped item shows its view, which collects that slot's gear; collect all takes the rest.
         [Fact]
         public void BlacksmithRefreshesAndCollects()
         {
@@ -293,19 +301,19 @@ namespace Game.Tests
             var had = GlobalData.Player.BackpackEquip.Keys.ToList();
             Tap(smith, "FreeGo/GoButtonFree");
             Assert.Equal("free", (string)g.Sent(mark, "BuildingService.refreshEquip").Single().Params["type"]);
-            Assert.Equal(15001, smith.EquipItems[0].Equip.EquipId);
-            g.Tap(smith.EquipItems[0].gameObject);
+            Assert.Equal(15101, smith.EquipItems[1].Equip.EquipId);
+            g.Tap(smith.EquipItems[1].gameObject);
             Assert.True(smith.EquipViewController.gameObject.activeSelf);
             Tap(smith.EquipViewController, "ButtonFetch");
-            Assert.Equal(1, (int)g.Sent(mark, "BuildingService.fetchEquip").Single().Params["index"]);
+            Assert.Equal(2, (int)g.Sent(mark, "BuildingService.fetchEquip").Single().Params["index"]);
             Assert.False(smith.EquipViewController.gameObject.activeSelf);
-            Assert.Null(smith.EquipItems[0].Equip);
-            Assert.Equal(15001, GlobalData.Player.BackpackEquip[GlobalData.Player.BackpackEquip.Keys.Except(had).Single()].EquipId);
+            Assert.Null(smith.EquipItems[1].Equip);
+            Assert.Equal(15101, GlobalData.Player.BackpackEquip[GlobalData.Player.BackpackEquip.Keys.Except(had).Single()].EquipId);
             Tap(smith, "OneKeyFetchBtn", 10);
             Assert.Single(g.Sent(mark, "BuildingService.fetchEquipOneKey"));
             Assert.Equal("一键领取成功", Msg);
-            Assert.Null(smith.EquipItems[1].Equip);
-            Assert.Equal(2, GlobalData.Player.BackpackEquip.Keys.Except(had).Count());     // each fetch a new item
+            Assert.Null(smith.EquipItems[0].Equip);
+            Assert.Contains(15001, GlobalData.Player.BackpackEquip.Keys.Except(had).Select(k => GlobalData.Player.BackpackEquip[k].EquipId));
         }
 
         // J12 rules: forging over an unclaimed 3-star item asks first, and a forge without quota costs diamonds.
@@ -315,13 +323,14 @@ namespace Game.Tests
             GlobalData.Player.BuildingInfo.Blacksmith.LastRefreshDict.Clear();
             var smith = Open<BlacksmithController>("ConBlackSmith");
             Tap(smith, "FreeGo/GoButtonFree");
-            int mark = g.Server.Requests.Count;
+            (int mark, int coin) = (g.Server.Requests.Count, GlobalData.Player.Coin);
             Tap(smith, "BtnGeneralFetch");
             Assert.Equal("当前有[a14817]1[-]件高品质装备未领取, 刷新后将消失, 是否继续?", Asked);
             Confirm();
             Assert.Equal("确定花费100钻石刷新?", Asked);
             Confirm();
             Assert.Equal("general", (string)g.Sent(mark, "BuildingService.refreshEquip").Single().Params["type"]);
+            Assert.Equal(coin - 100, GlobalData.Player.Coin);
         }
 
         // J13: a normal tech is researched with star souls.
@@ -357,23 +366,25 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "BuildingService.researchTech"));
         }
 
-        // J14: a union member's union tab loads the union, and a union tech is researched with star souls and union points.
+        // J14: a union member's union tab loads the union, and a union tech is researched with star souls and union points, level after level.
         [Fact]
         public void ResearchHallUpgradesAUnionTech()
         {
             var p = GlobalData.Player;
             p.UnionId = 9; p.UnionGrade = 30;
             var hall = Open<UI.ResearchHall.ResearchHallController>("ConResearch");
-            int mark = g.Server.Requests.Count;
+            (int mark, int souls) = (g.Server.Requests.Count, p.BackpackItem["31005"].Num);
             g.Tap(hall.TabBtns.switchBtns[1].gameObject);
             Assert.Equal(9, (int)g.Sent(mark, "Union.getUnion").Single().Params["unionId"]);
             var item = hall.gameObject.GetComponentsInChildren<UnionTechItemController>().Single(t => t.Tech.Id == "104");
             Assert.Equal("Lv0 光明", item.LabelTitle.text);
             Tap(item, "ButtonUpgrade");
             Assert.Equal("104", (string)g.Sent(mark, "Union.researchTech").Single().Params["techId"]);
-            Assert.Equal((1, 15, 20), (p.UnionTechDict["104"].Level, p.BackpackItem["31005"].Num, p.UnionGrade));
+            Assert.Equal((1, souls - 5, 20), (p.UnionTechDict["104"].Level, p.BackpackItem["31005"].Num, p.UnionGrade));
             Assert.Equal("Lv1 光明", item.LabelTitle.text);
             Assert.Equal("20", hall.LabelUnionScore.text);
+            Tap(item, "ButtonUpgrade");
+            Assert.Equal("Lv2 光明", item.LabelTitle.text);
             g.Tap(hall.TabBtns.switchBtns[0].gameObject);
             Assert.True(hall.TechItems[0].gameObject.activeSelf);
             Assert.False(item.gameObject.activeSelf);
@@ -436,24 +447,25 @@ namespace Game.Tests
             Assert.Equal(49, (int)g.Sent(mark, "HeroService.pourExp").Single().Params["exp"]);
         }
 
-        // J16: the gold mine collects for free when the countdown is over, and alchemy trades diamonds for gold.
+        // J16: the gold mine collects the gold it shows for free when the countdown is over, and alchemy trades diamonds for gold.
         [Fact]
         public void GoldMineCollectsAndMakesGold()
         {
             var mine = Open<GoldPitController>("ConGoldMine");
             var p = GlobalData.Player;
-            (int mark, long gold, int coin) = (g.Server.Requests.Count, p.Gold, p.Coin);
+            (int mark, long gold, int coin, int left) = (g.Server.Requests.Count, p.Gold, p.Coin, p.BuildingInfo.GoldMine.Quota);
+            gold += int.Parse(mine.CollectYield.text);
             Tap(mine, "CollectButton", 10);
             Assert.False((bool)g.Sent(mark, "BuildingService.collectGold").Single().Params["pay"]);
             Assert.Equal("收取成功", Msg);
-            Assert.Equal(gold + 1500, p.Gold);
-            Assert.StartsWith("2/", mine.RemainCollects.text);
+            Assert.Equal(gold, p.Gold);
+            Assert.StartsWith(left - 1 + "/", mine.RemainCollects.text);
 
             Tap(mine, "AlchemyButton");
             Assert.Equal("确定花费10钻石进行炼金?", Asked);
             Confirm();
             Assert.Single(g.Sent(mark, "Activity.hermetist"));
-            Assert.Equal((1, gold + 3000, coin - 10), (p.HermetistNo, p.Gold, p.Coin));
+            Assert.Equal((1, gold + 1500, coin - 10), (p.HermetistNo, p.Gold, p.Coin));
             Assert.Equal("3/4次", mine.AlchemyRemainTimes.text);      // VIP5: 4 a day
             var reward = MessageBox.PopupRewardsWindow;
             Assert.Contains("金币", g.Texts(reward.gameObject));
@@ -477,12 +489,14 @@ namespace Game.Tests
             Assert.True((bool)g.Sent(mark, "BuildingService.collectGold").Single().Params["pay"]);
         }
 
-        // J17: the shop restocks on opening, a slot is bought from its view, and a paid refresh costs diamonds after a confirm.
+        // J17: the shop restocks on opening, a slot is bought from its view (or its button) for its item at its price, and a paid refresh costs diamonds after a confirm.
         [Fact]
         public void ShopSellsAndRefreshes()
         {
             int mark = g.Server.Requests.Count;
             var shop = Open<UI.Shop.ShopMainController>("ConMagicStore");
+            var p = GlobalData.Player;
+            (long gold, int coin, int souls) = (p.Gold, p.Coin, p.BackpackItem["31005"].Num);
             Assert.NotEmpty(g.Sent(mark, "BuildingService.refreshShopItems"));
             Assert.Equal("500", shop.Items[0].LabelPrice.text);
             Tap(shop.Items[0], "ButtonItem");
@@ -494,7 +508,7 @@ namespace Game.Tests
             Assert.Null(shop.Items[0].ShopItem);
             Assert.False(shop.Items[0].LabelPrice.gameObject.activeInHierarchy);
             Assert.False(shop.GoItemDetail.activeSelf);
-            Assert.Equal(25, GlobalData.Player.BackpackItem["31005"].Num);
+            Assert.Equal((souls + 5, gold - 500), (p.BackpackItem["31005"].Num, p.Gold));
 
             mark = g.Server.Requests.Count;
             Tap(shop, "BtnRefresh");
@@ -502,6 +516,11 @@ namespace Game.Tests
             Confirm();
             Assert.True((bool)g.Sent(mark, "BuildingService.refreshShopItems").Single().Params["useCoin"]);
             Assert.NotNull(shop.Items[0].ShopItem);
+            Assert.Equal(coin - 50, p.Coin);
+            var had = p.BackpackEquip.Keys.ToList();
+            foreach (int i in new[] { 0, 1 }) { Tap(shop.Items[i], "ButtonBuy"); Confirm(); }
+            Assert.Equal((souls + 10, coin - 70), (p.BackpackItem["31005"].Num, p.Coin));
+            Assert.Equal(15001, p.BackpackEquip[p.BackpackEquip.Keys.Except(had).Single()].EquipId);
         }
 
         // J17 rules: slots above the shop's level stay locked; a diamond item and a paid refresh refuse when diamonds are short.
