@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Common;
 using DataObj;
 using UI.BackpackEquip;
@@ -19,13 +20,17 @@ namespace Game.Tests
         readonly GameFixture g;
         readonly int _level;
 
-        // Every test starts from the gear, items and quota of the player part; after it the player is loaded again from the server (a fresh log-in).
+        // Every test starts from the gear, items and quota of the player part, in the game and in the server's kept player; after it the
+        // player is loaded again from the server (a fresh log-in).
         public EquipTests(GameFixture g)
         {
             this.g = g;
             g.Home();
             _level = GlobalData.Player.Level;
-            GlobalData.Player.InitData((IDictionary)fastJSON.JSON.Instance.Parse(File.ReadAllText(Path.Combine(g.Server.DataPath, "player.equip.json"))));
+            string part = File.ReadAllText(Path.Combine(g.Server.DataPath, "player.equip.json"));
+            GlobalData.Player.InitData((IDictionary)fastJSON.JSON.Instance.Parse(part));
+            foreach (var (k, v) in JsonNode.Parse(part).AsObject())
+                if (v is JsonObject o) foreach (var (i, e) in o) g.Server.Players[1][k][i] = e.DeepClone(); else g.Server.Players[1][k] = v.DeepClone();
         }
 
         public void Dispose() => g.Launch();
@@ -206,7 +211,7 @@ namespace Game.Tests
 
         static EquipRefineAttrItemController Attr(EquipRefineMainController p, int i) => p.GoAttributes[i].GetComponent<EquipRefineAttrItemController>();
 
-        // J27: a free refine keeps the locked attribute, re-rolls the other and spends one of the free quota.
+        // J27: a free refine keeps the locked attribute, re-rolls the other and spends one of the free quota; the next spends the last.
         [Fact]
         public void RefineRerollsUnlockedAttributes()
         {
@@ -222,6 +227,8 @@ namespace Game.Tests
             Assert.Equal(AttributeType.Strength, Attr(p, 1).Attr.PropType);
             Assert.Equal((0, 25), (GlobalData.Player.BackpackEquip["pe2"].Stamina, GlobalData.Player.BackpackEquip["pe2"].Agile));
             Assert.Equal(("还可以免费精炼1次", 1), (p.LabelQuota.text, GlobalData.Player.FreeRefineQuota));
+            Press(p, "ButtonRefine");
+            Assert.Equal((true, 0), (p.GoConsume.activeSelf, GlobalData.Player.FreeRefineQuota));
         }
 
         // J27 rules: gear without extra attributes cannot be refined; without free quota the gold cost follows the number of locks; the last unlocked attribute cannot be locked.
@@ -248,7 +255,8 @@ namespace Game.Tests
 
         static EquipMountSelectRuneItemController Gem(EquipMountMainController p, int id, bool current = false) => Gems(p).Single(r => r.Item.ItemId == id && r.IsCurrent == current);
 
-        // J28: pick slot 1 and attach a gem; the slot then offers the current gem for removal and the others to replace it; detach empties it.
+        // J28: pick slot 1 and attach a gem; the slot then offers the current gem for removal and the others to replace it; detach empties it
+        // and gives the gem back.
         [Fact]
         public void MountAttachesReplacesAndDetachesGems()
         {
@@ -278,9 +286,11 @@ namespace Game.Tests
             Assert.Equal(1, (int)g.Sent(mark, "BackpackService.detachRune").Single().Params["runeIndex"]);
             Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
             Assert.Empty(GlobalData.Player.BackpackEquip["pe1"].Runes);
+            Assert.Equal(1, GlobalData.Player.BackpackItem["41201"].Num);
         }
 
-        // J28 rules: a treasure takes no attack or defence gems; detach-all empties its slots and is disabled once they are empty.
+        // J28 rules: a treasure takes no attack or defence gems; a gem in slot 2 keeps slot 1's; detach-all empties its slots (their gems
+        // back in the bag) and is disabled once they are empty.
         [Fact]
         public void MountFiltersGemsAndDetachesAll()
         {
@@ -292,10 +302,14 @@ namespace Game.Tests
             Assert.DoesNotContain(Gems(p), r => r.Item.Category is "atk" or "def");
             Press(p, "GoRuneList/BtnBack");
             Assert.False(p.GoRuneList.activeSelf);
+            Press(p.Runes[1], "BtnSelectRune");
+            Press(Gem(p, 41201), "ButtonUse");
+            Assert.Equal(("攻击宝石1级", "力量宝石1级"), (p.Runes[0].LabelRuneName.text, p.Runes[1].LabelRuneName.text));
             int mark = g.Server.Requests.Count;
             Press(p, "BtnOnekeyUnload");
             Assert.Equal("pe4", (string)g.Sent(mark, "BackpackService.detachRuneOneKey").Single().Params["equipKey"]);
-            Assert.Equal("宝石插槽", p.Runes[0].LabelRuneName.text);
+            Assert.Equal(("宝石插槽", "宝石插槽"), (p.Runes[0].LabelRuneName.text, p.Runes[1].LabelRuneName.text));
+            Assert.Equal((4, 1), (GlobalData.Player.BackpackItem["41001"].Num, GlobalData.Player.BackpackItem["41201"].Num));
             Assert.Equal((false, "Bg_Btn_2_0"), (p.BtnOnekeyUnload.isEnabled, p.BtnOnekeyUnload.ButtonBg));
         }
 
@@ -310,7 +324,7 @@ namespace Game.Tests
         static BackpackItemController Item(BackpackItemsMainController page, int id) =>
             page.GridContainer.gameObject.GetComponentsInChildren<BackpackItemController>().SingleOrDefault(r => r.Item.ItemId == id);
 
-        // J29: open a chest (reward popup), drop a gem after confirming, combine two gems into the next level.
+        // J29: open a chest (reward popup) twice, its star souls adding up; drop a gem after confirming, combine two gems into the next level.
         [Fact]
         public void ItemBagUsesDropsAndCombines()
         {
@@ -320,6 +334,9 @@ namespace Game.Tests
             Assert.Equal(39001, (int)g.Sent(mark, "BackpackService.useItem").Single().Params["itemKey"]);
             Assert.Contains("星魂", Reward());
             Assert.Equal("x1", Item(page, 39001).LabelNum.text);
+            Press(Item(page, 39001), "ButtonUse");
+            Reward();
+            Assert.Equal((null, 30), (Item(page, 39001), GlobalData.Player.BackpackItem["31005"].Num));
 
             g.Tap(page.NavigateTabBtns.switchBtns[1].gameObject);
             Press(Item(page, 41101), "ButtonDrop");

@@ -114,8 +114,8 @@ namespace Game.Tests
             return All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo?.EquipKey == key);
         }
 
-        // J19: from the hero page's armour slot, equip gear from the backpack (the armour it wore goes back to the backpack;
-        // worn gear is not decomposed), then take it off again.
+        // J19: from the hero page's armour slot, equip gear from the backpack (the armour it wore goes back to the backpack);
+        // a weapon then keeps the armour on (worn gear is not decomposed), and is taken off again.
         [Fact]
         public void GearIsEquippedAndTakenOff()
         {
@@ -129,6 +129,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "he2" }, hero.EquipDict.Keys);
             Assert.Equal(1102, hero.EquipDict["he2"].EquipId);       // the gear the request named, as the backpack held it
             Assert.Equal((false, true), (GlobalData.Player.BackpackEquip.ContainsKey("he2"), GlobalData.Player.BackpackEquip.ContainsKey("pe5")));
+            Press(All<EquipDetailPage>(page.gameObject).Single(), "BtnBack");
+            Press(Gear(page, "a", "pe1"), "ItemMain/BtnLoad");
+            Assert.Equal(new[] { "he2", "pe1" }, hero.EquipDict.Keys.OrderBy(k => k));
             var worn = All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo != null && e.IsCurrentEquip);
             Press(worn, "BtnDecompose");
             Assert.Contains("请卸下后分解", Msg());
@@ -136,8 +139,8 @@ namespace Game.Tests
             Assert.Contains("卸下成功", Msg());
             Assert.Single(g.Sent(mark, "HeroService.detachEquip"));
             Assert.Empty(g.Sent(mark, "BackpackService.decomposeEquip"));
-            Assert.Empty(hero.EquipDict);
-            Assert.True(GlobalData.Player.BackpackEquip.ContainsKey("he2"));
+            Assert.Equal(new[] { "he2" }, hero.EquipDict.Keys);
+            Assert.True(GlobalData.Player.BackpackEquip.ContainsKey("pe1"));
             Press(All<EquipDetailPage>(page.gameObject).Single(), "BtnBack");
             Assert.Empty(All<EquipDetailPage>(page.gameObject));
         }
@@ -191,7 +194,8 @@ namespace Game.Tests
         }
 
         // J20 rules: locking a skill costs diamonds (main/lockSkillCost: 1 lock = 150 > 100 diamonds), so
-        // learning with a lock is refused; a book of a known skill upgrades it at once, with no prompt.
+        // learning with a lock is refused, and with enough takes them; a book of a known skill upgrades it at once,
+        // with no prompt, and the other skill stays.
         [Fact]
         public void SkillLocksCostDiamondsAndKnownSkillsUpgrade()
         {
@@ -208,10 +212,16 @@ namespace Game.Tests
             Confirm();
             Assert.Contains("您的钻石不足", Msg());
             p.Coin = coin;
+            Study(study, "旋风斩", 10);
+            Confirm();
+            Confirm();
+            Assert.Equal(coin - 150, p.Coin);
             Study(study, "重击");
             Assert.Contains("升级成功", Msg());
-            var sent = g.Sent(mark, "HeroService.studySkill").Single().Params;
+            var sent = g.Sent(mark, "HeroService.studySkill").Last().Params;
             Assert.Equal(("3002", "[1]"), ((string)sent["skillBookKey"], sent["lockedSkills"].ToJsonString()));
+            var skills = p.HeroInfo.HeroDic["h1"].Skills;
+            Assert.Equal((2, true), (skills.Single(s => s.SkillId == 1).Lvl, skills.Any(s => s.SkillId == 2)));
         }
 
         HeroListPage OpenHeroList(MyArrayPage page)
