@@ -145,7 +145,7 @@ namespace Game.Tests
             Assert.True(GlobalData.Player.BackpackEquip.ContainsKey("pe1"));
             Press(All<EquipDetailPage>(page.gameObject).Single(), "BtnBack");
             Assert.Empty(All<EquipDetailPage>(page.gameObject));
-            Assert.False(page.HeroDetail.EquipsComp.Equips[3].ItemImg.gameObject.activeSelf);   // back on the hero page, the armour slot shows empty
+            Assert.Equal("item_1102", page.HeroDetail.EquipsComp.Equips[3].ItemImg.AssetName);   // back on the hero page, the armour slot shows the new armour
         }
 
         // J19 rules: the buff slot is closed; gear decomposes from level 6 on, after a confirm.
