@@ -401,7 +401,7 @@ namespace Game.Tests
             Assert.Equal("每天3次", One<PopupClosableInfo>().MsgLabel.text);
             Tap(One<PopupClosableInfo>(), "CloseBtn", 10);
             var p = GlobalData.Player;
-            (int mark, long gold, int books) = (g.Server.Requests.Count, p.Gold, p.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0);
+            (int mark, long gold, int books) = (g.Server.Requests.Count, p.Gold, GameFixture.Held("2001"));
             Tap(ev, "EnterButton", 10);
             Assert.Equal("xmas", (string)g.Sent(mark, "Activity.specialCopyActBattle").Single().Params["key"]);
             Assert.False(ev.EnterButton.isEnabled);

@@ -104,7 +104,7 @@ namespace Game.Tests
             Assert.Contains(Rows(page), r => r.Equip.EquipKey == "pe2");
 
             Tab(page, 'a');
-            int total = GlobalData.Player.BackpackEquip.Count, mark = g.Server.Requests.Count, books = GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
+            int total = GlobalData.Player.BackpackEquip.Count, mark = g.Server.Requests.Count, books = GameFixture.Held("2001");
             RowTap(page, "pe1", "BtnDecompose");
             Confirm();
             Assert.Equal("pe1", (string)g.Sent(mark, "BackpackService.decomposeEquip").Single().Params["equipKey"]);

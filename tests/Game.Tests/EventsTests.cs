@@ -40,7 +40,7 @@ namespace Game.Tests
 
         static string Message() => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
-        static int Books => GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
+        static int Books => GameFixture.Held("2001");
         static int Swords => GlobalData.Player.BackpackEquip.Values.Count(e => e.EquipId == 1001);
 
         // The count that the item bag's 其他 tab shows on the 经验书 row.

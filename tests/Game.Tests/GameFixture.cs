@@ -109,6 +109,9 @@ namespace Game.Tests
         public string Texts(GameObject go) =>
             string.Join("|", go.GetComponentsInChildren<UILabel>().Select(l => l.text));
 
+        /// <summary>How many of the item the player's bag holds (0 when none).</summary>
+        public static int Held(string itemId) => Common.GlobalData.Player.BackpackItem.TryGetValue(itemId, out var b) ? b.Num : 0;
+
         public void Dispose() => Server.Stop();
     }
 }

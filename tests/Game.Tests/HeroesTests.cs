@@ -27,7 +27,7 @@ namespace Game.Tests
 
         string Msg() => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
 
-        static int Books => GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
+        static int Books => GameFixture.Held("2001");
 
         // Reward popups wait in the popup queue until confirmed; later popups come only after them.
         void CloseRewards()

@@ -114,13 +114,12 @@ namespace Game.Tests
         {
             Open<WelfareGiftPage>("WelfareReminder");
             Assert.False(Gift("开服礼包").FetchBtn.isEnabled);
-            int Books() => GlobalData.Player.BackpackItem.TryGetValue("2001", out var b) ? b.Num : 0;
-            int mark = g.Server.Requests.Count, books = Books();
+            int mark = g.Server.Requests.Count, books = GameFixture.Held("2001");
             g.Tap(Gift("新手礼包").FetchBtn.gameObject);
             var fetch = g.Sent(mark, "GiftService.fetchWelfare").Single().Params;
             Assert.Equal(new[] { "g1", "sys" }, new[] { (string)fetch["giftId"], (string)fetch["type"] });
             Assert.Contains("经验书", Popups());
-            Assert.Equal(books + 2, Books());
+            Assert.Equal(books + 2, GameFixture.Held("2001"));
             Assert.Null(Gift("新手礼包"));
             Press();
             var total = Gift("累计登陆奖励");

@@ -42,7 +42,7 @@ namespace Game.Tests
         string Label(string path) => g.Find(path).GetComponent<UILabel>().text;
         static T Find<T>() where T : Component => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault();
         static string Msg => string.Join("|", PopupInfo.Instances.Select(p => p.MsgLabel.text));
-        static int Coins() => GlobalData.Player.BackpackItem.TryGetValue("31013", out var c) ? c.Num : 0;     // 公会硬币
+        static int Coins() => GameFixture.Held("31013");     // 公会硬币
         static string Union(string more) => "{\"_id\": 9, \"name\": \"新会\", \"presidentM\": \"玩家一\", \"memberAmount\": 2, " + more + "}";
 
         // The replies set back, and the player loaded again from the server (who is in no union): a fresh log-in.
