@@ -325,7 +325,7 @@ namespace Game.Tests
         static BackpackItemController Item(BackpackItemsMainController page, int id) =>
             page.GridContainer.gameObject.GetComponentsInChildren<BackpackItemController>().SingleOrDefault(r => r.Item.ItemId == id);
 
-        // J29: open a chest (reward popup) twice, its star souls adding up; drop a gem after confirming, combine two gems into the next level.
+        // J29: open a chest (reward popup) twice, its star souls adding up; combine two gems into the next level, drop it after confirming.
         [Fact]
         public void ItemBagUsesDropsAndCombines()
         {
@@ -340,17 +340,17 @@ namespace Game.Tests
             Assert.Equal((null, 30), (Item(page, 39001), GlobalData.Player.BackpackItem["31005"].Num));
 
             g.Tap(page.NavigateTabBtns.switchBtns[1].gameObject);
-            Press(Item(page, 41101), "ButtonDrop");
-            Assert.Equal("确定丢弃防御宝石1级?", MessageBox.PopupConfirmWindow.MsgLabel.text);
-            Confirm();
-            Assert.Equal(41101, (int)g.Sent(mark, "BackpackService.tossItem").Single().Params["itemKey"]);
-            Assert.Null(Item(page, 41101));
-            Assert.False(GlobalData.Player.BackpackItem.ContainsKey("41101"));
+            Press(Item(page, 41101), "ButtonCombine", 10);
+            Assert.Equal(41101, (int)g.Sent(mark, "BackpackService.combineRune").Single().Params["runeId"]);
+            Assert.Equal("宝石合成成功\n【防御宝石2级】增加为: 1个", Msg);
+            Assert.Equal((null, "x1"), (Item(page, 41101), Item(page, 41102).LabelNum.text));
 
-            Press(Item(page, 41001), "ButtonCombine", 10);
-            Assert.Equal(41001, (int)g.Sent(mark, "BackpackService.combineRune").Single().Params["runeId"]);
-            Assert.Equal("宝石合成成功\n【攻击宝石2级】增加为: 1个", Msg);
-            Assert.Equal("x1", Item(page, 41002).LabelNum.text);
+            Press(Item(page, 41102), "ButtonDrop");
+            Assert.Equal("确定丢弃防御宝石2级?", MessageBox.PopupConfirmWindow.MsgLabel.text);
+            Confirm();
+            Assert.Equal(41102, (int)g.Sent(mark, "BackpackService.tossItem").Single().Params["itemKey"]);
+            Assert.Null(Item(page, 41102));
+            Assert.False(GlobalData.Player.BackpackItem.ContainsKey("41102"));
         }
 
         // J29 rules: gems combine from two up to level 10; a failed combine tells what is left.

@@ -113,7 +113,7 @@ namespace Game.Tests
         public void WelfareGiftsAreClaimed()
         {
             Open<WelfareGiftPage>("WelfareReminder");
-            Assert.False(Gift("开服礼包").FetchBtn.isEnabled);
+            Assert.Equal((false, "领 取"), (Gift("开服礼包").FetchBtn.isEnabled, Gift("开服礼包").FetchBtn.LabelBtn.text));
             int mark = g.Server.Requests.Count, books = GameFixture.Held("2001");
             g.Tap(Gift("新手礼包").FetchBtn.gameObject);
             var fetch = g.Sent(mark, "GiftService.fetchWelfare").Single().Params;

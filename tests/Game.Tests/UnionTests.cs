@@ -353,7 +353,7 @@ namespace Game.Tests
             Assert.True(g.Find(Welfare + "UnionWelfareList").activeSelf);
         }
 
-        // J48: monster invasion (open all day here) lists the monsters; one is attacked and its fight plays.
+        // J48: monster invasion (open all day here) lists the monsters; one is attacked, its fight plays and it leaves the list.
         [Fact]
         public void AttacksAnInvadingMonster()
         {
@@ -372,6 +372,10 @@ namespace Game.Tests
             Assert.Equal((coins + 2, gold + 100), (Coins(), GlobalData.Player.Gold));
             Assert.False(rows[0].gameObject.activeSelf);
             Assert.True(g.Until(() => Find<BattleResultMainController>() != null, 3000));
+            Tap(Find<BattleResultMainController>(), "Grid/CloseBtn", 80);
+            Tap(Find<PopupWindows.PopupRewardDialogController>(), "ConfirmBtn");
+            rows = mi.MonsterTablePanel.GetComponentsInChildren<UI.Union.Activity.MonsterInvadeListItem>();   // the beaten monster has left the list
+            Assert.Equal(new[] { "Lv22" }, rows.Where(r => r.gameObject.activeSelf).Select(r => r.Level.text));
         }
 
         // J48: union points buy a union coin (item 31013), a coin spins the slot machine for a prize; back leads to the list.
