@@ -27,8 +27,7 @@ public class ArrayHeroList : MonoBehaviour {
     private int offY = 135;
 
     /// <summary>
-    /// Read once when the component is constructed; a quota change later does not reach an existing
-    /// instance.
+    /// Read when the component is constructed and again each time the list is rebuilt.
     /// </summary>
     private int heroQuota = GlobalUtils.GetPlayerHeroQuota();
 
@@ -72,6 +71,7 @@ public class ArrayHeroList : MonoBehaviour {
     void InitData()
     {
         Clear();
+        heroQuota = GlobalUtils.GetPlayerHeroQuota();
     
         // position
         int i = 0;

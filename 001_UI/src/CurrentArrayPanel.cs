@@ -26,8 +26,7 @@ public class CurrentArrayPanel : MonoBehaviour
     private int offX = 120;
     private int maxHeroNum = 5;
     /// <summary>
-    /// Read once when the component is created, so a quota gained later only shows after a new
-    /// instance.
+    /// Read when the component is created and again each time the slots are rebuilt.
     /// </summary>
     private int heroQuota = GlobalUtils.GetPlayerHeroQuota();
 
@@ -66,6 +65,7 @@ public class CurrentArrayPanel : MonoBehaviour
     private void RefreshVal()
     {
         Clear();
+        heroQuota = GlobalUtils.GetPlayerHeroQuota();
 
         for (int i = 0; i < maxHeroNum; i++)
         {
