@@ -72,7 +72,7 @@ public class AssetBundleTexture : UITexture
 
             if (this == null) return;
             if (this.gameObject == null) return;
-            if (!this.gameObject.activeInHierarchy) return;
+            if (!this.gameObject.activeInHierarchy) { Show = true; return; }
 
             if (!result.CompleteWithoutError)
             {
