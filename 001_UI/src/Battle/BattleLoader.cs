@@ -229,6 +229,10 @@ namespace Battle {
 				_loadingCtrl.Close();
 			}
 			
+			if (GlobalData.InStatus(GlobalData.GameStatus.InBattle)) {
+				GlobalData.Status ^= GlobalData.GameStatus.InBattle;
+			}
+			
 			Reset();
 		}
 		
