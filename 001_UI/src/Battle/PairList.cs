@@ -128,11 +128,12 @@ namespace Battle
             get
             {
                 int count = 0;
-                // The indexer can return null at positions where both sides are default, and
-                // reading IsValid on that null throws.
+                // The indexer can return null at positions where both sides are default, so
+                // those positions are skipped.
                 for (int i = 0; i < Count; i++)
                 {
-                    if (this[i].IsValid)
+                    Pair<T, U> pair = this[i];
+                    if (pair != null && pair.IsValid)
                     {
                         count++;
                     }
@@ -183,13 +184,22 @@ namespace Battle
         }
 
         /// <summary>
-        /// Removes each value by equality from its own list. The two removals can hit different
-        /// positions, which breaks later pairings.
+        /// Removes both values at the first position where they are paired together, so later
+        /// pairings stay aligned.
         /// </summary>
         public PairList<T, U> RemovePair(Pair<T, U> pair)
         {
-            this.RemoveLeft(pair.Left);
-            this.RemoveRight(pair.Right);
+            for (int i = 0; i < Count; i++)
+            {
+                T left = i < _left.Count ? _left[i] : default(T);
+                U right = i < _right.Count ? _right[i] : default(U);
+                if (Object.Equals(left, pair.Left) && Object.Equals(right, pair.Right))
+                {
+                    if (i < _left.Count) _left.RemoveAt(i);
+                    if (i < _right.Count) _right.RemoveAt(i);
+                    break;
+                }
+            }
 
             return this;
         }
