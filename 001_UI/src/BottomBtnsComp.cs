@@ -196,7 +196,7 @@ public class BottomBtnsComp : MonoBehaviour {
 	/// it on the right. The bar is then snapped to match, with no animation.
 	/// </summary>
 	public void NavigateBtnIntoScreen(int idx){
-		if(idx >= 6 && onRight){
+		if(idx >= 6){
 			arrowTransform.localPosition = btnLeftPos;
 			GoArrowBtn.transform.localScale = new Vector3(-1, 1, 1);
 		}else{
