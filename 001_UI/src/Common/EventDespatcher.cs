@@ -42,7 +42,7 @@ public class EventDespatcher {
 		if (listeners.ContainsKey(name)) 
 		{
 			Event e = new Event {type = name, data = data, target = target};
-			foreach (Eventlistener listener in listeners[name]) 
+			foreach (Eventlistener listener in new List<Eventlistener>(listeners[name])) 
 			{
 				listener.Invoke(e);
 			}
