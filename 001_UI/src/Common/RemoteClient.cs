@@ -360,12 +360,12 @@ namespace Common
 		{
 			if (handler == null) return false;
 			MonoBehaviour monoBehaviour = handler.Target as MonoBehaviour;
-			if (monoBehaviour != null)
+			if ((object)monoBehaviour != null)
 			{
 				// Unity's overloaded null check is also true for destroyed objects. A destroyed
 				// screen and a deactivated one are therefore both rejected, which stops callbacks
 				// from touching UI that has been torn down.
-				if (monoBehaviour.gameObject == null || !monoBehaviour.gameObject.activeInHierarchy)
+				if (monoBehaviour == null || monoBehaviour.gameObject == null || !monoBehaviour.gameObject.activeInHierarchy)
 				{
 					return false;
 				}
