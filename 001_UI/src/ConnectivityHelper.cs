@@ -117,8 +117,9 @@ public class ConnectivityHelper : MonoBehaviour
                 }
                 yield return null;
             }
-            yield return www;
-            if (string.IsNullOrEmpty(www.error) && !timedOut)
+            if (!timedOut)
+                yield return www;
+            if (!timedOut && string.IsNullOrEmpty(www.error))
             {
                 result = Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork
                     ? NetworkReachability.ReachableViaCarrierDataNetwork
