@@ -32,7 +32,7 @@ public class Contribution : PopupWindow
 	public UITable Table;
 	/// <summary>
 	/// Counts down while rows are cloned. It stays 0 when the player's id is not in the list, and
-	/// then only one row is cloned.
+	/// then every row is cloned.
 	/// </summary>
 	private int _cloneCount = 0;
 	/// <summary>
@@ -424,7 +424,7 @@ public class Contribution : PopupWindow
 			item.SetActive(true);
 			_cloneCount--;
 			Debug.Log(string.Format("{0}", _cloneCount));
-			if (_cloneCount <= 0)
+			if (_cloneCount == 0)
 			{
 				break;
 			}

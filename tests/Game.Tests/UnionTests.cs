@@ -449,5 +449,16 @@ namespace Game.Tests
             Tap(board, "BackBtn");
             Assert.Null(Find<Contribution>());
         }
+
+        // J49: a player who is not on the board still sees every donor's row.
+        [Fact]
+        public void TimedDonationLeaderboardWithoutThePlayer()
+        {
+            Join();
+            Reply("Activity.getTimedDonationInfo", "{\"currentRank\": 0, \"contribution\": 0, \"rank\": [{\"user_id\": \"p6\", \"user_m\": \"二当家\", " +
+                "\"rank\": 2, \"coin_q\": 500}, {\"user_id\": \"p3\", \"user_m\": \"三弟\", \"rank\": 1, \"coin_q\": 900}]}");
+            g.Tap(Info + "ItemSummary/BtnContribution");
+            Assert.Equal(new[] { "三弟", "二当家" }, Find<Contribution>().ItemsTable.GetComponentsInChildren<ItemMnanger>().Select(r => r.ItemUserNameLab.text));
+        }
     }
 }
