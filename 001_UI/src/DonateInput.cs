@@ -138,7 +138,7 @@ public class DonateInput : MonoBehaviour
 		}
 		newVal = Mathf.Min(newVal, (float)MaxValue);
 		// Gold or coin not enough
-		newVal = newVal/MinStep * MinStep;
+		newVal = Mathf.FloorToInt(newVal/MinStep) * MinStep;
 		var moneyEnough = true;
 		if(Type == DonateInputType.Coin){
 			if(newVal > GlobalData.Player.CoinAll){
@@ -153,7 +153,7 @@ public class DonateInput : MonoBehaviour
 			}
 			newVal = Mathf.Min(GlobalData.Player.Gold, newVal);
 		}
-		newVal = newVal/MinStep * MinStep;
+		newVal = Mathf.FloorToInt(newVal/MinStep) * MinStep;
 		if(moneyEnough && CurrentValue == newVal){
 			MessageBox.PopupMessage("当前为最大值");
 		}
