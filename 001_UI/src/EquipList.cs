@@ -32,6 +32,8 @@ public class EquipList : MonoBehaviour
 	/// </summary>
 	private IList<EquipListItem> compList = new List<EquipListItem>();
 
+	private IList<GameObject> emptyList = new List<GameObject>();
+
 	void Start()
 	{
 
@@ -54,6 +56,12 @@ public class EquipList : MonoBehaviour
 			NGUITools.DestroyImmediate(item.gameObject);
 		}
 		compList.Clear();
+		foreach (GameObject emptyObj in emptyList)
+		{
+			emptyObj.SetActive(false);
+			NGUITools.DestroyImmediate(emptyObj);
+		}
+		emptyList.Clear();
 	}
 	/// <summary>
 	/// 所有的装备对象
@@ -146,6 +154,7 @@ public class EquipList : MonoBehaviour
 				emptyItem.transform.localPosition = Vector3.zero;
 
 				EmptyListItem itemMag = emptyItem.GetComponent<EmptyListItem>();
+				emptyList.Add(emptyItem);
 
 				if (i == 0)
 				{
