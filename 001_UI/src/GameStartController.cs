@@ -16,7 +16,7 @@ public class GameStartController : MonoBehaviour
     private List<string> _needLoadList = new List<string>();
 
     private const string TmpUrl = "build/Android/20130912183425";
-    private string _tmpUrl = "file://E:/my_projects/dark2/client_assetbundle_test/build/Android/20130912183425/";
+    private string _tmpUrl = "file://" + Path.GetFullPath(TmpUrl).Replace('\\', '/') + "/";
 
     private string GetAssetBundleUrl(string name)
     {
