@@ -127,7 +127,7 @@ public class GoldPitController : MonoBehaviour
     {
         if (isGem)
         {
-            int gemNeed = Convert.ToInt32(GemConsume.text);
+            int gemNeed = Mathf.CeilToInt((float)_timeSpan / 60);
             if (GlobalData.Player.CoinAll < gemNeed)
             {
                 MessageBox.PopupMessage("您的钻石不足");

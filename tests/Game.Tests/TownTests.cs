@@ -489,6 +489,20 @@ namespace Game.Tests
             Assert.True((bool)g.Sent(mark, "BuildingService.collectGold").Single().Params["pay"]);
         }
 
+        // J16 rule: an early collect needs only its diamonds a minute, not the alchemy price.
+        [Fact]
+        public void GoldMineCollectsEarlyWithFewDiamonds()
+        {
+            var p = GlobalData.Player;
+            p.BuildingInfo.GoldMine.NextCollectTime = RemoteService.RemoteServiceManager.Instance.GetCurrServerTimestamp() + 100;
+            (p.HermetistNo, p.Coin) = (0, 5 - p.BoundCoin);
+            var mine = Open<GoldPitController>("ConGoldMine");
+            int mark = g.Server.Requests.Count;
+            Tap(mine, "CollectButton");
+            Confirm();
+            Assert.True((bool)g.Sent(mark, "BuildingService.collectGold").Single().Params["pay"]);
+        }
+
         // J17: the shop restocks on opening, a slot is bought from its view (or its button) for its item at its price, and a paid refresh costs diamonds after a confirm.
         [Fact]
         public void ShopSellsAndRefreshes()
