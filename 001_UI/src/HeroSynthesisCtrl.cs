@@ -246,8 +246,9 @@ public class HeroSynthesisCtrl : MonoBehaviour
     }
     private void OnSynthesisClicked()
     {
-        // Any deployed material blocks rebirth before any key is collected.
-        if (SynthesisComps.Count(p => p.IsCompHeroInArray) > 0)
+        // Any deployed material blocks rebirth before any key is collected; slots beyond the
+        // material count keep stale values and are not counted.
+        if (SynthesisComps.Take(TargetCompIds.Count).Count(p => p.IsCompHeroInArray) > 0)
         {
             MessageBox.PopupMessage("转生材料中有英雄在阵, 请下阵后进行转生.");
             return;
@@ -255,7 +256,7 @@ public class HeroSynthesisCtrl : MonoBehaviour
 
         // The key list starts with the selected hero's key, then the key of every material slot.
         var keys = new List<string> { SelectedHero.HeroKey };
-        keys.AddRange(SynthesisComps.Select(comp => comp.CompHeroKey));
+        keys.AddRange(SynthesisComps.Take(TargetCompIds.Count).Select(comp => comp.CompHeroKey));
 
         Waiting.Display(-1);
         RemoteClient.Instance.ReincarnateHero(keys, 0, result => { Waiting.RemoveAll(); if (result.IsSuccess) SelectedHero = null; });
@@ -299,9 +300,9 @@ public class HeroSynthesisCtrl : MonoBehaviour
 
             if (value)
             {
-                // Rebirth is enabled only when every slot is acquired. Reset slots keep their last
-                // Acquired value, so this includes slots beyond the material count.
-                SynthesisBtn.isEnabled = SynthesisComps.Count(p => !p.Acquired) <= 0;
+                // Rebirth is enabled only when every material slot is acquired. Reset slots keep
+                // their last Acquired value, so slots beyond the material count are not counted.
+                SynthesisBtn.isEnabled = SynthesisComps.Take(TargetCompIds.Count).Count(p => !p.Acquired) <= 0;
             }
             else
             {

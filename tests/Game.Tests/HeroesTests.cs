@@ -397,6 +397,16 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "HeroService.reincarnateHero"));
         }
 
+        // J23: a hero with one owned material can be reborn after a hero whose second material is missing was picked.
+        [Fact]
+        public void RebirthCountsOnlyTheHerosMaterials() =>
+            WithRebirthConf("{\"open\": true, \"reincarnationList\": {\"124\": {\"target\": 129, \"material\": [126, 130]}, \"125\": {\"target\": 129, \"material\": [126]}}}", () =>
+            {
+                var page = Open();
+                Assert.False(OpenRebirth(page, "h1").SynthesisBtn.isEnabled);
+                Assert.True(OpenRebirth(page, "h2").SynthesisBtn.isEnabled);
+            });
+
         UI.HeroDetail.HeroDetailMainController Detail() =>
             (UI.HeroDetail.HeroDetailMainController)Object.FindObjectsOfType(typeof(UI.HeroDetail.HeroDetailMainController)).SingleOrDefault();
 
