@@ -38,7 +38,7 @@ public class ImgWWWManager : MonoBehaviour
             // Keys cannot be removed while the dictionary is being enumerated, so finished URLs
             // are collected here and removed after the loop.
             emptyUrlCallback.Clear(); 
-            foreach (KeyValuePair<string, IList<OnCompleteCallBack>> kv in wwwCallbacks)
+            foreach (KeyValuePair<string, IList<OnCompleteCallBack>> kv in new List<KeyValuePair<string, IList<OnCompleteCallBack>>>(wwwCallbacks))
             { 
                 string url = kv.Key;
                 if (wwwDict.ContainsKey(url))
