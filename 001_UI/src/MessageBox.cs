@@ -161,6 +161,10 @@ public class MessageBox
         {
             if (button != ButtonType.Confirm)
             {
+                if (callback != null)
+                {
+                    callback.Invoke(button);
+                }
                 return;
             }
             // Too few diamonds reports Cancel to the caller and offers recharge instead of sending
