@@ -123,6 +123,27 @@ public class Navigation: MonoBehaviour {
         }, true);
     }
 
+    /// <summary>
+    /// Shows the page and runs onShown once that page is the one on show.
+    /// </summary>
+    private void AddContentThen(string prefabName, System.Action onShown)
+    {
+        if (prefabName.Equals(currentPageName))
+        {
+            onShown();
+            return;
+        }
+        OnContentLoaded handler = null;
+        handler = delegate()
+        {
+            OnContLoaded -= handler;
+            if (prefabName.Equals(currentPageName))
+                onShown();
+        };
+        OnContLoaded += handler;
+        AddContent(prefabName);
+    }
+
     public void DisplayBlacksmith()
     {
         AddContent(PrefabBlacksmith);
@@ -213,15 +234,17 @@ public class Navigation: MonoBehaviour {
     }
     public void DisplayFriendsEnemyList()
     {
-        AddContent(PrefabFriends);
         DataTracking.SendBtnClickEvent("查看宿敌", TrackingModule.战报);
-        // The controller is looked up in whatever page currentContentGo holds at this point.
-        if(currentContentGo != null)
+        // The controller is looked up once the friends page is the one currentContentGo holds.
+        AddContentThen(PrefabFriends, delegate()
         {
-            
-            FriendsMainController controller = currentContentGo.GetComponentInChildren<FriendsMainController>(); 
-            controller.CurrType = FriendsMainController.FriendsType.Enemy;
-        }
+            if(currentContentGo != null)
+            {
+                
+                FriendsMainController controller = currentContentGo.GetComponentInChildren<FriendsMainController>(); 
+                controller.CurrType = FriendsMainController.FriendsType.Enemy;
+            }
+        });
     }
     
     public void DisplaySetting()
@@ -299,16 +322,18 @@ public class Navigation: MonoBehaviour {
     /// </summary>
     public void ToPrivateChat(string toName)
     {
-        AddContent(PrefabChat);
-        if (currentContentGo != null)
+        AddContentThen(PrefabChat, delegate()
         {
-            ChatMainController chatMainController = currentContentGo.GetComponentInChildren<ChatMainController>();
-            ChatMessageObj obj = new ChatMessageObj()
+            if (currentContentGo != null)
             {
-                FromPlayerName = toName
-            };
-            chatMainController.GoToPrivateChat(obj);
-            GameLog.Log("navigation ToPrivateChat");
-        }
+                ChatMainController chatMainController = currentContentGo.GetComponentInChildren<ChatMainController>();
+                ChatMessageObj obj = new ChatMessageObj()
+                {
+                    FromPlayerName = toName
+                };
+                chatMainController.GoToPrivateChat(obj);
+                GameLog.Log("navigation ToPrivateChat");
+            }
+        });
     }
 }
