@@ -52,6 +52,7 @@ public class RoleDescController : MonoBehaviour
         }
         string name = config.GetValue<string>("name");
         string desc = config.GetValue<string>("abbrDesc");
+        StopAllCoroutines();
         StartCoroutine(DoLabelEffect(RoleName, name, 0.03f));
         StartCoroutine(DoLabelEffect(RoleDesc, desc, 0.03f));
     }
