@@ -188,23 +188,43 @@ public class SFX : MonoBehaviour {
         }
         var heroList = (IList)dict.GetValue<IList>("heros");
         int count = 0;
+        var entries = new List<string[]>();
+        int[] match = new int[hIdList.Count];
+        for (int i = 0; i < match.Length; i++)
+        {
+            match[i] = -1;
+        }
         foreach (string heros in heroList)
         {
-            string[] idArray = heros.Split('|');
-            foreach (var key in hIdList)
+            entries.Add(heros.Split('|'));
+            if (TryAssign(entries.Count - 1, entries, match, new bool[hIdList.Count]))
             {
-                if (idArray.Contains(key))
+                ++count;
+                if (count >= meetNum)
                 {
-                    ++count;
-                    if (count >= meetNum)
-                    {
-                        return true;
-                    }
-                    break;
+                    return true;
                 }
             }
         }
 
+        return false;
+    }
+
+    private bool TryAssign(int entry, List<string[]> entries, int[] match, bool[] seen)
+    {
+        for (int i = 0; i < hIdList.Count; i++)
+        {
+            if (seen[i] || !entries[entry].Contains(hIdList[i]))
+            {
+                continue;
+            }
+            seen[i] = true;
+            if (match[i] < 0 || TryAssign(match[i], entries, match, seen))
+            {
+                match[i] = entry;
+                return true;
+            }
+        }
         return false;
     }
 }
