@@ -57,9 +57,7 @@ public class ScreenRate_Event : ScreenRateHandler {
 		Table.Reposition ();
 		UIPanel ps = ListPanel.GetComponent<UIPanel> ();
 		ps.clipRange = new UnityEngine.Vector4 (360f, -279f, 720, 660f);
-		// Only this second assignment takes effect, giving a 693 high window; the 3:2 case leaves
-		// the detail panel's clip unchanged.
-		ps.clipRange = new UnityEngine.Vector4 (360f, -279f, 720, 693f);
+		DetailPanel.GetComponent<UIPanel> ().clipRange = new UnityEngine.Vector4 (0, -5f, 720, 693f);
 		BackBtn.localPosition = new Vector3 (305f, 376f, 0f);
 	}
 

@@ -81,7 +81,7 @@ public class ScreenRate_Help : ScreenRateHandler
         UIPanel panel = ListPanel.GetComponent<UIPanel>();
         panel.clipRange = new Vector4(360, -279, 720, 660);
 
-        panel.clipRange = new Vector4(360, -279, 720, 693);
+        DetailPanel.GetComponent<UIPanel>().clipRange = new Vector4(0, -5, 720, 693);
 
         CornerBtn.localPosition = new Vector3(303, 376, -6);
     }
