@@ -70,6 +70,9 @@ public class SkillInfoComp : MonoBehaviour {
 	void Awake(){
 		NGUITools.SetActive(LabelSkillName.gameObject, false);
 		NGUITools.SetActive(LabelSkillLevel.gameObject, false);
+		if (ItemImg == null) {
+			ItemImg = this.GetComponent<AssetBundleTexture>();
+		}
         ItemImg.gameObject.SetActive(false);
 		NGUITools.SetActive(CheckboxLock.gameObject, false);
         IsEmpty = true;
