@@ -82,6 +82,8 @@ public class SlotMachineCtrl : MonoBehaviour
     // Restores auto refresh that InvokeService switches off, so leaving mid-spin does not keep it
     // off.
     RemoteClient.Instance.AutoRefreshUserInfo = true;
+    Reset();
+    UpdateUCoinNum();
   }
 
   private void InitData()

@@ -405,6 +405,21 @@ namespace Game.Tests
             Assert.True(g.Find(Act + "ActivityList").activeSelf && g.Find(P + "NavigationBtns2").activeSelf);
         }
 
+        // J48: a spin left by the back button leaves the machine ready: back on it, launch is on.
+        [Fact]
+        public void SlotMachineLeftMidSpinCanLaunchAgain()
+        {
+            Join("BtnActivity");
+            GlobalData.Player.BackpackItem["31013"] = new DataObj.BackpackItemObj { ItemId = 31013, Num = 1, ItemKey = "31013" };
+            g.Tap(Act + "ActivityList/BtnSlotMachine");
+            var slot = Find<SlotMachineCtrl>();
+            Reply("Union.startOneArmBandit", "{\"rewardIndex\": 5}");   // asked for while the player is away: the reply finds no screen
+            Tap(slot, "LaunchButton", 10);
+            g.Tap(Act + "ActivityContainer/BackBtn", 60);
+            g.Tap(Act + "ActivityList/BtnSlotMachine");
+            Assert.True(slot.LaunchButton.isEnabled);
+        }
+
         // J48: union tasks lead to the task page.
         [Fact]
         public void UnionTasksOpenTheTaskPage()
