@@ -72,10 +72,11 @@ public class TicketDungeonCtrl : MonoBehaviour
         get
         {
             _ticketKey = _tickIds[(int)Type];
-            // Falling back to the general ticket only happens when the specific ticket key is
-            // missing from the backpack altogether. A specific ticket that is present with Num 0
-            // makes this return false, and the general ticket is not tried.
-            if (!GlobalData.Player.BackpackItem.ContainsKey(_ticketKey))
+            // Falling back to the general ticket happens when the specific ticket key is
+            // missing from the backpack or the specific ticket has none left.
+            if (!GlobalData.Player.BackpackItem.ContainsKey(_ticketKey)
+                || GlobalData.Player.BackpackItem[_ticketKey] == null
+                || GlobalData.Player.BackpackItem[_ticketKey].Num <= 0)
             {
                 _ticketKey = GeneralTickId;
                 if (!GlobalData.Player.BackpackItem.ContainsKey(_ticketKey)) {
