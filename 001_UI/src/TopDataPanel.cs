@@ -28,7 +28,9 @@ public class TopDataPanel : MonoBehaviour {
 
     private static TopDataPanel _instance;
     private int _oldCoin = -1;
+    private Coroutine _coinRoutine;
     private long _oldGold = -1L;
+    private Coroutine _goldRoutine;
     private int _lastLevel = -1;
     Color txtColor;
 
@@ -215,7 +217,11 @@ public class TopDataPanel : MonoBehaviour {
                 {
                     time = 0.6f;
                 }
-                StartCoroutine(ShowNumEffect(LabelCash, time, _oldCoin, coinAll));
+                if (_coinRoutine != null)
+                {
+                    StopCoroutine(_coinRoutine);
+                }
+                _coinRoutine = StartCoroutine(ShowNumEffect(LabelCash, time, _oldCoin, coinAll));
                 _oldCoin = coinAll;
             }
         }
@@ -283,7 +289,11 @@ public class TopDataPanel : MonoBehaviour {
                 {
                     time = 0.6f;
                 }
-                StartCoroutine(ShowNumEffect(LabelCoin, time, _oldGold, gold));
+                if (_goldRoutine != null)
+                {
+                    StopCoroutine(_goldRoutine);
+                }
+                _goldRoutine = StartCoroutine(ShowNumEffect(LabelCoin, time, _oldGold, gold));
                 _oldGold = gold;
             }
         }

@@ -18,6 +18,7 @@ namespace UnityEngine
             return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
         }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Done = true; }
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
