@@ -117,8 +117,8 @@ public class TrainingHeroItemController : MonoBehaviour
         SliderHeroExp.sliderValue = heroNextExp > 0 ? (float)(Hero.Exp - heroCurrLevelExp) / (heroNextExp - heroCurrLevelExp) : 0;
         GoOnBattle.SetActive(GlobalData.Player.HeroInfo.BattleHeroList.Contains(Hero.HeroKey));
         int playerExp = GlobalData.Player.HeroExp;
-        // An empty store disables both buttons; otherwise only the one-click button is re-checked
-        // and the normal button keeps its last state.
+        // An empty store disables both buttons; otherwise the normal button is enabled and the
+        // one-click button is re-checked.
         if (playerExp < 1)
         {
             ButtonNormalTraining.isEnabled = false;
@@ -126,6 +126,7 @@ public class TrainingHeroItemController : MonoBehaviour
         }
         else
         {
+            ButtonNormalTraining.isEnabled = true;
             // Needs a gap of at least 2 because the click leaves 1 behind, so a gap of 1 would
             // light a button that could only ask for 0.
             ButtonOneTraining.isEnabled = (heroNextExp - Hero.Exp) >= 2;//减2，防止英雄经验升完以后，君主经验没扣，点击按钮时减1，那么该按钮再减1，防止出现按钮在灰以后又点亮现象。
