@@ -280,6 +280,20 @@ namespace Game.Tests
             Close<PopupClosableInfo>("CloseBtn");
         }
 
+        // J42 rule: a shake that wins nothing leaves the balloon up for the next shake.
+        [Fact]
+        public void ChristmasBalloonShakesAgainAfterNoPrize()
+        {
+            Reply("Activity.shakeChristmasBalloon", "{\"shakeTimes\": 1}");
+            var m = g.Server.Requests.Count;
+            var c = Open<ChristmasBalloonMainController>("ChristmasBalloonBtn");
+            Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
+            Shake(5);
+            g.Frames(2);
+            Shake(5);
+            Assert.Equal(2, g.Sent(m, "Activity.shakeChristmasBalloon").Count);
+        }
+
         // J43 rules: a spring already claimed today stays off; a refused claim leaves its button on.
         [Fact]
         public void DailyFountainClaimedOrRefused()

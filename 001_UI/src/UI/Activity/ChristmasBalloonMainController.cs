@@ -188,6 +188,8 @@ public class ChristmasBalloonMainController : MonoBehaviour
     {
         RemoteClient.Instance.ShakeChristmasBalloon((result) =>
         {
+            // The reply ends the shake; a reward dialog sets it again until the dialog is closed.
+            _inShaking = false;
             if (result.IsSuccess)
             {
                 if (result.Data is IDictionary)
@@ -232,10 +234,11 @@ public class ChristmasBalloonMainController : MonoBehaviour
 
     /// <summary>
     /// The burst plays for 1 s and is destroyed 0.5 s later while the reward dialog opens.
-    /// _inShaking clears only when that dialog is closed.
+    /// _inShaking stays set until that dialog is closed.
     /// </summary>
     IEnumerator PopupRewardDialog(List<RewardItemObj> list)
     {
+        _inShaking = true;
         DeactiveBall();
         GameObject obj = Instantiate(Blowup) as GameObject;
         obj.SetActive(true);
