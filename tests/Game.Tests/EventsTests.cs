@@ -294,6 +294,17 @@ namespace Game.Tests
             Assert.Equal(2, g.Sent(m, "Activity.shakeChristmasBalloon").Count);
         }
 
+        // J39 rule: a refused throw stops the dice, with the server's message.
+        [Fact]
+        public void GoldParadiseRefusedThrowStopsTheDice()
+        {
+            Reply("Activity.throwDiceForGoldParadise", "{}", -2);
+            var gg = Open<GoldGardenMainController>("GoldGardenBtn");
+            Tap(gg, "ThrowDicesButton", 10);
+            Assert.Equal("服务执行错误，请稍后重试", Message());
+            Assert.True(g.Until(() => gg.DiceArr.All(d => d.IsFinish), 200));
+        }
+
         // J43 rules: a spring already claimed today stays off; a refused claim leaves its button on.
         [Fact]
         public void DailyFountainClaimedOrRefused()

@@ -42,7 +42,7 @@ namespace UI.Activity
         {
             //shake to change fate
             Vector3 v3 = Input.acceleration;
-            if (v3.x > 1.5f || v3.y > 1.5f || v3.z > 1.5f)
+            if ((v3.x > 1.5f || v3.y > 1.5f || v3.z > 1.5f) && ChangeFateButton.isEnabled && !_changingFate)
             {
                 //主动改运操作，非自动
                 ChangeFate();
@@ -247,8 +247,8 @@ namespace UI.Activity
                 MessageBox.PopupMessage("今天投掷次数已使用完毕");
                 return;
             }
-            // The dice start spinning before the server answers. They are stopped only after the
-            // result has set their faces. On failure they are never told to stop.
+            // The dice start spinning before the server answers. They are stopped after the
+            // result has set their faces, or at once on failure.
             RollDice();
             Common.RemoteClient.Instance.ThrowDiceForGoldParadise((result) =>
             {
@@ -260,11 +260,11 @@ namespace UI.Activity
                     _freeChangeQuota = (dict).GetValue<int>("freeChangeQuota");
                     UpdateUI();
                     _prepareDicesResult(_rewardIdx);
+                }
 
-                    foreach (var item in DiceArr)
-                    {
-                        item.IsStop = true;
-                    }
+                foreach (var item in DiceArr)
+                {
+                    item.IsStop = true;
                 }
             });
         }
@@ -316,9 +316,11 @@ namespace UI.Activity
                     return;
                 }
                 Dice3DGo.SetActive(false);
+                _changingFate = true;
                 MessageBox.PopupConfirmableMessage(string.Format("确认花费{0}个钻石改运吗?", _changePrice), (buttonType) =>
                 {
                     Dice3DGo.SetActive(true);
+                    _changingFate = false;
                     if (buttonType == MessageBox.ButtonType.Confirm)
                     {
                         DoChangeFate();
@@ -332,9 +334,11 @@ namespace UI.Activity
         }
         void DoChangeFate()
         {
+            _changingFate = true;
             ChangeLuck();
             Common.RemoteClient.Instance.ChangeLuck((result) =>
             {
+                _changingFate = false;
                 if (result.IsSuccess)
                 {
                     IDictionary dict = result.Data as IDictionary;
@@ -343,11 +347,11 @@ namespace UI.Activity
                     _freeChangeQuota = (dict).GetValue<int>("freeChangeQuota");
                     UpdateUI();
                     _prepareDicesResult(_rewardIdx);
+                }
 
-                    foreach (var item in DiceArr)
-                    {
-                        item.IsStop = true;
-                    }
+                foreach (var item in DiceArr)
+                {
+                    item.IsStop = true;
                 }
             });
         }
@@ -559,5 +563,6 @@ namespace UI.Activity
         System.Random _random = new System.Random(1000);
         private float _invokePeriod = 0.3f;
         private int _rewardIdx = -1;
+        private bool _changingFate;
     }
 }
