@@ -127,6 +127,18 @@ namespace Game.Tests
             Assert.True(Page<HeroArrViewController>() == null);
         }
 
+        // J35: the top-10 lineup shows each hero's skills, not the add-skill icon.
+        [Fact]
+        public void ArenaLineupShowsTheHeroSkills()
+        {
+            g.Server.SetReply("PVPService.getClimbList", ReplyFile("PVPService.getClimbList").Replace("\"skills\": []", "\"skills\": [{\"skillId\": 1, \"lvl\": 2}]"));
+            try { g.OpenActivity("ArenaBtn"); g.Tap(Rows<ArenaListItem>(Arena + "ListTable")[0].AtkBtn.gameObject); }
+            finally { g.Server.SetReply("PVPService.getClimbList", null); }
+            var skill = Page<HeroArrViewController>().Skills[0];
+            Assert.Equal("Lv2", skill.LabelSkillLevel.text);
+            Assert.False(skill.IconAddSkill.gameObject.activeSelf);
+        }
+
         // J35: out of attempts, a challenge offers to buy one at 2 diamonds times the day's purchase number, capped at 20.
         [Fact]
         public void ArenaBuysAttemptsAtRisingPrice()

@@ -159,7 +159,9 @@ namespace UI.Activity
                 skillComp.Idx = i;
                 skillComp.Locked = false;
                 skillComp.SkillInfo = skills[i];
-                skillComp.IconAddSkill.gameObject.SetActive(true);
+                skillComp.ItemImg.gameObject.SetActive(true);
+                skillComp.LabelSkillName.gameObject.SetActive(true);
+                skillComp.LabelSkillLevel.gameObject.SetActive(true);
             }
         }
         /// <summary>
