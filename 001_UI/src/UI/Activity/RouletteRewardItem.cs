@@ -13,8 +13,8 @@ namespace UI.Activity
 
 		public void SetName(string name)
 		{
-			// This sets the label's GameObject name, not its displayed text.
-			NameLabel.name = name;
+			// This sets the label's displayed text.
+			NameLabel.text = name;
 		}
 		public void SetImg(string icon)
 		{
