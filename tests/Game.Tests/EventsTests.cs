@@ -305,6 +305,20 @@ namespace Game.Tests
             Assert.True(g.Until(() => gg.DiceArr.All(d => d.IsFinish), 200));
         }
 
+        // J41 rule: a shake that wins nothing leaves the firecracker up for the next shake.
+        [Fact]
+        public void SpringFirecrackersShakeAgainAfterNoPrize()
+        {
+            Reply("Activity.shakeSpngFstvalFrCrk", "{\"shakeTimes\": 1}");
+            var m = g.Server.Requests.Count;
+            var s = Open<SpringMainController>("SpringBtn");
+            Assert.True(g.Until(() => s.ShakeLabel.text == "摇一摇: 3", 200));
+            Shake(5);
+            g.Frames(2);
+            Shake(5);
+            Assert.Equal(2, g.Sent(m, "Activity.shakeSpngFstvalFrCrk").Count);
+        }
+
         // J43 rules: a spring already claimed today stays off; a refused claim leaves its button on.
         [Fact]
         public void DailyFountainClaimedOrRefused()

@@ -153,8 +153,8 @@ namespace UI.Activity
 						if(IsInScreen()){
 
 							// This blocks more shakes until the reward dialog is closed. If the
-							// server call fails, or returns no usable reward, this is never
-							// cleared, and shaking stays off until the screen is set up again.
+							// server call fails, or returns no usable reward, this is cleared
+							// when the reply arrives.
 							_inShaking=true;
 							Handheld.Vibrate ();
 							
@@ -226,6 +226,7 @@ namespace UI.Activity
 
 							if (list.Count > 0) {
 								PopupRewardDialog(list);
+								return;
 							}
 							
 						}
@@ -235,6 +236,7 @@ namespace UI.Activity
 					
 					MessageBox.PopupClosableInfo(result.ErrorMessage);
 				}
+				_inShaking=false;
 
 			});
 			
