@@ -53,7 +53,7 @@ namespace UI.Guide
             }
             m_rect = rc;
 
-            rc = new Rect(0, 0, 0, 0);
+            rc = m_rect;
             GameLog.Log(string.Format("rect xmin:{0} xmax:{1} ymin:{2} ymax:{3} ", rc.xMin, rc.xMax, rc.yMin, rc.yMax));
             Rect rectMask = new Rect();
             // The reference screen size, centred on the origin. The outer edge is -540..540 across
