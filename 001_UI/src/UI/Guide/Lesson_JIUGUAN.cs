@@ -598,8 +598,8 @@ namespace UI.Guide
             }
 
             // Child 1 of the task list is pointed at, so the list must have at least two children
-            // by now.
-            while (TaskMainController.Instance.TaskListPanel.transform.GetChild (1) ==null) {
+            // before it is read.
+            while (TaskMainController.Instance.TaskListPanel.transform.childCount < 2) {
                 yield return null;
             }
 
