@@ -116,6 +116,19 @@ namespace Game.Tests
             BackIn();
         }
 
+        // J5: entering a server that answers a common error (-90, no text of its own) fails; the player's next tap enters.
+        [Fact]
+        public void EnterGameCanBeRetriedAfterAFailure()
+        {
+            ToLogin();
+            g.CloseNotice();
+            g.Server.SetReply("PlayerService.loginToServer", "{}", null, -90);
+            try { g.Tap("Login/ControllerServerInfo/ButtonEnterGame"); }
+            finally { g.Server.SetReply("PlayerService.loginToServer", null); }
+            Assert.True(MainPageController.Instance == null);
+            BackIn();
+        }
+
         // 二服 has no role yet (none kept there by an earlier test): entering it from the server list starts the prologue.
         PreCreateRole Prologue()
         {

@@ -190,15 +190,22 @@ namespace UI.Login
                       EnterGame();
                   }
               }
-              else if (!string.IsNullOrEmpty(result.ErrorMessage))
+              else
                 {
-                    result.CancelErrorProcess = true;
-                    MessageBox.PopupMessage(result.ErrorMessage);
                     ControllerServerInfo.OnEnterGameCallback = OnEnterGameCallback;
+                    if (!string.IsNullOrEmpty(result.ErrorMessage))
+                    {
+                        result.CancelErrorProcess = true;
+                        MessageBox.PopupMessage(result.ErrorMessage);
+                    }
                 }
             },
             delegate(RemoteService.RemoteServiceResponseResult result) {
                
+                if (!result.IsSuccess)
+                {
+                    ControllerServerInfo.OnEnterGameCallback = OnEnterGameCallback;
+                }
                 if (!result.IsSuccess && !string.IsNullOrEmpty(result.ErrorMessage))
                 {
                     result.CancelErrorProcess = true;
