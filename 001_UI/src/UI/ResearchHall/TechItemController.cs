@@ -101,7 +101,7 @@ public class TechItemController : MonoBehaviour {
 		LabelTitle.text = string.Format ("Lv{0} {1}", _tech.Level, _tech.Name);
 		// Desc is a format string; CurrRate fills both {0} and {1}.
 		LabelCurrDesc.text = string.Format(_tech.Desc, _tech.CurrRate, _tech.CurrRate);
-		LabelNextDesc.text = "下一级" + string.Format(_tech.Desc, _tech.NextRate);
+		LabelNextDesc.text = "下一级" + string.Format(_tech.Desc, _tech.NextRate, _tech.NextRate);
 		SpriteTechReqIcon.spriteName = "item_31005";
 		SpriteTechIcon.spriteName = _tech.Icon;
 		int nextReq = _tech.NextUpgradeReq();
