@@ -537,6 +537,20 @@ namespace Game.Tests
             Assert.Equal(15001, p.BackpackEquip[p.BackpackEquip.Keys.Except(had).Single()].EquipId);
         }
 
+        // J17: when the restock on opening fails, the refresh button asks for the free restock again.
+        [Fact]
+        public void ShopRetriesAFailedRestock()
+        {
+            g.Server.SetReply("BuildingService.refreshShopItems", "{}", null, 1);
+            UI.Shop.ShopMainController shop;
+            try { shop = Open<UI.Shop.ShopMainController>("ConMagicStore"); }
+            finally { g.Server.SetReply("BuildingService.refreshShopItems", null); }
+            int mark = g.Server.Requests.Count;
+            Tap(shop, "BtnRefresh");
+            Assert.False((bool)g.Sent(mark, "BuildingService.refreshShopItems").Single().Params["useCoin"]);
+            Assert.Equal("500", shop.Items[0].LabelPrice.text);
+        }
+
         // J17 rules: slots above the shop's level stay locked; a diamond item and a paid refresh refuse when diamonds are short.
         [Fact]
         public void ShopRefusals()

@@ -76,6 +76,11 @@ namespace UI.Shop
 					CheckAndStartTimedown();
 					RealUpdateItems();
 				} else {
+					// A failed free refresh leaves the countdown cleared; mark the refresh as due so
+					// the refresh button can request it again.
+					if (_nextRefreshDt == null) {
+						_nextRefreshDt = GlobalUtils.GetServerDateTime();
+					}
 					// This runs only in the failure branch, and records any diamonds spent since
 					// the request began.
 					if(lastCoin > GlobalData.Player.CoinAll){
