@@ -33,11 +33,11 @@ namespace UI.TaskList.Handler
             int value = 0;
             // 查询最大附加属性值
             try {
-                // Max over an empty sequence throws. If no hero wears equipment, the catch leaves
-                // value at 0 and the backpack is not read.
+                // Appending 0 keeps Max from throwing when no hero wears equipment, so the
+                // backpack is still read.
                 var rsl1 = Common.Linq.Enumerable.Select(Common.Linq.Enumerable.SelectMany(GlobalData.Player.HeroInfo.HeroDic, p1 => p1.Value.EquipDict), p1 => p1.Value);
                 EquipObj[] rsl2 = rsl1 as EquipObj[] ?? rsl1.ToArray();
-                int value1 = Common.Linq.Enumerable.Max(rsl2, p => p.AppendLevel);
+                int value1 = rsl2.Select(p => p.AppendLevel).Concat(new[] { 0 }).Max();
                 // Appending 0 keeps Max from throwing when the backpack is empty.
                 value = GlobalData.Player.BackpackEquip.Values.Select(obj => obj.AppendLevel)
                     .Concat(new[] { 0 }).Max();
@@ -63,7 +63,7 @@ namespace UI.TaskList.Handler
             try {
                 var enumerable = Common.Linq.Enumerable.Select(Common.Linq.Enumerable.SelectMany(GlobalData.Player.HeroInfo.HeroDic, p1 => p1.Value.EquipDict), p1 => p1.Value);
                 EquipObj[] rsl = enumerable as EquipObj[] ?? enumerable.ToArray();
-                int value1 = Common.Linq.Enumerable.Max(rsl, p => p.AppendLevel);
+                int value1 = rsl.Select(p => p.AppendLevel).Concat(new[] { 0 }).Max();
                 value = GlobalData.Player.BackpackEquip.Values.Select(o => o.AppendLevel)
                     .Concat(new[] { 0 }).Max();
                 
