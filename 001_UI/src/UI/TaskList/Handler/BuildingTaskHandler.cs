@@ -50,7 +50,7 @@ namespace UI.TaskList.Handler
         {
             var progress = string.Empty;
             // The case list must stay the same as the one in OnStart. An unmatched name leaves
-            // progress empty, and Convert.ToInt32 then throws on the empty string.
+            // progress empty, which counts as zero below.
             switch (DataName)
             {
                 case "blacksmith":
@@ -74,6 +74,10 @@ namespace UI.TaskList.Handler
                 case "shop":
                     progress = Common.GlobalData.Player.BuildingInfo.Shop.Level.ToString();
                     break;
+            }
+            if (string.IsNullOrEmpty(progress))
+            {
+                progress = "0";
             }
             // Caps the display at the target level, e.g. level 7 against a target of 5 shows
             // "5/5".

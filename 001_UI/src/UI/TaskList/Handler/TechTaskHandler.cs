@@ -34,13 +34,17 @@ namespace UI.TaskList.Handler
         public override string GetProgressStr(string join)
         {
             var progress = string.Empty;
-            // If no tech matches, progress stays empty and Convert.ToInt32 throws below.
+            // If no tech matches, progress stays empty and counts as zero below.
             foreach (DataObj.ResearchTechType tech in Enum.GetValues(typeof(DataObj.ResearchTechType)))
             {
                 if (tech.GetHashCode().ToString().Equals(DataName))
                 {
                     progress = Common.GlobalData.Player.BuildingInfo.ResearchHall.GetTech(tech).Level.ToString();
                 }
+            }
+            if (string.IsNullOrEmpty(progress))
+            {
+                progress = "0";
             }
             if (Convert.ToInt32(progress) > Convert.ToInt32(DataValue))
             {
