@@ -131,7 +131,7 @@ public class UnionTechItemController : MonoBehaviour {
 		}
 		else
 		{
-			LabelNextDesc.text = "下一级" + string.Format(_tech.Desc, _tech.NextRate);
+			LabelNextDesc.text = "下一级" + string.Format(_tech.Desc, _tech.NextRate, _tech.NextRate);
 		}
 		SpriteTechReqIcon.spriteName = "item_31005";
 		SpriteTechIcon.spriteName = _tech.Icon;
