@@ -79,6 +79,12 @@ public class UrlTexture  : UITexture
     {
         ImgWWWManager.Instance.LoadAsset(ImgUrl, delegate(AssetBundle bundle)
         {
+            if (this == null)
+            {
+                if (bundle != null)
+                    bundle.Unload(true);
+                return;
+            }
             // The bundle is kept before the null check so OnDestroy can unload whatever arrived.
             assetBundle = bundle;
             // This runs before the null check, so the indicator is removed even when no bundle
