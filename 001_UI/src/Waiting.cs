@@ -141,9 +141,9 @@ public class Waiting : MonoBehaviour {
     {
         if (waitingDict.ContainsKey(target)) {
             GameObject o = waitingDict[target];
-            // Objects already destroyed or inactive are skipped, but the entry is always removed
+            // Objects already destroyed are skipped, but the entry is always removed
             // from the map.
-            if (o != null && o.activeInHierarchy) {
+            if (o != null) {
                 Object.Destroy(o);
             }
             waitingDict.Remove(target);
