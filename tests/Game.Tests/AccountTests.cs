@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.True(g.Until(() => MainPageController.Instance != null, 1200));
         }
 
-        // J2: a cancelled UC log-in says so and shows the platform retry panel, whose retry logs in again. J3: its change-account
+        // A cancelled UC log-in says so and shows the platform retry panel, whose retry logs in again. Its change-account
         // goes to the account panel, where an account log-in (an empty account refused first) ends at the server list.
         [Fact]
         public void RetryAndAccountLogInShowTheServerList()
@@ -70,7 +70,7 @@ namespace Game.Tests
             BackIn();
         }
 
-        // J3: the guest log-in asks first to auto-register, then logs in with the kept guest account.
+        // The guest log-in asks first to auto-register, then logs in with the kept guest account.
         [Fact]
         public void GuestLogInAutoRegistersOnce()
         {
@@ -94,7 +94,7 @@ namespace Game.Tests
             BackIn();
         }
 
-        // J4: register checks the account, then logs in with it; the server list comes from the log-in's reply.
+        // Register checks the account, then logs in with it; the server list comes from the log-in's reply.
         [Fact]
         public void RegisterChecksTheAccountThenLogsIn()
         {
@@ -116,7 +116,7 @@ namespace Game.Tests
             BackIn();
         }
 
-        // J5: entering a server that answers a common error (-90, no text of its own) fails; the player's next tap enters.
+        // Entering a server that answers a common error (-90, no text of its own) fails; the player's next tap enters.
         [Fact]
         public void EnterGameCanBeRetriedAfterAFailure()
         {
@@ -155,9 +155,9 @@ namespace Game.Tests
             return create;
         }
 
-        // J6: a server with no role yet plays the prologue (episodes from main/prologue, the scripted battle with its
+        // A server with no role yet plays the prologue (episodes from main/prologue, the scripted battle with its
         // dialogue on each speaker's side, the last episode); role creation shows the middle hero, a drag on the carousel
-        // brings the next; the role is named and created, and the new player's main page starts lesson ZHANYI (J59).
+        // brings the next; the role is named and created, and the new player's main page starts lesson ZHANYI.
         [Fact]
         public void ANewPlayerCreatesTheRole()
         {
@@ -200,7 +200,7 @@ namespace Game.Tests
             g.Launch();                                                   // back to 一服's player for the tests after
         }
 
-        // J6: the prologue's skip (confirmed) fades the episode out and goes to role creation at once. (Taken in the last
+        // The prologue's skip (confirmed) fades the episode out and goes to role creation at once. (Taken in the last
         // episode: a skip before the battle leaves the battle loader waiting for the episodes, which a later prologue in
         // this shared process would then play twice.)
         [Fact]

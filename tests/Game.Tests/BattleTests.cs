@@ -86,7 +86,7 @@ namespace Game.Tests
             return names;
         }
 
-        // J30, J31, J52: chapter 1, stage 1: the story dialogue is saved and tapped through, the fight is sent, the battle log
+        // Chapter 1, stage 1: the story dialogue is saved and tapped through, the fight is sent, the battle log
         // plays (cards, hits, hp tweens) to the result screen; closing it returns to the map with the rewards, the progress, the
         // stage's tries left, the gold and the energy on the HUD (whose energy "+" then opens the energy popup); the corner button
         // goes back to the chapters.
@@ -131,7 +131,7 @@ namespace Game.Tests
             Assert.Equal("当前", CampaignController.Instance.CornerLabel.text);
         }
 
-        // J31: the battle starts at double speed; the accelerator toggles it to normal and back; the result screen's replay plays the log again,
+        // The battle starts at double speed; the accelerator toggles it to normal and back; the result screen's replay plays the log again,
         // skippable, showing no new rewards; the fight's own rewards show once back.
         [Fact]
         public void AccelerateThenReplayTheBattle()
@@ -153,7 +153,7 @@ namespace Game.Tests
             Assert.Contains("经验书", CloseResult());
         }
 
-        // J30: a stage is refused when today's tries are used up or energy is short: no popup, no fight.
+        // A stage is refused when today's tries are used up or energy is short: no popup, no fight.
         [Fact]
         public void StageRefusedWithoutTriesOrEnergy()
         {
@@ -169,7 +169,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "PVEService.storyBattle"));
         }
 
-        // J30: sweeping needs VIP3 and a 3-star clear; the count is capped by tries and energy; the sweep shows its result and
+        // Sweeping needs VIP3 and a 3-star clear; the count is capped by tries and energy; the sweep shows its result and
         // takes the energy and the tries, the gold counted in.
         [Fact]
         public void SweepNeedsVip3AndThreeStars()
@@ -208,7 +208,7 @@ namespace Game.Tests
             Assert.Contains("本日的挑战次数已用完", Msg);
         }
 
-        // J30: a boss stage opens the boss popup: its reward items listed, no sweep, closed without a fight. Chapter 2 waits
+        // A boss stage opens the boss popup: its reward items listed, no sweep, closed without a fight. Chapter 2 waits
         // for level 30, then opens its own map.
         [Fact]
         public void BossStagePopupAndChapterTwo()
@@ -249,7 +249,7 @@ namespace Game.Tests
             return OpenActivity<UI.Activity.EndlessTowerMainController>("TowerBtn");
         }
 
-        // J32: the tower shows the next floor; attacking replays the battle, then the rewards and the next floor show.
+        // The tower shows the next floor; attacking replays the battle, then the rewards and the next floor show.
         [Fact]
         public void TowerFightsTheNextFloor()
         {
@@ -263,7 +263,7 @@ namespace Game.Tests
             Assert.Equal("第2层|5|floor_selected", tower.FloorTitleLabel.text + "|" + tower.HGLabel.text + "|" + tower.TowerFloor2Sprite.spriteName);
         }
 
-        // J32: auto attack shows the result without a replay and refreshes the page; it is off once the best floor is reached.
+        // Auto attack shows the result without a replay and refreshes the page; it is off once the best floor is reached.
         [Fact]
         public void TowerAutoFightsUpToTheBestFloor()
         {
@@ -280,7 +280,7 @@ namespace Game.Tests
             Assert.Equal("第2层", tower.FloorTitleLabel.text);
         }
 
-        // J32: the free reset goes at once; later resets cost diamonds (asked first) and are refused when short.
+        // The free reset goes at once; later resets cost diamonds (asked first) and are refused when short.
         [Fact]
         public void TowerResetIsFreeThenCostsDiamonds()
         {
@@ -311,7 +311,7 @@ namespace Game.Tests
 
         UI.Activity.SpecialDungeonMainController OpenDungeons() => OpenActivity<UI.Activity.SpecialDungeonMainController>("SpecialBtn");
 
-        // J33: a ticket dungeon spends a ticket: the fight is sent, replayed, and its rewards shown; the second uses the last ticket up.
+        // A ticket dungeon spends a ticket: the fight is sent, replayed, and its rewards shown; the second uses the last ticket up.
         [Fact]
         public void TicketDungeonFightsWithATicket()
         {
@@ -330,7 +330,7 @@ namespace Game.Tests
             Assert.False(GlobalData.Player.BackpackItem.ContainsKey("31007"));
         }
 
-        // J33: without its own ticket a dungeon takes the general one; with none, or short of energy, it is refused.
+        // Without its own ticket a dungeon takes the general one; with none, or short of energy, it is refused.
         [Fact]
         public void TicketDungeonNeedsATicketAndEnergy()
         {
@@ -353,7 +353,7 @@ namespace Game.Tests
             bp.Remove("31010");
         }
 
-        // J33: timed dungeons open only inside their weekly windows (gold: all week; star soul: Wednesday 20:00-22:00);
+        // Timed dungeons open only inside their weekly windows (gold: all week; star soul: Wednesday 20:00-22:00);
         // each dungeon's info tells its rule.
         [Fact]
         public void TimedDungeonsOpenInTheirWeeklyWindows()
@@ -380,7 +380,7 @@ namespace Game.Tests
             Assert.EndsWith("金币x5000", CloseResult());
         }
 
-        // J33: event dungeons come from the server list the main-page icon fetches; the icon opens them from level 19;
+        // Event dungeons come from the server list the main-page icon fetches; the icon opens them from level 19;
         // a fight there may close the dungeon for the day.
         [Fact]
         public void EventDungeonOpensFromTheMainPageIcon()
@@ -411,7 +411,7 @@ namespace Game.Tests
             GlobalData.Player.DungeonObjList.Single().clickable = true;
         }
 
-        // J34: the activity hub lists its entries; each opens its page in place of the list, back returns to the list; its back-to-main button goes home.
+        // The activity hub lists its entries; each opens its page in place of the list, back returns to the list; its back-to-main button goes home.
         [Fact]
         public void ActivityHubOpensEachEntry()
         {

@@ -92,7 +92,7 @@ namespace Game.Tests
 
         static BackpackEquipItemController Row(Component page, string key) => Rows(page).Single(r => r.Equip.EquipKey == key);
 
-        // J25: the weapon tab lists weapons; the armour tab armour; decomposing one sends it and drops its row.
+        // The weapon tab lists weapons; the armour tab armour; decomposing one sends it and drops its row.
         [Fact]
         public void GearBagFiltersAndDecomposesOne()
         {
@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.Equal("x" + (books + 1), Item(Items(4), 2001).LabelNum.text);     // the reward in the item bag's 其他 tab
         }
 
-        // J25 rules: decompose-all takes only unworn gear under 3 stars; gear with gems is refused; a 1-star piece cannot be refined.
+        // Decompose-all takes only unworn gear under 3 stars; gear with gems is refused; a 1-star piece cannot be refined.
         [Fact]
         public void GearBagDecomposesLowQualityAndRefusesSomeActions()
         {
@@ -140,7 +140,7 @@ namespace Game.Tests
             Assert.Equal("您没有2星(蓝色)及1星(绿色)的装备", Msg);
         }
 
-        // J25 level gates: enhance opens at 8, refine at 9, gems at 12; below, a message and no panel.
+        // Level gates: enhance opens at 8, refine at 9, gems at 12; below, a message and no panel.
         [Fact]
         public void GearActionsOpenAtTheirLevel()
         {
@@ -160,7 +160,7 @@ namespace Game.Tests
             }
         }
 
-        // J26: upgrade spends star souls (cost from the config) for the next grade; append +1, then append to the player level with gold.
+        // Upgrade spends star souls (cost from the config) for the next grade; append +1, then append to the player level with gold.
         [Fact]
         public void EnhanceUpgradesAndAppends()
         {
@@ -187,7 +187,7 @@ namespace Game.Tests
             Assert.Equal(10, GlobalData.Player.BackpackEquip["pe1"].AppendLevel);
         }
 
-        // J26 rules: orange gear reads its own cost table; short gold sends nothing; grade and append are capped by the player level.
+        // Orange gear reads its own cost table; short gold sends nothing; grade and append are capped by the player level.
         [Fact]
         public void EnhanceKeepsToCostsAndLevelCaps()
         {
@@ -212,7 +212,7 @@ namespace Game.Tests
 
         static EquipRefineAttrItemController Attr(EquipRefineMainController p, int i) => p.GoAttributes[i].GetComponent<EquipRefineAttrItemController>();
 
-        // J27: a free refine keeps the locked attribute, re-rolls the other and spends one of the free quota; the next spends the last.
+        // A free refine keeps the locked attribute, re-rolls the other and spends one of the free quota; the next spends the last.
         [Fact]
         public void RefineRerollsUnlockedAttributes()
         {
@@ -232,7 +232,7 @@ namespace Game.Tests
             Assert.Equal((true, 0), (p.GoConsume.activeSelf, GlobalData.Player.FreeRefineQuota));
         }
 
-        // J27 rules: gear without extra attributes cannot be refined; without free quota the gold cost follows the number of locks; the last unlocked attribute cannot be locked.
+        // Gear without extra attributes cannot be refined; without free quota the gold cost follows the number of locks; the last unlocked attribute cannot be locked.
         [Fact]
         public void RefineCostFollowsLocks()
         {
@@ -256,7 +256,7 @@ namespace Game.Tests
 
         static EquipMountSelectRuneItemController Gem(EquipMountMainController p, int id, bool current = false) => Gems(p).Single(r => r.Item.ItemId == id && r.IsCurrent == current);
 
-        // J28: pick slot 1 and attach a gem; the slot then offers the current gem for removal and the others to replace it; detach empties it
+        // Pick slot 1 and attach a gem; the slot then offers the current gem for removal and the others to replace it; detach empties it
         // and gives the gem back.
         [Fact]
         public void MountAttachesReplacesAndDetachesGems()
@@ -290,7 +290,7 @@ namespace Game.Tests
             Assert.Equal(1, GlobalData.Player.BackpackItem["41201"].Num);
         }
 
-        // J28 rules: a treasure takes no attack or defence gems; a gem in slot 2 keeps slot 1's; detach-all empties its slots (their gems
+        // A treasure takes no attack or defence gems; a gem in slot 2 keeps slot 1's; detach-all empties its slots (their gems
         // back in the bag) and is disabled once they are empty.
         [Fact]
         public void MountFiltersGemsAndDetachesAll()
@@ -325,7 +325,7 @@ namespace Game.Tests
         static BackpackItemController Item(BackpackItemsMainController page, int id) =>
             page.GridContainer.gameObject.GetComponentsInChildren<BackpackItemController>().SingleOrDefault(r => r.Item.ItemId == id);
 
-        // J29: open a chest (reward popup) twice, its star souls adding up; combine two gems into the next level, drop it after confirming.
+        // Open a chest (reward popup) twice, its star souls adding up; combine two gems into the next level, drop it after confirming.
         [Fact]
         public void ItemBagUsesDropsAndCombines()
         {
@@ -353,7 +353,7 @@ namespace Game.Tests
             Assert.False(GlobalData.Player.BackpackItem.ContainsKey("41102"));
         }
 
-        // J29 rules: gems combine from two up to level 10; a failed combine tells what is left.
+        // Gems combine from two up to level 10; a failed combine tells what is left.
         [Fact]
         public void ItemBagKeepsToGemLimits()
         {
@@ -367,7 +367,7 @@ namespace Game.Tests
             Assert.Equal("宝石合成失败\n[f1d727]1级[-]【攻击宝石1级】还剩下: 2个", Msg);
         }
 
-        // J29: a player in a union sees its gem-combine bonus on the gem tab, fetched with Union.getUnion.
+        // A player in a union sees its gem-combine bonus on the gem tab, fetched with Union.getUnion.
         [Fact]
         public void ItemBagShowsTheUnionCombineBonus()
         {

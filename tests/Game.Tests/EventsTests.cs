@@ -64,7 +64,7 @@ namespace Game.Tests
         void Close<T>(string button, int frames = 10) where T : Component =>
             Tap(UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Single(), button, frames);
 
-        // J39: throw the dice, re-roll for free, claim the prize.
+        // Throw the dice, re-roll for free, claim the prize.
         [Fact]
         public void GoldParadiseThrowReRollClaim()
         {
@@ -93,7 +93,7 @@ namespace Game.Tests
             Assert.Equal("x" + (books + 3), BooksInTheBag());
         }
 
-        // J40: the wheel shows its slots, spins to the server's prize and claims it.
+        // The wheel shows its slots, spins to the server's prize and claims it.
         [Fact]
         public void WheelOfFateSpinClaim()
         {
@@ -113,7 +113,7 @@ namespace Game.Tests
             Assert.Equal(swords + 2, Swords);
         }
 
-        // J41: shaking the phone while the firecracker shows sends a shake and pops the rewards.
+        // Shaking the phone while the firecracker shows sends a shake and pops the rewards.
         [Fact]
         public void SpringFirecrackersShake()
         {
@@ -132,7 +132,7 @@ namespace Game.Tests
             Assert.Equal("x" + (books + 1), BooksInTheBag());
         }
 
-        // J42: shaking pops the Christmas balloon: the burst, then the rewards and the shakes left.
+        // Shaking pops the Christmas balloon: the burst, then the rewards and the shakes left.
         [Fact]
         public void ChristmasBalloonShake()
         {
@@ -150,7 +150,7 @@ namespace Game.Tests
             Assert.Equal(swords + 1, Swords);
         }
 
-        // J42: a drag cuts: a knife ray shows turned along the drag (the cut asks the server nothing).
+        // A drag cuts: a knife ray shows turned along the drag (the cut asks the server nothing).
         [Fact]
         public void ChristmasBalloonCut()
         {
@@ -165,7 +165,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(m));
         }
 
-        // J43: the fountain claims life; the button goes off once the server grants it.
+        // The fountain claims life; the button goes off once the server grants it.
         [Fact]
         public void DailyFountainClaimLife()
         {
@@ -182,7 +182,7 @@ namespace Game.Tests
             Assert.Equal((afp + 30) + "/120", TopDataPanel.Instance.LabelEnergy.text);
         }
 
-        // J39 rule: the day's throws used up: the throw button is off.
+        // The day's throws used up: the throw button is off.
         [Fact]
         public void GoldParadiseNoThrowsLeft()
         {
@@ -192,7 +192,7 @@ namespace Game.Tests
             Assert.False(gg.ThrowDicesButton.isEnabled);
         }
 
-        // J39 rules: with no free re-roll left, a re-roll (a shake of the phone) asks to pay the price:
+        // With no free re-roll left, a re-roll (a shake of the phone) asks to pay the price:
         // cancelled, nothing is sent; confirmed, it is; without the diamonds it is refused.
         [Fact]
         public void GoldParadiseReRollCostsDiamondsAfterTheFreeOnes()
@@ -220,7 +220,7 @@ namespace Game.Tests
             Assert.Single(g.Sent(m, "Activity.changeDiceForGoldParadise"));
         }
 
-        // J40 rules: no prize left: the wheel shows its end; slots already won are marked and off.
+        // No prize left: the wheel shows its end; slots already won are marked and off.
         [Fact]
         public void WheelOfFateEndedWithWonSlotsOff()
         {
@@ -233,7 +233,7 @@ namespace Game.Tests
             Assert.True(w.BgClaimedArr[2].activeSelf);
         }
 
-        // J40 rule: a refused claim gives the spin back, with the server's message.
+        // A refused claim gives the spin back, with the server's message.
         [Fact]
         public void WheelOfFateRefusedClaimSpinsAgain()
         {
@@ -245,7 +245,7 @@ namespace Game.Tests
             Assert.Equal("服务执行错误，请稍后重试", Message());
         }
 
-        // J41 rules: a shake counts on the fifth strong frame; the last shake of the day ends it,
+        // A shake counts on the fifth strong frame; the last shake of the day ends it,
         // and the firecracker is gone for further shakes.
         [Fact]
         public void SpringFirecrackersStopAtTheDailyQuota()
@@ -266,7 +266,7 @@ namespace Game.Tests
             Assert.Single(g.Sent(m, "Activity.shakeSpngFstvalFrCrk"));
         }
 
-        // J42 rule: a refused shake shows the server's message and grants nothing.
+        // A refused shake shows the server's message and grants nothing.
         [Fact]
         public void ChristmasBalloonRefusedShake()
         {
@@ -280,7 +280,7 @@ namespace Game.Tests
             Close<PopupClosableInfo>("CloseBtn");
         }
 
-        // J42 rule: a shake that wins nothing leaves the balloon up for the next shake.
+        // A shake that wins nothing leaves the balloon up for the next shake.
         [Fact]
         public void ChristmasBalloonShakesAgainAfterNoPrize()
         {
@@ -294,7 +294,7 @@ namespace Game.Tests
             Assert.Equal(2, g.Sent(m, "Activity.shakeChristmasBalloon").Count);
         }
 
-        // J39 rule: a refused throw stops the dice, with the server's message.
+        // A refused throw stops the dice, with the server's message.
         [Fact]
         public void GoldParadiseRefusedThrowStopsTheDice()
         {
@@ -305,7 +305,7 @@ namespace Game.Tests
             Assert.True(g.Until(() => gg.DiceArr.All(d => d.IsFinish), 200));
         }
 
-        // J41 rule: a shake that wins nothing leaves the firecracker up for the next shake.
+        // A shake that wins nothing leaves the firecracker up for the next shake.
         [Fact]
         public void SpringFirecrackersShakeAgainAfterNoPrize()
         {
@@ -319,7 +319,7 @@ namespace Game.Tests
             Assert.Equal(2, g.Sent(m, "Activity.shakeSpngFstvalFrCrk").Count);
         }
 
-        // J43 rules: a spring already claimed today stays off; a refused claim leaves its button on.
+        // A spring already claimed today stays off; a refused claim leaves its button on.
         [Fact]
         public void DailyFountainClaimedOrRefused()
         {

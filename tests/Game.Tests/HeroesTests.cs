@@ -61,7 +61,7 @@ namespace Game.Tests
 
         HeroArrayItemInfoComp Row(ArrayHeroListPage list, string key) => All<HeroArrayItemInfoComp>(list.gameObject).Single(r => r.HeroKey == key);
 
-        // J18: tap an empty slot, add a hero from the list (its lineup effect shows up), drag it to the front,
+        // Tap an empty slot, add a hero from the list (its lineup effect shows up), drag it to the front,
         // save; back on the page the saved lineup shows.
         [Fact]
         public void LineupAddsReordersAndSaves() => Keep(() =>
@@ -83,7 +83,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "h2", "h1" }, All<HeroImgInfoComp>(page.TopArrayPanel.gameObject).Select(c => c.HeroKey).Where(k => k != null));
         });
 
-        // J18 rules (opened by the top panel's 布阵 button): the quota (level 30: 3 heroes) disables the other
+        // Rules (opened by the top panel's 布阵 button): the quota (level 30: 3 heroes) disables the other
         // rows; removing a hero frees a place; the effect needs its heroes; an empty lineup is not sent.
         [Fact]
         public void LineupKeepsToTheQuotaAndRefusesAnEmptyLineup() => Keep(() =>
@@ -116,7 +116,7 @@ namespace Game.Tests
             return All<EquipListItem>(page.gameObject).Single(e => e.EquipInfo?.EquipKey == key);
         }
 
-        // J19: from the hero page's armour slot, equip gear from the backpack (the armour it wore goes back to the backpack);
+        // From the hero page's armour slot, equip gear from the backpack (the armour it wore goes back to the backpack);
         // a weapon then keeps the armour on (worn gear is not decomposed), and is taken off again.
         [Fact]
         public void GearIsEquippedAndTakenOff()
@@ -148,7 +148,7 @@ namespace Game.Tests
             Assert.Equal("item_1102", page.HeroDetail.EquipsComp.Equips[3].ItemImg.AssetName);   // back on the hero page, the armour slot shows the new armour
         }
 
-        // J19 rules: the buff slot is closed; gear decomposes from level 6 on, after a confirm.
+        // The buff slot is closed; gear decomposes from level 6 on, after a confirm.
         [Fact]
         public void GearDecomposesFromLevelSixAndNotWhileWorn()
         {
@@ -177,7 +177,7 @@ namespace Game.Tests
         void Study(HeroSkillStudyPage study, string name, int frames = 5) =>
             Press(All<SkillBookItem>(study.gameObject).Single(b => b.LabelBookName.text.EndsWith(name)), "BtnDynamicStudy", frames);
 
-        // J20: from a skill slot of the hero page, learn a new skill from a skill book; back closes the page.
+        // From a skill slot of the hero page, learn a new skill from a skill book; back closes the page.
         [Fact]
         public void SkillBookTeachesANewSkill()
         {
@@ -197,7 +197,7 @@ namespace Game.Tests
             Assert.True(page.Offset.gameObject.activeSelf);
         }
 
-        // J20 rules: locking a skill costs diamonds (main/lockSkillCost: 1 lock = 150 > 100 diamonds), so
+        // Locking a skill costs diamonds (main/lockSkillCost: 1 lock = 150 > 100 diamonds), so
         // learning with a lock is refused, and with enough takes them; a book of a known skill upgrades it at once,
         // with no prompt, and the other skill stays.
         [Fact]
@@ -236,7 +236,7 @@ namespace Game.Tests
 
         HeroListItemComp Item(HeroListPage list, string key) => All<HeroListItemComp>(list.gameObject).Single(i => i.HeroData != null && i.HeroData.HeroKey == key);
 
-        // J21: the hero list decomposes an idle 2-star hero at once.
+        // The hero list decomposes an idle 2-star hero at once.
         [Fact]
         public void HeroListDecomposesAnIdleHero() => Keep(() =>
         {
@@ -249,7 +249,7 @@ namespace Game.Tests
             Assert.DoesNotContain(All<HeroListItemComp>(list.gameObject), i => i.HeroData?.HeroKey == "h3");
         });
 
-        // J21 rules: a 5-star or lineup hero is refused, a 3-star one asks first; decompose-all counts
+        // A 5-star or lineup hero is refused, a 3-star one asks first; decompose-all counts
         // only the idle 1-2 star heroes.
         [Fact]
         public void HeroDecomposeRefusesFiveStarsAndLineupHeroes() => Keep(() =>
@@ -285,7 +285,7 @@ namespace Game.Tests
             return Inherit(list);
         }
 
-        // J22: a hero inherits another's exp for diamonds; the giver is gone, the receiver rises; back returns to the list.
+        // A hero inherits another's exp for diamonds; the giver is gone, the receiver rises; back returns to the list.
         [Fact]
         public void HeroInheritsExpForDiamonds() => Keep(() =>
         {
@@ -306,7 +306,7 @@ namespace Game.Tests
             Assert.True(list.HeroListPanel.gameObject.activeSelf);
         });
 
-        // J22 rules: level 29 opens it; the giver must be chosen and above level 1; gold must cover the cost;
+        // Level 29 opens it; the giver must be chosen and above level 1; gold must cover the cost;
         // the new level may not pass the player level.
         [Fact]
         public void HeroInheritanceKeepsToItsLimits()
@@ -349,7 +349,7 @@ namespace Game.Tests
             return ctrl;
         }
 
-        // J23: the rebirth tab reborns a hero from its two material heroes.
+        // The rebirth tab reborns a hero from its two material heroes.
         [Fact]
         public void RebirthTurnsAHeroIntoItsTarget() => Keep(() =>
         {
@@ -376,7 +376,7 @@ namespace Game.Tests
             finally { g.Server.SetReply(conf, System.IO.File.ReadAllText(System.IO.Path.Combine(g.Server.DataPath, "replies", conf + ".json"))); }
         }
 
-        // J23 rules: a closed rebirth keeps the tab shut; a missing material keeps the button off; a
+        // A closed rebirth keeps the tab shut; a missing material keeps the button off; a
         // material hero in the lineup is refused.
         [Fact]
         public void RebirthNeedsItsOpeningAndIdleMaterials()
@@ -397,7 +397,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "HeroService.reincarnateHero"));
         }
 
-        // J23: a hero with one owned material can be reborn after a hero whose second material is missing was picked.
+        // A hero with one owned material can be reborn after a hero whose second material is missing was picked.
         [Fact]
         public void RebirthCountsOnlyTheHerosMaterials() =>
             WithRebirthConf("{\"open\": true, \"reincarnationList\": {\"124\": {\"target\": 129, \"material\": [126, 130]}, \"125\": {\"target\": 129, \"material\": [126]}}}", () =>
@@ -416,7 +416,7 @@ namespace Game.Tests
             Assert.Null(Detail());
         }
 
-        // J24: the hero details popup from a hero tile and from a rebirth material; back closes it.
+        // The hero details popup from a hero tile and from a rebirth material; back closes it.
         [Fact]
         public void HeroDetailsShowFromTileAndMaterial()
         {

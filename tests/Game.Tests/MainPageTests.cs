@@ -24,7 +24,7 @@ namespace Game.Tests
 
         static Object[] LevelUps() => Object.FindObjectsOfType(typeof(PopupLevelUp));
 
-        // J7: a building swaps its page under the content panel and the home button comes back; the HUD shows the
+        // A building swaps its page under the content panel and the home button comes back; the HUD shows the
         // player the server sends (the VIP badge through the "aul" bundle's Lua, hidden at 0), and a level rise
         // (only a rise) shows the level-up popup, which a tap closes.
         [Fact]
@@ -49,7 +49,7 @@ namespace Game.Tests
             HomeWith("{\"vip\": 5}");
         }
 
-        // J7: the event-dungeon icon shows only while an event dungeon can be entered.
+        // The event-dungeon icon shows only while an event dungeon can be entered.
         [Fact]
         public void TheEventIconHidesWithNoDungeonOpen()
         {
@@ -61,7 +61,7 @@ namespace Game.Tests
             Assert.True(g.Find(icon).activeSelf);
         }
 
-        // J7: below the cap, energy comes back one point per cooldown, and the top bar shows it.
+        // Below the cap, energy comes back one point per cooldown, and the top bar shows it.
         [Fact]
         public void EnergyRefillsOverTime()
         {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The first commit's lines mended where a name had drifted, each seen in what its job shows.
+    // Battle rounds and the stage map, each seen in what its screen shows.
     [Collection("game")]
     public class MendTests
     {
@@ -35,7 +35,7 @@ namespace Game.Tests
         static string Blow(int side, int skill = -1, string damage = "-100", bool cri = false) =>
             $"{{\"playerId\": \"battler{side}\", \"skillId\": {skill}, \"damage\": [{damage}], \"cri\": {(cri ? "true" : "false")}}}";
 
-        // c8: group skills hit every live enemy, not only the pair's own: 903 (one effect for all) marks each of them
+        // Group skills hit every live enemy, not only the pair's own: 903 (one effect for all) marks each of them
         // with its critical hit; 902 (one effect on each) then finishes all three.
         [Fact]
         public void GroupSkillsHitEveryLiveEnemy()
@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.Equal((100, 0, 3), (hp.Item1, hp.Item2, crits));
         }
 
-        // c9, d1: each inner round walks the pairs afresh and takes the first whose two cards live: after P1 kills E1, P2
+        // Each inner round walks the pairs afresh and takes the first whose two cards live: after P1 kills E1, P2
         // kills E2. (A blow to a dead card would leave a live pair and a showdown the server's winner takes.)
         [Fact]
         public void ARoundSkipsPairsWithADeadCard()
@@ -67,7 +67,7 @@ namespace Game.Tests
             return CampaignController.Instance.StageSltr;
         }
 
-        // c13: a stage not reached yet keeps its closed look, without stars.
+        // A stage not reached yet keeps its closed look, without stars.
         [Fact]
         public void ALockedStageStaysClosed()
         {

@@ -42,7 +42,7 @@ namespace Game.Tests
 
         static TaskListItem Row(string name) => Rows().FirstOrDefault(r => r.TaskTitleLabel.text.StartsWith(name));
 
-        // J50: the growth list shows the tasks; a finished one (saved when reached) is claimed for its rewards, then the next one shows; tapping an unfinished one opens it and clears its 'new' mark.
+        // The growth list shows the tasks; a finished one (saved when reached) is claimed for its rewards, then the next one shows; tapping an unfinished one opens it and clears its 'new' mark.
         [Fact]
         public void GrowthTaskIsClaimedForItsRewards()
         {
@@ -70,7 +70,7 @@ namespace Game.Tests
             Assert.False((bool)g.Sent(mark, "TaskService.saveTask").Single().Params["102"]["isNew"]);
         }
 
-        // J50: the daily tab lists one daily and one union task, rewards scaled by level and order, claimed through the daily service;
+        // The daily tab lists one daily and one union task, rewards scaled by level and order, claimed through the daily service;
         // below level 24 the tab is refused and the list stays.
         [Fact]
         public void DailyTasksAreClaimedFromLevel24()
@@ -107,7 +107,7 @@ namespace Game.Tests
 
         const string Welfare = "Navigation/ContentPanel/WelfarePage(Clone)/";
 
-        // J51, J54: the login gifts: a gift is claimed (rewards shown and put in the bag, row gone), a received one cannot be, the 7-day
+        // The login gifts: a gift is claimed (rewards shown and put in the bag, row gone), a received one cannot be, the 7-day
         // gift is claimed once a day; the first-charge row of a player who never paid leads to the recharge page.
         [Fact]
         public void WelfareGiftsAreClaimed()
@@ -138,7 +138,7 @@ namespace Game.Tests
             Assert.False(Gift("新手礼包").FetchBtn.isEnabled);
         }
 
-        // J51: invite page: the invite code and count; a gift whose condition is unmet can't be claimed.
+        // Invite page: the invite code and count; a gift whose condition is unmet can't be claimed.
         [Fact]
         public void InviteGiftsNeedEnoughInvitees()
         {
@@ -154,7 +154,7 @@ namespace Game.Tests
             Press();
         }
 
-        // J51: a typed CD-key is redeemed for its rewards; an empty key is refused by the client; back leaves the page.
+        // A typed CD-key is redeemed for its rewards; an empty key is refused by the client; back leaves the page.
         [Fact]
         public void CdKeyIsRedeemedAndAnEmptyOneRefused()
         {
@@ -177,7 +177,7 @@ namespace Game.Tests
 
         GameObject EnergyPopup() => g.Find("Navigation/Stretch/PopupEnergyUsage_Lua(Clone)");
 
-        // J52: the HUD's + refuses when energy is full; otherwise its popup buys at the price of the next purchase,
+        // The HUD's + refuses when energy is full; otherwise its popup buys at the price of the next purchase,
         // and the server's spending total then completes the spending achievement.
         [Fact]
         public void BuyingEnergyCompletesTheSpendingAchievement()
@@ -202,7 +202,7 @@ namespace Game.Tests
             Assert.Contains(g.Sent(mark, "TaskService.saveTask"), r => (int?)r.Params["301"]?["status"] == 2);
         }
 
-        // J55: music on/off is kept in the local storage; switch account logs out and restarts the app.
+        // Music on/off is kept in the local storage; switch account logs out and restarts the app.
         [Fact]
         public void SettingsKeepMusicAndSwitchAccount()
         {
@@ -220,7 +220,7 @@ namespace Game.Tests
             Assert.Equal(restarts + 1, AndroidUtils.RestartCount);
         }
 
-        // J55: clearing the cache asks first (a cancel closes the prompt); confirmed, the cache folders go and the app restarts.
+        // Clearing the cache asks first (a cancel closes the prompt); confirmed, the cache folders go and the app restarts.
         [Fact]
         public void ClearCacheAsksThenClearsAndRestarts()
         {
@@ -254,7 +254,7 @@ namespace Game.Tests
             }
         }
 
-        // J56: the help page lists the strategy titles; a title opens its text; back returns to the list, then to the main page.
+        // The help page lists the strategy titles; a title opens its text; back returns to the list, then to the main page.
         [Fact]
         public void HelpShowsTheStrategyGuide()
         {
@@ -270,7 +270,7 @@ namespace Game.Tests
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
-        // J57: the help page's event button opens the notices, fetched once, one row each; a row opens its picture, return goes back to the list, close closes.
+        // The help page's event button opens the notices, fetched once, one row each; a row opens its picture, return goes back to the list, close closes.
         [Fact]
         public void EventNoticesAreListedAndOpened()
         {
@@ -292,7 +292,7 @@ namespace Game.Tests
             Assert.True(ev == null);
         }
 
-        // J58: after a restart the server list shows the server's notice web page; closed, it is gone and the game is entered.
+        // After a restart the server list shows the server's notice web page; closed, it is gone and the game is entered.
         [Fact]
         public void SystemNoticeShowsTheWebPage()
         {
@@ -318,7 +318,7 @@ namespace Game.Tests
             g.Tap(target, frames);
         }
 
-        // J59: a new player (no experience) back on the main page gets lesson ZHANYI: its lines one tap at a time in guide mode,
+        // A new player (no experience) back on the main page gets lesson ZHANYI: its lines one tap at a time in guide mode,
         // then the campaign button, chapter 1, stage 1-1 and the stage popup's confirm, each where the guide points; the lesson ends there and the battle starts.
         [Fact]
         public void TutorialLessonTalksTapByTap()
@@ -355,7 +355,7 @@ namespace Game.Tests
             }
         }
 
-        // J60: leaving the game schedules the reminders (daily timed ones, random ones, energy full when not full, never at night); coming back clears them.
+        // Leaving the game schedules the reminders (daily timed ones, random ones, energy full when not full, never at night); coming back clears them.
         [Fact]
         public void RemindersAreScheduledOnPause()
         {
@@ -383,7 +383,7 @@ namespace Game.Tests
 
         void Back() { Host.KeysDown.Add(KeyCode.Escape); g.Frames(); }
 
-        // J61: after a restart, at the log-in (its system notice on show) the back key asks to quit, back again closes the question;
+        // After a restart, at the log-in (its system notice on show) the back key asks to quit, back again closes the question;
         // in the game it returns to the main page, and on the main page it asks to quit; cancel closes the question.
         [Fact]
         public void BackKeyReturnsOrAsksToQuit()

@@ -51,7 +51,7 @@ namespace Game.Tests
 
         static string[] Names() => Rows<FriendsListItem>(Friends + "FriendsListPanel").Select(r => r.TitleLabel.text).ToArray();
 
-        #region J35 竞技场
+        #region 竞技场
 
         /// <summary>The hub's arena, the ranking answered from its reply file (the day's counters the kept player's), or with the counters dr if given.</summary>
         ArenaMainController OpenArena(string dr = null)
@@ -62,7 +62,7 @@ namespace Game.Tests
             return Page<ArenaMainController>();
         }
 
-        // J35: the hub opens the ranking; challenging a listed player sends arenaBattle, and a loss starts the cooldown.
+        // The hub opens the ranking; challenging a listed player sends arenaBattle, and a loss starts the cooldown.
         [Fact]
         public void ArenaChallengeLossStartsTheCooldown()
         {
@@ -82,7 +82,7 @@ namespace Game.Tests
             Assert.Equal("[FFFFCC]今日已挑战: 2", arena.TopAtkDoneTimes.text);
         }
 
-        // J35: during the cooldown (as the ranking reports it) a challenge asks for a diamond per started minute; declining sends nothing.
+        // During the cooldown (as the ranking reports it) a challenge asks for a diamond per started minute; declining sends nothing.
         [Fact]
         public void ArenaCooldownAsksForDiamonds()
         {
@@ -93,7 +93,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "PVPService.arenaBattle"));
         }
 
-        // J35: a win may change ranks, so the ranking is fetched again; it counts the fight.
+        // A win may change ranks, so the ranking is fetched again; it counts the fight.
         [Fact]
         public void ArenaWinReloadsTheRanking()
         {
@@ -106,7 +106,7 @@ namespace Game.Tests
             Assert.Equal("[FFFFCC]今日已挑战: " + (done + 1), arena.TopAtkDoneTimes.text);
         }
 
-        // J35: ranked 12th or worse, the player may only view a top-10 lineup (no challenge), hero by hero; the own row has no button.
+        // Ranked 12th or worse, the player may only view a top-10 lineup (no challenge), hero by hero; the own row has no button.
         [Fact]
         public void ArenaTopTenShowsTheLineupOnly()
         {
@@ -127,7 +127,7 @@ namespace Game.Tests
             Assert.True(Page<HeroArrViewController>() == null);
         }
 
-        // J35: the top-10 lineup shows each hero's skills, not the add-skill icon.
+        // The top-10 lineup shows each hero's skills, not the add-skill icon.
         [Fact]
         public void ArenaLineupShowsTheHeroSkills()
         {
@@ -139,7 +139,7 @@ namespace Game.Tests
             Assert.False(skill.IconAddSkill.gameObject.activeSelf);
         }
 
-        // J35: out of attempts, a challenge offers to buy one at 2 diamonds times the day's purchase number, capped at 20.
+        // Out of attempts, a challenge offers to buy one at 2 diamonds times the day's purchase number, capped at 20.
         [Fact]
         public void ArenaBuysAttemptsAtRisingPrice()
         {
@@ -159,7 +159,7 @@ namespace Game.Tests
             Assert.Equal("确认花费20钻石购买挑战次数?", Answer(false));
         }
 
-        // J35: the bottom line names the next daily win tier still ahead (config arenaBattleWinReward), until all are won;
+        // The bottom line names the next daily win tier still ahead (config arenaBattleWinReward), until all are won;
         // the reward detail shows the configured text.
         [Fact]
         public void ArenaDailyWinRewards()
@@ -179,7 +179,7 @@ namespace Game.Tests
 
         #endregion
 
-        #region J36 掠夺
+        #region 掠夺
 
         RobMainController OpenRob()
         {
@@ -187,7 +187,7 @@ namespace Game.Tests
             return Page<RobMainController>();
         }
 
-        // J36: the rob list shows targets and the gold an attack costs at the player's level; the first refresh of the day is free,
+        // The rob list shows targets and the gold an attack costs at the player's level; the first refresh of the day is free,
         // the next costs diamonds (refused when short); attacking a target sends ReaveBattle, and a win takes it off the list.
         [Fact]
         public void RobListRefreshAndAttack()
@@ -220,7 +220,7 @@ namespace Game.Tests
             Assert.False(row.gameObject.activeSelf);
         }
 
-        // J36: below level 22 rob stays shut (the refusal, at a level lowered for the check and put back).
+        // Below level 22 rob stays shut (the refusal, at a level lowered for the check and put back).
         [Fact]
         public void RobOpensAtLevel22()
         {
@@ -235,7 +235,7 @@ namespace Game.Tests
             TapIn(info, "CloseBtn");
         }
 
-        // J36: at VIP5 the search sends the typed name at the day's diamond price and lists what it finds.
+        // At VIP5 the search sends the typed name at the day's diamond price and lists what it finds.
         [Fact]
         public void RobSearchByName()
         {
@@ -252,7 +252,7 @@ namespace Game.Tests
 
         #endregion
 
-        #region J37 战报
+        #region 战报
 
         /// <summary>The main page's icon once its poll has fetched this one report (null: the reply file's), then no more reports.</summary>
         BattleReportIcon IconWithReport(string report = null)
@@ -265,7 +265,7 @@ namespace Game.Tests
             return icon;
         }
 
-        // J37: the icon polls for reports; the rob report pops up when tapped, is marked read (the next poll no longer brings it),
+        // The icon polls for reports; the rob report pops up when tapped, is marked read (the next poll no longer brings it),
         // and revenge attacks the robber.
         [Fact]
         public void BattleReportPopsUpAndRevenges()
@@ -288,7 +288,7 @@ namespace Game.Tests
             Assert.Equal("p3", (string)g.Sent(mark, "PVPService.ReaveBattle").Single().Params["robeeId"]);
         }
 
-        // J37: an arena report offers the way to the arena; a rob report offers the enemy list; closing chooses nothing,
+        // An arena report offers the way to the arena; a rob report offers the enemy list; closing chooses nothing,
         // and with no report left the button hides.
         [Fact]
         public void BattleReportLeadsToArenaOrEnemies()
@@ -318,7 +318,7 @@ namespace Game.Tests
 
         #endregion
 
-        #region J38 好友
+        #region 好友
 
         /// <summary>The friends page with this name typed and added.</summary>
         void AddFriend(string name)
@@ -336,7 +336,7 @@ namespace Game.Tests
             return row;
         }
 
-        // J38: the friends page lists the player's friends; a name typed is added with addPlayer2List type 1 and deleted again;
+        // The friends page lists the player's friends; a name typed is added with addPlayer2List type 1 and deleted again;
         // a friend's row spars (qiecuoBattle) with that player.
         [Fact]
         public void FriendsAddAndDelete()
@@ -362,7 +362,7 @@ namespace Game.Tests
             Assert.Equal("p2", (string)g.Sent(mark, "PVPService.qiecuoBattle").Single().Params["playerId"]);
         }
 
-        // J38: an empty name (or one of symbols only) is refused before any request; back leads home.
+        // An empty name (or one of symbols only) is refused before any request; back leads home.
         [Fact]
         public void FriendsRefuseAnEmptyName()
         {
@@ -374,7 +374,7 @@ namespace Game.Tests
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
-        // J38: blacklisting a friend moves them to the blacklist tab (type 3), where they can be removed.
+        // Blacklisting a friend moves them to the blacklist tab (type 3), where they can be removed.
         [Fact]
         public void FriendsBlacklistAndRemove()
         {
@@ -394,7 +394,7 @@ namespace Game.Tests
             Assert.DoesNotContain("路人戊", Names());
         }
 
-        // J38: the tabs show each list; an enemy can be deleted (type 2) or avenged (ReaveBattle).
+        // The tabs show each list; an enemy can be deleted (type 2) or avenged (ReaveBattle).
         [Fact]
         public void FriendsTabsAndEnemies()
         {
@@ -420,7 +420,7 @@ namespace Game.Tests
 
         #endregion
 
-        #region J53 聊天
+        #region 聊天
 
         /// <summary>A message typed and sent.</summary>
         void Send(string text, int frames = 40)
@@ -429,7 +429,7 @@ namespace Game.Tests
             g.Tap(Chat + "Bottom/SendBtn", frames);
         }
 
-        // J53: the main page's chat line opens the world chat; a message sent (sendMsg) comes back from getMsg2 and shows;
+        // The main page's chat line opens the world chat; a message sent (sendMsg) comes back from getMsg2 and shows;
         // an empty one is refused; back leads home.
         [Fact]
         public void ChatSendsAndShowsTheWorldMessage()
@@ -451,7 +451,7 @@ namespace Game.Tests
             Assert.Equal(Navigation.PrefabMainPage, Navigation.currentPageName);
         }
 
-        // J53: a friend's private chat opens the chat on that player, shows what they sent and sends to them (type 1);
+        // A friend's private chat opens the chat on that player, shows what they sent and sends to them (type 1);
         // the world tab hides private lines, and a private message needs a target.
         [Fact]
         public void PrivateChatFromAFriend()

@@ -13,7 +13,7 @@ namespace Game.Tests
         readonly GameFixture g;
         public StartTests(GameFixture g) { this.g = g; g.Home(); }
 
-        // J1: the launch fetched the configs and the bundles and kept them on the device.
+        // The launch fetched the configs and the bundles and kept them on the device.
         [Fact]
         public void TheLaunchFetchedConfigsAndBundles()
         {
@@ -25,7 +25,7 @@ namespace Game.Tests
 
         GameObject Popup(string button) => PopupSystemConfirm.Instance.transform.Find(button).gameObject;
 
-        // J1: a server under maintenance shows its message in the system confirm; retry reaches the log-in.
+        // A server under maintenance shows its message in the system confirm; retry reaches the log-in.
         [Fact]
         public void AServerDownAsksToRetry()
         {
@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.True(PopupSystemConfirm.Instance == null);
         }
 
-        // J61: on the loading screen the back key asks to quit; cancel goes on loading, back again closes the question.
+        // On the loading screen the back key asks to quit; cancel goes on loading, back again closes the question.
         [Fact]
         public void TheBackKeyOnTheLoadingScreenAsksToQuit()
         {
@@ -61,7 +61,7 @@ namespace Game.Tests
             Assert.True(g.Until(() => Object.FindObjectsOfType(typeof(ServerInfoController)).Length > 0, 2000));
         }
 
-        // J1: a newer version on the game center asks to update, downloads the package and installs it.
+        // A newer version on the game center asks to update, downloads the package and installs it.
         [Fact]
         public void ANewerVersionIsDownloadedAndInstalled()
         {
@@ -82,7 +82,7 @@ namespace Game.Tests
             g.Launch();
         }
 
-        // J2: the UC log-in sends the platform's session to the game server and shows its server list.
+        // The UC log-in sends the platform's session to the game server and shows its server list.
         [Fact]
         public void TheUcLogInSendsTheSession()
         {
@@ -91,7 +91,7 @@ namespace Game.Tests
             Assert.Equal("uc-test-sid", (string)login.Params["sid"]);
         }
 
-        // J5: the last server is preselected; the list shows every server (recommended first, busy marked), and
+        // The last server is preselected; the list shows every server (recommended first, busy marked), and
         // entering the picked one loads the player and the tasks in one batch, then the main page.
         [Fact]
         public void EnteringAServerLoadsThePlayer()

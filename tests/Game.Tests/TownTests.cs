@@ -51,7 +51,7 @@ namespace Game.Tests
             return Msg;
         }
 
-        // J10: free refresh fills the slots and gives hero souls; a card's details hire its hero (each hire a new one), hire all takes the rest.
+        // Free refresh fills the slots and gives hero souls; a card's details hire its hero (each hire a new one), hire all takes the rest.
         [Fact]
         public void InnRefreshesAndHires()
         {
@@ -83,7 +83,7 @@ namespace Game.Tests
             Assert.Equal(heroes + 3, GlobalData.Player.HeroInfo.HeroDic.Count);
         }
 
-        // J10 rules: unhired 3-star heroes are warned about; a paid refresh asks for its diamonds and refuses when short; the roster cap stops a hire.
+        // Unhired 3-star heroes are warned about; a paid refresh asks for its diamonds and refuses when short; the roster cap stops a hire.
         [Fact]
         public void InnRefreshCostsAndHireCap()
         {
@@ -117,7 +117,7 @@ namespace Game.Tests
             TapHandler(detail, "OnBackBtnClick");
         }
 
-        // J11: the hero-soul tab trades souls for a hero the player lacks, after a confirm; the card then shows the hero owned.
+        // The hero-soul tab trades souls for a hero the player lacks, after a confirm; the card then shows the hero owned.
         [Fact]
         public void InnExchangesSoulsForAHero()
         {
@@ -138,7 +138,7 @@ namespace Game.Tests
             Assert.True(inn.NormalInn.gameObject.activeSelf);
         }
 
-        // J11 rules: a hero already owned cannot be exchanged, and too few souls refuse the exchange.
+        // A hero already owned cannot be exchanged, and too few souls refuse the exchange.
         [Fact]
         public void InnExchangeRefusals()
         {
@@ -156,7 +156,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "HeroService.exchangeHero"));
         }
 
-        // J8: the town hall's upgrade arrow on the town plays the upgrade effect and upgrades it.
+        // The town hall's upgrade arrow on the town plays the upgrade effect and upgrades it.
         [Fact]
         public void TownUpgradesABuilding()
         {
@@ -172,7 +172,7 @@ namespace Game.Tests
             Assert.Equal("LV2 大本营", castle.LabelInfo.text);
         }
 
-        // J8: at level 10 the town hall's upgrade asks to expand the territory first; the expansion battle is won.
+        // At level 10 the town hall's upgrade asks to expand the territory first; the expansion battle is won.
         [Fact]
         public void TownExpandsTerritoryThroughABattle()
         {
@@ -189,7 +189,7 @@ namespace Game.Tests
             Assert.Equal("LV10 大本营", castle.LabelInfo.text);
         }
 
-        // J8 rules: the arrow shows only below the town hall's level and with the gold; the town hall needs a higher player level.
+        // The arrow shows only below the town hall's level and with the gold; the town hall needs a higher player level.
         [Fact]
         public void TownUpgradeRules()
         {
@@ -209,7 +209,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark));
         }
 
-        // J9: the town hall upgrades for the gold each level asks, buys 8 hours of war protection for diamonds and shows the formation.
+        // The town hall upgrades for the gold each level asks, buys 8 hours of war protection for diamonds and shows the formation.
         [Fact]
         public void TownHallUpgradesBuysProtectionAndShowsFormation()
         {
@@ -243,7 +243,7 @@ namespace Game.Tests
             Assert.Equal(Navigation.PrefabHeroArray, Navigation.currentPageName);
         }
 
-        // J9: a town hall at level 10 waits for a larger territory; its expand button fights for it, and the upgrade opens.
+        // A town hall at level 10 waits for a larger territory; its expand button fights for it, and the upgrade opens.
         [Fact]
         public void TownHallExpandsTerritory()
         {
@@ -262,7 +262,7 @@ namespace Game.Tests
             Assert.True(page.transform.Find("UpgradePanel/GoNormal").gameObject.activeSelf);
         }
 
-        // J9 rules: the upgrade names what is missing; a top territory has no expand button; protection needs the normal state, a chosen duration and the diamonds.
+        // The upgrade names what is missing; a top territory has no expand button; protection needs the normal state, a chosen duration and the diamonds.
         [Fact]
         public void TownHallRefusals()
         {
@@ -291,7 +291,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark));
         }
 
-        // J12: the free forge fills the slots; a tapped item shows its view, which collects that slot's gear; collect all takes the rest.
+        // The free forge fills the slots; a tapped item shows its view, which collects that slot's gear; collect all takes the rest.
         [Fact]
         public void BlacksmithRefreshesAndCollects()
         {
@@ -316,7 +316,7 @@ namespace Game.Tests
             Assert.Contains(15001, GlobalData.Player.BackpackEquip.Keys.Except(had).Select(k => GlobalData.Player.BackpackEquip[k].EquipId));
         }
 
-        // J12 rules: forging over an unclaimed 3-star item asks first, and a forge without quota costs diamonds.
+        // Forging over an unclaimed 3-star item asks first, and a forge without quota costs diamonds.
         [Fact]
         public void BlacksmithPaidRefreshWarnsAboutGoodItems()
         {
@@ -333,7 +333,7 @@ namespace Game.Tests
             Assert.Equal(coin - 100, GlobalData.Player.Coin);
         }
 
-        // J13: a normal tech is researched with star souls.
+        // A normal tech is researched with star souls.
         [Fact]
         public void ResearchHallUpgradesATech()
         {
@@ -349,7 +349,7 @@ namespace Game.Tests
             Assert.Equal("10", hall.LabelStarSoul.text);
         }
 
-        // J13 rules: a tech cannot pass the hall's level, and needs its star souls.
+        // A tech cannot pass the hall's level, and needs its star souls.
         [Fact]
         public void ResearchHallRefusals()
         {
@@ -366,7 +366,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "BuildingService.researchTech"));
         }
 
-        // J14: a union member's union tab loads the union, and a union tech is researched with star souls and union points, level after level.
+        // A union member's union tab loads the union, and a union tech is researched with star souls and union points, level after level.
         [Fact]
         public void ResearchHallUpgradesAUnionTech()
         {
@@ -390,7 +390,7 @@ namespace Game.Tests
             Assert.False(item.gameObject.activeSelf);
         }
 
-        // J14 rules: the union tab needs a union; a tech needs the union's level, and its button stays off without the union points.
+        // The union tab needs a union; a tech needs the union's level, and its button stays off without the union points.
         [Fact]
         public void UnionTechRefusals()
         {
@@ -411,7 +411,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "Union.researchTech"));
         }
 
-        // J15: training pours a fifth of the level span from the stored exp into a hero; one-key training fills the mage (Lv3, 50/300)
+        // Training pours a fifth of the level span from the stored exp into a hero; one-key training fills the mage (Lv3, 50/300)
         // to one short of the next level.
         [Fact]
         public void TrainingHallTrainsAHero()
@@ -432,7 +432,7 @@ namespace Game.Tests
             Assert.Equal("299/300", mage.LabelHeroExp.text);
         }
 
-        // J15 rules: one-key training fills the hero to one exp short of the next level; a hero at the player's level cannot pass it.
+        // One-key training fills the hero to one exp short of the next level; a hero at the player's level cannot pass it.
         [Fact]
         public void TrainingStopsAtThePlayerLevel()
         {
@@ -447,7 +447,7 @@ namespace Game.Tests
             Assert.Equal(49, (int)g.Sent(mark, "HeroService.pourExp").Single().Params["exp"]);
         }
 
-        // J16: the gold mine collects the gold it shows for free when the countdown is over, and alchemy trades diamonds for gold.
+        // The gold mine collects the gold it shows for free when the countdown is over, and alchemy trades diamonds for gold.
         [Fact]
         public void GoldMineCollectsAndMakesGold()
         {
@@ -472,7 +472,7 @@ namespace Game.Tests
             Tap(reward, "ConfirmBtn");
         }
 
-        // J16 rules: before the countdown ends a collect costs a diamond a minute; alchemy stops at the VIP daily limit.
+        // Before the countdown ends a collect costs a diamond a minute; alchemy stops at the VIP daily limit.
         [Fact]
         public void GoldMinePaysToCollectEarly()
         {
@@ -489,7 +489,7 @@ namespace Game.Tests
             Assert.True((bool)g.Sent(mark, "BuildingService.collectGold").Single().Params["pay"]);
         }
 
-        // J16 rule: an early collect needs only its diamonds a minute, not the alchemy price.
+        // An early collect needs only its diamonds a minute, not the alchemy price.
         [Fact]
         public void GoldMineCollectsEarlyWithFewDiamonds()
         {
@@ -503,7 +503,7 @@ namespace Game.Tests
             Assert.True((bool)g.Sent(mark, "BuildingService.collectGold").Single().Params["pay"]);
         }
 
-        // J17: the shop restocks on opening, a slot is bought from its view (or its button) for its item at its price, and a paid refresh costs diamonds after a confirm.
+        // The shop restocks on opening, a slot is bought from its view (or its button) for its item at its price, and a paid refresh costs diamonds after a confirm.
         [Fact]
         public void ShopSellsAndRefreshes()
         {
@@ -537,7 +537,7 @@ namespace Game.Tests
             Assert.Equal(15001, p.BackpackEquip[p.BackpackEquip.Keys.Except(had).Single()].EquipId);
         }
 
-        // J17: when the restock on opening fails, the refresh button asks for the free restock again.
+        // When the restock on opening fails, the refresh button asks for the free restock again.
         [Fact]
         public void ShopRetriesAFailedRestock()
         {
@@ -551,7 +551,7 @@ namespace Game.Tests
             Assert.Equal("500", shop.Items[0].LabelPrice.text);
         }
 
-        // J17 rules: slots above the shop's level stay locked; a diamond item and a paid refresh refuse when diamonds are short.
+        // Slots above the shop's level stay locked; a diamond item and a paid refresh refuse when diamonds are short.
         [Fact]
         public void ShopRefusals()
         {
@@ -569,7 +569,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "BuildingService.refreshShopItems"));
         }
 
-        // J10, J12, J13, J15, J16, J17: each building's page upgrades it by its header and goes back to the town; the town hall's page goes back too.
+        // Each building's page upgrades it by its header and goes back to the town; the town hall's page goes back too.
         [Fact]
         public void EachBuildingPageUpgradesByItsHeaderAndGoesBack()
         {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // 公会 (J44-J49): the union page from the bottom bar, by taps; the player joins by creating a union (Union.create's reply).
+    // 公会: the union page from the bottom bar, by taps; the player joins by creating a union (Union.create's reply).
     [Collection("game")]
     public class UnionTests : IDisposable
     {
@@ -52,7 +52,7 @@ namespace Game.Tests
             g.Launch();
         }
 
-        // J44: without a union the page lists the unions (the one applied to marked); the player applies, reads his
+        // Without a union the page lists the unions (the one applied to marked); the player applies, reads his
         // applications and finds a union by name; the dynamic button then leads back to the list.
         [Fact]
         public void BrowsesAppliesAndSearches()
@@ -82,7 +82,7 @@ namespace Game.Tests
             Assert.Equal("搜索公会", apply.DynamicBtn.ButtonText);
         }
 
-        // J44: 7 unions make two pages of 5; next asks for the second and is then disabled, previous goes back.
+        // 7 unions make two pages of 5; next asks for the second and is then disabled, previous goes back.
         [Fact]
         public void PagesThroughUnions()
         {
@@ -98,7 +98,7 @@ namespace Game.Tests
             Assert.True(apply.NextBtn.isEnabled);
         }
 
-        // J44: the create window shows the costs of main/createUnionLimit, which the creation takes; the union created (its name
+        // The create window shows the costs of main/createUnionLimit, which the creation takes; the union created (its name
         // trimmed) has the player as member, and the page turns to its info.
         [Fact]
         public void CreatesAUnion()
@@ -119,7 +119,7 @@ namespace Game.Tests
             Assert.Equal("1500/3000", Label(Info + "ItemSummary/SliderExp/LabelExpInfo"));
         }
 
-        // J44: creation is refused below level 18, and for a name over 16 characters or with a bad word.
+        // Creation is refused below level 18, and for a name over 16 characters or with a bad word.
         [Fact]
         public void CreationRules()
         {
@@ -140,7 +140,7 @@ namespace Game.Tests
             Assert.Empty(g.Sent(mark, "Union.create"));
         }
 
-        // J45: the president edits the union's aim and notice; the union shows the texts sent.
+        // The president edits the union's aim and notice; the union shows the texts sent.
         [Fact]
         public void EditsAimAndNotice()
         {
@@ -162,7 +162,7 @@ namespace Game.Tests
             Assert.Equal("今晚集合|团结", Label(Info + "ItemNotice/LabelNotice") + "|" + Label(Info + "ItemAim/LabemUnionAim"));
         }
 
-        // J45: an aim over 20 characters or with a bad word is not sent.
+        // An aim over 20 characters or with a bad word is not sent.
         [Fact]
         public void AimRules()
         {
@@ -181,7 +181,7 @@ namespace Game.Tests
             Assert.Null(Find<WindowAlterUnionAim>());
         }
 
-        // J45: a donation from the info page: gold goes in 10 000 steps (the player's 5000 give none), diamonds in 10s
+        // A donation from the info page: gold goes in 10 000 steps (the player's 5000 give none), diamonds in 10s
         // up to the day's quota (25: 20); the union shows its new level.
         [Fact]
         public void DonatesFromTheInfoPage()
@@ -202,7 +202,7 @@ namespace Game.Tests
             Assert.Equal("Lv3 新会", Label(Info + "ItemSummary/LabelUnionName"));
         }
 
-        // J45: the president approves one applicant and rejects the other; closing the list reloads the members.
+        // The president approves one applicant and rejects the other; closing the list reloads the members.
         [Fact]
         public void ApprovesAndRejectsApplicants()
         {
@@ -224,7 +224,7 @@ namespace Game.Tests
             Assert.Equal("3/25", Label(Members + "MemberSummary/LabelMemberNum"));
         }
 
-        // J45, J46: the president may not dismiss while others are in; he kicks the other member, dismisses the union,
+        // The president may not dismiss while others are in; he kicks the other member, dismisses the union,
         // and the page lists unions again.
         [Fact]
         public void KicksTheLastMemberAndDismisses()
@@ -246,7 +246,7 @@ namespace Game.Tests
             Assert.NotNull(page.GetComponentInChildren<PanelUnionApply>());
         }
 
-        // J45: under another president the player edits nothing, sees no applicants, and leaves the union.
+        // Under another president the player edits nothing, sees no applicants, and leaves the union.
         [Fact]
         public void MemberLeavesTheUnion()
         {
@@ -264,7 +264,7 @@ namespace Game.Tests
             Assert.NotNull(page.GetComponentInChildren<PanelUnionApply>());
         }
 
-        // J46: the members' rows: the president promotes a member to vice president and demotes him, reads his
+        // The members' rows: the president promotes a member to vice president and demotes him, reads his
         // donations and adds him as a friend.
         [Fact]
         public void ManagesAMember()
@@ -289,7 +289,7 @@ namespace Game.Tests
             Assert.Equal("已是好友", rows[1].AddFriendBtn.ButtonText);
         }
 
-        // J47: the welfare rows show the store, tech and gem levels; a donation to the store raises it to its top level.
+        // The welfare rows show the store, tech and gem levels; a donation to the store raises it to its top level.
         [Fact]
         public void DonatesToTheStore()
         {
@@ -308,7 +308,7 @@ namespace Game.Tests
             Assert.False(g.Find(shop + "SliderExp/LabelExpInfo").activeInHierarchy);
         }
 
-        // J47: the welfare tab fetches the union as it shows, and its own rows (no blank copies) show what came.
+        // The welfare tab fetches the union as it shows, and its own rows (no blank copies) show what came.
         [Fact]
         public void WelfareRowsShowTheFetchedUnion()
         {
@@ -320,7 +320,7 @@ namespace Game.Tests
             Assert.Single(page.GetComponentsInChildren<UI.Union.Welfare.ItemUnionShop>(true));
         }
 
-        // J47: the union shop lists its items (those above the store's level locked) and sells one for union points;
+        // The union shop lists its items (those above the store's level locked) and sells one for union points;
         // one dearer than the player's points is refused; back returns to the welfare rows.
         [Fact]
         public void BuysInTheUnionShop()
@@ -353,7 +353,7 @@ namespace Game.Tests
             Assert.True(g.Find(Welfare + "UnionWelfareList").activeSelf);
         }
 
-        // J48: monster invasion (open all day here) lists the monsters; one is attacked, its fight plays and it leaves the list.
+        // Monster invasion (open all day here) lists the monsters; one is attacked, its fight plays and it leaves the list.
         [Fact]
         public void AttacksAnInvadingMonster()
         {
@@ -378,7 +378,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Lv22" }, rows.Where(r => r.gameObject.activeSelf).Select(r => r.Level.text));
         }
 
-        // J48: union points buy a union coin (item 31013), a coin spins the slot machine for a prize; back leads to the list.
+        // Union points buy a union coin (item 31013), a coin spins the slot machine for a prize; back leads to the list.
         [Fact]
         public void SpinsTheSlotMachine()
         {
@@ -405,7 +405,7 @@ namespace Game.Tests
             Assert.True(g.Find(Act + "ActivityList").activeSelf && g.Find(P + "NavigationBtns2").activeSelf);
         }
 
-        // J48: a spin left by the back button leaves the machine ready: back on it, launch is on.
+        // A spin left by the back button leaves the machine ready: back on it, launch is on.
         [Fact]
         public void SlotMachineLeftMidSpinCanLaunchAgain()
         {
@@ -420,7 +420,7 @@ namespace Game.Tests
             Assert.True(slot.LaunchButton.isEnabled);
         }
 
-        // J48: union tasks lead to the task page.
+        // Union tasks lead to the task page.
         [Fact]
         public void UnionTasksOpenTheTaskPage()
         {
@@ -429,7 +429,7 @@ namespace Game.Tests
             Assert.NotNull(g.Find("Navigation/ContentPanel/TaskMainPage(Clone)"));
         }
 
-        // J48: monster invasion opens at union level 2 (main/unionMonsterOpenLvl), union tasks at player level 24.
+        // Monster invasion opens at union level 2 (main/unionMonsterOpenLvl), union tasks at player level 24.
         [Fact]
         public void ActivityGates()
         {
@@ -447,7 +447,7 @@ namespace Game.Tests
             Assert.Null(g.Find("Navigation/ContentPanel/TaskMainPage(Clone)"));
         }
 
-        // J49: the timed-donation leaderboard, from the union summary: the donors by rank, the player's own rank and
+        // The timed-donation leaderboard, from the union summary: the donors by rank, the player's own rank and
         // diamonds; back closes it.
         [Fact]
         public void TimedDonationLeaderboard()
@@ -465,7 +465,7 @@ namespace Game.Tests
             Assert.Null(Find<Contribution>());
         }
 
-        // J49: a player who is not on the board still sees every donor's row.
+        // A player who is not on the board still sees every donor's row.
         [Fact]
         public void TimedDonationLeaderboardWithoutThePlayer()
         {
