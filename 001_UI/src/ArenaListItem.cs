@@ -1,4 +1,3 @@
-using System;
 using Common;
 using DataObj;
 using UnityEngine;
@@ -22,7 +21,7 @@ public class ArenaListItem : MonoBehaviour
         if (obj == null) return;
         _apso = obj;
         Rank.text = "第" + obj.Rank + "名";
-        Level.text = "Lv" + Convert.ToString(obj.Level);
+        Level.text = "Lv" + obj.Level;
         PlayerName.text = "[FFFFCC]" + obj.Name + "[-]";
         AtkPower.text = "总战力: " + obj.FightPower;
         // 自己那一行不能挑战

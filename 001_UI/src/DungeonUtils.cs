@@ -16,7 +16,7 @@ public class TimedInterval
         StartFromDay = start;
         Duration = duration;
 
-        SecFrom = (int)day * 86400 + (int)start * 3600;
+        SecFrom = (int)day * Constants.SecondsPerDay + (int)start * 3600;
         SecTo = SecFrom + (int)duration * 3600;
     }
 
@@ -99,7 +99,7 @@ public class DungeonUtils
     public int GetCurrentSecsInWeek()
     {
         var now = DateTime.Now;
-        return (int)now.DayOfWeek * 86400 + now.Hour * 3600 +
+        return (int)now.DayOfWeek * Constants.SecondsPerDay + now.Hour * 3600 +
                 now.Minute * 60 + now.Second;
     }
 

@@ -54,9 +54,9 @@ public class NotificationUtils
                 {
                     currentE = GlobalData.Player.Afp;
                 }
-                if (120 > currentE)
+                if (Constants.MaxAfp > currentE)
                 {
-                    int s = (120 - currentE) * Constants.ENERGY_CD_TIME;
+                    int s = (Constants.MaxAfp - currentE) * Constants.ENERGY_CD_TIME;
                     s = Mathf.Max(s, Constants.ENERGY_CD_TIME);
                     DateTime dt = GlobalUtils.GetServerDateTime().AddSeconds(s);
                     //check fire time

@@ -50,7 +50,7 @@ public class TownHallUpgradePanel : MonoBehaviour
         LabelTitle.text = "Lv" + currLevel + " 大本营";
 
         //是否已经满级
-        bool isMaxLevel = currLevel >= 60;
+        bool isMaxLevel = currLevel >= Constants.MaxConstructionLevel;
 
         if (isMaxLevel)
         {

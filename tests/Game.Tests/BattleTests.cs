@@ -187,7 +187,7 @@ namespace Game.Tests
             Assert.False(popup.AutoPanel.activeSelf);
 
             GlobalData.Player.StoryBattleObj.StoryDtlObj[1].Grade = 3;
-            GlobalData.Player.Afp = 120;    // full energy for ten (the sweep's reply sets the player's)
+            GlobalData.Player.Afp = Constants.MaxAfp;    // full energy for ten (the sweep's reply sets the player's)
             Tap(popup, "NormalPanel/GoAutoBtn", 5);
             Assert.Equal("5/10", popup.InputTimes.text);
             Tap(popup, "AutoPanel/MinusBtn", 1);

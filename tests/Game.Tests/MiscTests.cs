@@ -362,7 +362,7 @@ namespace Game.Tests
             int afp = GlobalData.Player.Afp;
             try
             {
-                GlobalData.Player.Afp = 120;
+                GlobalData.Player.Afp = Constants.MaxAfp;
                 Host.Pause(true);
                 var timed = AndroidUtils.Notifications.Where(n => n[0] == "午餐时间").ToList();
                 Assert.InRange(timed.Count, 20, 21);
@@ -373,7 +373,7 @@ namespace Game.Tests
                 Host.Pause(true);
                 var full = AndroidUtils.Notifications.Single(n => n[0] == "体力已满");
                 var at = GlobalUtils.GetServerDateTime().AddSeconds(int.Parse(full[2]));
-                Assert.True(at >= GlobalUtils.GetServerDateTime().AddSeconds(120 * Constants.ENERGY_CD_TIME - 5));
+                Assert.True(at >= GlobalUtils.GetServerDateTime().AddSeconds(Constants.MaxAfp * Constants.ENERGY_CD_TIME - 5));
                 Assert.InRange(at.Hour, 9, 22);
                 Host.Pause(false);
                 Assert.Empty(AndroidUtils.Notifications);

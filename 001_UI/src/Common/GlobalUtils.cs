@@ -335,13 +335,13 @@ namespace Common
         public static string GetDonateCheckMsg(IDictionary data)
         {
             // 最小捐献额：金币10000，钻石10(同WindowDonate的步长)
-            bool goldLeft = data != null && data.GetValue<int>("gold") >= 10000;
-            bool coinLeft = data != null && data.GetValue<int>("coin") >= 10;
+            bool goldLeft = data != null && data.GetValue<int>("gold") >= Constants.MinDonateGold;
+            bool coinLeft = data != null && data.GetValue<int>("coin") >= Constants.MinDonateCoin;
             if (!goldLeft && !coinLeft)
             {
                 return "今天捐献额度已满";
             }
-            if ((!goldLeft || GlobalData.Player.Gold < 10000) && (!coinLeft || GlobalData.Player.CoinAll < 10))
+            if ((!goldLeft || GlobalData.Player.Gold < Constants.MinDonateGold) && (!coinLeft || GlobalData.Player.CoinAll < Constants.MinDonateCoin))
             {
                 return "金币或钻石不足, 至少需要10000金币或10钻石";
             }

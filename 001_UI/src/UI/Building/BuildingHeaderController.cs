@@ -12,8 +12,6 @@ namespace UI.Building
     {
         public delegate void UpgradeComplete(BuildingHeaderController buildingHeader);
 
-        private const int MaxLevel = 60;
-
         /** 建筑类型; 未设置时按持有本 Header 的建筑界面确定 */
         public BuildingInfoObj.BuildingType BuildingType;
         public UILabel LabelTitle;
@@ -37,7 +35,7 @@ namespace UI.Building
             get
             {
                 BuildingBaseObj building = Building;
-                if (building.Level >= MaxLevel) return -1;
+                if (building.Level >= Constants.MaxConstructionLevel) return -1;
                 return ConfigUtil.GetConfig<IDictionary>("main/" + building.Type + "LvlUpCost").GetValue<int>((building.Level + 1).ToString());
             }
         }
