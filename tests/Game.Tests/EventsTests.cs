@@ -280,18 +280,23 @@ namespace Game.Tests
             Close<PopupClosableInfo>("CloseBtn");
         }
 
-        // A shake that wins nothing leaves the balloon up for the next shake.
+        // A shake that wins nothing leaves the balloon, and the firecracker, up for the next shake.
         [Fact]
-        public void ChristmasBalloonShakesAgainAfterNoPrize()
+        public void ShakesAgainAfterNoPrize()
         {
-            Reply("Activity.shakeChristmasBalloon", "{\"shakeTimes\": 1}");
-            var m = g.Server.Requests.Count;
-            var c = Open<ChristmasBalloonMainController>("ChristmasBalloonBtn");
-            Assert.True(g.Until(() => c.ShakeLabel.text == "摇一摇: 3", 200));
-            Shake(5);
-            g.Frames(2);
-            Shake(5);
-            Assert.Equal(2, g.Sent(m, "Activity.shakeChristmasBalloon").Count);
+            void Twice<T>(string service, string entry, Func<T, UILabel> label) where T : Component
+            {
+                Reply(service, "{\"shakeTimes\": 1}");
+                var m = g.Server.Requests.Count;
+                var page = Open<T>(entry);
+                Assert.True(g.Until(() => label(page).text == "摇一摇: 3", 200));
+                Shake(5);
+                g.Frames(2);
+                Shake(5);
+                Assert.Equal(2, g.Sent(m, service).Count);
+            }
+            Twice<ChristmasBalloonMainController>("Activity.shakeChristmasBalloon", "ChristmasBalloonBtn", c => c.ShakeLabel);
+            Twice<SpringMainController>("Activity.shakeSpngFstvalFrCrk", "SpringBtn", s => s.ShakeLabel);
         }
 
         // A refused throw stops the dice, with the server's message.
@@ -303,20 +308,6 @@ namespace Game.Tests
             Tap(gg, "ThrowDicesButton", 10);
             Assert.Equal("服务执行错误，请稍后重试", Message());
             Assert.True(g.Until(() => gg.DiceArr.All(d => d.IsFinish), 200));
-        }
-
-        // A shake that wins nothing leaves the firecracker up for the next shake.
-        [Fact]
-        public void SpringFirecrackersShakeAgainAfterNoPrize()
-        {
-            Reply("Activity.shakeSpngFstvalFrCrk", "{\"shakeTimes\": 1}");
-            var m = g.Server.Requests.Count;
-            var s = Open<SpringMainController>("SpringBtn");
-            Assert.True(g.Until(() => s.ShakeLabel.text == "摇一摇: 3", 200));
-            Shake(5);
-            g.Frames(2);
-            Shake(5);
-            Assert.Equal(2, g.Sent(m, "Activity.shakeSpngFstvalFrCrk").Count);
         }
 
         // A spring already claimed today stays off; a refused claim leaves its button on.
