@@ -159,9 +159,6 @@ namespace UI.Activity
                 skillComp.Idx = i;
                 skillComp.Locked = false;
                 skillComp.SkillInfo = skills[i];
-                skillComp.ItemImg.gameObject.SetActive(true);
-                skillComp.LabelSkillName.gameObject.SetActive(true);
-                skillComp.LabelSkillLevel.gameObject.SetActive(true);
             }
         }
         /// <summary>
