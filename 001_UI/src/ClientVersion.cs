@@ -82,18 +82,18 @@ public static class ClientVersion
 
     /// <summary>
     /// Parts are weighted by powers of 1000 starting from the last: "1.2.3" gives 3*1000 +
-    /// 2*1000000 + 1*1000000000. A large first part overflows int.
+    /// 2*1000000 + 1*1000000000.
     /// </summary>
-    public static int AppVerCode
+    public static long AppVerCode
     {
         get
         {
-            int verCode = 0;
+            long verCode = 0;
             List<string> vs = AppVer.Split('.').Reverse().ToList();
             for (int i = 0; i < vs.Count; i++)
             {
                 int v = Convert.ToInt32(vs[i]);
-                verCode += v * (int)Mathf.Pow(1000, i + 1);
+                verCode += v * (long)Mathf.Pow(1000, i + 1);
             }
             return verCode;
         }

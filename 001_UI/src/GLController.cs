@@ -18,6 +18,7 @@ public class GLController : ProgressController
     public UILabel Tip;
     public UILabel LoadingMsg;
     public UISlider LoadingSlider;
+    private bool _assetbundleInitFailed;
 
     private string[] _tipsM =
     {
@@ -166,6 +167,10 @@ public class GLController : ProgressController
         if (needRecovery)
         {
             yield return StartCoroutine(InitAssetbundle());
+            if (_assetbundleInitFailed)
+            {
+                yield break;
+            }
         }
         ConfigUtil.InitConfig();
         yield return StartCoroutine(UpdateAssetbundle());
@@ -267,7 +272,7 @@ public class GLController : ProgressController
             resourceConfig = new Dictionary<string, object>();
             LocalStorage.Instance.LocalConfig["resourceConfig"] = resourceConfig;
         }
-        IDictionary<string, object> newResouceConfig = (IDictionary<string, object>)JSON.Instance.Parse(resourceTxt);
+        IDictionary<string, object> newResouceConfig = string.IsNullOrEmpty(www.error) ? (IDictionary<string, object>)JSON.Instance.Parse(resourceTxt) : new Dictionary<string, object>();
         if (newResouceConfig.Count > 0)
         {
             string spec = string.Format("{0}_{1}", "abverdu", "android");
@@ -360,6 +365,7 @@ public class GLController : ProgressController
                 {
                     UpdateProgress("资源初始化失败, 请重新下载客户端.", 1);
                     DataTracking.SendTrackingEvent("资源初始化失败", TrackingParam.加载);
+                    _assetbundleInitFailed = true;
                     yield break;
                 }
             }

@@ -70,9 +70,9 @@ public class UCGameSdk : MonoBehaviour
 
 				if (_instance == null) {
 					_instance = InstanceGameObject.AddComponent<UCGameSdk> ();
-
-					CallSdkApi ("setReceiveMsgGoName", new object[]{ _receiverGameobject });
 				}
+
+				CallSdkApi ("setReceiveMsgGoName", new object[]{ _receiverGameobject });
 
 			}
 

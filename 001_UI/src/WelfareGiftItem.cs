@@ -230,10 +230,10 @@ public class WelfareGiftItem : MonoBehaviour {
     }
 
     void RemoveItem() {
-        gameObject.SetActive(false);
         // The table is asked to reposition before the row is destroyed so the other rows close the
         // gap.
         gameObject.GetComponentInParent<UITable>().repositionNow = true;
+        gameObject.SetActive(false);
         Destroy(gameObject);
     }
 

@@ -41,10 +41,8 @@ public class AndroidUtil : MonoBehaviour {
 				if(_instance == null)
 				{
 					_instance = InstanceGameObject.AddComponent<AndroidUtil>();
-					// The receiver name is sent only when the component is first added, not when
-					// an existing one is found.
-					CallApi("setReceiveGameobject",_receiverGameobject);
 				}
+				CallApi("setReceiveGameobject",_receiverGameobject);
 			}			
 
 			return _instance;

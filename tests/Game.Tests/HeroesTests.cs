@@ -422,7 +422,7 @@ namespace Game.Tests
         {
             var page = Open();
             g.Tap(Item(OpenHeroList(page), "h2").HeroImgInfo.gameObject, 5);
-            Assert.Contains("法师", Detail().LabelHeroName.text);
+            Assert.Equal("[e8c681]法师", Detail().LabelHeroName.text);    // the quality colour, then the name
             Assert.Equal("Lv3", Detail().LabelHeroLevel.text);
             Assert.False(Detail().BtnHire.gameObject.activeSelf);
             CloseDetail();

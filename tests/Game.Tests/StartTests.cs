@@ -23,6 +23,35 @@ namespace Game.Tests
             Assert.Equal(ClientVersion.AppVer, ClientVersion.UserAppVer);
         }
 
+        static string Loading => ((GLController)Object.FindObjectsOfType(typeof(GLController))[0]).LoadingMsg.text;
+
+        // With the server's files out of reach while loading, the resource list is skipped and loading goes on with the
+        // configs kept on the device; the bundle configs that cannot be recovered stop the loading at their message.
+        [Fact]
+        public void ALoadingThatCannotReachTheServer()
+        {
+            string data = g.Server.DataPath;
+            try
+            {
+                g.Server.DataPath = data + "-missing";
+                g.Restart();
+                Assert.True(g.Until(() => Loading == "获取成功!"));
+                g.Server.DataPath = data;
+                Assert.True(g.Until(() => Object.FindObjectsOfType(typeof(ServerInfoController)).Length > 0, 2000));
+                g.CloseNotice();
+
+                File.Delete(Path.Combine(GlobalData.BundleLocalRoot, ConfigUtil.AbConfigs[0]));
+                g.Server.DataPath = data + "-missing";
+                g.Restart();
+                Assert.True(g.Until(() => Loading == "资源初始化失败, 请重新下载客户端."));
+                g.Server.DataPath = data;
+                g.Frames(100);
+                Assert.Equal("资源初始化失败, 请重新下载客户端.", Loading);
+            }
+            finally { g.Server.DataPath = data; }
+            g.Launch();
+        }
+
         GameObject Popup(string button) => PopupSystemConfirm.Instance.transform.Find(button).gameObject;
 
         // A server under maintenance shows its message in the system confirm; retry reaches the log-in.

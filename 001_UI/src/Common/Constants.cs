@@ -331,7 +331,7 @@ namespace Common
 			{"atk", "攻击宝石"}, {"def", "防御宝石"}, {"hp", "生命宝石"} 
 		};
 
-		public static string ColorDefautTxt = "[e8c681]";
+		public const string ColorDefautTxt = "[e8c681]";
 		public static string ColorInfo = "[3a87ad]";
 		public static string ColorSuccess = "[00ff00]";
 		public static string ColorWarning = "[FFF722]";

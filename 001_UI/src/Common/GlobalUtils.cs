@@ -320,7 +320,7 @@ namespace Common
         public static string GetColorByQuality(int quality)
         {
             string color;
-            return Constants.QualityColorDict.TryGetValue(quality, out color) && color != null ? color : Constants.ColorDefautTxt;
+            return Constants.QualityColorDict.TryGetValue(quality, out color) ? color : Constants.ColorDefautTxt;
         }
 
         public static string GetRuneTypeName(string runeType)

@@ -78,8 +78,8 @@ namespace BaiduPushNotification
 					if(_instance == null)
 					{
 						_instance = InstanceGameObject.AddComponent<BaiduPushNotificationApi>();
-						CallApi("setReceiveGameobject",_receiverGameobject);
 					}
+					CallApi("setReceiveGameobject",_receiverGameobject);
 				}			
 				
 				return _instance;
